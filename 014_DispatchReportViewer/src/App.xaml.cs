@@ -1,0 +1,9 @@
+using System.Windows;
+
+
+namespace DispatchReportViewer
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace DispatchValidator
+{
+    public enum DBConnectionTypes
+    {
+        NpgSQL,
+        ODBC
+    }
+}

@@ -1,0 +1,20 @@
+using System.Data.Odbc;
+using System.Reflection;    //For getting the method name using reflection
+
+
+using XMLParser;
+using ModuleLoader;
+using DatabaseInterface;
+
+namespace EngineLayerDLL
+{
+    /// <summary>
+    /// Adds no members, so equality and hashing come only from the base pair.
+    /// </summary>
+    class CActivationStateTransition : StateTransition 
+    {
+        public CActivationStateTransition(ProcessState nCurrentState, ModuleLoader.Command nCommand)
+            : base(nCurrentState , nCommand )
+        { }
+    }
+}
