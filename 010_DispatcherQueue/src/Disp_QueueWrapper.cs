@@ -514,9 +514,9 @@ namespace Dispatcher_Queue
 
 
 
-            var rcvdData = _queue.Recv();
+            var rcvdData = _queue.Recv(timeout);
 
-            if (rcvdData.Length > 0)
+            if (rcvdData != null && rcvdData.Length > 0)
 
             {
 
@@ -544,10 +544,6 @@ namespace Dispatcher_Queue
 
         {
 
-            _queueMutex.WaitOne();
-
-
-
             if (_queUeInitializationMessageFormat.IsReciever)
 
             {
@@ -555,6 +551,10 @@ namespace Dispatcher_Queue
                 return;
 
             }
+
+
+
+            _queueMutex.WaitOne();
 
 
 
@@ -616,9 +616,9 @@ namespace Dispatcher_Queue
 
 
 
-            var rcvdData = _queue.Recv();
+            var rcvdData = _queue.Recv(timeout);
 
-            if (rcvdData.Length > 0)
+            if (rcvdData != null && rcvdData.Length > 0)
 
             {
 

@@ -7,7 +7,6 @@ using Dispatcher_Queue;
 using DispatcherShared;
 using Timer = System.Threading.Timer;
 
-using AppLauncher.Common.InterfaceInfrastructure;
 
 
 namespace LoggerLayer
@@ -83,7 +82,7 @@ namespace LoggerLayer
                 m_LoggerBackGroundWorker.RunWorkerCompleted +=
                 new System.ComponentModel.RunWorkerCompletedEventHandler(LoggerBackGroundWorker_RunWorkerCompleted);
 
-                string logFile = System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + @"\" + LoggerLayerConstantValue.strLogName;
+                string logFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), LoggerLayerConstantValue.strLogName);
                 System.IO.FileInfo loggerInfoFile = new System.IO.FileInfo(logFile);
                 // The config file sits beside the executing assembly, and log4net watches it, so
                 // edits to levels or appenders apply without a restart.

@@ -4,13 +4,26 @@ using System.Text;
 using System.Security.Cryptography;
 using System.IO;
 
-namespace Dispatcher_Log_Backup
+namespace DispatcherShared
 {
-    public class CipherUtility
+    /// <summary>
+    /// The suite's one cipher (moved here from 012's CipherUtility): log lines and the secret values
+    /// in dispatcher.config are AES text in Base64, keyed by Key and Saltkey.
+    /// </summary>
+    public class Crypto
     {
         private const string Key = "<encryption-key>";
         private const string Saltkey = "tlas";
         
+        /// <summary>
+        /// Encrypts one log line with the suite's key when isEncryptionRequired is set; otherwise
+        /// the line is returned as it is. Decrypt&lt;AesManaged&gt; turns it back.
+        /// </summary>
+        public static string Encrypt(string value, bool isEncryptionRequired)
+        {
+            return isEncryptionRequired ? Encrypt<AesManaged>(value, Key, Saltkey) : value;
+        }
+
         public static string Encrypt<T>(string value, string password, string salt) where T : SymmetricAlgorithm, new()
         {
             DeriveBytes rgb = new Rfc2898DeriveBytes(password, Encoding.Unicode.GetBytes(salt));

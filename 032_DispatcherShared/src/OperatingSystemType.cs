@@ -1,4 +1,4 @@
-namespace DispatchValidator
+namespace DispatcherShared
 {
     using System.ComponentModel;
 
