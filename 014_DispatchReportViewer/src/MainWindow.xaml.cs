@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using DispatcherShared;
 using Microsoft.Reporting.WinForms;
-using Microsoft.Windows.Controls;
 using ReportEngine;
 using ReportsCommonInterfaceInfrastructure;
 using System.Web.Script.Serialization;
@@ -132,6 +131,7 @@ namespace DispatchReportViewer
 
         public MainWindow()
         {
+            InitializeComponent();
             _jsonCreator = new JavaScriptSerializer();
         }
 

@@ -7,7 +7,8 @@ namespace ReportsCommonInterfaceInfrastructure
     {
         Excel = 0,
         WinWord, 
-        PDF
+        PDF,
+        Word = WinWord
     }
     /// <summary>
     /// All is 0 and the remaining members do not follow the ReportType order, so a
@@ -19,7 +20,9 @@ namespace ReportsCommonInterfaceInfrastructure
         Alerts,
         Calls,
         Audit,
-        Location
+        Location,
+        Alert = Alerts,
+        Call = Calls
     }
     /// <summary>
     /// Language names and the resource file base name that goes with each one.

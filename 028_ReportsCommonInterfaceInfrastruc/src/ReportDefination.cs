@@ -75,7 +75,13 @@ namespace ReportsCommonInterfaceInfrastructure
         Audit = 0,
         Alerts,
         Calls,
-        Location
+        Location,
+        Alert = Alerts,
+        Call = Calls,
+        ALERTREPORT = Alerts,
+        AUDITREPORT = Audit,
+        CALLREPORT = Calls,
+        LOCATIONREPORT = Location
     }
     /// <summary>
     /// Any is -1 so it stays apart from the real statuses, which count up from 0.
@@ -86,7 +92,14 @@ namespace ReportsCommonInterfaceInfrastructure
         UnAttended,
         Parked,
         Attended,
-        Completed
+        Completed,
+        Unattended = UnAttended,
+        None = Any,
+        NONE = Any,
+        ATTENTED = Attended,
+        COMPLETED = Completed,
+        PARKED = Parked,
+        UNATTENDED = UnAttended
     }
 
     /// <summary>
@@ -99,7 +112,16 @@ namespace ReportsCommonInterfaceInfrastructure
         OneToOneMissedCallAlert = 2,
         AdhocGroupMissedCall = 3,
         PreArrangedGroupMissedCallAlert = 4,
-        BroadcastMissedCallAlert = 5
+        BroadcastMissedCallAlert = 5,
+        OneToOneMissedCall = OneToOneMissedCallAlert,
+        PrearrangedGroupMissedCall = PreArrangedGroupMissedCallAlert,
+        BroadcastMissedCall = BroadcastMissedCallAlert,
+        None = Any,
+        ALL = Any,
+        IPA = IpaAlert,
+        MISSED_GROUP = PreArrangedGroupMissedCallAlert,
+        MISSED_ONE_TO_ONE = OneToOneMissedCallAlert,
+        MISSED_ADHOC = AdhocGroupMissedCall
     }
 
     /// <summary>
@@ -112,7 +134,12 @@ namespace ReportsCommonInterfaceInfrastructure
         AdhocCall,
         PreArrangedCall,
         JoinCall, 
-        BroadcastCall
+        BroadcastCall,
+        PrearrangedCall = PreArrangedCall,
+        NONE = Any,
+        ONETOMANY = PreArrangedCall,
+        ONETOONE = OneToOneCall,
+        ADHOC = AdhocCall
     }
 
     /// <summary>
@@ -123,6 +150,10 @@ namespace ReportsCommonInterfaceInfrastructure
         Any = 0,
         Incoming,
         Outgoing,
+        All = Any,
+        NONE = Any,
+        INCOMING = Incoming,
+        OUTGOING = Outgoing,
     }
 
     public static class PresenceStatus

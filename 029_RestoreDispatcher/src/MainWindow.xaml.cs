@@ -21,7 +21,6 @@ using Npgsql;
 using System.Text.RegularExpressions;
 using System.Globalization;
 using Microsoft.Win32;
-using Microsoft.Windows.Controls;
 
 namespace RestoreDispatcher
 {
@@ -757,35 +756,35 @@ namespace RestoreDispatcher
             try
             {
                 this.backupGrid.Columns.Clear();
-                Microsoft.Windows.Controls.DataGridTextColumn backupType = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn backupType = new System.Windows.Controls.DataGridTextColumn();
                 backupType.Header = _resourceManager.GetString("txtRestoreTabRestoreType");
                 backupType.Binding = new System.Windows.Data.Binding("TypeLiteral") { StringFormat = "{0}" };
                 ((Binding)backupType.Binding).Mode = BindingMode.TwoWay;
-                backupType.Width = new Microsoft.Windows.Controls.DataGridLength(200);
+                backupType.Width = new System.Windows.Controls.DataGridLength(200);
                 backupType.IsReadOnly = true;
                 this.backupGrid.Columns.Add(backupType);
 
-                Microsoft.Windows.Controls.DataGridTextColumn backupVersion = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn backupVersion = new System.Windows.Controls.DataGridTextColumn();
                 backupVersion.Header = _resourceManager.GetString("txtBackupGridHeaderVersion");
                 backupVersion.Binding = new System.Windows.Data.Binding("Version") { StringFormat = "{0}" };
                 ((Binding)backupVersion.Binding).Mode = BindingMode.TwoWay;
-                backupVersion.Width = new Microsoft.Windows.Controls.DataGridLength(150);
+                backupVersion.Width = new System.Windows.Controls.DataGridLength(150);
                 backupVersion.IsReadOnly = true;
                 this.backupGrid.Columns.Add(backupVersion);
 
-                Microsoft.Windows.Controls.DataGridTextColumn backupTime = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn backupTime = new System.Windows.Controls.DataGridTextColumn();
                 backupTime.Header = _resourceManager.GetString("txtBackupGridHeaderTime");
                 backupTime.Binding = new System.Windows.Data.Binding("Timestamp") { StringFormat = "{0}" };
                 ((Binding)backupTime.Binding).Mode = BindingMode.TwoWay;
-                backupTime.Width = new Microsoft.Windows.Controls.DataGridLength(150);
+                backupTime.Width = new System.Windows.Controls.DataGridLength(150);
                 backupTime.IsReadOnly = true;
                 this.backupGrid.Columns.Add(backupTime);
 
-                Microsoft.Windows.Controls.DataGridTextColumn backupLocation = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn backupLocation = new System.Windows.Controls.DataGridTextColumn();
                 backupLocation.Header = _resourceManager.GetString("txtBackupGridHeaderLocation");
                 backupLocation.Binding = new System.Windows.Data.Binding("Location") { StringFormat = "{0}" };
                 ((Binding)backupLocation.Binding).Mode = BindingMode.TwoWay;
-                backupLocation.Width = Microsoft.Windows.Controls.DataGridLength.Auto;
+                backupLocation.Width = System.Windows.Controls.DataGridLength.Auto;
                 backupLocation.IsReadOnly = true;
                 this.backupGrid.Columns.Add(backupLocation);
             }
@@ -806,35 +805,35 @@ namespace RestoreDispatcher
             try
             {
                 this.archivalGrid.Columns.Clear();
-                Microsoft.Windows.Controls.DataGridTextColumn archivalVersion = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn archivalVersion = new System.Windows.Controls.DataGridTextColumn();
                 archivalVersion.Header = _resourceManager.GetString("txtArchivalGridHeaderVersion");
                 archivalVersion.Binding = new System.Windows.Data.Binding("Version") { StringFormat = "{0}" };
                 ((Binding)archivalVersion.Binding).Mode = BindingMode.TwoWay;
-                archivalVersion.Width = new Microsoft.Windows.Controls.DataGridLength(150);
+                archivalVersion.Width = new System.Windows.Controls.DataGridLength(150);
                 archivalVersion.IsReadOnly = true;
                 this.archivalGrid.Columns.Add(archivalVersion);
 
-                Microsoft.Windows.Controls.DataGridTextColumn archivalTime = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn archivalTime = new System.Windows.Controls.DataGridTextColumn();
                 archivalTime.Header = _resourceManager.GetString("txtArchivalGridHeaderTime");
                 archivalTime.Binding = new System.Windows.Data.Binding("Timestamp") { StringFormat = "{0}" };
                 ((Binding)archivalTime.Binding).Mode = BindingMode.TwoWay;
-                archivalTime.Width = new Microsoft.Windows.Controls.DataGridLength(150);
+                archivalTime.Width = new System.Windows.Controls.DataGridLength(150);
                 archivalTime.IsReadOnly = true;
                 this.archivalGrid.Columns.Add(archivalTime);
 
-                Microsoft.Windows.Controls.DataGridTextColumn archivalSequence = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn archivalSequence = new System.Windows.Controls.DataGridTextColumn();
                 archivalSequence.Header = _resourceManager.GetString("txtArchivalGridHeaderSequence");
                 archivalSequence.Binding = new System.Windows.Data.Binding("Sequence") { StringFormat = "{0}" };
                 ((Binding)archivalSequence.Binding).Mode = BindingMode.TwoWay;
-                archivalSequence.Width = new Microsoft.Windows.Controls.DataGridLength(200);
+                archivalSequence.Width = new System.Windows.Controls.DataGridLength(200);
                 archivalSequence.IsReadOnly = true;
                 this.archivalGrid.Columns.Add(archivalSequence);
 
-                Microsoft.Windows.Controls.DataGridTextColumn archivalLocation = new Microsoft.Windows.Controls.DataGridTextColumn();
+                System.Windows.Controls.DataGridTextColumn archivalLocation = new System.Windows.Controls.DataGridTextColumn();
                 archivalLocation.Header = _resourceManager.GetString("txtArchivalGridHeaderLocation");
                 archivalLocation.Binding = new System.Windows.Data.Binding("Location") { StringFormat = "{0}" };
                 ((Binding)archivalLocation.Binding).Mode = BindingMode.TwoWay;
-                archivalLocation.Width = Microsoft.Windows.Controls.DataGridLength.Auto;
+                archivalLocation.Width = System.Windows.Controls.DataGridLength.Auto;
                 archivalLocation.MinWidth = 400;
                 archivalLocation.IsReadOnly = true;
                 this.archivalGrid.Columns.Add(archivalLocation);
