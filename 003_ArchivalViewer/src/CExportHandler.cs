@@ -136,7 +136,7 @@ namespace ArchivalViewer
                                 // This waits up to two minutes per file, the same as the overall
                                 // timeout. A single slow conversion can therefore outlast the
                                 // user's timeout notice.
-                                ConvertAmrnbToWave(strFile, strExportFilePath, 1);
+                                ConvertAmrnbToWave(strFile, strExportFilePath, 2);
                                 _logger.WriteLog(eLogMesssageType.DEBUG, "End Convert to AMR. src File Name :: " + strTempAmrFilePath + " Dest File Name :: " + System.IO.Path.GetFileName(strFile));
                             }
                         }
@@ -159,10 +159,9 @@ namespace ArchivalViewer
                                 // this call.
                                 if (!m_dCallIndex.ContainsKey(callIndex)) break;
                                 _logger.WriteLog(eLogMesssageType.DEBUG, "Start to Convert AMR to WAV. src File Name :: " + strTempWaveExportFilePath + " Dest File Name :: " + System.IO.Path.GetFileName(strFile));
-                                // The WAV export is a plain copy into the WAV folder. The
-                                // overwrite flag lets a repeated export of the same call replace
-                                // earlier temp files.
-                                System.IO.File.Copy(strFile, System.IO.Path.Combine(strTempWaveExportFilePath, System.IO.Path.GetFileName(strFile)), true);
+                                // The stored recording is AMR: mode 1 converts it to WAV in the
+                                // WAV folder (mode 2 gives AMR, as the console's export does).
+                                ConvertAmrnbToWave(strFile, System.IO.Path.Combine(strTempWaveExportFilePath, System.IO.Path.GetFileName(strFile)), 1);
                                 _logger.WriteLog(eLogMesssageType.DEBUG, "End to Convert AMR to WAV. src File Name :: " + strTempWaveExportFilePath + " Dest File Name :: " + System.IO.Path.GetFileName(strFile));
                             }
                         }

@@ -100,8 +100,6 @@ namespace ArchivalViewer
         Failure = 1,
     }
 
-    public delegate void NextClickDelegate();
-
     public enum NotificationStatus : int
     {
         Success = 0,
@@ -250,8 +248,6 @@ namespace ArchivalViewer
         public const string strDataBackupSuccess = "0";
         public const string strDataBackupFailure = "3";
     }
-
-    public delegate void PreviousClickDelegate();
 
     public enum eLogMesssageType
     {

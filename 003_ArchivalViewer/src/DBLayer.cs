@@ -40,6 +40,7 @@ namespace ArchivalViewer
         private static DbLayer _dbInstance;
 
         public bool isDbStarted = false;
+        public bool isServerStartedHere = false;
         #region DataTables
         private DataTable m_tAlertsDataTable = null;
         private DataTable m_tCallDataTable = null;
@@ -97,7 +98,7 @@ namespace ArchivalViewer
 
             dispBaseDirectory = Directory.GetParent(appRunningPath).FullName;
             dispInstalledDirectory = Path.Combine(dispBaseDirectory, "Dispatch Console UI");
-            strPostgresPath = Path.Combine(dispBaseDirectory, "pgsql");
+            strPostgresPath = Directory.GetParent(SharedProperties.PostgresBinPath).FullName;
 
             _postgresBinDir = Path.Combine(strPostgresPath, "bin");
             _postgresDataDir = Path.Combine(strPostgresPath, "data");
@@ -354,7 +355,7 @@ namespace ArchivalViewer
 
                 // Now create a new process instance and 
                 System.Diagnostics.ProcessStartInfo oProcessInfo = new System.Diagnostics.ProcessStartInfo();
-                oProcessInfo.FileName = System.IO.Path.Combine(_postgresBinDir, "pg_ctl.exe");
+                oProcessInfo.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                 // "-w" makes pg_ctl wait until startup completes. The "-o" value is handed to the
                 // server: "-F" turns off fsync, and "-p" sets the port that CheckIfServerIsRunning
                 // later looks for in the status output.
@@ -385,6 +386,7 @@ namespace ArchivalViewer
                     {
                         _logger.WriteLog(eLogMesssageType.INFO, "Postgres Database Started Successfully.");
                         retResult = 0;
+                        isServerStartedHere = true;
                     }
                     else if (isServerRunning == false && isServerRunning != null)
                     {
@@ -430,7 +432,7 @@ namespace ArchivalViewer
 
                     // Now create a new process instance and 
                     System.Diagnostics.ProcessStartInfo oProcessInfo = new System.Diagnostics.ProcessStartInfo();
-                    oProcessInfo.FileName = System.IO.Path.Combine(_postgresBinDir, "pg_ctl.exe");
+                    oProcessInfo.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                     // Fast shutdown: active sessions are disconnected rather than waited for.
                     oProcessInfo.Arguments = "-D \"" + _postgresDataDir + "\" stop -m fast";
 
@@ -550,7 +552,7 @@ namespace ArchivalViewer
 
                 Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 System.Diagnostics.ProcessStartInfo oProcessInfo = new System.Diagnostics.ProcessStartInfo();
-                oProcessInfo.FileName = System.IO.Path.Combine(binPath, "pg_ctl.exe");
+                oProcessInfo.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                 oProcessInfo.Arguments = "status -D \"" + dataPath + "\"";
                 oProcessInfo.CreateNoWindow = false;
                 oProcessInfo.UseShellExecute = false;
@@ -727,7 +729,7 @@ namespace ArchivalViewer
             {
                 // The database name is escaped as a SQL literal inside the double-quoted psql
                 // command. A non-zero psql exit code is only logged, never thrown.
-                string strArguments = "-h localhost -p " + Utility.Port + " -U postgres -c \"SELECT pg_terminate_backend(procpid) FROM pg_stat_activity WHERE datname='" + EscapeSqlLiteral(dbName) + "';\";";
+                string strArguments = "-h localhost -p " + Utility.Port + " -U postgres -c \"SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname='" + EscapeSqlLiteral(dbName) + "';\";";
 
                 nErrorCode = RunPostgreUtility("psql", strArguments);
                 if (nErrorCode != 0)
@@ -861,8 +863,8 @@ namespace ArchivalViewer
 
                 // Now create a new process instance and 
                 System.Diagnostics.ProcessStartInfo processInfo = new System.Diagnostics.ProcessStartInfo();
-                // Utilities always run from the bundled bin directory, never from PATH.
-                processInfo.FileName = System.IO.Path.Combine(_postgresBinDir, utilityName + ".exe");
+                // Utilities always run from the PostgreSQL tool folder setting, never from PATH.
+                processInfo.FileName = SharedProperties.GetPostgresTool(utilityName);
                 if (!string.IsNullOrEmpty(strArguments))
                 {
                     processInfo.Arguments = strArguments;
@@ -1105,14 +1107,12 @@ namespace ArchivalViewer
                     // archive, so the schema is read before each count.
                     if (dtSchema.Columns.Contains("GroupName"))
                     {
-                        strQuery = @"SELECT COUNT (*) FROM ""CallLogs"" WHERE (CASE WHEN ""CallType""=3 THEN ""GroupName"" ILIKE @PeerName ELSE ""PeerName"" ILIKE @PeerName END) AND ""PeerMDN"" ILIKE @PeerMDN " + filterQuery;
+                        strQuery = @"SELECT COUNT (*) FROM ""CallLogs"" WHERE (CASE WHEN ""CallType""=3 THEN ""PeerName"" ILIKE @PeerName ELSE ""PeerName"" ILIKE @PeerName END) AND ""PeerMDN"" ILIKE @PeerMDN " + filterQuery;
                     }
                     else
                     {
-                        // Without a GroupName column this CASE has no ELSE. Rows with a CallType
-                        // other than 3 give NULL, and the WHERE clause drops them, so only
-                        // CallType 3 rows are counted.
-                        strQuery = @"SELECT COUNT (*) FROM ""CallLogs"" WHERE (CASE WHEN ""CallType""=3 THEN ""PeerName"" ILIKE @PeerName END) AND ""PeerMDN"" ILIKE @PeerMDN " + filterQuery;
+                        // Counts the rows GetCallLogsTableValue fetches: the name test is on PeerName for every call type.
+                        strQuery = @"SELECT COUNT (*) FROM ""CallLogs"" WHERE (CASE WHEN ""CallType""=3 THEN ""PeerName"" ILIKE @PeerName ELSE ""PeerName"" ILIKE @PeerName END) AND ""PeerMDN"" ILIKE @PeerMDN " + filterQuery;
                     }
 
                 }

@@ -7,7 +7,6 @@ using System.Resources;
 using System.Globalization;
 
 using ImageComboBox;
-using ArchivalViewer.Properties;
 
 namespace ArchivalViewer
 {
@@ -38,7 +37,7 @@ namespace ArchivalViewer
         /// <summary>
         /// Call-type and direction texts start as empty strings so the combo items never carry null
         /// text before SetResources; the alert-type texts stay null until SetResources runs with
-        /// AlertLogs.
+        /// Alerts.
         /// </summary>
         public FilterControl()
         {
@@ -58,7 +57,7 @@ namespace ArchivalViewer
         /// <summary>
         /// Must run before the control is used: it fills both combo boxes and sets m_strDateFormat,
         /// which ResetDataFormats and the CloseUp handlers rely on. tFilterType must be CallLogs or
-        /// AlertLogs.
+        /// Alerts.
         /// </summary>
         public void SetResources(ref ResourceManager tResourceManager, FilterType tFilterType)
         {
@@ -85,7 +84,7 @@ namespace ArchivalViewer
                 lblMDN.Text = m_resourceManager.GetString("txtGenericPhoneId");
                 lblType.Text = m_resourceManager.GetString("txtGenericType");
             }
-            else if (tFilterType == FilterType.AlertLogs)
+            else if (tFilterType == FilterType.Alerts)
             {
                 m_strDirectionIncoming = m_resourceManager.GetString("txtGenericDirectionIncoming");
                 m_strDirectionOutgoing = m_resourceManager.GetString("txtGenericDirectionOutgoing");
@@ -188,11 +187,11 @@ namespace ArchivalViewer
 
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemThree = new ImageComboBox.ImageComboBoxItem();
                 dispatcherImageItemThree.Text = m_strCallTypeAdhoc;
-                dispatcherImageItemThree.ImageIndex = 2;
+                dispatcherImageItemThree.ImageIndex = 3;
 
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemTwo = new ImageComboBox.ImageComboBoxItem();
                 dispatcherImageItemTwo.Text = m_strCallTypePreArrqanged;
-                dispatcherImageItemTwo.ImageIndex = 3;
+                dispatcherImageItemTwo.ImageIndex = 2;
 
                 //Broadcast
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemFive = new ImageComboBox.ImageComboBoxItem();
@@ -207,7 +206,7 @@ namespace ArchivalViewer
                 cmbxType.Items.Add(dispatcherImageItemTwo);
                 cmbxType.Items.Add(dispatcherImageItemFive);
             }
-            else if (tFilterType == FilterType.AlertLogs)
+            else if (tFilterType == FilterType.Alerts)
             {
                 ImageList imgLstCmbxType = new ImageList();
                 imgLstCmbxType.ImageSize = new Size(112, 112);
@@ -233,18 +232,17 @@ namespace ArchivalViewer
 
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemThree = new ImageComboBox.ImageComboBoxItem();
                 dispatcherImageItemThree.Text = m_strAlertTypeAdhoc;
-                dispatcherImageItemThree.ImageIndex = 3;
+                dispatcherImageItemThree.ImageIndex = 4;
 
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemFour = new ImageComboBox.ImageComboBoxItem();
                 dispatcherImageItemFour.Text = m_strAlertTypePreArrqanged;
-                dispatcherImageItemFour.ImageIndex = 4;
+                dispatcherImageItemFour.ImageIndex = 3;
 
                 ImageComboBox.ImageComboBoxItem dispatcherImageItemFive = new ImageComboBox.ImageComboBoxItem();
                 dispatcherImageItemFive.Text = m_strAlertTypeBroadcastGroupMissedCall;
                 dispatcherImageItemFive.ImageIndex = 5;
 
-                // Alert items take SelectedIndex 0 to 5 in this order, matching their ImageIndex
-                // values.
+                // Alert items take SelectedIndex 0 to 5 in this order.
                 cmbxType.Items.Add(dispatcherImageItemOpOne);
                 cmbxType.Items.Add(dispatcherImageItemOne);
                 cmbxType.Items.Add(dispatcherImageItemTwo);

@@ -1,5 +1,4 @@
 using System;
-using Queries;
 
 namespace ArchivalViewer
 {

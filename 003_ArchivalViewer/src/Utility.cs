@@ -4,7 +4,6 @@ using System.ServiceProcess;
 using Microsoft.Win32;
 using System.Security.Cryptography;
 using System.Net.NetworkInformation;
-using Queries;
 using DispatcherShared;
 
 

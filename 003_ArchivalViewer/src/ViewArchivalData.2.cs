@@ -162,8 +162,8 @@ namespace ArchivalViewer
                 _dbLayer.SetResources(_resourceManager);
                 // The player gets its strings before Initialize, so any labels it builds while
                 // initializing are localized.
-                wpfMediaPlayer.SetResources(_resourceManager);
-                wpfMediaPlayer.Initialize();
+                wpfMediaPlayer?.SetResources(_resourceManager);
+                wpfMediaPlayer?.Initialize();
                 dgvAuditLogs.Refresh();
                 dgvAlertLogs.Refresh();
                 dgvCallLogs.Refresh();

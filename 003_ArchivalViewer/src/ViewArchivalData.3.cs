@@ -7,11 +7,10 @@ using System.Resources;
 using System.Windows.Forms;
 using ArchivalViewer;
 using ImageComboBox;
-using KnCustomDataGridviewExtension;
+using static ArchivalViewer.KnCustomDataGridviewExtension;
 using log4net;
 using log4net.Config;
 using Npgsql;
-using Dispatcher;
 using System.Diagnostics;
 
 namespace ArchivalViewer

@@ -301,7 +301,7 @@ namespace ArchivalViewer
             _logger.WriteLog(eLogMesssageType.DEBUG, DateTime.Now.ToUniversalTime().ToString() + "ENTER::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
             try
             {
-                wpfMediaPlayer.ResetMediaPlayer();
+                wpfMediaPlayer?.ResetMediaPlayer();
 
                 // Rows with a DBNull RecorderID have no audio and are skipped. SelectedRows[0]
                 // assumes a row is selected whenever the grid has rows. If none is, the exception
@@ -315,11 +315,11 @@ namespace ArchivalViewer
                     if (recordingFile != null)
                     {
                         wpfMediaPlayer.SelectedAudioStream = recordingFile;
-                        wpfMediaPlayer.SetRecordDetails(string.Format(_resourceManager.GetString("txtMPTimeStamps"), strTimeStampFns, strTimeStampFne));
+                        wpfMediaPlayer?.SetRecordDetails(string.Format(_resourceManager.GetString("txtMPTimeStamps"), strTimeStampFns, strTimeStampFne));
                     }
                     else
                     {
-                        wpfMediaPlayer.SetRecordDetails(_resourceManager.GetString("txtMPNoDataFound"));
+                        wpfMediaPlayer?.SetRecordDetails(_resourceManager.GetString("txtMPNoDataFound"));
                         // This return skips the EXIT debug log for the no-recording case.
                         return;
                     }
@@ -634,9 +634,28 @@ namespace ArchivalViewer
             }
         }
 
+        /// <summary>
+        /// Stops what the viewer started: the player, the temporary archive database and the database server when
+        /// this viewer was the one that started it.
+        /// </summary>
         private void ViewArchivalData_FormClosing(object sender, FormClosingEventArgs e)
         {
-            
+            try
+            {
+                wpfMediaPlayer?.Stop();
+                if (_dbLayer.isDbStarted)
+                {
+                    _dbLayer.DeleteDataBase(Utility.TempDbName);
+                }
+                if (_dbLayer.isServerStartedHere)
+                {
+                    _dbLayer.StopDB();
+                }
+            }
+            catch (Exception ex)
+            {
+                _logger.WriteLog(eLogMesssageType.ERROR, ex.ToString());
+            }
         }
 
         /// <summary>
@@ -971,9 +990,9 @@ namespace ArchivalViewer
         private void cboLanguage_SelectedIndexChanged(object sender, EventArgs e)
         {
             LoadResourceManager(resourcesPath);
-            wpfMediaPlayer.Stop();
-            wpfMediaPlayer.SetResources(_resourceManager);
-            wpfMediaPlayer.Initialize();
+            wpfMediaPlayer?.Stop();
+            wpfMediaPlayer?.SetResources(_resourceManager);
+            wpfMediaPlayer?.Initialize();
 
             SetResources();
 

@@ -6,22 +6,13 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Forms;
 using System.Threading;
-using DispatcherEngine;
 using System.Reflection;
 using Npgsql;
 using ImageComboBox;
-using MessageSeverity = DispatcherEngine.MessageSeverity;
-using SpawnProcess = DispatcherEngine.SpawnProcess;
 using System.Text;
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
-using ArchivalViewer.Logs;
-using ArchivalViewer.Common.Helpers;
-using ArchivalViewer.Common.DBHelpers;
-using ArchivalViewer.Common.Models;
 using Npgsql.Schema;
-using DispatcherEngine.Schema;
-using ArchivalViewer.ReportsAndExport;
 
 #endregion Usings
 
@@ -609,7 +600,7 @@ namespace ArchivalViewer
 
                 // Play uses whatever stream the recording selection last set, so this plays the
                 // recording currently chosen for the call.
-                wpfMediaPlayer.Play();
+                wpfMediaPlayer?.Play();
                 _logger.WriteLog(eLogMesssageType.DEBUG, DateTime.Now.ToUniversalTime().ToString() + " EXIT::" + this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
             }
             catch (Exception ex)
@@ -632,7 +623,7 @@ namespace ArchivalViewer
 
                 // The player is reset before loading the new call's recordings, so audio from the
                 // previous call cannot keep playing.
-                wpfMediaPlayer.ResetMediaPlayer();
+                wpfMediaPlayer?.ResetMediaPlayer();
 
                 // When nothing is selected, the player stays reset and the recording grid keeps
                 // its previous contents.
@@ -752,7 +743,7 @@ namespace ArchivalViewer
                 }
 
                 // This plays the stream that was set when this recording was selected.
-                wpfMediaPlayer.Play();
+                wpfMediaPlayer?.Play();
                 _logger.WriteLog(eLogMesssageType.DEBUG, DateTime.Now.ToUniversalTime().ToString() + " EXIT::" + this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
             }
             catch (Exception ex)

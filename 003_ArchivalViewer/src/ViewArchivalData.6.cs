@@ -5,9 +5,7 @@ using System.Management;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Windows.Forms;
-using LogManager;
 using Npgsql;
-using Patterns.ComponentView;
 using System.Data.SqlClient;
 using System.Data.Odbc;
 

@@ -1,7 +1,3 @@
-using ArchivalViewer.ComponentItems.AudioComponentItems.Interface;
-using ArchivalViewer.DataBaseLayer;
-using ArchivalViewer.Management.DataBaseLayer;
-using ArchivalViewer.PresentationLayer;
 using System.Windows.Forms;
 using ProtoBuf;
 using System.Threading;
@@ -13,24 +9,12 @@ using System.Xml.Serialization;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms.Integration;
 using System.Collections.Generic;
-using ArchivalViewer.DataBaseLayer.Constants;
-using ArchivalViewer.Forms;
-using ArchivalViewer.ComponentItems.AudioComponentItems;
-using ArchivalViewer.ComponentItems.AudioComponentItems.Model;
-using ArchivalViewer.ComponentItems.HidComponentItems;
-using ArchivalViewer.Communicator;
-using ArchivalViewer.DataBaseLayer.DataHandler;
-using ArchivalViewer.DataBaseLayer.UserActionEventArguments;
 using log4net;
 using log4net.Appender;
 using log4net.Repository;
 using System.Data.Common;
 using Npgsql;
-using Excel = Microsoft.Office.Interop.Excel;
 using System.Net.Sockets;
-using ArchivalViewer.Tools;
-using AxWMPLib;
-using Microsoft.Office.Interop.Excel;
 
 namespace ArchivalViewer
 {

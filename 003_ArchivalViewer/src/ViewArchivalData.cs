@@ -9,12 +9,9 @@ using System.Threading;
 using System.Windows.Forms;
 using DispatcherShared;
 using DispatcherUI;
-using SELVITOR.MIRAFEN.DataArchiver;
 
 namespace ArchivalViewer
 {
-    public delegate void NextClickDelegate(object sender, EventArgs e);
-    public delegate void PreviousClickDelegate(object sender, EventArgs e);
     public partial class ViewArchivalData : Form
     {
         #region Variables
@@ -187,8 +184,9 @@ namespace ArchivalViewer
         private Label lblArchivalFileMdn;
         private Label lblArchivedFileStartDate;
         private Label lblArchivedFileEndDate;
-        private System.Windows.Forms.Integration.ElementHost elementHost1;
-        private MediaPlayer wpfMediaPlayer;
+        // Typed without WPF types so that the form loads where WPF is missing (see CreatePlayerHost).
+        private Control elementHost1;
+        private dynamic wpfMediaPlayer;
         private FilterControlActivityLogs filterControlAuditLogs;
         private ComboBox cboLanguage;
         private Label lblDateFormat;
@@ -216,7 +214,7 @@ namespace ArchivalViewer
             // executable runs from, so moving the executable changes where they are looked for.
             this.dispBaseDirectory = Directory.GetParent(appRunningPath).FullName;
             this.dispInstalledDirectory = Path.Combine(dispBaseDirectory, "Dispatch Console UI");
-            this.resourcesPath = Path.Combine(dispInstalledDirectory, "Resources");
+            this.resourcesPath = SharedProperties.ResourceDirectory;
             this.strPostgresPath = Path.Combine(dispBaseDirectory, "pgsql");
             _dbLayer = DbLayer.DbInstance;
 
@@ -371,7 +369,7 @@ namespace ArchivalViewer
                 _logger.WriteLog(eLogMesssageType.ERROR, "Error While loading Resources. " + resourceManagerEx.ToString());
                 // This runs when loading failed, so _resourceManager still holds whatever an
                 // earlier load set, or null on the first load.
-                MessageBox.Show(_resourceManager.GetString("txtDataTool_ResourceError"), _resourceManager.GetString("txtDataTool_mBox_Header"), MessageBoxButtons.OK);
+                MessageBox.Show(_resourceManager?.GetString("txtDataTool_ResourceError") ?? resourceManagerEx.Message, _resourceManager?.GetString("txtDataTool_mBox_Header"), MessageBoxButtons.OK);
                 // The viewer cannot show any text without resources, so it ends the process rather
                 // than carrying on.
                 Environment.Exit(-1);

@@ -64,7 +64,7 @@ namespace BackupRestoreLibrary
             this._odbcCommand.Connection = this._odbcConnection;
             _is64BitOperatingSystem = DispatcherShared.OsVersionHelper.Is64BitOperatingSystem();
             _dispatcherRegistery = (_is64BitOperatingSystem == false ? DispatchConsoleApplicationPath32 : DispatchConsoleApplicationPath64);
-            _postgresPath = Path.Combine(this.GetApplicationPath(), Path.Combine("pgsql", "bin"));
+            _postgresPath = DispatcherShared.SharedProperties.PostgresBinPath;
         }
         #endregion
         #region Properties
@@ -134,6 +134,12 @@ namespace BackupRestoreLibrary
 
                 DirectoryInfo objDirInfo = new DirectoryInfo(_postgresPath);
                 _tempFilePath = Path.Combine(objDirInfo.Parent.FullName, "data");
+                // The server writes and reads the COPY file itself, so without the bundled data folder a folder
+                // both the server and this program reach is used.
+                if (!Directory.Exists(_tempFilePath))
+                {
+                    _tempFilePath = Path.GetTempPath();
+                }
                                 
                 LiveDatabaseName = DispatcherShared.SharedProperties.PGDatabaseName;
                 CreateTempDB();
@@ -326,7 +332,7 @@ namespace BackupRestoreLibrary
         {
             string backupPath = Path.Combine(archivalPath, filename+".backup");
 
-            string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c"+ @" -t \"""+"AUDIT"+@"\"""+ @" -t \"""+"Alerts"+@"\"""+@" -t \"""+"CallNotifications"+@"\"""+@" -t \"""+"LocationData"+@"\"""+@" -t \"""+"CallLogs"+@"\"""+@" -t \"""+"CallRecordings"+@"\"""+" -v -f " + "\"" + backupPath +"\"" + " " + this._tempDatabaseName;
+            string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c"+ @" -t \"""+"AUDIT"+@"\"""+ @" -t \"""+"Alerts"+@"\"""+@" -t \"""+"CallNotifications"+@"\"""+@" -t \"""+"LocationData"+@"\"""+@" -t \"""+"CallLogs"+@"\"""+@" -t \"""+"CallRecordings"+@"\"""+@" -t \"""+"DispatcherInfo"+@"\"""+" -v -f " + "\"" + backupPath +"\"" + " " + this._tempDatabaseName;
             int exitCode = this.RunPostgresUtility("pg_dump", strArguments);
             this._errorCode = exitCode == 0 ? exitCode : 106;
             if (this._errorCode != 0)
@@ -487,7 +493,7 @@ namespace BackupRestoreLibrary
         {
             try
             {
-                string arguments = @"-h localhost -p " + DispatcherShared.SharedProperties.PgPortNumber + @" -U postgres -c ""SELECT pg_terminate_backend(procpid) FROM pg_stat_activity WHERE datname='" + name + @"';"";";
+                string arguments = @"-h localhost -p " + DispatcherShared.SharedProperties.PgPortNumber + @" -U postgres -c ""SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname='" + name + @"';"";";
             
                 RunPostgresUtility("psql", arguments);
             }
@@ -554,7 +560,7 @@ namespace BackupRestoreLibrary
             Environment.SetEnvironmentVariable("PGPASSWORD", _postgresPassword);
 
             ProcessStartInfo objProcessInfo = new ProcessStartInfo();
-            objProcessInfo.FileName = Path.Combine(_postgresPath, utilityName + ".exe");
+            objProcessInfo.FileName = DispatcherShared.SharedProperties.GetPostgresTool(utilityName);
             objProcessInfo.Arguments = strArguments;
             objProcessInfo.CreateNoWindow = false;
             objProcessInfo.UseShellExecute = false;

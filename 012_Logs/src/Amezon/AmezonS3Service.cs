@@ -39,7 +39,10 @@ namespace Amezon
         {
             InitializeLogger();
 
-            _amazonS3Client = new AmazonS3Client(accessKey, seacretKey);
+            // The endpoint is the dispatcher.config setting s3_service_url (here a local S3 server); without it, AWS.
+            string serviceUrl = DispatcherShared.SharedProperties.ServerConfiguraion.AppSettings.Settings["s3_service_url"]?.Value;
+            _amazonS3Client = string.IsNullOrEmpty(serviceUrl) ? new AmazonS3Client(accessKey, seacretKey, Amazon.RegionEndpoint.USEast1)
+                : new AmazonS3Client(accessKey, seacretKey, new AmazonS3Config { ServiceURL = serviceUrl, ForcePathStyle = true });
             _bucketName = bucketName;
             _rootFolderName = folderName;
             _applicationVersion = applicationVersion;
@@ -110,7 +113,7 @@ namespace Amezon
             if (!_bucketExist)
             {
                 PostLoggertNotification(eLogMesssageType.Debug, "Bucket not found will create it " + _bucketName);
-                _amazonS3Client.PutBucket(new Amazon.S3.Model.PutBucketRequest().WithBucketName(_bucketName));
+                _amazonS3Client.PutBucket(new Amazon.S3.Model.PutBucketRequest { BucketName = _bucketName });
 
                 PostLoggertNotification(eLogMesssageType.Debug, "Created S3 bucket with name " + _bucketName);
             }
@@ -136,9 +139,10 @@ namespace Amezon
                 }
                 
                 PutObjectRequest request = new PutObjectRequest();
-                request.WithBucketName(_bucketName);
-                request.WithKey(strKey);
-                request.WithFilePath(logFilePath);
+                request.BucketName = _bucketName;
+                request.Key = strKey;
+                request.FilePath = logFilePath;
+                request.UseChunkEncoding = false;
                 _amazonS3Client.PutObject(request);
 
                 PostLoggertNotification(eLogMesssageType.Inform, "Created new S3 Object with key " + strKey);
