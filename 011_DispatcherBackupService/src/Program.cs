@@ -27,7 +27,7 @@ namespace DispatcherBackupService
             var receiver = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeDispatcherService), true);
             while (true)
             {
-                Disp_QueueMessage request = receiver.ReceieveMessage(0);
+                Disp_QueueMessage request = receiver.ReceieveMessage(-1);
                 if (request != null && request.QueueMessageFormat.AppSpecific == 190 && !string.IsNullOrEmpty(request.FullAddress))
                 {
                     var sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.eQueueTypeAppLauncher) { Address = request.FullAddress }, true);

@@ -33,8 +33,9 @@ namespace Dispatcher_Log_Backup
             local.Save();
             while (true)
             {
-                Disp_QueueMessage request = receiver.ReceieveMessage(0);
-                if (request != null && request.QueueMessageFormat.AppSpecific == 440)
+                Disp_QueueMessage request = receiver.ReceieveMessage(-1);
+                // The launcher's manual log backup (440) or its request code ParamName.LogUploadReqByLauncher (503).
+                if (request != null && (request.QueueMessageFormat.AppSpecific == 440 || request.QueueMessageFormat.AppSpecific == 503))
                 {
                     string zipPath;
                     int code = program.BackupLogs(out zipPath);

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Amazon.S3;
+using Amazon.S3.Model;
+using Dispatcher_Queue;
+using DispatcherShared;
+using Xunit;
+
+namespace Dispatcher.Tests.Backup
+{
+    public class LogBackupTests
+    {
+        private static string LogBackupAddress(PrivateInstall install)
+        {
+            XElement add = XDocument.Load(Path.Combine(install.Folder, SharedProperties.LocalConfigurationFileName))
+                .Descendants("add").FirstOrDefault(e => (string)e.Attribute("key") == "LogBackupAddress");
+            return add == null ? null : (string)add.Attribute("value");
+        }
+
+        [Fact]
+        public void LogBackupRequestUploadsZipToS3AndRowEndsUploaded()
+        {
+            using (var install = new PrivateInstall("h_logbackup_test"))
+            {
+                install.Setting("BACKUPPATH", Path.Combine(install.Folder, "backup"));
+                install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('15550101', 'Desk 2')");
+                Directory.CreateDirectory(Path.Combine(install.Folder, "Logs", "AppLauncher"));
+                File.WriteAllText(Path.Combine(install.Folder, "Logs", "AppLauncher", "AppLauncher.exe.log"), "launcher log line");
+                install.Start("DispatcherLogBackup.exe");
+                PrivateInstall.WaitFor(() => LogBackupAddress(install) != null, 60);
+
+                Disp_QueueMessage reply = PrivateInstall.Request(QueueType.eQueueTypeLoggerBackup, LogBackupAddress(install), "42", 440, "Request for Manual Logs", 60000);
+
+                Assert.NotNull(reply);
+                Assert.Equal(506, reply.QueueMessageFormat.AppSpecific);
+                string zip = (string)reply.QueueMessageFormat.Body;
+                Assert.True(File.Exists(zip));
+                Assert.Equal(2, install.Sql("SELECT \"Status\" FROM \"LogsBackup\" WHERE \"FileName\" = @p0", Path.GetFileName(zip)));
+                var client = new AmazonS3Client("S3RVER", "S3RVER", new AmazonS3Config { ServiceURL = "http://127.0.0.1:4568", ForcePathStyle = true });
+                var objects = client.ListObjects(new ListObjectsRequest { BucketName = "dispatchconsole-logs", Prefix = "15550101/" }).S3Objects;
+                Assert.Contains(objects, o => o.Key.EndsWith("/" + Path.GetFileName(zip)) && o.Size == new FileInfo(zip).Length);
+            }
+        }
+    }
+}

@@ -1,0 +1,160 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using System.Xml.Linq;
+using Dispatcher_Queue;
+using DispatcherShared;
+using Npgsql;
+
+namespace Dispatcher.Tests.Backup
+{
+    /// <summary>
+    /// The program folder (bin) linked into a temporary folder whose DispatcherLocal.config names a database of
+    /// its own: a copy of the product database's schema, settings and actions, so the programs run on test data.
+    /// </summary>
+    internal sealed class PrivateInstall : IDisposable
+    {
+        public readonly string Folder;
+        public readonly string Database;
+        private readonly List<Process> _processes = new List<Process>();
+
+        public PrivateInstall(string database)
+        {
+            Database = database;
+            Folder = Path.Combine(Path.GetTempPath(), database + "_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            Directory.CreateDirectory(Folder);
+            Shell("ln -s '" + bin + "'/* '" + Folder + "'/ && rm -f '" + Folder + "/DispatcherLocal.config' '" + Folder + "/Logs'");
+            XDocument local = XDocument.Load(Path.Combine(bin, SharedProperties.LocalConfigurationFileName));
+            foreach (XElement add in local.Descendants("add"))
+            {
+                if ((string)add.Attribute("key") == "PGDatabaseName")
+                {
+                    add.SetAttributeValue("value", database);
+                }
+            }
+            local.Save(Path.Combine(Folder, SharedProperties.LocalConfigurationFileName));
+
+            if (Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = 'DispatchConsoleUTF'").ToString() == "0")
+            {
+                Shell("cd '" + bin + "' && mono DbRestore.exe 2013");
+            }
+            Shell("dropdb --if-exists -h 127.0.0.1 -U postgres " + database + " && createdb -h 127.0.0.1 -U postgres " + database
+                + " && pg_dump -h 127.0.0.1 -U postgres -s DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database
+                + " && pg_dump -h 127.0.0.1 -U postgres -a -t '\"DispatcherSettings\"' -t '\"Actions\"' DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database);
+        }
+
+        public static void Shell(string command)
+        {
+            var start = new ProcessStartInfo("bash", "-c \"" + command.Replace("\"", "\\\"") + "\"") { UseShellExecute = false, RedirectStandardError = true };
+            start.EnvironmentVariables["PGPASSWORD"] = SharedProperties.PGPassword;
+            start.EnvironmentVariables["PATH"] = SharedProperties.PostgresBinPath + ":" + Environment.GetEnvironmentVariable("PATH");
+            using (Process process = Process.Start(start))
+            {
+                string error = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                if (process.ExitCode != 0)
+                {
+                    throw new InvalidOperationException(command + ": " + error);
+                }
+            }
+        }
+
+        private static string ConnectionString(string database)
+        {
+            return new NpgsqlConnectionStringBuilder(SharedProperties.PGConnectionString) { Database = database }.ConnectionString;
+        }
+
+        public static object Scalar(string database, string sql, params object[] values)
+        {
+            using (var connection = new NpgsqlConnection(ConnectionString(database)))
+            using (var command = new NpgsqlCommand(sql, connection))
+            {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("p" + i, values[i]);
+                }
+                connection.Open();
+                return command.ExecuteScalar();
+            }
+        }
+
+        public object Sql(string sql, params object[] values)
+        {
+            return Scalar(Database, sql, values);
+        }
+
+        public void Setting(string name, string value)
+        {
+            Sql("DELETE FROM \"DispatcherSettings\" WHERE \"ParamName\" = @p0", name);
+            Sql("INSERT INTO \"DispatcherSettings\" (\"ParamName\", \"ParamValue\") VALUES (@p0, @p1)", name, value);
+        }
+
+        /// <summary>
+        /// Starts one of the suite's programs from this folder, as `mono X.exe`.
+        /// </summary>
+        public void Start(string program)
+        {
+            var start = new ProcessStartInfo("mono", "'" + Path.Combine(Folder, program) + "'") { UseShellExecute = false, WorkingDirectory = Folder };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            _processes.Add(Process.Start(start));
+        }
+
+        /// <summary>
+        /// Sends a request the way the AppLauncher's ProcessMonitor does (its queue address in FullAddress) and
+        /// returns the answer that comes back on that queue, or null after the timeout.
+        /// </summary>
+        public static Disp_QueueMessage Request(QueueType destination, string address, string label, int code, string body, int timeout)
+        {
+            var format = new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher);
+            var receiver = new Disp_QueueWrapper(format, true);
+            var sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, destination) { Address = address }, true);
+            var message = new Disp_QueueMessage { Source = QueueType.eQueueTypeAppLauncher, Destination = destination, FullAddress = format.Address };
+            message.QueueMessageFormat.Label = label;
+            message.QueueMessageFormat.AppSpecific = code;
+            message.QueueMessageFormat.Body = body;
+            sender.SendMessage(message);
+            return receiver.ReceieveMessage(timeout);
+        }
+
+        public static bool IsListening(string address)
+        {
+            try
+            {
+                var uri = new Uri(address);
+                using (new System.Net.Sockets.TcpClient(uri.Host, uri.Port))
+                {
+                    return true;
+                }
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                return false;
+            }
+        }
+
+        public static void WaitFor(Func<bool> condition, int seconds)
+        {
+            for (int i = 0; i < seconds * 4 && !condition(); i++)
+            {
+                Thread.Sleep(250);
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (Process process in _processes)
+            {
+                if (!process.HasExited)
+                {
+                    process.Kill();
+                    process.WaitForExit();
+                }
+            }
+            Scalar("postgres", "SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = @p0", Database);
+            Shell("dropdb --if-exists -h 127.0.0.1 -U postgres " + Database + " && rm -rf '" + Folder + "'");
+        }
+    }
+}
