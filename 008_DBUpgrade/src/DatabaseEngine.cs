@@ -138,16 +138,15 @@ namespace DBUpgrade
         }
 
         /// <summary>
-        /// Locates the bundled PostgreSQL one folder above the executable. For example, an
-        /// executable in &lt;app&gt;\Installer gives &lt;app&gt;\pgsql, with the tools in
-        /// &lt;app&gt;\pgsql\bin.
+        /// Takes the port and the PostgreSQL tool folder from the shared settings; the installation
+        /// (data) folder is &lt;app&gt;\pgsql one folder above the executable.
         /// </summary>
         public void ReadRegistry()
         {
             string appFolder = Directory.GetParent(_CurrentDirectory).FullName;
             m_strPostgresPort = SharedProperties.PgPortNumber;
             _postgresInstallationPath = Path.Combine(appFolder, "pgsql");
-            m_strPostgresPath = Path.Combine(appFolder, Path.Combine("pgsql", "bin"));
+            m_strPostgresPath = SharedProperties.PostgresBinPath;
         }
 
         /// <summary>
@@ -177,7 +176,7 @@ namespace DBUpgrade
                 System.Environment.SetEnvironmentVariable("PGPASSWORD", m_strPostgresPassword);
 
                 ProcessStartInfo startInfo = new ProcessStartInfo();
-                startInfo.FileName = Path.Combine(m_strPostgresPath, _utilityName + ".exe");
+                startInfo.FileName = SharedProperties.GetPostgresTool(_utilityName);
                 startInfo.Arguments = _command;
                 startInfo.CreateNoWindow = isHidden;
                 // UseShellExecute must be false for RedirectStandardError to be allowed.
@@ -753,9 +752,9 @@ namespace DBUpgrade
                         ExecuteUpgradeFunctions(dictionary, _previousDbVersion + 1, dictionaryKeys);
                         break;
                     case ExecutionSequence.NewDictionary:
-                        // Either this set has not been reached yet, or the stored version is at or
-                        // below its first key. In both cases the set runs from its first key. For
-                        // example, a stored 1025 runs steps 2001 through 2013.
+                        // This set has not been reached yet (the stored version is below its
+                        // first key), so it runs from its first key. For example, a stored 1025
+                        // runs steps 2001 through 2013.
                         ExecuteUpgradeFunctions(dictionary, dictionaryKeys[0], dictionaryKeys);
                         break;
                     case ExecutionSequence.GotoNextDictionary:
@@ -770,8 +769,7 @@ namespace DBUpgrade
         /// <summary>
         /// Invokes the steps from beginCount up to the last key in numeric order. On success it
         /// stores the last key as the new schema version. On failure it rolls back the shared
-        /// transaction, prints the last step that succeeded, and waits for Enter instead of
-        /// rethrowing.
+        /// transaction, prints the last step that succeeded, and rethrows.
         /// </summary>
         private void ExecuteUpgradeFunctions(Dictionary<int, Func<int>> dictionary, int beginCount, List<int> dictionaryKeys)
         {
@@ -797,8 +795,7 @@ namespace DBUpgrade
                 Console.WriteLine(ex.Message);
                 RollBackTransaction();
                 Console.WriteLine(lastExecutedStep);
-                // This blocks until a line is read from the console input.
-                Console.ReadLine();
+                throw;
             }
         }
 
@@ -809,9 +806,8 @@ namespace DBUpgrade
         /// </summary>
         private ExecutionSequence ParseMethod(int previousVersion, int dictionaryFirstItem, int dictionaryLastItem)
         {
-            // Both comparisons are strict, so a version equal to the first key falls through to
-            // the final branch.
-            if (previousVersion > dictionaryFirstItem && previousVersion < dictionaryLastItem)
+            // A version equal to the first key means that step is done, so the set resumes after it.
+            if (previousVersion >= dictionaryFirstItem && previousVersion < dictionaryLastItem)
             {
                 return ExecutionSequence.ExecuteCurrent; // In between
             }
@@ -1325,19 +1321,19 @@ namespace DBUpgrade
                 _odbcCommand.ExecuteNonQuery();
             }
 
-            if (CheckIfValuesExist("DispatcherSettings", "ParamName", "LOCAL_OPERATIONS") == 0)
+            if (CheckIfValuesExist("Actions", "EventID", "41") == 0)
             {
                 _odbcCommand.CommandText = "INSERT INTO \"Actions\" (\"EventID\",\"ActionName\") VALUES (41,'LOCAL_OPERATIONS')";
                 _odbcCommand.ExecuteNonQuery();
             }
 
-            if (CheckIfValuesExist("DispatcherSettings", "ParamName", "SERVER_OPERATIONS") == 0)
+            if (CheckIfValuesExist("Actions", "EventID", "42") == 0)
             {
                 _odbcCommand.CommandText = "INSERT INTO \"Actions\" (\"EventID\",\"ActionName\") VALUES (42,'SERVER_OPERATIONS')";
                 _odbcCommand.ExecuteNonQuery();
             }
 
-            if (CheckIfValuesExist("DispatcherSettings", "ParamName", "NETWORK_OPERATIONS") == 0)
+            if (CheckIfValuesExist("Actions", "EventID", "43") == 0)
             {
                 _odbcCommand.CommandText = "INSERT INTO \"Actions\" (\"EventID\",\"ActionName\") VALUES (43,'NETWORK_OPERATIONS')";
                 _odbcCommand.ExecuteNonQuery();
