@@ -33,7 +33,7 @@ namespace DispatcherBackupService
                     var sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.eQueueTypeAppLauncher) { Address = request.FullAddress }, true);
                     var reply = new Disp_QueueMessage { Source = QueueType.eQueueTypeDispatcherService, Destination = QueueType.eQueueTypeAppLauncher };
                     reply.QueueMessageFormat.AppSpecific = 190;
-                    reply.QueueMessageFormat.Body = ((int)service.ManualBackup(Convert.ToString(request.QueueMessageFormat.Body))).ToString();
+                    reply.QueueMessageFormat.Body = (int)service.ManualBackup(Convert.ToString(request.QueueMessageFormat.Body));
                     sender.SendMessage(reply);
                 }
             }
@@ -45,7 +45,8 @@ namespace DispatcherBackupService
         /// </summary>
         public BackupSTatus ManualBackup(string folder)
         {
-            if (!Monitor.TryEnter(_running))
+            // A scheduled job holds _running while it runs (the minute's settings check only briefly).
+            if (!Monitor.TryEnter(_running, 10000))
             {
                 return (BackupSTatus)8;
             }
