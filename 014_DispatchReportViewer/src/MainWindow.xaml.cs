@@ -199,7 +199,7 @@ namespace DispatchReportViewer
             _params_call_mdn_header = m_resourceVariables.GetString("txtGenericPhoneId");
             _params_call_name_header = m_resourceVariables.GetString("txtCallNameHeader");
             _params_call_recordingAvailability_header = m_resourceVariables.GetString("txtCallRecordingAvailabilityHeader");
-            _params_call_time_header = m_resourceVariables.GetString("txtGEnericTime");
+            _params_call_time_header = m_resourceVariables.GetString("txtGenericTime");
             _params_call_type_header = m_resourceVariables.GetString("txtGenericType");
 
             _params_call_header = m_resourceVariables.GetString("txtCallReportHeader");
@@ -215,7 +215,7 @@ namespace DispatchReportViewer
             _params_location_name_header = m_resourceVariables.GetString("txtGenericName");
             _params_location_mdn_header = m_resourceVariables.GetString("txtGenericPhoneId");
             _params_location_presenceStatus_header = m_resourceVariables.GetString("txtLocationPresenceStatusHeader");
-            _params_location_latitude_header = m_resourceVariables.GetString("txtGenericLattitude");
+            _params_location_latitude_header = m_resourceVariables.GetString("txtGenericLattitute");
             _params_location_longitude_header = m_resourceVariables.GetString("txtGenericLongitude");
             _params_location_time_header = m_resourceVariables.GetString("txtGenericTime");
 
