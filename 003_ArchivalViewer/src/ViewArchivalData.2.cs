@@ -323,7 +323,26 @@ namespace ArchivalViewer
             var writeDeny = false;
             // Reads the directory's security descriptor. This can throw for a missing path or one
             // whose ACL the user may not read; callers only reach this after the existence check.
-            var accessControlList = Directory.GetAccessControl(path);
+            DirectorySecurity accessControlList;
+            try
+            {
+                accessControlList = Directory.GetAccessControl(path);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No ACLs where the runtime lacks them (Mono): writing and removing a file there answers the same question.
+                string probe = Path.Combine(path, Path.GetRandomFileName());
+                try
+                {
+                    File.WriteAllText(probe, string.Empty);
+                    File.Delete(probe);
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
             if (accessControlList == null)
                 return false;
             // Takes both explicit and inherited rules, with identities as SIDs, so every rule on

@@ -150,6 +150,8 @@ namespace ArchivalViewer
             LayOutLogTab(this.tabPageCallLogs, this.splitContainer1, this.filterControlCallLogs, this.tableLayoutPanel2, this.splitContainer3, this.dgvCallLogs, null, this.callLogsDataGridViewTraversal);
             this.tabPageCallLogs.Name = "tabPage2";
             this.splitContainer3.Panel2Collapsed = false;
+            this.splitContainer3.Size = new Size(1000, 400);
+            this.splitContainer3.SplitterDistance = 620;
             this.tlpCallRecordsPanel.Dock = DockStyle.Fill;
             this.tlpCallRecordsPanel.RowCount = 2;
             this.tlpCallRecordsPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100F));
@@ -222,6 +224,9 @@ namespace ArchivalViewer
             grid.RowHeadersVisible = false;
             grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             grid.BackgroundColor = SystemColors.Window;
+            // Made now, so that a grid on a tab not yet shown keeps the column settings made when it is filled
+            // (Mono binds a grid again when its window is made).
+            IntPtr handle = grid.Handle;
         }
 
         /// <summary>
