@@ -2,8 +2,11 @@
 // handing on to NuGet's NetMQ. No registry serves clrzmq. Every queue address has one binding
 // receiver and any number of connecting senders, so SUB is served by a PULL socket and PUB by a
 // PUSH socket: unlike publish/subscribe, nothing sent right after Connect is lost. As with PUB,
-// a send never blocks: with no receiver reachable the message is dropped.
+// a send never blocks: with no receiver reachable the message is dropped. As zmq_term did, the
+// end of the process waits (up to Linger) until what was sent has left.
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using NetMQ;
 using NetMQ.Sockets;
 
@@ -32,13 +35,44 @@ namespace ZMQ
 
     public class Socket : IDisposable
     {
+        private static readonly TimeSpan Linger = TimeSpan.FromSeconds(1);
+        private static readonly List<Socket> _openSockets = new List<Socket>();
+
         private readonly NetMQSocket _socket;
         private string _pendingAddress;
         private bool _subscribed;
+        private bool _disposed;
+
+        static Socket()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => CloseAll();
+        }
 
         internal Socket(SocketType type)
         {
             _socket = type == SocketType.SUB ? (NetMQSocket)new PullSocket() : new PushSocket();
+            _socket.Options.Linger = Linger;
+            lock (_openSockets)
+            {
+                _openSockets.Add(this);
+            }
+        }
+
+        /// <summary>
+        /// Closes every socket and lets the messages still queued leave (at most Linger).
+        /// </summary>
+        private static void CloseAll()
+        {
+            lock (_openSockets)
+            {
+                foreach (Socket socket in _openSockets.ToArray())
+                {
+                    socket.Dispose();
+                }
+            }
+            Thread cleanup = new Thread(() => NetMQConfig.Cleanup(true)) { IsBackground = true };
+            cleanup.Start();
+            cleanup.Join(Linger + Linger);
         }
 
         public void Bind(string address)
@@ -81,6 +115,10 @@ namespace ZMQ
 
         public void Send(byte[] message)
         {
+            if (_disposed)
+            {
+                return;
+            }
             if (_pendingAddress != null)
             {
                 Connect(_pendingAddress);
@@ -106,16 +144,36 @@ namespace ZMQ
         public byte[] Recv(int timeout)
         {
             byte[] message;
-            TimeSpan wait = timeout < 0 ? TimeSpan.FromMilliseconds(-1) : TimeSpan.FromMilliseconds(timeout);
-            if (!_socket.TryReceiveFrameBytes(wait, out message) || !_subscribed)
+            TimeSpan wait = TimeSpan.FromMilliseconds(Math.Max(timeout, -1));
+            try
             {
-                return null;
+                if (!_disposed && _socket.TryReceiveFrameBytes(wait, out message) && _subscribed)
+                {
+                    return message;
+                }
             }
-            return message;
+            catch (System.Exception) when (_disposed)
+            {
+                // closed by another thread while waiting
+            }
+            if (_disposed)
+            {
+                Thread.Sleep(wait);
+            }
+            return null;
         }
 
         public void Dispose()
         {
+            if (_disposed)
+            {
+                return;
+            }
+            lock (_openSockets)
+            {
+                _openSockets.Remove(this);
+            }
+            _disposed = true;
             _socket.Dispose();
         }
     }

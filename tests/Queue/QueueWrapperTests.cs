@@ -1,18 +1,48 @@
 using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
 using Dispatcher_Queue;
 using DispatcherShared;
+using Microsoft.CSharp;
 using Xunit;
 
 namespace Dispatcher.Tests.Queue
 {
     public class QueueWrapperTests
     {
+        // What a second AppLauncher does (001 Program.cs): connect to the running launcher's queue,
+        // send AppSpecific 250 with no Source set, and end.
+        private const string PeerSource = @"
+using Dispatcher_Queue;
+using DispatcherShared;
+static class QueuePeer
+{
+    static void Main(string[] args)
+    {
+        Disp_QueueWrapper queueWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Send) { Address = args[0] }, true);
+        Disp_QueueMessage message = new Disp_QueueMessage();
+        message.QueueMessageFormat.AppSpecific = 250;
+        message.QueueMessageFormat.Body = ""relaunch"";
+        queueWrapper.SendMessage(message);
+        queueWrapper.Uninitialize(false);
+    }
+}";
+
         private static Disp_QueueMessage Message(int appSpecific, string body)
         {
             Disp_QueueMessage message = new Disp_QueueMessage();
             message.QueueMessageFormat.AppSpecific = appSpecific;
             message.QueueMessageFormat.Body = body;
             return message;
+        }
+
+        private static Disp_QueueWrapper LauncherReceiver(out string address)
+        {
+            Disp_QueueInitializationMessageFormat format = new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher);
+            Disp_QueueWrapper receiver = new Disp_QueueWrapper(format, true);
+            address = format.Address;
+            return receiver;
         }
 
         [Fact]
@@ -28,6 +58,62 @@ namespace Dispatcher.Tests.Queue
             Assert.NotNull(received);
             Assert.Equal(7, received.QueueMessageFormat.AppSpecific);
             Assert.Equal("start", received.QueueMessageFormat.Body);
+        }
+
+        [Fact]
+        public void MessageFromAnotherProcessReachesLauncherQueue()
+        {
+            string address;
+            Disp_QueueWrapper receiver = LauncherReceiver(out address);
+            Assert.StartsWith("tcp://127.0.0.1:", address);
+
+            string directory = AppDomain.CurrentDomain.BaseDirectory;
+            string peer = Path.Combine(directory, "QueuePeer.exe");
+            CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", Path.Combine(directory, "DispatcherQueue.dll"), Path.Combine(directory, "DispatcherShared.dll") }, peer);
+            parameters.GenerateExecutable = true;
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(parameters, PeerSource);
+            Assert.Empty(results.Errors);
+
+            using (Process process = Process.Start(new ProcessStartInfo("mono", "\"" + peer + "\" " + address) { UseShellExecute = false }))
+            {
+                Assert.True(process.WaitForExit(60000));
+                Assert.Equal(0, process.ExitCode);
+            }
+
+            Disp_QueueMessage received = receiver.ReceieveMessage(10000);
+            Assert.NotNull(received);
+            Assert.Equal(QueueType.None, received.Source);
+            Assert.Equal(250, received.QueueMessageFormat.AppSpecific);
+            Assert.Equal("relaunch", received.QueueMessageFormat.Body);
+        }
+    
+        [Fact]
+        public void ReceiveReturnsNullWhenNothingArrivesWithinTimeout()
+        {
+            Disp_QueueWrapper receiver = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeHttp));
+            Stopwatch watch = Stopwatch.StartNew();
+
+            Assert.Null(receiver.ReceieveMessage(300));
+            Assert.InRange(watch.ElapsedMilliseconds, 250, 5000);
+        }
+
+        [Fact]
+        public void IpcFrameFromDeviceSourceIsHandedOnAsDeviceNotification()
+        {
+            string address;
+            Disp_QueueWrapper receiver = LauncherReceiver(out address);
+            Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Applauncher) { Address = address }, true);
+            Disp_QueueMessage message = Message(504, "upload done");
+            message.Source = QueueType.eQueueTypeNwm;
+
+            sender.SendMessage(message);
+
+            Disp_QueueMessage received = receiver.ReceieveMessage(10000);
+            Assert.NotNull(received);
+            Assert.Equal(QueueType.eQueueTypeNwm, received.Source);
+            Assert.Equal(QueueType.eQueueTypeAppLauncher, received.Destination);
+            Assert.Equal((int)Disp_DispatcherMethods.eDeviceNotification, received.QueueMessageFormat.AppSpecific);
+            Assert.IsType<string>(received.QueueMessageFormat.Body);
         }
     }
 }
