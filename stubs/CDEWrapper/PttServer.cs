@@ -166,7 +166,7 @@ namespace CDEWrapper
                     if (!long.TryParse(Find(body, "client-capabilities"), out asked)) { Reply(s, "setcapabilities_resp", txn, Status(400, "no capabilities")); break; }
                     _clientCapabilities = (asked & long.Parse(D("capabilities"))).ToString();   // only what the subscription holds
                     Reply(s, "setcapabilities_resp", txn, Status(200, "OK"));
-                    Reply(s, "setcapabilities_ntfy", txn, Status(200, "capabilities " + _clientCapabilities));
+                    Reply(s, "setcapabilities_ntfy", txn, Status(200, "OK"), new XElement("client-capabilities", _clientCapabilities));
                     break;
                 case "subscriber_details_req":
                     Reply(s, "subscriber_details_resp", txn, Status(200, "OK"), new XElement("dispatcher",
@@ -552,7 +552,7 @@ namespace CDEWrapper
                 if (u.Data.Attribute(f) != null) location.Add(new XElement(f, (string)u.Data.Attribute(f)));
             }
             location.Add(new XElement("ts", u.Presence == "OFFLINE" ? "NA" : Timestamp()));
-            return new XElement("member", new XAttribute("uri", u.Uri), new XElement("Name", u.Name), new XElement("presence", u.Presence),
+            return new XElement("member", new XAttribute("uri", u.Uri), new XElement("name", u.Name), new XElement("presence", u.Presence),
                 new XElement("memtype", (string)u.Data.Attribute("memtype")), location);
         }
 
