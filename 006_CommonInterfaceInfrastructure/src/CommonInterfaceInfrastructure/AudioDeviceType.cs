@@ -7,6 +7,11 @@ namespace CommonInterfaceInfrastructure
     {
         None = 0,
         Speaker,
-        Microphone
+        Microphone,
+        AudioOutput = Speaker,
+        RenderDevice = Speaker,
+        AudioInput = Microphone,
+        CaptureDevice = Microphone,
+        Input = Microphone,
     }
 }

@@ -13,6 +13,9 @@ namespace CommonInterfaceInfrastructure
         InvalidParam,
         NAudio,
         DirectX,
-        USBMonitorError
+        USBMonitorError,
+        SUCCESS_USB_MONITOR = Success,
+        SUCCESS_USB_MONITOR_STOP = Success,
+        AUDIO_DEVICELIST_RETRIVAL_ERROR = Error,
     }
 }

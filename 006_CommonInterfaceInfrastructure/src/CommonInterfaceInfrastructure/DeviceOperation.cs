@@ -6,6 +6,9 @@ namespace CommonInterfaceInfrastructure
     public enum DeviceOperation
     {
         Initialize,
-        None
+        None,
+        Add,
+        REMOVED,
+        Regular,
     }
 }

@@ -10,6 +10,12 @@ namespace CommonInterfaceInfrastructure
         Connected = 2,
         Removed = 3,
         ButtonDown = 4,
-        ButtonUp = 5
+        ButtonUp = 5,
+        Change = NoChange,
+        Add = Connected,
+        Added = Connected,
+        Attached = Connected,
+        NewlyConnected = Connected,
+        Remove = Removed,
     }
 }

@@ -9,6 +9,8 @@ namespace DBLayerDLL
     {
         String,
         DateTime,
-        bigint
+        bigint,
+        Varchar = String,
+        Int = bigint,
     }
 }

@@ -6,6 +6,9 @@ namespace DBLayerDLL
     public enum DBOndemandStatusUpdateToMap
     {
         NotUpdated = 0,
-        Updated
+        Updated,
+        UpdateStart,
+        ERROR,
+        RESET = NotUpdated,
     }
 }

@@ -8,7 +8,11 @@ namespace DravaVel
         /// <summary>
         /// Kinds of accessory; None is the first and default value.
         /// </summary>
-        None,Mouse,Footpedal,Headset,JoyStick
+        None,Mouse,Footpedal,Headset,JoyStick,
+        Advisor,
+        eNone = None,
+        MAIN = None,
+        JOYSTICK = JoyStick,
     }
 
     public enum DeviceState
@@ -16,7 +20,11 @@ namespace DravaVel
         /// <summary>
         /// Pushed and Released are button states; Plugged and UnPlugged are connection states.
         /// </summary>
-        Pushed, Released, Plugged, UnPlugged
+        Pushed, Released, Plugged, UnPlugged,
+        Occupied = Pushed,
+        FloorReq = Pushed,
+        Idle = Released,
+        Detached = UnPlugged,
     }
 
     public enum CallState
@@ -24,7 +32,13 @@ namespace DravaVel
         /// <summary>
         /// RELEASE is 0, so it is the default call state.
         /// </summary>
-        RELEASE, TALK
+        RELEASE, TALK,
+        SpeakerOn,
+        Idle = RELEASE,
+        CALL_STATUS_NONE = RELEASE,
+        CallConnected = TALK,
+        Connected = TALK,
+        ST_FLOOR_TAKEN = TALK,
     }
     
 }

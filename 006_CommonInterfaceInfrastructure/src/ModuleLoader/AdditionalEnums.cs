@@ -25,7 +25,29 @@ namespace ModuleLoader
     {
         Any,
         Incoming,
-        Outgoing
+        Outgoing,
+        Control,
+        All = Any,
+        NONE = Any,
+        None = Any,
+        NA = Any,
+        IGNORE = Any,
+        LOCAL = Any,
+        INSIDE = Any,
+        Inbound = Incoming,
+        In = Incoming,
+        IN_BOUND = Incoming,
+        FROM = Incoming,
+        Down = Incoming,
+        Outbound = Outgoing,
+        OUT = Outgoing,
+        OUTGOING = Outgoing,
+        eOut = Outgoing,
+        OUTSIDE = Outgoing,
+        CSS = Outgoing,
+        Request = Outgoing,
+        DIRECTION_MENU_INTERNAL_REQ = Control,
+        USER_DISPATCHER = Control,
     }
 
     public enum ActionStatus
@@ -35,7 +57,37 @@ namespace ModuleLoader
         Attended,
         Completed,
         Expiring,
-        Expired
+        Expired,
+        UNATTENDED = UnAttended,
+        Unattended = UnAttended,
+        ACTION_STATUS_UNATTENDED = UnAttended,
+        CONST_ACTIONSTATUS_UNATTENDED = UnAttended,
+        eActionStatusUnattended = UnAttended,
+        ALERT_NOT_ATTTENTED = UnAttended,
+        eCreated = UnAttended,
+        pending = UnAttended,
+        ACTION_STATUS_PENDING = UnAttended,
+        PARKED = Parked,
+        ACTION_STATUS_PARKED = Parked,
+        CONST_ACTIONSTATUS_PARKED = Parked,
+        eActionStatusParked = Parked,
+        ATTENDED = Attended,
+        attended = Attended,
+        ACTION_ATTTENDED = Attended,
+        ACTION_STATUS_ATTENDED = Attended,
+        CONST_ACTIONSTATUS_ATTENDED = Attended,
+        eActionStatusActended = Attended,
+        eAttended = Attended,
+        ACTION_STATUS_COMPLETED = Completed,
+        CONST_ACTIONSTATUS_COMPLETED = Completed,
+        ALERTEXPIRING = Expiring,
+        ACTION_STATUS_EXPIRING = Expiring,
+        eRemainderRepeat = Expiring,
+        ACTION_STATUS_REMINDED = Expiring,
+        ALERTEXPIRED = Expired,
+        ACTION_STATUS_EXPIRED = Expired,
+        eReminderOver = Expired,
+        ACTION_STATUS_AUTO_REMOVED = Expired,
     }
 
     public enum NetworkStatus
@@ -44,14 +96,30 @@ namespace ModuleLoader
         NetworkUp,
         NetworkReset,
         TransportInProgress,
-        TransportInProgressError
+        TransportInProgressError,
+        IPA_MODE,
+        MSN_MODE,
+        NETWORK_DISCONNECTED = NetworkDown,
+        NETWORK_CONNECTED = NetworkUp,
+        NETWORK_UP = NetworkUp,
+        ONLINE = NetworkUp,
+        NETWORK_RESET = NetworkReset,
+        TRANSPORT_INPROGRESS = TransportInProgress,
+        CONNECTING = TransportInProgress,
+        TRANSPORT_ERROR = TransportInProgressError,
     }
 
     public enum MonitorGroupState
     {
         Active,
         InCall,
-        Idle
+        Idle,
+        CampedListening,
+        TEST,
+        WAITING,
+        Actived = Active,
+        SendReceived = InCall,
+        NONSELECT = Idle,
     } 
 
     /// <summary>
@@ -90,7 +158,14 @@ namespace ModuleLoader
         SpaceNotAvailable,
         DataGreaterThanDefaultSize,
         NoChangeRequired,
-        CurrentPathNotAvailable
+        CurrentPathNotAvailable,
+        None = Success,
+        RestoreDefaultFailedNotSameLocationNo = DefaultPathNotAvailable,
+        DefaultSpaceFoundLess = SpaceNotAvailable,
+        DefaultBackupPathMismatchInvalidSpace = DataGreaterThanDefaultSize,
+        RestoreFailedAlreadyDefault = NoChangeRequired,
+        RestoreDefaultFailedOk = CurrentPathNotAvailable,
+        OtherErrorMessagePrinted = UnableToRetrieveDefaultValues,
     }
 
     /// <summary>
@@ -101,7 +176,15 @@ namespace ModuleLoader
     {
         Offline = -1,
         Dnd = 0,
-        Online = 1
+        Online = 1,
+        UnInitialized = Offline,
+        DND = Dnd,
+        DP_UNAVAILABLE = Dnd,
+        BUSY = Dnd,
+        DISP_STATUS_OFFHOOK = Dnd,
+        Available = Online,
+        DP_AVAILABLE = Online,
+        eAvailable = Online,
     }
 
     [System.Serializable]
@@ -114,14 +197,26 @@ namespace ModuleLoader
         Added,
         Deleted,
         NameChange,
-        PrivilegeChange
+        PrivilegeChange,
+        eGroupMemberStateInvalid = None,
+        MEMBER_ADDED = Added,
+        eGroupMemberStateAdded = Added,
+        MEMBER_DELETED = Deleted,
+        eGroupMemberStateDeleted = Deleted,
+        MEMBER_NAME_CHANGED = NameChange,
+        eGroupMemberStateRenamed = NameChange,
+        MEMBER_PRIVILAGE_CHANGED = PrivilegeChange,
     }
 
     public enum FilterType
     {
         Alerts,
         CallLogs,
-        AuditLogs
+        AuditLogs,
+        ALERTLOGS = Alerts,
+        AlertLogs = Alerts,
+        CALLLOGS = CallLogs,
+        AUDITLOGS = AuditLogs,
     }
 
     public enum LocalGroupResult
@@ -129,7 +224,14 @@ namespace ModuleLoader
         Success,
         NoChange,
         DuplicateName,
-        Exception
+        Exception,
+        ContactsExistInGroup,
+        success = Success,
+        ADHOC_GROUP_ADDED_SUCCESSFULLY = Success,
+        duplicate = DuplicateName,
+        DuplicateGrp = DuplicateName,
+        ADHOC_GROUP_ALREADY_EXISTS = DuplicateName,
+        failure = Exception,
     }
 
     public enum MemberCorp
@@ -147,7 +249,10 @@ namespace ModuleLoader
         /// Fixed at 99 so the valid values 0 to 2 can grow without reaching the invalid marker.
         /// </summary>
         [Description("Invalid contact type")]
-        MEMBER_CORP_INVALID = 99
+        MEMBER_CORP_INVALID = 99,
+        ADHOC,
+        CENTERCONSOLE = MEMBER_CORP_ALVILIN,
+        MEMBER_CORP_PUBLIC = MEMBER_CORP_EXT,
 
     }
 
@@ -157,7 +262,10 @@ namespace ModuleLoader
         /// Starts at 1; Fence is 2, and 0 is not a valid setting type.
         /// </summary>
         Marker = 1,
-        Fence
+        Fence,
+        GROUP,
+        Automatic,
+        MapColorSettingTypeGroup = GROUP,
     }
 
     public enum MapRadiusType
@@ -173,7 +281,48 @@ namespace ModuleLoader
         OneToOneMissedCallAlert,
         AdhocGroupMissedCall,
         PreArrangedGroupMissedCallAlert,
-        BroadcastMissedCallAlert
+        BroadcastMissedCallAlert,
+        ALERT_CONFERENCE_INVITE,
+        ALERT_CONFERENCE_USER_JOINED,
+        ALERT_CONFERENCE_USER_LEFT,
+        AT_SYSTEMHEALTH,
+        AT_SYSTEMUSAGE,
+        All = Any,
+        None = Any,
+        ActiveAlerts = IpaAlert,
+        Emergency = IpaAlert,
+        IPA_ALERT = IpaAlert,
+        ALERT_IPA = IpaAlert,
+        ALERT_TYPE_IPA = IpaAlert,
+        eAlertTypeIPA = IpaAlert,
+        IPA = IpaAlert,
+        AT_HOTLINE = IpaAlert,
+        EmergencyAlerts = OneToOneMissedCallAlert,
+        PTTAlert = OneToOneMissedCallAlert,
+        ONETOONECALLSTATUS = OneToOneMissedCallAlert,
+        ALERT_TYPE_ONE_TO_ONE_MISSED_CALL = OneToOneMissedCallAlert,
+        eAlertTypeOne2OneCall = OneToOneMissedCallAlert,
+        MISSEDCALL_O2O = OneToOneMissedCallAlert,
+        AT_MISSEDCALL = OneToOneMissedCallAlert,
+        MissedAlerts = AdhocGroupMissedCall,
+        NoResponse = AdhocGroupMissedCall,
+        ADHOC_1TO1GROUPCALLSTATUS = AdhocGroupMissedCall,
+        ALERT_TYPE_ADHOC_GROUP_MISSED_CALL = AdhocGroupMissedCall,
+        eAlertTypeAdhocCall = AdhocGroupMissedCall,
+        MISSEDCALL_P2P = AdhocGroupMissedCall,
+        SMSAlerts = PreArrangedGroupMissedCallAlert,
+        AMBE = PreArrangedGroupMissedCallAlert,
+        ADHOC_GROUPCALLSTATUS = PreArrangedGroupMissedCallAlert,
+        ALERT_TYPE_GROUP_MISSED_CALL = PreArrangedGroupMissedCallAlert,
+        eAlertTypeGroupCall = PreArrangedGroupMissedCallAlert,
+        MISSEDCALL_PRIVGRP = PreArrangedGroupMissedCallAlert,
+        AT_GRPMISSEDCALL = PreArrangedGroupMissedCallAlert,
+        RequestCallback = BroadcastMissedCallAlert,
+        LowBattery = BroadcastMissedCallAlert,
+        BROADCAST_GROUPCALLSTATUS = BroadcastMissedCallAlert,
+        ALERT_TYPE_BROADCAST_GROUP_MISSED_CALL = BroadcastMissedCallAlert,
+        eAlertTypeBroadcastGroupCall = BroadcastMissedCallAlert,
+        MISSEDCALL_BROADCAST = BroadcastMissedCallAlert,
     }
 
     public enum UiCommands
@@ -192,7 +341,21 @@ namespace ModuleLoader
         None,
         All,
         IPA,
-        MCA
+        MCA,
+        CURRENTSTATUS,
+        eDisplayAlertTypeParked,
+        ALERT_TYPE_NONE = None,
+        NONE = None,
+        ALERT_TYPE_ALL = All,
+        BOTH = All,
+        eDisplayAlertTypeAll = All,
+        ALERT_TYPE_IPA = IPA,
+        eDisplayAlertTypeOne2Alert = IPA,
+        OnetoOneCall = IPA,
+        INDIVIDUAL = IPA,
+        ALERT_TYPE_MCA = MCA,
+        eDisplayAlertTypeMissCall = MCA,
+        GroupCall = MCA,
     }
 
     /// <summary>
@@ -204,7 +367,17 @@ namespace ModuleLoader
         GrpEqualToOverlappedColor,
         CmnEqualToGroupColor,
         CntctEqualToOverlappedColor,
-        CmnEqualToContactColor
+        CmnEqualToContactColor,
+        MapColorSettingsError_InvalidGroupID,
+        NoError = None,
+        Success = None,
+        EqualToGroupColor = GrpEqualToOverlappedColor,
+        CommonMemberSameAsDefalutGroupColor = GrpEqualToOverlappedColor,
+        EqualToCommonMemberColor = CmnEqualToGroupColor,
+        ContactColorEqualsCommonMemberColor = CntctEqualToOverlappedColor,
+        DefalutContactsColorSameAsCommonMember = CntctEqualToOverlappedColor,
+        CommonMemberColorEqualsContactColor = CmnEqualToContactColor,
+        CommonMemberSameAsDefalutContactsColor = CmnEqualToContactColor,
     }
 
     public enum LCMSEventType
@@ -213,7 +386,17 @@ namespace ModuleLoader
         DenyClient,                 /// <param name ="DenyClient">Handling when client is deny listed.</param>
         DeviceSupportEnding,        /// <param name ="DeviceSupportEnding">Handling when device is end of support listed.</param>
         ClientSupportEnding,        /// <param name ="ClientSupportEnding">Handling when client is end of support listed.</param>
-        UpgradeAvailable            /// <param name ="UpgradeAvailable">Handling when upgrade is available.</param>
+        UpgradeAvailable,            /// <param name ="UpgradeAvailable">Handling when upgrade is available.</param>
+        DENY_DEVICE = DenyDevice,
+        LCMS_DEVICE_UPDATE = DenyDevice,
+        DENY_CLIENT = DenyClient,
+        LCMS_MANDATORY_UPDATE = DenyClient,
+        DEVICE_SUPPORT_END = DeviceSupportEnding,
+        LCMS_CLIENT_UPDATE = DeviceSupportEnding,
+        CLIENT_SUPPORT_END = ClientSupportEnding,
+        LCMS_RECOMMENDED_UPDATE = ClientSupportEnding,
+        UPGRADE_AVAILABLE = UpgradeAvailable,
+        LCMS_AVAILABLE_UPDATE = UpgradeAvailable,
     }
 
     /// <summary>
@@ -225,7 +408,9 @@ namespace ModuleLoader
         Disabled,                   /// <param name="Disabled">Used to store diabled status when Get_Active_Features_Resp is received.</param>
         Enabled,                    /// <param name="Enabled">Used to store enabled status when Get_Active_Features_Resp is received.</param>
         FailureNtfyReceived,        /// <param name="FailureNtfyReceived">Used to store disabled status when LCMS_Ntfy with failure error code is received.</param>
-        SuccessNtfyReceived         /// <param name="SuccessNtfyReceived">Used to store enabled status when LCMS_Ntfy with error code success is received.</param>
+        SuccessNtfyReceived,         /// <param name="SuccessNtfyReceived">Used to store enabled status when LCMS_Ntfy with error code success is received.</param>
+        Disabled_out_of_service,
+        Enabled_opt_out,
     }
 
     public enum ParticipantActions

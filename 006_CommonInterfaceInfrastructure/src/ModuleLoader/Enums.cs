@@ -1,19 +1,5 @@
 namespace ModuleLoader
 {
-    /// <summary>
-    /// Selects which log stream a message goes to through postLoggertNotification.
-    /// </summary>
-    public enum eLogMesssageType
-    {
-        LOGTYPE_SEND_MESSAGE,
-        LOGTYPE_RECEIVED_MESSAGE,
-        LOGTYPE_CDE_MESSAGE,
-        LOGTYPE_UI_MESSAGE,
-        LOGTYPE_MAP,
-        LOGTYPE_EVENT_MANAGER_STOPETCHED,
-        LOGTYPE_EVENT_MANAGER_CLEARETCHED
-    }
-
     public enum NotificationStatus
     {
         Success,
@@ -23,7 +9,30 @@ namespace ModuleLoader
         /// <summary>
         /// Like Success, but the name indicates it should be shown without playing a tone.
         /// </summary>
-        SuccessWithoutTone
+        SuccessWithoutTone,
+        Warning,
+        eNothing,
+        SUCCEEDED = Success,
+        Successfull = Success,
+        NTFY_SUCCESS = Success,
+        eSuccess = Success,
+        FAILED = Failure,
+        Failed = Failure,
+        ERROR = Failure,
+        Error = Failure,
+        ERROR_NOTIFICATION = Failure,
+        NOTIFICATION_ERROR = Failure,
+        eError = Failure,
+        eFailure = Failure,
+        Critical = Failure,
+        INFO = Info,
+        INFORMATION = Info,
+        Information = Info,
+        eInfo = Info,
+        NTFY_ALERT_REMINDER = Info,
+        WARNING = Warning,
+        NOTIFICATION_WARNING = Warning,
+        eWarning = Warning,
     }
 
     public enum LogLevel
@@ -35,7 +44,10 @@ namespace ModuleLoader
     public enum CallSatus
     {
         Disconnected,
-        Active
+        Active,
+        CALLDROPPED = Disconnected,
+        CALLACTIVE = Active,
+        connected = Active,
     }
 
     public enum ExportFileType

@@ -1,0 +1,55 @@
+// Stand-in for the third-party ImageComboBox control (no package serves it): a WinForms ComboBox
+// that draws each item's image from an ImageList in front of its text.
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace ImageComboBox
+{
+    public class ImageComboBoxItem
+    {
+        public ImageComboBoxItem()
+        {
+            ImageIndex = -1;
+        }
+
+        public string Text { get; set; }
+        public int ImageIndex { get; set; }
+
+        public override string ToString()
+        {
+            return Text;
+        }
+    }
+
+    public class ImageComboBox : ComboBox
+    {
+        public ImageComboBox()
+        {
+            DrawMode = DrawMode.OwnerDrawFixed;
+        }
+
+        public ImageList ImageList { get; set; }
+
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index >= 0 && e.Index < Items.Count)
+            {
+                object item = Items[e.Index];
+                ImageComboBoxItem imageItem = item as ImageComboBoxItem;
+                int textLeft = e.Bounds.Left;
+                if (imageItem != null && ImageList != null && imageItem.ImageIndex >= 0 && imageItem.ImageIndex < ImageList.Images.Count)
+                {
+                    ImageList.Draw(e.Graphics, e.Bounds.Left, e.Bounds.Top, imageItem.ImageIndex);
+                    textLeft += ImageList.ImageSize.Width;
+                }
+                using (Brush brush = new SolidBrush(e.ForeColor))
+                {
+                    e.Graphics.DrawString(GetItemText(item), e.Font, brush, textLeft, e.Bounds.Top);
+                }
+            }
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
+        }
+    }
+}
