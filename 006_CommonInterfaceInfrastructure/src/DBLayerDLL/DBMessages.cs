@@ -324,10 +324,7 @@ namespace ModuleLoader
         public const string MapOnDemandLastUpdatedList = "LastUpdatedTime";
         public const string MapDateTimeFormat = "MM/dd/yyyy HH:mm:ss";
 
-        public static string m_strConnectionString
-        {
-            get { return DispatcherShared.SharedProperties.PGConnectionString; }
-        }
+        public static string m_strConnectionString = DispatcherShared.SharedProperties.PGConnectionString;
     }
 
     public enum MapOnDemandReqParams

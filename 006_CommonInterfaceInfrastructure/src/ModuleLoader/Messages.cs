@@ -118,10 +118,11 @@ namespace ModuleLoader
     }
 
     /// <summary>
-    /// Sent as AppSpecific on the DB queue; the DB layer handles only messages carrying it.
+    /// Sent as AppSpecific on the DB queue; the DB layer handles only messages carrying it (007 posts
+    /// its own audits with 0).
     /// </summary>
     public enum eAppSpecificID
     {
-        eDBLayer = 1
+        eDBLayer = 0
     }
 }
