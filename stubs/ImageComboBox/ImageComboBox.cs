@@ -30,6 +30,11 @@ namespace ImageComboBox
 
         public ImageList ImageList { get; set; }
 
+        /// <summary>
+        /// Pixels left free before each item's image.
+        /// </summary>
+        public int Indent { get; set; }
+
         protected override void OnDrawItem(DrawItemEventArgs e)
         {
             e.DrawBackground();
@@ -37,10 +42,10 @@ namespace ImageComboBox
             {
                 object item = Items[e.Index];
                 ImageComboBoxItem imageItem = item as ImageComboBoxItem;
-                int textLeft = e.Bounds.Left;
+                int textLeft = e.Bounds.Left + Indent;
                 if (imageItem != null && ImageList != null && imageItem.ImageIndex >= 0 && imageItem.ImageIndex < ImageList.Images.Count)
                 {
-                    ImageList.Draw(e.Graphics, e.Bounds.Left, e.Bounds.Top, imageItem.ImageIndex);
+                    ImageList.Draw(e.Graphics, textLeft, e.Bounds.Top, imageItem.ImageIndex);
                     textLeft += ImageList.ImageSize.Width;
                 }
                 using (Brush brush = new SolidBrush(e.ForeColor))

@@ -41,7 +41,7 @@ namespace Dispatcher.Tests.Backup
             {
                 Shell("cd '" + bin + "' && mono DbRestore.exe 2013");
             }
-            Shell("dropdb --if-exists -h 127.0.0.1 -U postgres " + database + " && createdb -h 127.0.0.1 -U postgres " + database
+            Shell("dropdb --if-exists --force -h 127.0.0.1 -U postgres " + database + " && createdb -h 127.0.0.1 -U postgres " + database
                 + " && pg_dump -h 127.0.0.1 -U postgres -s DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database
                 + " && pg_dump -h 127.0.0.1 -U postgres -a -t '\"DispatcherSettings\"' -t '\"Actions\"' DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database);
         }
@@ -153,8 +153,7 @@ namespace Dispatcher.Tests.Backup
                     process.WaitForExit();
                 }
             }
-            Scalar("postgres", "SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = @p0", Database);
-            Shell("dropdb --if-exists -h 127.0.0.1 -U postgres " + Database + " && rm -rf '" + Folder + "'");
+            Shell("dropdb --if-exists --force -h 127.0.0.1 -U postgres " + Database + " && rm -rf '" + Folder + "'");
         }
     }
 }
