@@ -115,5 +115,44 @@ static class QueuePeer
             Assert.Equal((int)Disp_DispatcherMethods.eDeviceNotification, received.QueueMessageFormat.AppSpecific);
             Assert.IsType<string>(received.QueueMessageFormat.Body);
         }
+    
+        [Fact]
+        public void EveryQueueNameHasAnAddressAndSenderAndReceiverNamesShareIt()
+        {
+            QueueType[] withoutQueue = { QueueType.None, QueueType.eQueueTypeNwm, QueueType.CDEWrapperInput, QueueType.DispLogSender };
+            foreach (QueueType queueType in (QueueType[])Enum.GetValues(typeof(QueueType)))
+            {
+                string address;
+                bool known = Disp_QueueHelper.GetQueueAndAddress(queueType, out address) != null;
+                Assert.True(known != Array.IndexOf(withoutQueue, queueType) >= 0, queueType.ToString());
+            }
+            // receiver name, sender name (where each is used)
+            QueueType[,] pairs =
+            {
+                { QueueType.QUEUE_INPUTQUEUE, QueueType.CDE_LOGGER },             // 021 / 013
+                { QueueType.AUDITLOGGER_DISPATCHER_QUEUE, QueueType.RequestType }, // 020 / 012
+                { QueueType.eQueueTypeGenericEngine, QueueType.FORMAT_XML },       // engine / 030
+                { QueueType.FORMAT_NORMAL, QueueType.eQueueTypeTcp },              // 030 / engine
+                { QueueType.DB_DATA_RECEIVER, QueueType.mongodb },                 // 007 / 007
+                { QueueType.MODULE_LOADER_QUEUE, QueueType.CDE_APPLAUNCHER },      // 022 / 013
+                { QueueType.LogUploadToRLS, QueueType.eQueueTypeUI },              // 013 / launcher
+            };
+            for (int i = 0; i < pairs.GetLength(0); i++)
+            {
+                string receiverAddress, senderAddress;
+                Disp_QueueHelper.GetQueueAndAddress(pairs[i, 0], out receiverAddress);
+                Disp_QueueHelper.GetQueueAndAddress(pairs[i, 1], out senderAddress);
+                Assert.Equal(receiverAddress, senderAddress);
+            }
+            Assert.NotEqual((int)QueueType.eQueueTypeLogger, (int)QueueType.AppLauncherLogger);
+        }
+
+        [Fact]
+        public void IpcSenderWithoutAddressCannotSend()
+        {
+            Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Applauncher), true);
+
+            Assert.Throws<NullReferenceException>(() => sender.SendMessage(Message(10, "logout")));
+        }
     }
 }
