@@ -43,6 +43,8 @@ namespace Dispatcher_Queue
 
         public const string IPCAddress = "tcp://127.0.0.1:8888";
 
+        public const string DispatcherServiceIPCAddress = "tcp://127.0.0.1:8889";
+
         public const string GenericInProcAddress = "inproc://GenericLayerZMQ";
 
         public const string LogBackUpInProcAddress = "inproc://LogBackupLayerZMQ";
@@ -459,7 +461,7 @@ namespace Dispatcher_Queue
 
                 case DispatcherShared.QueueType.eQueueTypeDispatcherService:
 
-                    address = IPCAddress;
+                    address = DispatcherServiceIPCAddress;
 
                     return DispatcherServiceZmqContext;
 

@@ -145,6 +145,11 @@ static class QueuePeer
                 Assert.Equal(receiverAddress, senderAddress);
             }
             Assert.NotEqual((int)QueueType.eQueueTypeLogger, (int)QueueType.AppLauncherLogger);
+            // DispatcherUI and DispatcherBackupService run together, each binding its own IPC queue.
+            string uiAddress, serviceAddress;
+            Disp_QueueHelper.GetQueueAndAddress(QueueType.eQueueTypeUI, out uiAddress);
+            Disp_QueueHelper.GetQueueAndAddress(QueueType.eQueueTypeDispatcherService, out serviceAddress);
+            Assert.NotEqual(uiAddress, serviceAddress);
         }
 
         [Fact]
