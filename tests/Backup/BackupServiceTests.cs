@@ -30,8 +30,8 @@ namespace Dispatcher.Tests.Backup
                 install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550100', 'Desk 1')");
                 install.Start("DispatcherBackupService.exe");
 
-                PrivateInstall.WaitFor(() => PrivateInstall.IsListening(Disp_QueueHelper.IPCAddress), 60);
-                Disp_QueueMessage reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.IPCAddress, "ManualDBBackup", 190, folder, 60000);
+                PrivateInstall.WaitFor(() => PrivateInstall.IsListening(Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
+                Disp_QueueMessage reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.DispatcherServiceIPCAddress, "ManualDBBackup", 190, folder, 60000);
 
                 Assert.NotNull(reply);
                 Assert.Equal(190, reply.QueueMessageFormat.AppSpecific);
@@ -42,7 +42,7 @@ namespace Dispatcher.Tests.Backup
 
                 // Without a DispatcherInfo row the console is not activated: subcode 4 and no backup.
                 install.Sql("DELETE FROM \"DispatcherInfo\"");
-                reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.IPCAddress, "ManualDBBackup", 190, folder, 30000);
+                reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.DispatcherServiceIPCAddress, "ManualDBBackup", 190, folder, 30000);
                 Assert.Equal(4, reply.QueueMessageFormat.Body);
                 Assert.Single(Directory.GetFiles(folder, "*.backup"));
             }
