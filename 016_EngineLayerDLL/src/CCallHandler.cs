@@ -645,7 +645,7 @@ namespace EngineLayerDLL
 
                 //On SUCCESS - SEND THIS TO XML TRANSPORT, FOR SENDING HTTP TO SERVER
                 byte[] xmlData = _engineLayer.m_DispatchXMLEncoderSerializer.Seralize(makeGroupCallReq, Command.CMD_MAKE_BROADCASTGROUP_CALL_REQ);
-                _engineLayer.postTransportNotification(Command.CMD_MAKE_GROUP_CALL_REQ, xmlData, lEventId);
+                _engineLayer.postTransportNotification(Command.CMD_MAKE_BROADCASTGROUP_CALL_REQ, xmlData, lEventId);
                 _engineLayer.postLoggertNotification(eLogMesssageType.DEBUGLOG, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID + "REQUEST TO Make Broadcast GroupCall:    POSTED EVENT TO TRANSPORT LAYER.");
             }
             catch (Exception ex)
@@ -2023,7 +2023,7 @@ namespace EngineLayerDLL
                 // recorded notifies can be matched.
                 m_mapOfMakeCallIDToRecordTask[message.m_strMessage] = task;
                 byte[] xmlData = _engineLayer.m_DispatchXMLEncoderSerializer.SerailizeRecordingReq(m_tRecordingParams);
-                _engineLayer.postTransportNotification(Command.CMD_TERMINATECALLREQ, xmlData, lEventId);
+                _engineLayer.postTransportNotification(Command.CMD_STARTRECORD_REQ, xmlData, lEventId);
                 _engineLayer.postLoggertNotification(eLogMesssageType.DEBUGLOG, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID + "REQUEST TO START RECORD:    POSTED EVENT TO TRANSPORT LAYER.");
             }
             catch (KeyNotFoundException ex)

@@ -106,7 +106,7 @@ namespace EngineLayerDLL
             {
                 // Reads the initialization state through InitializationHandler rather than
                 // m_tIntializationHandler as the other handlers do.
-                if (m_cEngineLayer.InitializationHandler.IsInitialized)
+                if (m_cEngineLayer.m_tIntializationHandler.IsInitialized)
                 {
                     return 0;
                 }

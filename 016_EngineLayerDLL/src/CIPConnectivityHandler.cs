@@ -104,8 +104,8 @@ namespace EngineLayerDLL
                         _engineLayer.ModuleLoader.StartTransportTimer();
                         // The audit details are indexed by command, so a missing key throws before
                         // the UI is notified; the catch below then shows the error.
-                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP].Message);
-                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP, strAuditMessage);
+                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN].Message);
+                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN, strAuditMessage);
                         _engineLayer.SendUINotification(UINotificationEvent.NOTIFY_TRANSPORT_INPROGRESS, "200", "");
                         break;
 
@@ -113,8 +113,8 @@ namespace EngineLayerDLL
                         // Post UI notification
                         _engineLayer.CurrentNetworkStatus = NetworkStatus.NETWORK_CONNECTED;
                         _engineLayer.ModuleLoader.StopTransportTimer();
-                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN].Message);
-                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN, strAuditMessage);
+                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP].Message);
+                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP, strAuditMessage);
                         _engineLayer.SendUINotification(UINotificationEvent.NOTIFY_TRANSPORT_SUCCESS, "200", "");
                         break;
 
@@ -136,8 +136,8 @@ namespace EngineLayerDLL
                         _engineLayer.ModuleLoader.StopTransportTimer();
                         _engineLayer.CurrentNetworkStatus = NetworkStatus.NETWORK_DISCONNECTED;
                         _engineLayer.ModuleLoader.StartNetworkDownTimer();
-                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP].Message);
-                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP, strAuditMessage);
+                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN].Message);
+                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN, strAuditMessage);
                         _engineLayer.m_tCallHandler.HandleBlinkExpiry(BlinkExpiryTypes.NON_FATAL_BLINK);
                         _engineLayer.SendUINotification(UINotificationEvent.NOTIFY_SESSION_DOWN, "200", "");
                         break;
@@ -146,8 +146,8 @@ namespace EngineLayerDLL
                         // Post UI notification
                         _engineLayer.CurrentNetworkStatus = NetworkStatus.NETWORK_CONNECTED;
                         _engineLayer.ModuleLoader.StopNetworkDownTimer();
-                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN].Message);
-                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_DOWN, strAuditMessage);
+                        strAuditMessage = string.Format(_engineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP].Message);
+                        _engineLayer.SetAuditParameters(AuditCommands.E_AUDIT_CMD_DATA_SESSION_UP, strAuditMessage);
                         _engineLayer.SendUINotification(UINotificationEvent.NOTIFY_SESSION_UP, "200", "");
                         break;
 

@@ -238,8 +238,8 @@ namespace EngineLayerDLL
                         // GetAuditDetails. The indexer throws if that key is absent. string.Format
                         // with no arguments leaves the text unchanged unless it contains braces,
                         // which would make it throw.
-                        string strMssage = string.Format(m_cEngineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.CMD_OPERATOR_LOGOUTSUCCESSFULL].Message);
-                        m_cEngineLayer.SetAuditParameters(AuditCommands.CMD_OPERATOR_LOGOUTSUCCESSFULL, strMssage);
+                        string strMssage = string.Format(m_cEngineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.CMD_LOGIN_FAILED_SERVER_NOTAVAILABLE].Message);
+                        m_cEngineLayer.SetAuditParameters(AuditCommands.CMD_LOGIN_FAILED_SERVER_NOTAVAILABLE, strMssage);
                         break;
                     case "500":
                         m_cEngineLayer.ModuleLoader.StopCommandTimer(Command.CMD_STARTUP_LOGIN_REQ);

@@ -492,7 +492,7 @@ namespace EngineLayerDLL
                 // The task is registered before sending, so a fast reply can find it.
                 m_mapOfTransactionIDtoTask[UpdateGroupFromTGScListReq.Header.TransactionID] = tTGSTranscationTask;
                 byte[] messageEvent = _engineLayer.m_DispatchXMLEncoderSerializer.Seralize<UpdateGroupToTGScListReq>(UpdateGroupFromTGScListReq, Command.COMMAND_UPDATE_GROUP_TO_TGSC_LIST_REQ);
-                _engineLayer.postTransportNotification(Command.COMMAND_ADD_GROUP_TO_TGSC_LIST_REQ, messageEvent, iTransactionID);
+                _engineLayer.postTransportNotification(Command.COMMAND_UPDATE_GROUP_TO_TGSC_LIST_REQ, messageEvent, iTransactionID);
                 _engineLayer.postLoggertNotification(eLogMesssageType.ENTRY, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID.ToString() + "UPDATE GROUP TO TGSCLIST REQUEST:    POSTED EVENT TO TRANSPORT LAYER.");
                 //</Body>
             }
@@ -1116,7 +1116,7 @@ namespace EngineLayerDLL
                 // The map entry is written before the send, so a reply can always find it.
                 TGSTransactionTask tTGSTranscationTask = new TGSTransactionTask { m_nTransactionTask = Command.COMMAND_SETTGSCMODE_REQ };
                 m_mapOfTransactionIDtoTask[setTGScModeReq.Header.TransactionID] = tTGSTranscationTask;
-                byte[] messageEvent = _engineLayer.m_DispatchXMLEncoderSerializer.Seralize<SetTGScModeReq>(setTGScModeReq, Command.COMMAND_GET_NUMBER_OF_GROUPS_IN_TGSC_LIST_REQ);
+                byte[] messageEvent = _engineLayer.m_DispatchXMLEncoderSerializer.Seralize<SetTGScModeReq>(setTGScModeReq, Command.COMMAND_SETTGSCMODE_REQ);
                 _engineLayer.postTransportNotification(Command.COMMAND_SETTGSCMODE_REQ, messageEvent, iTransactionID);
                 _engineLayer.postLoggertNotification(eLogMesssageType.ENTRY, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID.ToString() + "SET TGSCMODE REQUESTT:    POSTED EVENT TO TRANSPORT LAYER.");
                 //</Body>

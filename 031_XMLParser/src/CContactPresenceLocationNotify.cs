@@ -44,11 +44,7 @@ namespace XMLParser
         [XmlAttribute("uri")]
         public string MemberURI { get; set; }
 
-        /// <summary>
-        /// The element name is matched case-sensitively, so "Name" here does not match the
-        /// lowercase "name" used by CMember.
-        /// </summary>
-        [XmlElement("Name")]
+        [XmlElement("name")]
         public string MemberName { get; set; }
 
         [XmlElement("presence")]

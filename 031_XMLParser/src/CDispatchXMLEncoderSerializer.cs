@@ -250,7 +250,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, configReqInst, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.ODLRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.ODLCONFIGREQ));
 
         }
 
@@ -378,7 +378,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, setDeviceInfoReqInst, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.WakeupTriggerRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SETDEVICEINFOREQ));
         }
 
         public byte[] SerilaizeSetTonesReqMessage(CAudioTonesReqParams requestParams)
@@ -412,7 +412,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, setTonesRequest,this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.WakeupTriggerRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SETAUDIOTONESREQ));
 
         }
 
@@ -436,7 +436,7 @@ namespace XMLParser
            m_Serializer.Serialize(textWriter, playTonesRequest, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.WakeupTriggerRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.PLAYAUDIOTONEREQ));
 
         }
 
@@ -458,7 +458,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, logLevelChangeReqInst, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.WakeupTriggerRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.DYNAMICLOGLEVELCHANGE));
         }
         public byte[] SerializeGetGroupInfoReq(CGetGroupInfoInitParams tGetGroupInfoInitParams)
         {
@@ -558,7 +558,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, logOutRequestInst, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.TrackAppEvent));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.LOGOUT));
         }
        
         public byte[] SerializeSelfPresenceMessage(CSelfPresenceChangeReqParams tSelfPresence)
@@ -596,7 +596,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, uninitiliazeRequest, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SelfPresenceChangeRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.UNINITIALIZE));
         }
 
         public byte[] SerializeIPARequest(CIPAReqParams tIPARequestParams)
@@ -617,7 +617,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, iPARequestParams, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SelfPresenceChangeRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SENDIPA));
         }
 
         public byte[] SerializeOneToOneMakeCallReq(CMakeCallParams tMakeCallParams)
@@ -722,7 +722,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, endCallReq, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.StartCallRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.ENDCALL));
         }
 
         public byte[] SerailizeRecordingReq(CRecordingParams tRecordingParams)
@@ -745,7 +745,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, recordReq, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.StartCallRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.RECORDCALL));
         }
 
         public byte[] SerailizeReleaseFloorReq(CReleaseFloorParams tReleaseFloorParams)
@@ -786,7 +786,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, stopRecordParams, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.StartCallRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.STOPRECORD));
         }
 
         public byte[] SerailizeAcquireFloorReq(CAcquireFloorParams tAcquireFloorParams)
@@ -843,7 +843,7 @@ namespace XMLParser
             m_Serializer.Serialize(textWriter, setPartialService, this._nameSpace);
             m_MemoryStream = (MemoryStream)textWriter.BaseStream;
             postLoggertNotification(eLogMesssageType.LDebug, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SetClientCapabilitiesRequest));
+            return ToByteArray(GetTLVMessage(ref m_MemoryStream, Command.SETPARTIALSERVICE));
         }
 
         /// <summary>
