@@ -6,7 +6,6 @@ using System.Reflection;    //For getting the method name using reflection
 
 using XMLParser;
 using ModuleLoader;
-using DatabaseInterface;
 using Dispatcher.Exception;
 
 namespace EngineLayerDLL

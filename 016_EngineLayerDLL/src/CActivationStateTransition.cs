@@ -4,7 +4,6 @@ using System.Reflection;    //For getting the method name using reflection
 
 using XMLParser;
 using ModuleLoader;
-using DatabaseInterface;
 
 namespace EngineLayerDLL
 {

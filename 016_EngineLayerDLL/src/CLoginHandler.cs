@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
-using DispatcherAuditActLogger;
 using ModuleLoader;
 using Dispatcher.Exception;
 using XMLParser;

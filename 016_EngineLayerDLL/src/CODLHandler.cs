@@ -419,7 +419,7 @@ namespace EngineLayerDLL
             }
         }
 
-        private List<ODLErrorCodeParams> GetOndemandMdnswithErrorCodes(List<string> mdnsList, int errorCode, String reqType)
+        private List<ODLErrorCodeParams> GetOndemandMdnswithErrorCodes(List<string> mdnsList, int errorCode, MapOnDemandReqType reqType)
         {
             List<ODLErrorCodeParams> _MDNList = new List<ODLErrorCodeParams>();
             try

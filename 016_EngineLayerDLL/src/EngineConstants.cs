@@ -1,3 +1,4 @@
+using System;
 using ModuleLoader;
 
 namespace EngineLayerDLL
@@ -59,6 +60,15 @@ namespace EngineLayerDLL
         public const int ACTION_SUCCESS = (int)ActionStatus.Attended;
     }
 
+    /// <summary>
+    /// AlertType column of a missed-call alert the engine stores (ModuleLoader.AlertTypes).
+    /// </summary>
+    public enum AlertType
+    {
+        MCA = AlertTypes.OneToOneMissedCallAlert,
+        BGCA = AlertTypes.BroadcastMissedCallAlert
+    }
+
     public enum CallAlertStatus
     {
         MissedCall = 1
@@ -97,5 +107,31 @@ namespace EngineLayerDLL
         NO_GPS = 0,
         LOCATION_UPDATED_WITH_GPS = 1,
         HTTPS_MAP_CHECK = 2
+    }
+}
+
+namespace EngineLayerDLL
+{
+    /// <summary>
+    /// An END call alert parked until the MISSED alert of its session arrives.
+    /// </summary>
+    public class EndCallInformation
+    {
+        public string SessionID { get; set; }
+        public string XMLFormat { get; set; }
+        public DateTime ReceivedTime { get; set; }
+    }
+}
+
+namespace EngineLayerDLL
+{
+    /// <summary>
+    /// A changed group and its changed members, sent to the map page as JSON.
+    /// </summary>
+    public class JasonGroupMemDetails
+    {
+        public string GroupID { get; set; }
+        public string GroupName { get; set; }
+        public System.Collections.Generic.List<GroupMemberMessage> groupMemberDetails = new System.Collections.Generic.List<GroupMemberMessage>();
     }
 }

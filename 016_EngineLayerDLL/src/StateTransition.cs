@@ -2,7 +2,6 @@ using System;
 using System.Data.Odbc;
 using XMLParser;
 using ModuleLoader;
-using DatabaseInterface;
 
 
 namespace EngineLayerDLL

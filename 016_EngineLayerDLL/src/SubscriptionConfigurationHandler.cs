@@ -1,13 +1,11 @@
 using System;
 using System.Reflection;
 using ModuleLoader;
-using ModuleLoader.Interfaces;
 using XMLParser;
 using System.Collections.Generic;
 using Dispatcher_Queue;
 using System.Messaging;
 using Dispatcher.Exception;
-using Dispatcher_Configuration;
 
 namespace EngineLayerDLL
 {

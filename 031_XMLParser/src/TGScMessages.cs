@@ -125,7 +125,7 @@ namespace XMLParser
         public int DefaultGroupPriority { get; set; }
 
         [XmlElement("is-edit-enabled")]
-        public int IsEditEnabled { get; set; }
+        public bool IsEditEnabled { get; set; }
 
         [XmlElement("max-groups")]
         public int MaxGroups { get; set; }

@@ -154,8 +154,8 @@ namespace ModuleLoader
         public string m_strGroupID;
         public string m_strPeerMDN;
         public string m_strPeerName;
-        public CallTypes m_nCallType;
-        public CallSatus m_nCallStatus;
+        public int m_nCallType;
+        public int m_nCallStatus;
         public int m_nActionStatus;
         public bool m_IsIncoming;
         public bool m_IsExpired;
@@ -372,7 +372,7 @@ namespace ModuleLoader
             TGScListMonitoredGroups = new List<CDBMonitorGroupMessage>();
         }
 
-        public int TGScListID { get; set; }
+        public string TGScListID { get; set; }
         public string TGScListName { get; set; }
         public int TGScListIsActive { get; set; }
         public int TGScListGroupCount { get; set; }

@@ -100,7 +100,7 @@ namespace ModuleLoader
     [Serializable]
     public class LCMSParams
     {
-        public string TxnId { get; set; }
+        public long TxnId { get; set; }
         public LCMSEventType EventType { get; set; }
         public string Message { get; set; }
         public string MoreInfoURL { get; set; }
