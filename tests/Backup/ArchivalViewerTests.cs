@@ -67,6 +67,9 @@ namespace Dispatcher.Tests.Backup
         private static void ViewArchive(string archive, string exportFolder)
         {
             Directory.CreateDirectory(exportFolder);
+            // The viewer's temporary database, named apart from other runs on this server.
+            Utility.TempDbName = Path.GetFileName(Path.GetDirectoryName(exportFolder)) + "_view";
+            Utility.strConnTempDbPGSql = Utility.strConnTempDbPGSql.Replace("DispatchArchivalDB", Utility.TempDbName);
             ViewArchivalData form = null;
             var shown = new ManualResetEvent(false);
             var ui = new Thread(() =>
@@ -150,7 +153,7 @@ namespace Dispatcher.Tests.Backup
                 ui.Join(60000);
             }
             // Closing the viewer drops the temporary archive database it restored into.
-            Assert.Equal(0L, PrivateInstall.Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = 'DispatchArchivalDB'"));
+            Assert.Equal(0L, PrivateInstall.Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = @p0", Utility.TempDbName));
         }
     }
 }

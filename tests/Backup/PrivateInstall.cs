@@ -22,8 +22,9 @@ namespace Dispatcher.Tests.Backup
 
         public PrivateInstall(string database)
         {
-            Database = database;
-            Folder = Path.Combine(Path.GetTempPath(), database + "_" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            // Other worktrees run these tests on the same server at the same time: names are made unique.
+            Database = database + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Folder = Path.Combine(Path.GetTempPath(), Database);
             string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
             Directory.CreateDirectory(Folder);
             Shell("ln -s '" + bin + "'/* '" + Folder + "'/ && rm -f '" + Folder + "/DispatcherLocal.config' '" + Folder + "/Logs'");
@@ -32,7 +33,7 @@ namespace Dispatcher.Tests.Backup
             {
                 if ((string)add.Attribute("key") == "PGDatabaseName")
                 {
-                    add.SetAttributeValue("value", database);
+                    add.SetAttributeValue("value", Database);
                 }
             }
             local.Save(Path.Combine(Folder, SharedProperties.LocalConfigurationFileName));
@@ -41,9 +42,9 @@ namespace Dispatcher.Tests.Backup
             {
                 Shell("cd '" + bin + "' && mono DbRestore.exe 2013");
             }
-            Shell("dropdb --if-exists --force -h 127.0.0.1 -U postgres " + database + " && createdb -h 127.0.0.1 -U postgres " + database
-                + " && pg_dump -h 127.0.0.1 -U postgres -s DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database
-                + " && pg_dump -h 127.0.0.1 -U postgres -a -t '\"DispatcherSettings\"' -t '\"Actions\"' DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + database);
+            Shell("createdb -h 127.0.0.1 -U postgres " + Database
+                + " && pg_dump -h 127.0.0.1 -U postgres -s DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + Database
+                + " && pg_dump -h 127.0.0.1 -U postgres -a -t '\"DispatcherSettings\"' -t '\"Actions\"' DispatchConsoleUTF | psql -q -h 127.0.0.1 -U postgres " + Database);
         }
 
         public static void Shell(string command)
