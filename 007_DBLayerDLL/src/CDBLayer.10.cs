@@ -9,7 +9,7 @@ using NpgsqlTypes;
 
 namespace DBLayerDLL
 {
-    public partial class CDBLayer : CommonInterfaceInfrastructureDLL.IDBlayerInterafce
+    public partial class CDBLayer : IDBlayerInterafce
     {
         public int DeleteGroupInfo(ref ModuleLoader.CDBGroupMessage tDBGroupMessage)
         {

@@ -10,7 +10,6 @@ using System.Data;
 using Npgsql;
 using System.Data.Odbc;
 using System.Data.Common;
-using DBLayer_DataSetTableAdapters;
 using System.Web.Script.Serialization;
 
 #endregion Namespace

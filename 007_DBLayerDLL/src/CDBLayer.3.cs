@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Data;
 using Npgsql;
 using NpgsqlTypes;
-using CommonInterface;
 using CommonInterfaceInfrastructure;
 using System.Drawing;
 using System.Data.Odbc;

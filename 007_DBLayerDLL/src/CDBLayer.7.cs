@@ -127,9 +127,7 @@ namespace DBLayerDLL
         {
             try
             {
-                // The cast to object selects the value-taking Add overload instead of one that
-                // interprets the second argument as a type.
-                dbCommand.Parameters.Add(strParamName, (object)strParamvalue);
+                dbCommand.Parameters.AddWithValue(strParamName, strParamvalue);
             }
             catch (System.Exception e)
             {
@@ -151,8 +149,7 @@ namespace DBLayerDLL
         {
             try
             {
-                // The boxing cast selects the value overload of Add.
-                dbCommand.Parameters.Add(strParamName, (object)nParamvalue);
+                dbCommand.Parameters.AddWithValue(strParamName, nParamvalue);
             }
             catch (System.Exception e)
             {
@@ -174,7 +171,7 @@ namespace DBLayerDLL
         {
             try
             {
-                dbCommand.Parameters.Add(strParamName, nParamvalue);
+                dbCommand.Parameters.AddWithValue(strParamName, nParamvalue);
             }
             catch (System.Exception e)
             {

@@ -11,12 +11,10 @@ using Npgsql;
 using System.Reflection;
 using System.Drawing;
 using System.Configuration;
-using DispatcherLib;
 using System.Drawing.Imaging;
 using System.Web.Script.Serialization;
 using System.Linq.Expressions;
 using System.Web;
-using Npgsql.SqlTypes;
 using NpgsqlTypes;
 
 namespace DBLayerDLL

@@ -11,7 +11,6 @@ using System.Web.Script.Serialization;
 using Npgsql;
 
 using ModuleLoader;
-using ModulePluginLoader;
 using Dispatcher_Queue;
 using DispatcherShared;
 

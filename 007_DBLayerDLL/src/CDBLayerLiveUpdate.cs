@@ -4,7 +4,6 @@ using System.Linq;
 using System.Data.Common;
 using ModuleLoader;
 using System.Data;
-using Displayer.ExtensionMethods;
 using System.Reflection;
 
 namespace DBLayerDLL
