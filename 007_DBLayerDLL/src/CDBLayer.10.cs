@@ -6,6 +6,7 @@ using System.Web;
 using System.Linq;
 using Npgsql;
 using NpgsqlTypes;
+using ModuleLoader;
 
 namespace DBLayerDLL
 {

@@ -11,6 +11,7 @@ using Npgsql;
 using System.Data.Odbc;
 using System.Data.Common;
 using System.Web.Script.Serialization;
+using ModuleLoader;
 
 #endregion Namespace
 

@@ -373,21 +373,6 @@ namespace DBLayerDLL
 
             m_OdbcDataAdapterCallRecordings.SelectCommand = new NpgsqlCommand(
                 "SELECT \"CallIndex\", \"RecorderID\", \"StartTimeStamp\", \"EndTimeStamp\", \"RecordingFileName\", \"RecordingContent\" FROM \"CallRecordings\"", m_OdbcConnectionCallInfo);
-            // The SELECT text has no placeholders, so these parameters and their source columns
-            // take no part in the query.
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@CallIndex", NpgsqlTypes.NpgsqlDbType.Bigint);
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@RecorderID", NpgsqlTypes.NpgsqlDbType.Bigint);
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@StartTimeStamp", NpgsqlTypes.NpgsqlDbType.Timestamp);
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@EndTimeStamp", NpgsqlTypes.NpgsqlDbType.Timestamp);
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@RecordingFileName", NpgsqlTypes.NpgsqlDbType.Varchar);
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters.Add("@RecordingContent", NpgsqlTypes.NpgsqlDbType.Bytea);
-
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@CallIndex"].SourceColumn = "CallIndex";
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@RecorderID"].SourceColumn = "RecorderID";
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@StartTimeStamp"].SourceColumn = "StartTimeStamp";
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@EndTimeStamp"].SourceColumn = "EndTimeStamp";
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@RecordingFileName"].SourceColumn = "RecordingFileName";
-            m_OdbcDataAdapterCallRecordings.SelectCommand.Parameters["@RecordingContent"].SourceColumn = "RecordingContent";
             // With this set, filled values come back as Npgsql provider types instead of the plain
             // CLR types. Code that reads this table's values should expect those types.
             m_OdbcDataAdapterCallRecordings.ReturnProviderSpecificTypes = true;

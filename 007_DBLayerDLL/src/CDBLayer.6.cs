@@ -432,7 +432,9 @@ namespace DBLayerDLL
                     m_DBAuditCommand.Parameters["@Status"].Value = cAuditMessage.m_strStatus;
                     m_DBAuditCommand.Parameters["@Timestamp"].Value = cAuditMessage.m_byteTimeStamp;
                     m_DBAuditCommand.Parameters["@TransactionKey"].Value = cAuditMessage.m_nTransactionKey;
-                    m_DBAuditCommand.Parameters["@DispatcherUserName"].Value = cAuditMessage.m_strWindowsUserName;
+                    // The senders leave the user name unset; the audit is made in this process,
+                    // so it carries this process's user, as SetAuditParameters does.
+                    m_DBAuditCommand.Parameters["@DispatcherUserName"].Value = cAuditMessage.m_strWindowsUserName ?? WindowsIdentity.GetCurrent().Name;
                     // A message of 9000 or more characters is cut to 8980 characters plus "...",
                     // which gives 8983 characters in total.
                     if (cAuditMessage.m_strMessage != null && cAuditMessage.m_strMessage.Length >= 9000)

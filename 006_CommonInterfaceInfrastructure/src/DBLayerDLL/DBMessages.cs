@@ -142,7 +142,7 @@ namespace ModuleLoader
     public class CDBLastMapMembers : CMessage
     {
         public int m_nDispatcherID;
-        public string m_strContactMDN;
+        public List<object> m_strContactMDN;
         public bool m_IsGroup;
     }
 
@@ -324,10 +324,7 @@ namespace ModuleLoader
         public const string MapOnDemandLastUpdatedList = "LastUpdatedTime";
         public const string MapDateTimeFormat = "MM/dd/yyyy HH:mm:ss";
 
-        public static string m_strConnectionString
-        {
-            get { return DispatcherShared.SharedProperties.PGConnectionString; }
-        }
+        public static string m_strConnectionString = DispatcherShared.SharedProperties.PGConnectionString;
     }
 
     public enum MapOnDemandReqParams
@@ -362,6 +359,30 @@ namespace ModuleLoader
         public string MDN { get; set; }
         public int ErrorCode { get; set; }
         public MapOnDemandReqType reqType { get; set; }
+    }
+
+    /// <summary>
+    /// Progress of on-demand location requests, sent to the map page as JSON.
+    /// </summary>
+    [Serializable]
+    public class ODLStatusParams
+    {
+        public MapOnDemandReqParams reqParam { get; set; }
+        public MapOnDemandReqType reqType { get; set; }
+        public List<ODLMemberReqParams> RetriveingMDNS { get; set; }
+        public List<string> RetriveingCompletedMDNS { get; set; }
+        public List<ODLErrorCodeParams> RetriveingErrorMDNS { get; set; }
+        public List<string> ValidatedMDNS { get; set; }
+    }
+
+    [Serializable]
+    public class ODLMemberReqParams
+    {
+        public string MDN { get; set; }
+        public int Interval { get; set; }
+        public int Duration { get; set; }
+        public string StartTime { get; set; }
+        public string EndTime { get; set; }
     }
 
     /// <summary>
