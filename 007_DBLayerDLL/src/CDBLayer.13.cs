@@ -368,7 +368,7 @@ namespace DBLayerDLL
 
             Disp_QueueMessage dipcQueueMessage = new Disp_QueueMessage();
             dipcQueueMessage.QueueMessageFormat.Label = "DBTransportMessage";
-            dipcQueueMessage.QueueMessageFormat.AppSpecific = 0;
+            dipcQueueMessage.QueueMessageFormat.AppSpecific = (int)eAppSpecificID.eDBLayer;
             dipcQueueMessage.QueueMessageFormat.Body = trCAuditDBMessage;
             this._dbSenderWrapper.SendMessage(dipcQueueMessage);
         }

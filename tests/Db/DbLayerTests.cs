@@ -191,6 +191,16 @@ namespace Dispatcher.Tests.Db
         }
 
         [Fact]
+        public void AChangedSettingIsStoredAndAuditedThroughTheDbQueue()
+        {
+            Assert.Equal(0, _db.UpdateParamValues("MAPLANGUAGE", "fr-FR"));
+
+            Assert.Equal("fr-FR", _db.GetParamValue("MAPLANGUAGE").ToString());
+            Assert.Equal("fr-FR", _pg.Scalar("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'MAPLANGUAGE'"));
+            Assert.Equal(11, WaitForScalar("SELECT \"EventID\" FROM \"AUDIT\" WHERE \"Message\" = 'MAPLANGUAGE VALUE CHANGED'"));
+        }
+
+        [Fact]
         public void GetParamValueReturnsTheSeededSetting()
         {
             Assert.Equal("13", _db.GetParamValue("TOTALTLVSIZE").ToString());
@@ -217,7 +227,7 @@ namespace Dispatcher.Tests.Db
             public IUIInterface GetUIInterface() { return null; }
             public IDBlayerInterafce GetDBInterface() { return _db; }
             public ITCPClientInterface GetTCPInterface() { return null; }
-            public IEngineLayerInterface GetEngineInterface() { return null; }
+            public IEngineLayerInterface GetEngineInterface() { return new TestEngine(); }
             public IHTTPClientInterface GetHTTPInterface() { return null; }
             public IHBInterface GetHeartBeatInterface() { return new TestHeartBeat(); }
             public string GetAuditString(string moduleName, AuditType auditType, Direction direction, string message) { return message; }
@@ -227,6 +237,20 @@ namespace Dispatcher.Tests.Db
             public void PopulateAuditDetails(ResourceManager resourceFile = null) { }
             public Dictionary<AuditCommands, AuditDetails> GetAuditDetails() { return _auditDetails; }
             public List<ClientType> GetUnLocatableClients() { return new List<ClientType>(); }
+        }
+
+        private class TestEngine : IEngineLayerInterface
+        {
+            public int InitilaizeEngineLayer(IModuleLoader intfModuleHandler) { return 0; }
+            public int UninitializeEngineLayer() { return 0; }
+            public int StartProcessing() { return 0; }
+            public int GetDispatcherID() { return 1; }
+            public string GetDispatcherName() { return "Dispatcher"; }
+            public string GetDispatcherMDN { get; set; }
+            public string GetRecordingPath() { return string.Empty; }
+            public int GetMaxAdhocGroupSize() { return 8; }
+            public void InitializeZMQ() { }
+            public NetworkStatus CurrentNetworkStatus { get; set; }
         }
 
         private class TestHeartBeat : IHBInterface
