@@ -162,8 +162,8 @@ namespace Dispatcher.Tests.Db
         public void ACallAlertPastTheBlinkTimeExpiresUnlessItsGroupIsInACall()
         {
             DateTime old = DateTime.UtcNow.AddMinutes(-30);
-            _db.InsertCallNotification(new CDBCallNotificationMessage { m_nDispatcherID = 1, m_strSessionID = "700201", m_strGroupID = "7003", m_strPeerName = "Ida", m_strPeerMDN = "919900000506", m_nCallType = CallTypes.PreArrangedCall, m_dtCallTimeStamp = old });
-            _db.InsertCallNotification(new CDBCallNotificationMessage { m_nDispatcherID = 1, m_strSessionID = "700202", m_strGroupID = "7004", m_strPeerName = "Jo", m_strPeerMDN = "919900000507", m_nCallType = CallTypes.PreArrangedCall, m_dtCallTimeStamp = old.AddSeconds(1) });
+            _db.InsertCallNotification(new CDBCallNotificationMessage { m_nDispatcherID = 1, m_strSessionID = "700201", m_strGroupID = "7003", m_strPeerName = "Ida", m_strPeerMDN = "919900000506", m_nCallType = (int)CallTypes.PreArrangedCall, m_dtCallTimeStamp = old });
+            _db.InsertCallNotification(new CDBCallNotificationMessage { m_nDispatcherID = 1, m_strSessionID = "700202", m_strGroupID = "7004", m_strPeerName = "Jo", m_strPeerMDN = "919900000507", m_nCallType = (int)CallTypes.PreArrangedCall, m_dtCallTimeStamp = old.AddSeconds(1) });
             System.Collections.ArrayList monitored = new System.Collections.ArrayList();
             System.Collections.ArrayList others = new System.Collections.ArrayList();
 
