@@ -10,8 +10,8 @@ using System.Data;
 using Npgsql;
 using System.Data.Odbc;
 using System.Data.Common;
-using DBLayer_DataSetTableAdapters;
 using System.Web.Script.Serialization;
+using ModuleLoader;
 
 #endregion Namespace
 
