@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using System.Collections.Generic;
 using System.Configuration;
-using ProjectCommon;
 using LoggerLayerDLL;
 using DravaVel;
 using System.Linq;
-using Communicator;
 using Dispatcher_Queue;
 
 
@@ -172,6 +170,7 @@ namespace ModuleLoader
 
         public void ResetExpiryTimer(  CommonInterfaceInfrastructure.TimerInfo timerInfo)
         {
+            m_TimerHandler.UpdateTimerInfo(timerInfo);
         }
 
         public string GetAuditString(string moduleName, AuditType auditType, Direction direction, string message)
@@ -780,8 +779,8 @@ namespace ModuleLoader
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATLOGOUTDONE, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatLoggedOut") != null) ? resourceFile.GetString("txtAuditFormatLoggedOut") : "Logged out", EventID = 41 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATPRESENCECHANGED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDispatcherOresenceChanged") != null) ? resourceFile.GetString("txtAuditFormatDispatcherOresenceChanged") : "Dispatcher presence changed to {0} (Previous presence: {1})", EventID = 41 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATAPPLICATIONUPGRADE, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatApplicatioUpgrade") != null) ? resourceFile.GetString("txtAuditFormatApplicatioUpgrade") : "Dispatcher upgraded to {0} (MDN: {1}, Name: {2}, Previous version: {3})", EventID = 41 });
-            Audit_Details.Add(AuditCommands.TXTAUDITFORMATBACKUPSUCCESS, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataBackupSuccessful") != null) ? resourceFile.GetString("txtAuditFormatDataBackupSuccessful") : "Backup Successful)", EventID = 41 });
-            Audit_Details.Add(AuditCommands.TXTAUDITFORMATBACKUPFAIL, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataBackupFailed") != null) ? resourceFile.GetString("txtAuditFormatDataBackupFailed") : "Backup Failed)", EventID = 41 });
+            Audit_Details.Add(AuditCommands.TXTAUDITFORMATBACKUPSUCCESS, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataBackupSuccessful") != null) ? resourceFile.GetString("txtAuditFormatDataBackupSuccessful") : "Backup Successful", EventID = 41 });
+            Audit_Details.Add(AuditCommands.TXTAUDITFORMATBACKUPFAIL, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataBackupFailed") != null) ? resourceFile.GetString("txtAuditFormatDataBackupFailed") : "Backup Failed", EventID = 41 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATARCHIVESUCCESS, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataArchivalSuccessful") != null) ? resourceFile.GetString("txtAuditFormatDataArchivalSuccessful") : "Archival Successful", EventID = 41 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATARCHIVEFAIL, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatDataArchivalFailed") != null) ? resourceFile.GetString("txtAuditFormatDataArchivalFailed") : "Archival Failed", EventID = 41 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATLOCALGROUPMEMBERADDED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatLocalGroupMembersAdded") != null) ? resourceFile.GetString("txtAuditFormatLocalGroupMembersAdded") : "Local group members added (Group name: {0})", EventID = 41 });
@@ -809,7 +808,7 @@ namespace ModuleLoader
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATGROUPRENAMED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatGroupRenamed") != null) ? resourceFile.GetString("txtAuditFormatGroupRenamed") : "Group renamed (New name: {0}, Old name: {1})", EventID = 42 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATGROUPMEMBERADDED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatGroupMemberAdded") != null) ? resourceFile.GetString("txtAuditFormatGroupMemberAdded") : "Group member added (Group name: {0}, MDN: {1}, Name: {2})", EventID = 42 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATGROUPMEMBERDELETED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatGroupMemberDeleted") != null) ? resourceFile.GetString("txtAuditFormatGroupMemberDeleted") : "Group member deleted (Group name: {0}, MDN: {1}, Name: {2})", EventID = 42 });
-            Audit_Details.Add(AuditCommands.TXTAUDITFORMATGROUPMEMBERRENAMED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatGroupMemnerRenamed") != null) ? resourceFile.GetString("txtAuditFormatGroupMemnerRenamed") : "Group member renamed (Group name: {0}, Member MDN: {1}, New name: {2}, Old name: {2})", EventID = 42 });
+            Audit_Details.Add(AuditCommands.TXTAUDITFORMATGROUPMEMBERRENAMED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatGroupMemnerRenamed") != null) ? resourceFile.GetString("txtAuditFormatGroupMemnerRenamed") : "Group member renamed (Group name: {0}, Member MDN: {1}, New name: {2}, Old name: {3})", EventID = 42 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATBROADCASTGROUPADDED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatBroadcastGroupAdded") != null) ? resourceFile.GetString("txtAuditFormatBroadcastGroupAdded") : "Broadcast group added (Group name: {0})", EventID = 42 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATBROADCASTGROUPDELETED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatBroadcastGroupDeleted") != null) ? resourceFile.GetString("txtAuditFormatBroadcastGroupDeleted") : "Broadcast group deleted (Group name: {0})", EventID = 42 });
             Audit_Details.Add(AuditCommands.TXTAUDITFORMATBROADCASTGROUPRENAMED, new AuditDetails() { Message = (resourceFile.GetString("txtAuditFormatBroadcastGroupRenamed") != null) ? resourceFile.GetString("txtAuditFormatBroadcastGroupRenamed") : "Broadcast group renamed (New name: {0}, Old name: {1})", EventID = 42 });

@@ -2,8 +2,6 @@ using Dispatcher;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Lifetime;
 using System.Runtime.Serialization.Formatters;
-using DBLayer;
-using LoggerLayer;
 using CommonInterfaceInfrastructure;
 using DispatcherShared;
 using System.Net.Sockets;
