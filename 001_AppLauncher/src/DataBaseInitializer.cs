@@ -70,7 +70,8 @@ namespace AppLauncher
                 // Validate unpacks the whole archive again before it touches the server.
                 postgresExes = new List<string>() { "pg_ctl.exe", "initdb.exe", "createdb.exe", "psql.exe", "pg_restore.exe", "dropdb.exe" };
                 _currentDirectory = currentPath;
-                logPath = Path.Combine(_currentDirectory, @"Logs\postgreslog.txt");
+                // The server writes its log beside its data folder, where it may write.
+                logPath = Path.Combine(Path.GetDirectoryName(Helper.PostgresDataPath), "postgreslog.txt");
                 // GetDetails must run before Validate, because Validate reads and saves the
                 // installer settings that GetDetails loads. So all database preparation happens
                 // inside this constructor, and any failure aborts construction.
@@ -117,13 +118,11 @@ namespace AppLauncher
         {
             try
             {
-                // passPath and requiredFilePath name the same file. It is passed to initdb as the
-                // superuser password file.
-                passPath = Path.Combine(Helper.PostgrsPath, "postgres.txt");
-                // The data folder sits beside the tool folder, not inside it. For example, a tool
-                // folder of X\pgsql\bin gives X\pgsql\data.
-                dataPath = Path.Combine(Directory.GetParent(Helper.PostgrsPath).FullName, "data");
-                requiredFilePath = Path.Combine(Helper.PostgrsPath, "postgres.txt");
+                // passPath and requiredFilePath name the same file, shipped with the launcher. It is
+                // passed to initdb as the superuser password file.
+                passPath = Path.Combine(_currentDirectory, "postgres.txt");
+                dataPath = Helper.PostgresDataPath;
+                requiredFilePath = passPath;
 
                 // The installer config must exist and carry all four keys below. Any missing key
                 // throws, so startup does not go on with half-known settings.
@@ -202,11 +201,12 @@ namespace AppLauncher
                     postLoggertNotification(eLogMesssageType.eDebug, "Stopping postgres");
                     Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                     ProcessStartInfo start = new ProcessStartInfo();
-                    start.FileName = Path.Combine(Helper.PostgrsPath, "pg_ctl.exe");
+                    start.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                     start.Arguments = @"-D " + "\"" + dataPath + "\" stop -m fast";
                     start.CreateNoWindow = true;
                     start.UseShellExecute = false;
 
+                    Helper.RunAsPostgresUser(start);
                     Console.WriteLine(start.FileName);
                     Console.WriteLine(start.Arguments);
 
@@ -268,6 +268,11 @@ namespace AppLauncher
 
         private bool DoesServiceExist(string serviceName)
         {
+            // Mono has no service list: on Linux a service has its script in /etc/init.d.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                return File.Exists(Path.Combine("/etc/init.d", serviceName));
+            }
             // Services are compared by exact, case-sensitive name.
             ServiceController[] services = ServiceController.GetServices(".");
             //here we are using a LINQ query to see if the service exists
@@ -280,6 +285,22 @@ namespace AppLauncher
         private void TerminateProcess()
         {
             int processCount = 0;
+            // Mono has no WMI. There the launcher's servers are the postgres processes started on its
+            // data folder; other PostgreSQL servers of the machine are left alone.
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                Func<Process[]> findServers = () => Process.GetProcessesByName("postgres").Where(p => Helper.CommandLine(p).Contains(dataPath)).ToArray();
+                foreach (Process server in findServers())
+                {
+                    server.Kill();
+                }
+                Thread.Sleep(1000);
+                if (findServers().Length > 0)
+                {
+                    throw new PostgresAccessibilityException("Unable to access data. Please restart the PC or log off other active user accounts.");
+                }
+                return;
+            }
             try
             {
                 string strQuery = "SELECT * FROM Win32_Process WHERE Name = 'postgres.exe'";
@@ -376,9 +397,9 @@ namespace AppLauncher
 
             try
             {
-                Environment.SetEnvironmentVariable("PGPASSWORD", "<PG_PASSWORD>");
+                Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 ProcessStartInfo start = new ProcessStartInfo();
-                start.FileName = @Path.Combine(binPath, @"pg_ctl.exe");
+                start.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                 start.Arguments = @"status -D " + "\"" + dataPath + "\"";
                 start.CreateNoWindow = false;
                 start.UseShellExecute = false;
@@ -387,6 +408,7 @@ namespace AppLauncher
                 start.RedirectStandardOutput = true;
                 start.RedirectStandardError = true;
                 start.WindowStyle = ProcessWindowStyle.Hidden;
+                Helper.RunAsPostgresUser(start);
                 // These buffers are cleared before each call, so CheckIfServerIsRunning sees only
                 // this run's text.
                 _error = string.Empty;
@@ -441,7 +463,7 @@ namespace AppLauncher
 
         /// <summary>
         /// The result has three states. Any stderr text gives null (unknown), stdout containing
-        /// "5439" gives true, and anything else gives false.
+        /// the configured port gives true, and anything else gives false.
         /// </summary>
         private bool? CheckIfServerIsRunning()
         {
@@ -449,7 +471,7 @@ namespace AppLauncher
             {
                 return null;
             }
-            else if (_output.Contains("5439"))
+            else if (_output.Contains(SharedProperties.PgPortNumber))
             {
                 return true;
             }
@@ -475,13 +497,14 @@ namespace AppLauncher
                 postLoggertNotification(eLogMesssageType.eDebug, "Starting Postgres");
                 Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 ProcessStartInfo start = new ProcessStartInfo();
-                start.FileName = Path.Combine(Helper.PostgrsPath, "pg_ctl.exe");
+                start.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                 // -w makes pg_ctl wait for startup to finish, -l sends server output to
                 // Logs\postgreslog.txt, and -o passes "-F -p <port>" to the server itself.
                 start.Arguments = @"-D " + "\"" + dataPath + @""" -l """ + logPath + @""" -w -o ""-F -p " + SharedProperties.PgPortNumber + @""" start";
                 start.CreateNoWindow = true;
                 start.UseShellExecute = false;
 
+                Helper.RunAsPostgresUser(start);
                 Console.WriteLine(start.FileName);
                 Console.WriteLine(start.Arguments);
 
@@ -570,7 +593,7 @@ namespace AppLauncher
                 string postgresExeFile;
                 foreach (string postgresExe in postgresExes)
                 {
-                    postgresExeFile = Path.Combine(Helper.PostgrsPath, postgresExe);
+                    postgresExeFile = SharedProperties.GetPostgresTool(Path.GetFileNameWithoutExtension(postgresExe));
                     if (!File.Exists(postgresExeFile))
                     {
                         arePgsqlExesPresent = false;
@@ -776,7 +799,7 @@ namespace AppLauncher
             {
                 // Failures are ignored here, because the drop or rename that follows reports its
                 // own error.
-                string strConnQuery = "-h localhost -p " + SharedProperties.PgPortNumber + " -U postgres -c \"SELECT pg_terminate_backend(procpid) FROM pg_stat_activity WHERE datname='" + (name ?? string.Empty).Replace("'", "''") + "';\";";
+                string strConnQuery = "-h localhost -p " + SharedProperties.PgPortNumber + " -U postgres -c \"SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname='" + (name ?? string.Empty).Replace("'", "''") + "';\";";
 
                 RunCommand("psql",strConnQuery);
             }
@@ -995,11 +1018,12 @@ namespace AppLauncher
                 postLoggertNotification(eLogMesssageType.eDebug, "Initializing data");
                 Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 ProcessStartInfo start = new ProcessStartInfo();
-                start.FileName = Path.Combine(Helper.PostgrsPath, "initdb.exe");
+                start.FileName = SharedProperties.GetPostgresTool("initdb");
                 start.Arguments = @"-U postgres -A password -E utf8 --pwfile """ + passPath + @""" -D """ + dataPath + @"""";
                 start.CreateNoWindow = false;
                 start.UseShellExecute = false;
 
+                Helper.RunAsPostgresUser(start);
                 Console.WriteLine(start.FileName);
                 Console.WriteLine(start.Arguments);
 

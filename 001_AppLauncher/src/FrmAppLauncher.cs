@@ -179,6 +179,8 @@ namespace AppLauncher
                 // stops it, so it fires only when no result arrives in time.
                 this.tLogBckCheck.Interval = 10 * 60 * 1000; // In Milliseconds
                 this.tLogBckCheck.AutoReset = false;
+                // Elapsed changes the menu, so it is raised on the window's thread.
+                this.tLogBckCheck.SynchronizingObject = this;
             }
             catch (PostgresAccessibilityException pgex)
             {
@@ -413,7 +415,7 @@ namespace AppLauncher
         {
             try
             {
-                System.Diagnostics.Process[] DispatchUI = System.Diagnostics.Process.GetProcessesByName(DispatcherShared.DispatcherPackageManager.DispatchUIProcessName);
+                System.Diagnostics.Process[] DispatchUI = Helper.GetProcessesByName(DispatcherShared.DispatcherPackageManager.DispatchUIProcessName);
 
                 if (DispatchUI.Length == 0)
                 {
@@ -687,7 +689,7 @@ namespace AppLauncher
 
         private bool CheckForRestoreExe()
         {
-            Process[] RestoreProcess = Process.GetProcessesByName("RestoreDispatcher");
+            Process[] RestoreProcess = Helper.GetProcessesByName("RestoreDispatcher");
             if (RestoreProcess.Length > 0)
             {
                 SplashScreen.UdpateStatusText(m_resourceVariables.GetString("txtCloseRestore"), SplashStatus.ErrorBlock, SplashScreenControl.Status);
@@ -823,11 +825,10 @@ namespace AppLauncher
 
             BatchFileDetails postgreSRL = new BatchFileDetails();
 
-            string PostgresBin = Path.Combine(Helper.InstallaitionPath, Path.Combine("pgsql", "bin"));
-            string PostgresData = Path.Combine(Helper.InstallaitionPath, Path.Combine("pgsql", "data"));
+            string PostgresData = Helper.PostgresDataPath;
 
-            postgreSRL.StartBatchPath = Path.Combine(PostgresBin, "pg_ctl.exe");
-            postgreSRL.StopBatchPath = Path.Combine(PostgresBin, "pg_ctl.exe");
+            postgreSRL.StartBatchPath = SharedProperties.GetPostgresTool("pg_ctl");
+            postgreSRL.StopBatchPath = SharedProperties.GetPostgresTool("pg_ctl");
             // pg_ctl gets the data folder with -D and waits for start-up with -w. The -o option
             // passes -F (fsync off) and the configured port to the server. Stop uses fast shutdown
             // mode.
@@ -1321,8 +1322,7 @@ namespace AppLauncher
         }
         /// <summary>
         /// Reaching here means no log backup result arrived within the interval, so it is handled
-        /// like a generic upload failure. Elapsed is raised on a thread-pool thread, since no
-        /// SynchronizingObject is set.
+        /// like a generic upload failure. Elapsed is raised on the window's thread (SynchronizingObject).
         /// </summary>
         void tLogBckCheck_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -1537,7 +1537,7 @@ namespace AppLauncher
                 // Resources and menu texts are reloaded before any balloon below is built.
                 LoadResourceManager();
                 LoadMenuWithResources();
-                findDispatchUI = Process.GetProcessesByName(DispatcherPackageManager.DispatchUIProcessName);
+                findDispatchUI = Helper.GetProcessesByName(DispatcherPackageManager.DispatchUIProcessName);
 
                 // With no console UI process, every component is restarted. Monitoring is stopped
                 // first, then all components are stopped and started, then monitoring resumes. If

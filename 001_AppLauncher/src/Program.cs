@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Management;
 using System.Security.Principal;
 using System.Threading;
@@ -39,6 +41,9 @@ namespace AppLauncher
                 // copies.
                 using (Mutex mutex = new Mutex(true, "AppLauncher", out createdNew))
                 {
+                    // Mono's named mutex is seen by its own process only: there another running copy
+                    // is found by name.
+                    createdNew = createdNew && (Type.GetType("Mono.Runtime") == null || Helper.GetProcessesByName("AppLauncher").Length <= 1);
                     // Only the first holder builds the UI; the using block keeps the mutex owned
                     // until Application.Run returns and then releases it.
                     if (createdNew)
@@ -78,7 +83,7 @@ namespace AppLauncher
 
                         try
                         {
-                            List<Process> currentTrafficProcesses = new List<Process>(Process.GetProcessesByName("DispatcherUI"));
+                            List<Process> currentTrafficProcesses = new List<Process>(Helper.GetProcessesByName("DispatcherUI"));
                             // If a DispatcherUI process exists, its first main window is raised
                             // directly and no queue message is sent.
                             if (currentTrafficProcesses.Count > 0)
@@ -152,12 +157,19 @@ namespace AppLauncher
 
             try
             {
-                Process[] runningInstances = Process.GetProcessesByName("AppLauncher");
+                Process[] runningInstances = Helper.GetProcessesByName("AppLauncher");
                 iAppInstanceCount = runningInstances.Length;
 
                 // With one or no running AppLauncher there is nothing to compare, and the method
                 // returns the count without querying WMI.
-                if (runningInstances.Length > 1)
+                if (runningInstances.Length > 1 && Type.GetType("Mono.Runtime") != null)
+                {
+                    // Mono has no WMI: on Linux the owner of a copy is the Uid line of its /proc status.
+                    Func<Process, string> owner = p => File.ReadAllLines("/proc/" + p.Id + "/status").First(line => line.StartsWith("Uid:"));
+                    iCurrentUserCount = runningInstances.Count(p => owner(p) == owner(Process.GetCurrentProcess()));
+                    bApplication = iCurrentUserCount == runningInstances.Length;
+                }
+                else if (runningInstances.Length > 1)
                 {
                     string Query = "SELECT * FROM Win32_Process WHERE Name = " + "'AppLauncher.exe'";
                     ManagementObjectSearcher searcher = new ManagementObjectSearcher("root\\CIMV2", Query);
@@ -189,8 +201,9 @@ namespace AppLauncher
                         }
                     }
 
-                    if (!bApplication)
-                    {
+                }
+                if (!bApplication)
+                {
                         // The message appears only when this user has at most one copy, the one
                         // just launched; with two or more, this user already runs one and exits
                         // silently.
@@ -202,7 +215,6 @@ namespace AppLauncher
                                              MessageBoxIcon.Error);
                         }
                         return -1;
-                    }
                 }
             }
             catch (ManagementException)

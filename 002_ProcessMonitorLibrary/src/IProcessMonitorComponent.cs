@@ -1,6 +1,5 @@
 using System.ServiceProcess;
 using AppLauncherCommonInterfaceInfrastructure;
-using System.DirectoryServices.AccountManagement;
 
 namespace ProcessMonitorLibrary
 {

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
+using DispatcherShared;
 using static PerUserUpgrade.Form1;
 
 namespace PerUserUpgrade
@@ -82,11 +83,11 @@ namespace PerUserUpgrade
         {
             if (!is27Upgrade)
             {
-                // Passes only the folder path as the selector's argument.
+                // Passes the folder path and mode 0: the selector asks for the language.
                 using (Process process = new System.Diagnostics.Process())
                 {
                     process.StartInfo.FileName = Path.Combine(executingPath, "LanguageSelector.exe");
-                    LaunchExe(executingPath, process);
+                    LaunchExe("\"" + executingPath + "\" 0", process);
                 }
             }
             else
@@ -109,9 +110,9 @@ namespace PerUserUpgrade
                         var pInstalled = strValueOut.Capacity + 1;
                         MsiGetProductInfo(prdCode, "VersionString", strValueOut, ref pInstalled);
                         _previousVersion = strValueOut.ToString();
-                        // Five quoted arguments in fixed order: language, version, two false flags
-                        // and an empty last one; the selector reads them by position.
-                        var args = string.Format("\"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" ", _previousLanguage, _previousVersion, false.ToString(), false.ToString(), "");
+                        // The folder and mode 1 (the selector reads the earlier install's language)
+                        // come first; then language, version, two false flags and an empty last one.
+                        var args = string.Format("\"{5}\" 1 \"{0}\" \"{1}\" \"{2}\" \"{3}\" \"{4}\" ", _previousLanguage, _previousVersion, false.ToString(), false.ToString(), "", executingPath);
 
                         process.StartInfo.FileName = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "LanguageSelector.exe");
                         LaunchExe(args, process);

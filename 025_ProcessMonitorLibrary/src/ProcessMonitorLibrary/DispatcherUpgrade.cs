@@ -86,11 +86,11 @@ namespace ProcessMonitorLibrary
                     // With LCMS enabled ServerPath is passed as the proxy instead of the server.
                     if (isLCMSEnabled)
                     {
-                        args = @"-updatepath = {1} -proxy:""{0}""  -forcelang=""{2}""";
+                        args = @"-updatepath={1} -proxy:""{0}""  -forcelang=""{2}""";
                     }
                     else
                     {
-                        args = @" -server= {0} -updatepath = {1} -forcelang=""{2}""";
+                        args = @" -server={0} -updatepath={1} -forcelang=""{2}""";
                     }
                     // Runs the temp copy so the updater can replace the files in the install
                     // folder while it runs.
