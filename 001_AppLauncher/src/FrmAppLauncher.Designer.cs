@@ -105,6 +105,7 @@ namespace AppLauncher
             this.ClientSize = new System.Drawing.Size(292, 115);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "FrmAppLauncher";
+            this.ShowInTaskbar = false;
             this.Text = "FrmAppLauncher";
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FrmAppLauncher_FormClosing);
             this.Load += new System.EventHandler(this.FrmAppLauncher_Load);

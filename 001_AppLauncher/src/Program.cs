@@ -100,6 +100,8 @@ namespace AppLauncher
                                 // value.
                                 message.QueueMessageFormat.AppSpecific = 250;
                                 queueWrapper.SendMessage(message);
+                                // The queue sends in the background: this process waits before it ends.
+                                Thread.Sleep(1000);
                             }
                         }
                         catch

@@ -29,7 +29,6 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         /// </summary>
         private const int MaxRecoveryCount = 3;
         private const int MonitorInterval = 1000;
-        private const string LogBackupAddressKey = "LogBackupAddress";
 
         private static IUIInterface _uiInterface;
         private static readonly List<ComponentDetail> _components = new List<ComponentDetail>();
@@ -205,9 +204,7 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         {
             if (_dbBackupSender == null)
             {
-                string address;
-                Disp_QueueHelper.GetQueueAndAddress(QueueType.eQueueTypeDispatcherService, out address);
-                _dbBackupSender = CreateSender(QueueType.eQueueTypeDispatcherService, address);
+                _dbBackupSender = CreateSender(QueueType.eQueueTypeDispatcherService);
             }
             _dbBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeDispatcherService, "ManualDBBackup", 190, backupPath));
         }
@@ -220,14 +217,18 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         {
             if (_logBackupSender == null)
             {
-                KeyValueConfigurationElement address = SharedProperties.LocalConfiguraion.AppSettings.Settings[LogBackupAddressKey];
-                _logBackupSender = CreateSender(QueueType.eQueueTypeLoggerBackup, address == null ? null : address.Value);
+                _logBackupSender = CreateSender(QueueType.eQueueTypeLoggerBackup);
             }
-            _logBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeLoggerBackup, "ManualLogBackup", 440, transactionId + "|" + message));
+            _logBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeLoggerBackup, transactionId, 503, message));
         }
 
-        private static Disp_QueueWrapper CreateSender(QueueType destination, string address)
+        /// <summary>
+        /// An IPC sender to the address Dispatcher_Queue gives the destination.
+        /// </summary>
+        private static Disp_QueueWrapper CreateSender(QueueType destination)
         {
+            string address;
+            Disp_QueueHelper.GetQueueAndAddress(destination, out address);
             return new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, destination) { Address = address }, true);
         }
 
@@ -264,9 +265,9 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         }
 
         /// <summary>
-        /// AppSpecific is the launcher's code; an int body is its sub code, a string body a file path.
-        /// "WyUpdate" settings (interval|server|path) start the upgrade check, "Log Level Change" sets
-        /// the log level.
+        /// AppSpecific is the launcher's code; an int body (or the text of a backup result, 190) is its
+        /// sub code, a string body a file path. "WyUpdate" settings (interval|server|path) start the
+        /// upgrade check, "Log Level Change" sets the log level.
         /// </summary>
         private static void HandleMessage(Disp_QueueMessageFormat format)
         {
@@ -282,6 +283,18 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
                 ApplyLogLevelChange(format.Body as string);
                 return;
             }
+            // Log lines of the report generator (Label = level).
+            if (code == 460)
+            {
+                Log(format.Label == "ERROR" ? eLogMesssageType.ErrorLog : format.Label == "INFO" ? eLogMesssageType.InformationLog : eLogMesssageType.DebugLog, format.Body as string);
+                return;
+            }
+            // The server asks for the debug logs (Label = transaction id).
+            if (code == 502)
+            {
+                NotifyLogBackupService(format.Body as string, format.Label);
+                return;
+            }
             if (code == (int)MessageType.LOGOUT)
             {
                 LogoutInProgress = true;
@@ -290,7 +303,14 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
             {
                 IsRelaunchInitiated = true;
             }
-            Post(new CUIParams { Code = code, SubCode = format.Body is int ? (int)format.Body : 0, FilePath = format.Body as string });
+            // The backup service sends its sub code as text.
+            string text = format.Body as string;
+            int subCode = format.Body is int ? (int)format.Body : 0;
+            if (code == 190 && text != null)
+            {
+                int.TryParse(text, out subCode);
+            }
+            Post(new CUIParams { Code = code, SubCode = subCode, FilePath = text });
         }
 
         private static void InitializeUpgradeTimer(string parameters)
