@@ -616,6 +616,7 @@ namespace AppLauncher
                 }
                 else
                 {
+                    _isInitializationRequired = true;
                     _istallerSettings[InitializeDatabaseParam].Value = true.ToString();
                     _InstallerConfiguration.Save();
                 }

@@ -3,18 +3,16 @@ using LoggerLayer;
 namespace AppLauncherCommonInterfaceInfrastructure
 {
     /// <summary>
-    /// What the process monitor asks of the launcher's window (FrmAppLauncher).
+    /// What the process monitor asks of the launcher's window (FrmAppLauncher): its log.
     /// </summary>
     public interface IUIInterface
     {
-        /// <summary>
-        /// Hands a notification code to the launcher; may be called from any thread.
-        /// </summary>
-        void PostNotification(CUIParams tCUIParams);
-
         void postLoggertNotification(eLogMesssageType MsgType, string transactionID, string strLogMessage);
     }
 
+    /// <summary>
+    /// Hands a notification to the launcher (ProcessMonitor.postAsyncEvent); raised on any thread.
+    /// </summary>
     public delegate void PostAsyncDelegate(CUIParams cuiParams);
 
     /// <summary>

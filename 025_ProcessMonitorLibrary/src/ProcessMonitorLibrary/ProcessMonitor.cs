@@ -29,6 +29,7 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         /// </summary>
         private const int MaxRecoveryCount = 3;
         private const int MonitorInterval = 1000;
+        private const string LogBackupAddressKey = "LogBackupAddress";
 
         private static IUIInterface _uiInterface;
         private static readonly List<ComponentDetail> _components = new List<ComponentDetail>();
@@ -204,7 +205,9 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         {
             if (_dbBackupSender == null)
             {
-                _dbBackupSender = CreateSender(QueueType.eQueueTypeDispatcherService);
+                string address;
+                Disp_QueueHelper.GetQueueAndAddress(QueueType.eQueueTypeDispatcherService, out address);
+                _dbBackupSender = CreateSender(QueueType.eQueueTypeDispatcherService, address);
             }
             _dbBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeDispatcherService, "ManualDBBackup", 190, backupPath));
         }
@@ -215,20 +218,17 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         /// </summary>
         public static void NotifyLogBackupService(string message, string transactionId)
         {
-            if (_logBackupSender == null)
+            // The log backup program saves the address of its queue in the local configuration.
+            KeyValueConfigurationElement address = SharedProperties.LocalConfiguraion.AppSettings.Settings[LogBackupAddressKey];
+            if (_logBackupSender == null || _logBackupSender.Address != address.Value)
             {
-                _logBackupSender = CreateSender(QueueType.eQueueTypeLoggerBackup);
+                _logBackupSender = CreateSender(QueueType.eQueueTypeLoggerBackup, address.Value);
             }
-            _logBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeLoggerBackup, transactionId, 503, message));
+            _logBackupSender.SendMessage(CreateRequest(QueueType.eQueueTypeLoggerBackup, transactionId, 440, message));
         }
 
-        /// <summary>
-        /// An IPC sender to the address Dispatcher_Queue gives the destination.
-        /// </summary>
-        private static Disp_QueueWrapper CreateSender(QueueType destination)
+        private static Disp_QueueWrapper CreateSender(QueueType destination, string address)
         {
-            string address;
-            Disp_QueueHelper.GetQueueAndAddress(destination, out address);
             return new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, destination) { Address = address }, true);
         }
 
@@ -265,9 +265,9 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
         }
 
         /// <summary>
-        /// AppSpecific is the launcher's code; an int body (or the text of a backup result, 190) is its
-        /// sub code, a string body a file path. "WyUpdate" settings (interval|server|path) start the
-        /// upgrade check, "Log Level Change" sets the log level.
+        /// AppSpecific is the launcher's code; an int body is its sub code, a string body a file path.
+        /// "WyUpdate" settings (interval|server|path) start the upgrade check, "Log Level Change" sets
+        /// the log level.
         /// </summary>
         private static void HandleMessage(Disp_QueueMessageFormat format)
         {
@@ -303,14 +303,7 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
             {
                 IsRelaunchInitiated = true;
             }
-            // The backup service sends its sub code as text.
-            string text = format.Body as string;
-            int subCode = format.Body is int ? (int)format.Body : 0;
-            if (code == 190 && text != null)
-            {
-                int.TryParse(text, out subCode);
-            }
-            Post(new CUIParams { Code = code, SubCode = subCode, FilePath = text });
+            Post(new CUIParams { Code = code, SubCode = format.Body is int ? (int)format.Body : 0, FilePath = format.Body as string });
         }
 
         private static void InitializeUpgradeTimer(string parameters)
