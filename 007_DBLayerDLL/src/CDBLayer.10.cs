@@ -6,10 +6,11 @@ using System.Web;
 using System.Linq;
 using Npgsql;
 using NpgsqlTypes;
+using ModuleLoader;
 
 namespace DBLayerDLL
 {
-    public partial class CDBLayer : CommonInterfaceInfrastructureDLL.IDBlayerInterafce
+    public partial class CDBLayer : IDBlayerInterafce
     {
         public int DeleteGroupInfo(ref ModuleLoader.CDBGroupMessage tDBGroupMessage)
         {
