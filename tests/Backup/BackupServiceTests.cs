@@ -31,19 +31,20 @@ namespace Dispatcher.Tests.Backup
                 install.Start("DispatcherBackupService.exe");
 
                 PrivateInstall.WaitFor(() => PrivateInstall.IsListening(Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
-                Disp_QueueMessage reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.DispatcherServiceIPCAddress, "ManualDBBackup", 190, folder, 60000);
+                LauncherSide launcher = install.Launcher();
+                launcher.NotifyDBBackupService(folder);
+                PrivateInstall.WaitFor(() => launcher.Answers.Length == 1, 60);
 
-                Assert.NotNull(reply);
-                Assert.Equal(190, reply.QueueMessageFormat.AppSpecific);
-                Assert.Equal(0, reply.QueueMessageFormat.Body);
+                Assert.Equal(new[] { "190|0|" }, launcher.Answers);
                 string file = Assert.Single(Directory.GetFiles(folder, "*.backup"));
                 Assert.True(new FileInfo(file).Length > 0);
                 Assert.Equal(file, install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 0"));
 
                 // Without a DispatcherInfo row the console is not activated: subcode 4 and no backup.
                 install.Sql("DELETE FROM \"DispatcherInfo\"");
-                reply = PrivateInstall.Request(QueueType.eQueueTypeDispatcherService, Disp_QueueHelper.DispatcherServiceIPCAddress, "ManualDBBackup", 190, folder, 30000);
-                Assert.Equal(4, reply.QueueMessageFormat.Body);
+                launcher.NotifyDBBackupService(folder);
+                PrivateInstall.WaitFor(() => launcher.Answers.Length == 2, 60);
+                Assert.Equal("190|4|", launcher.Answers[1]);
                 Assert.Single(Directory.GetFiles(folder, "*.backup"));
             }
         }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Amazon.S3;
 using Amazon.S3.Model;
-using Dispatcher_Queue;
 using DispatcherShared;
 using Xunit;
 
@@ -31,11 +30,13 @@ namespace Dispatcher.Tests.Backup
                 install.Start("DispatcherLogBackup.exe");
                 PrivateInstall.WaitFor(() => LogBackupAddress(install) != null, 60);
 
-                Disp_QueueMessage reply = PrivateInstall.Request(QueueType.eQueueTypeLoggerBackup, LogBackupAddress(install), "42", 440, "Request for Manual Logs", 60000);
+                LauncherSide launcher = install.Launcher();
+                launcher.NotifyLogBackupService();
+                PrivateInstall.WaitFor(() => launcher.Answers.Length == 1, 60);
 
-                Assert.NotNull(reply);
-                Assert.Equal(506, reply.QueueMessageFormat.AppSpecific);
-                string zip = (string)reply.QueueMessageFormat.Body;
+                string[] answer = Assert.Single(launcher.Answers).Split('|');
+                Assert.Equal("506", answer[0]);
+                string zip = answer[2];
                 Assert.True(File.Exists(zip));
                 Assert.Equal(2, install.Sql("SELECT \"Status\" FROM \"LogsBackup\" WHERE \"FileName\" = @p0", Path.GetFileName(zip)));
                 var client = new AmazonS3Client("S3RVER", "S3RVER", new AmazonS3Config { ServiceURL = "http://127.0.0.1:4568", ForcePathStyle = true });

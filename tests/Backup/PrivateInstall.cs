@@ -4,9 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using System.Xml.Linq;
-using Dispatcher_Queue;
 using DispatcherShared;
 using Npgsql;
+using ProcessMonitorLibrary.ProcessMonitorComponent;
 
 namespace Dispatcher.Tests.Backup
 {
@@ -19,6 +19,7 @@ namespace Dispatcher.Tests.Backup
         public readonly string Folder;
         public readonly string Database;
         private readonly List<Process> _processes = new List<Process>();
+        private AppDomain _domain;
 
         public PrivateInstall(string database)
         {
@@ -104,20 +105,15 @@ namespace Dispatcher.Tests.Backup
         }
 
         /// <summary>
-        /// Sends a request the way the AppLauncher's ProcessMonitor does (its queue address in FullAddress) and
-        /// returns the answer that comes back on that queue, or null after the timeout.
+        /// The launcher's ProcessMonitor running in an application domain based in this folder (so it reads and
+        /// writes this folder's configuration), as the AppLauncher runs it.
         /// </summary>
-        public static Disp_QueueMessage Request(QueueType destination, string address, string label, int code, string body, int timeout)
+        public LauncherSide Launcher()
         {
-            var format = new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher);
-            var receiver = new Disp_QueueWrapper(format, true);
-            var sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, destination) { Address = address }, true);
-            var message = new Disp_QueueMessage { Source = QueueType.eQueueTypeAppLauncher, Destination = destination, FullAddress = format.Address };
-            message.QueueMessageFormat.Label = label;
-            message.QueueMessageFormat.AppSpecific = code;
-            message.QueueMessageFormat.Body = body;
-            sender.SendMessage(message);
-            return receiver.ReceieveMessage(timeout);
+            _domain = AppDomain.CreateDomain(Database, null, new AppDomainSetup { ApplicationBase = Folder + Path.DirectorySeparatorChar });
+            var launcher = (LauncherSide)_domain.CreateInstanceAndUnwrap(typeof(LauncherSide).Assembly.FullName, typeof(LauncherSide).FullName);
+            launcher.Start();
+            return launcher;
         }
 
         public static bool IsListening(string address)
@@ -146,6 +142,10 @@ namespace Dispatcher.Tests.Backup
 
         public void Dispose()
         {
+            if (_domain != null)
+            {
+                AppDomain.Unload(_domain);
+            }
             foreach (Process process in _processes)
             {
                 if (!process.HasExited)
@@ -155,6 +155,40 @@ namespace Dispatcher.Tests.Backup
                 }
             }
             Shell("dropdb --if-exists --force -h 127.0.0.1 -U postgres " + Database + " && rm -rf '" + Folder + "'");
+        }
+    }
+
+    /// <summary>
+    /// Stands where FrmAppLauncher stands: starts ProcessMonitor, sends the tray's backup requests through it and
+    /// keeps what it hands back to the launcher ("code|subcode|file").
+    /// </summary>
+    public class LauncherSide : MarshalByRefObject, AppLauncherCommonInterfaceInfrastructure.IUIInterface
+    {
+        private readonly List<string> _answers = new List<string>();
+
+        public string[] Answers
+        {
+            get { lock (_answers) { return _answers.ToArray(); } }
+        }
+
+        public void postLoggertNotification(LoggerLayer.eLogMesssageType MsgType, string transactionID, string strLogMessage)
+        {
+        }
+
+        public void Start()
+        {
+            ProcessMonitor.Initialize(this, null);
+            ProcessMonitor.postAsyncEvent += answer => { lock (_answers) { _answers.Add(answer.Code + "|" + answer.SubCode + "|" + answer.FilePath); } };
+        }
+
+        public void NotifyDBBackupService(string folder)
+        {
+            ProcessMonitor.NotifyDBBackupService(folder);
+        }
+
+        public void NotifyLogBackupService()
+        {
+            ProcessMonitor.NotifyLogBackupService("Request for Manual Logs", "42");
         }
     }
 }

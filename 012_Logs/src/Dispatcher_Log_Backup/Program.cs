@@ -34,8 +34,8 @@ namespace Dispatcher_Log_Backup
             while (true)
             {
                 Disp_QueueMessage request = receiver.ReceieveMessage(-1);
-                // The launcher's manual log backup (440) or its request code ParamName.LogUploadReqByLauncher (503).
-                if (request != null && (request.QueueMessageFormat.AppSpecific == 440 || request.QueueMessageFormat.AppSpecific == 503))
+                // The launcher's manual log backup request (FrmAppLauncher "Send debug logs", ProcessMonitor).
+                if (request != null && request.QueueMessageFormat.AppSpecific == 440)
                 {
                     string zipPath;
                     int code = program.BackupLogs(out zipPath);
