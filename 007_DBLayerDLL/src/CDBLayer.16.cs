@@ -434,9 +434,9 @@ namespace DBLayerDLL
                         contactLocation.LocationType = "Cell Info";
                     }
                 }
-                // This reorders the points by the formatted TimeStamp text, applied on top of the
-                // SQL ordering.
-                contactDetails.ContactCoorinates = contactDetails.ContactCoorinates.OrderBy(x => x.TimeStamp).ToList();
+                // The points are kept in time order (the TimeStamp text is parsed back, so the
+                // order does not depend on how the date is formatted).
+                contactDetails.ContactCoorinates = contactDetails.ContactCoorinates.OrderBy(x => DateTime.Parse(x.TimeStamp)).ToList();
 
                 return contactDetails;
             }

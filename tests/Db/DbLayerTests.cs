@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Resources;
 using System.Threading;
 using CommonInterfaceInfrastructure;
@@ -156,6 +157,20 @@ namespace Dispatcher.Tests.Db
 
             Assert.Contains("919900000505", _db.GetGPSExpiredMDNs());
             Assert.Null(_db.GetGPSExpiredMDNs());
+        }
+
+        [Fact]
+        public void ATrackListsItsPointsInTimeOrderAcrossTheYearEnd()
+        {
+            foreach (DateTime time in new[] { new DateTime(2026, 12, 31, 23, 0, 0), new DateTime(2027, 1, 1, 1, 0, 0) })
+            {
+                PostOnDbQueue(new CDBContactMessage { m_strMDN = "919900000508", m_strName = "Kim", m_strPresenceStatus = "AVAILABLE", m_nDispatcherID = 1, m_strLAT = time.Year.ToString(), m_strLONG = "77.59", m_dtDateTime = time });
+            }
+            WaitForScalar("SELECT 1 FROM \"LocationData\" WHERE \"ContactMDN\" = '919900000508' AND \"LATITUDE\" = '2027'");
+
+            TrackContact track = _db.GetLocationInformation(new TrackParams { MDN = "919900000508" });
+
+            Assert.Equal(new[] { "2026", "2027" }, track.ContactCoorinates.Select(point => point.Latitude).ToArray());
         }
 
         [Fact]
