@@ -52,7 +52,7 @@ namespace Dispatcher.Tests.Backup
                 Live(install, audit + "(21, 1, 41, 'OK', @t, 'Dispatcher logged in', 0, 'desk')", 40);
                 Live(install, audit + "(22, 1, 42, 'OK', @t, 'Server sync finished', 0, 'desk')", 38);
 
-                install.Start("DispatcherBackupService.exe");
+                install.StartBackupService();
                 PrivateInstall.WaitFor(() => install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 3") != null, 120);
                 string archive = (string)install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 3");
                 Assert.True(File.Exists(archive));

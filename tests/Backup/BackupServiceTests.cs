@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using Dispatcher_Queue;
-using DispatcherShared;
 using Xunit;
 
 namespace Dispatcher.Tests.Backup
@@ -28,9 +26,7 @@ namespace Dispatcher.Tests.Backup
                 string folder = Path.Combine(install.Folder, "backup", "Data Backup");
                 Settings(install, Path.Combine(install.Folder, "backup"));
                 install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550100', 'Desk 1')");
-                install.Start("DispatcherBackupService.exe");
-
-                PrivateInstall.WaitFor(() => PrivateInstall.IsListening(Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
+                install.StartBackupService();
                 LauncherSide launcher = install.Launcher();
                 launcher.NotifyDBBackupService(folder);
                 PrivateInstall.WaitFor(() => launcher.Answers.Length == 1, 60);

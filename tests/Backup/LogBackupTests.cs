@@ -13,9 +13,16 @@ namespace Dispatcher.Tests.Backup
     {
         private static string LogBackupAddress(PrivateInstall install)
         {
-            XElement add = XDocument.Load(Path.Combine(install.Folder, SharedProperties.LocalConfigurationFileName))
-                .Descendants("add").FirstOrDefault(e => (string)e.Attribute("key") == "LogBackupAddress");
-            return add == null ? null : (string)add.Attribute("value");
+            try
+            {
+                XElement add = XDocument.Load(Path.Combine(install.Folder, SharedProperties.LocalConfigurationFileName))
+                    .Descendants("add").FirstOrDefault(e => (string)e.Attribute("key") == "LogBackupAddress");
+                return add == null ? null : (string)add.Attribute("value");
+            }
+            catch (System.Xml.XmlException)
+            {
+                return null; // the program is saving the file right now
+            }
         }
 
         [Fact]

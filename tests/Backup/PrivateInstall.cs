@@ -105,6 +105,17 @@ namespace Dispatcher.Tests.Backup
         }
 
         /// <summary>
+        /// Starts the backup service once no other run's service holds its fixed queue port (the tests of other
+        /// worktrees run at the same time) and waits until it listens.
+        /// </summary>
+        public void StartBackupService()
+        {
+            WaitFor(() => !IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 300);
+            Start("DispatcherBackupService.exe");
+            WaitFor(() => IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
+        }
+
+        /// <summary>
         /// The launcher's ProcessMonitor running in an application domain based in this folder (so it reads and
         /// writes this folder's configuration), as the AppLauncher runs it.
         /// </summary>
