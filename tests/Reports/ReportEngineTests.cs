@@ -43,7 +43,7 @@ namespace Dispatcher.Tests.Reporting
         [Fact]
         public void FindAlertsData_AppliesTheViewerFilters()
         {
-            Assert.Equal(new[] { "Carol|Ad-Hoc Group Missed Call Alert|Incoming|Completed", "Bob|One To One Missed Call Alert|Outgoing|Parked", "Alice|IPA Alert|Incoming|Attended" },
+            Assert.Equal(new[] { "Carol|Ad hoc Group Missed Call|Incoming|Completed", "Bob|One-to-One Missed Call|Outgoing|Parked", "Alice|Instant Personal Alert|Incoming|Attended" },
                 _runner.Run(r => r.FindAlertsData(OnSecondMarch(), 0, "ALL").Select(a => a.Name + "|" + a.Type + "|" + a.Direction + "|" + a.ActionStatus)));
             Assert.Equal(new[] { "Alice" }, _runner.Run(r => r.FindAlertsData(With(OnSecondMarch(), d => d.AlertType = AlertTypes.IPA), 0, "ALL").Select(a => a.Name)));
             Assert.Equal(new[] { "Bob" }, _runner.Run(r => r.FindAlertsData(With(OnSecondMarch(), d => d.Direction = Direction.OUTGOING), 0, "ALL").Select(a => a.Name)));
@@ -56,7 +56,7 @@ namespace Dispatcher.Tests.Reporting
         [Fact]
         public void FindCallsData_FiltersByTypeAndDirectionAndPages()
         {
-            Assert.Equal(new[] { "Team|Pre-Arranged Group Call|Outgoing|30", "Alice|One-To-One Call|Incoming|12.5" },
+            Assert.Equal(new[] { "Team|Pre-arranged Group Call|Outgoing|30", "Alice|One-to-One Call|Incoming|12.5" },
                 _runner.Run(r => r.FindCallsData(OnSecondMarch(), 0, "ALL").Select(c => c.Name + "|" + c.Type + "|" + c.Direction + "|" + c.Duration)));
             Assert.Equal(new[] { "Alice" }, _runner.Run(r => r.FindCallsData(With(OnSecondMarch(), d => d.CallType = CallTypes.ONETOONE), 0, "ALL").Select(c => c.Name)));
             Assert.Equal(new[] { "Team" }, _runner.Run(r => r.FindCallsData(With(OnSecondMarch(), d => d.Direction = Direction.OUTGOING), 0, "ALL").Select(c => c.Name)));

@@ -58,7 +58,7 @@ namespace Dispatcher.Tests.Reporting
             var calls = Sheet(Path.Combine(folder, "Call.xls"));
             Assert.Equal(new[] { "Call Report", "03-02-2001 _ 03-02-2001", "Dispatcher One: 9000" }, calls.Take(3).Select(r => r[0]));
             // Recording Availability is the column the generator hides.
-            Assert.Equal(new[] { "Name", "Mobile Number", "Type", "Direction", "Call Duration", "Time", "Delivery Report" }, calls[3]);
+            Assert.Equal(new[] { "Name", "Phone Number", "Type", "Direction", "Call Duration", "Time", "Delivery Report" }, calls[3]);
             Assert.Equal(new[] { "Team", "Alice" }, calls.Skip(4).Select(r => r[0]));
 
             Assert.Equal(new[] { "Carol", "Bob", "Alice" }, Sheet(Path.Combine(folder, "Alert.xls")).Skip(4).Select(r => r[2]));
