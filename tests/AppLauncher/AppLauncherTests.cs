@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using Dispatcher_Queue;
@@ -42,15 +44,39 @@ namespace Dispatcher.Tests.AppLauncher
                 Assert.Equal(new[] { 390, 400 }, probe.Codes);
                 Assert.Single(install.Processes("CDEWrapper.exe"));
 
-                Disp_QueueWrapper console = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.LAUNCHER_INCOMING_QUEUE) { Address = address }, true);
-                Disp_QueueMessage logout = new Disp_QueueMessage();
-                logout.QueueMessageFormat.AppSpecific = (int)MessageType.LOGOUT;
-                logout.QueueMessageFormat.Body = 1;
-                Assert.True(LauncherInstall.WaitUntil(() => { console.SendMessage(logout); Thread.Sleep(300); return probe.Codes.Contains(10); }, 10));
+                Assert.True(SendToLauncher(address, "Logout", (int)MessageType.LOGOUT, 1, () => probe.Codes.Contains(10)));
 
                 probe.StopMonitor();
                 Assert.Empty(install.Processes("CDEWrapper.exe"));
             }
+        }
+
+        [Fact]
+        public void UpgradeSettingsFromTheConsoleStartTheUpgradeCheck()
+        {
+            using (LauncherInstall install = new LauncherInstall())
+            {
+                LauncherProbe probe = install.Create<LauncherProbe>();
+                string address = probe.Initialize();
+                string serverFile = Path.Combine(install.Folder, "latest.txt");
+                File.WriteAllText(serverFile, "9.9.9");
+
+                Assert.True(SendToLauncher(address, "WyUpdate", 180, "0|" + serverFile + "|" + install.Folder, () => probe.Codes.Contains(180)));
+                Assert.Equal("180/0/2/", probe.Notices.Distinct().Single());
+            }
+        }
+
+        /// <summary>
+        /// Sends a message to the launcher's queue as the console does, again until it has arrived.
+        /// </summary>
+        private static bool SendToLauncher(string address, string label, int code, object body, Func<bool> arrived)
+        {
+            Disp_QueueWrapper console = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.LAUNCHER_INCOMING_QUEUE) { Address = address }, true);
+            Disp_QueueMessage message = new Disp_QueueMessage();
+            message.QueueMessageFormat.Label = label;
+            message.QueueMessageFormat.AppSpecific = code;
+            message.QueueMessageFormat.Body = body;
+            return LauncherInstall.WaitUntil(() => { console.SendMessage(message); Thread.Sleep(500); return arrived(); }, 15);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using AppLauncher;
 using AppLauncherCommonInterfaceInfrastructure;
 using Dispatcher_Queue;
@@ -10,16 +11,21 @@ using ProcessMonitorLibrary.ProcessMonitorComponent;
 namespace Dispatcher.Tests.AppLauncher
 {
     /// <summary>
-    /// Runs the launcher's code inside a LauncherInstall's domain and keeps the codes the process
-    /// monitor hands to the launcher.
+    /// Runs the launcher's code inside a domain whose base folder is an installation of the suite
+    /// and keeps what the process monitor hands to the launcher, as "code/subcode/upgradecode/filepath".
     /// </summary>
     public class LauncherProbe : MarshalByRefObject, IUIInterface
     {
-        private readonly List<int> _codes = new List<int>();
+        private readonly List<string> _notices = new List<string>();
+
+        public string[] Notices
+        {
+            get { lock (_notices) { return _notices.ToArray(); } }
+        }
 
         public int[] Codes
         {
-            get { lock (_codes) { return _codes.ToArray(); } }
+            get { return Notices.Select(notice => int.Parse(notice.Split('/')[0])).ToArray(); }
         }
 
         public void postLoggertNotification(eLogMesssageType MsgType, string transactionID, string strLogMessage)
@@ -28,9 +34,9 @@ namespace Dispatcher.Tests.AppLauncher
 
         private void Receive(CUIParams cuiParams)
         {
-            lock (_codes)
+            lock (_notices)
             {
-                _codes.Add(cuiParams.Code);
+                _notices.Add(cuiParams.Code + "/" + cuiParams.SubCode + "/" + cuiParams.UpgradeCode + "/" + cuiParams.FilePath);
             }
         }
 
@@ -40,18 +46,26 @@ namespace Dispatcher.Tests.AppLauncher
         }
 
         /// <summary>
-        /// Starts the process monitor with the PTT server side as its component; returns the
-        /// launcher's queue address.
+        /// Binds the launcher's queue; returns its address.
         /// </summary>
-        public string StartMonitor()
+        public string Initialize()
         {
             ProcessMonitor.Initialize(this, null);
             ProcessMonitor.postAsyncEvent += Receive;
+            return ProcessMonitor.Address;
+        }
+
+        /// <summary>
+        /// Starts the process monitor with the PTT server side as its component.
+        /// </summary>
+        public string StartMonitor()
+        {
+            string address = Initialize();
             ProcessMonitor.AddComponent(new ComponentDetail(Helper.CDEWrapper_ServiceName, Helper.CDEWrapperPath, Helper.CDEWrapper_DisplayName,
                                         new List<string>() { "d" }, new List<QueueType>() { QueueType.CDEWrapperInput }));
             ProcessMonitor.StartAllComponents();
             ProcessMonitor.StartMonitoringComponents();
-            return ProcessMonitor.Address;
+            return address;
         }
 
         public void StopMonitor()
@@ -59,6 +73,12 @@ namespace Dispatcher.Tests.AppLauncher
             ProcessMonitor.StopMonitoringComponents(true);
             ProcessMonitor.StopAllComponents();
             ProcessMonitor.UnInitializeDispatcherComponents();
+        }
+
+        public void RequestBackups(string backupPath)
+        {
+            ProcessMonitor.NotifyDBBackupService(backupPath);
+            ProcessMonitor.NotifyLogBackupService("Request for Manual Logs", "42");
         }
     }
 }

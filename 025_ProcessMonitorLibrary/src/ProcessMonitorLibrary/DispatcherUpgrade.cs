@@ -38,7 +38,7 @@ namespace ProcessMonitorLibrary
             {
                 if (String.IsNullOrEmpty(_wyUpdatePath))
                 {
-                    _wyUpdatePath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\wyUpdate.exe";
+                    _wyUpdatePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "wyUpdate.exe");
                 }
                 return _wyUpdatePath;
             }
