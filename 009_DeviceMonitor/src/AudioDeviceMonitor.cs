@@ -321,7 +321,7 @@ namespace DeviceMonitor
                 else
                 {
 
-                    deviceEnum.UnRegisterEndpointNotificationCallback(notificationClient);
+                    deviceEnum.UnregisterEndpointNotificationCallback(notificationClient);
                 }
 
                 // Runs on every system regardless of the branch above.
