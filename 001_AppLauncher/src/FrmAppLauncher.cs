@@ -1773,6 +1773,8 @@ namespace AppLauncher
                 postLoggertNotification(LoggerLayer.eLogMesssageType.ErrorLog, "============ APPLAUNCHER ENDED ==============");
                 _loggerSenderWrapper.Uninitialize(true);
                 this.tInterface.UninitializeLoggerInterface();
+                // The tray icon (and its balloon) goes while the window system is still there.
+                this.m_SystemTrayNotifyIcon.Visible = false;
             }
             catch (Exception)
             {
