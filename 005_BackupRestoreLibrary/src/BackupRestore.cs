@@ -112,7 +112,9 @@ namespace BackupRestoreLibrary
             {
                 this._postgresPassword = strPassword;
 
-                string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c -a -v -d " + dbName + " " + "\"" + tempArchivalFile + "\"";
+                // The archive also carries DispatcherInfo (for the archival viewer); only the archived tables go back,
+                // the live database has its own DispatcherInfo row.
+                string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c -a -v -t AUDIT -t Alerts -t CallNotifications -t LocationData -t CallLogs -t CallRecordings -d " + dbName + " " + "\"" + tempArchivalFile + "\"";
                 int exitCode = this.RunPostgresUtility("pg_restore", strArguments);
                 this._errorCode = exitCode == 0 ? exitCode : 109;
             }

@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ArchivalViewer;
+using BackupRestoreLibrary;
+using DispatcherShared;
 using Xunit;
 
 namespace Dispatcher.Tests.Backup
@@ -61,6 +63,12 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal(0L, install.Sql("SELECT count(*) FROM \"AUDIT\" WHERE \"EventID\" IN (41, 42)"));
 
                 ViewArchive(archive, Path.Combine(install.Folder, "export"));
+
+                // Restoring the archive (RestoreDispatcher's job) puts the rows back into the live database.
+                Assert.Equal(0, new BackupRestore().RestoreArchivalFile(archive, install.Database, SharedProperties.PGPassword));
+                Assert.Equal(3L, install.Sql("SELECT count(*) FROM \"Alerts\""));
+                Assert.Equal(2L, install.Sql("SELECT count(*) FROM \"CallLogs\""));
+                Assert.Equal(1L, install.Sql("SELECT count(*) FROM \"DispatcherInfo\""));
             }
         }
 
