@@ -19,6 +19,30 @@ namespace Dispatcher.Tests.Backup
         }
 
         [Fact]
+        public void ScheduledBackupAndReportsRunWhenTheirIntervalsHavePassed()
+        {
+            using (var install = new PrivateInstall("h_schedule_test"))
+            {
+                string backup = Path.Combine(install.Folder, "backup");
+                Settings(install, backup);
+                install.Setting("LASTBACKUPTIME", DateTime.UtcNow.AddDays(-2).ToString("ddMMyyyyHHmm"));
+                install.Setting("LASTREPORTINGTIME", DateTime.UtcNow.AddDays(-3).ToString("ddMMyyyyHHmm"));
+                install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550109', 'Desk 9')");
+                install.Sql("INSERT INTO \"AUDIT\" (\"AuditID\", \"DispatcherID\", \"EventID\", \"Status\", \"Timestamp\", \"Message\", \"TransactionKey\", \"DispatcherUserName\") VALUES (5, 1, 41, 'OK', (now() at time zone 'utc') - interval '1 day', 'Dispatcher logged in', 0, 'desk')");
+                install.Launcher(); // the report generator logs to the launcher's queue
+                install.StartBackupService();
+                string reports = Path.Combine(backup, "Reports", DateTime.Today.AddDays(-2).ToString("MM-dd-yyyy") + "__" + DateTime.Today.AddDays(-1).ToString("MM-dd-yyyy"));
+                PrivateInstall.WaitFor(() => File.Exists(Path.Combine(reports, "Audit.xls")) && (string)install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTREPORTINGTIME'") != DateTime.UtcNow.AddDays(-3).ToString("ddMMyyyyHHmm"), 120);
+
+                Assert.True(File.Exists(Path.Combine(reports, "Audit.xls")));
+                Assert.Equal(DateTime.Today.AddSeconds(-1).ToUniversalTime().ToString("ddMMyyyyHHmm"), install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTREPORTINGTIME'"));
+                string file = Assert.Single(Directory.GetFiles(Path.Combine(backup, "Data Backup"), "*.backup"));
+                Assert.Equal(file, install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 0"));
+                Assert.StartsWith(DateTime.UtcNow.ToString("ddMMyyyy"), (string)install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTBACKUPTIME'"));
+            }
+        }
+
+        [Fact]
         public void ManualBackupRequestWritesBackupFileAndLogRow()
         {
             using (var install = new PrivateInstall("h_backup_test"))
