@@ -1097,7 +1097,6 @@ namespace AppLauncher
 
                     case 220://Incorrect Encryption Key
                         postLoggertNotification(LoggerLayer.eLogMesssageType.ErrorLog, "Log Back up failed invalid key");
-                        ShowNotificationMsg(GetResourceString(CResourceKeys.strLogFailedInvakidKey), 0);
                         if (string.IsNullOrEmpty(tCUIParams.FilePath))
                         {
                             ShowNotificationMsg(GetResourceString(CResourceKeys.strLogFailedInvakidKey), 0);
@@ -1677,7 +1676,7 @@ namespace AppLauncher
             {
                 // Any error while creating resources or setting captions is logged in full and
                 // replaced by a generic exception.
-                m_resourceVariables = new ResourceManagerExt();
+                m_resourceVariables = new ResourceManagerExt(_resourcesPath);
 
                 SetMsgBoxResources();
             }
