@@ -74,11 +74,5 @@ namespace Dispatcher.Tests.AppLauncher
             ProcessMonitor.StopAllComponents();
             ProcessMonitor.UnInitializeDispatcherComponents();
         }
-
-        public void RequestBackups(string backupPath)
-        {
-            ProcessMonitor.NotifyDBBackupService(backupPath);
-            ProcessMonitor.NotifyLogBackupService("Request for Manual Logs", "42");
-        }
     }
 }
