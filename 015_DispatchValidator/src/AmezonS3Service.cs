@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using Amazon.S3;
 using Amazon.S3.Model;
+using DispatcherShared;
 
 namespace DispatchValidator
 {
@@ -17,7 +18,10 @@ namespace DispatchValidator
 
         public AmezonS3Service(UploadDetails uploadDetails)
         {
-            this._amazonS3Client = new AmazonS3Client(uploadDetails.AccessKey, uploadDetails.SecretKey);
+            // The endpoint is the dispatcher.config setting s3_service_url (here a local S3 server); without it, AWS.
+            string serviceUrl = SharedProperties.ServerConfiguraion.AppSettings.Settings["s3_service_url"]?.Value;
+            this._amazonS3Client = string.IsNullOrEmpty(serviceUrl) ? new AmazonS3Client(uploadDetails.AccessKey, uploadDetails.SecretKey)
+                : new AmazonS3Client(uploadDetails.AccessKey, uploadDetails.SecretKey, new AmazonS3Config { ServiceURL = serviceUrl, ForcePathStyle = true });
             _bucketName = uploadDetails.BucketName;
             _rootFolderName = "UploadTest";
             _applicationVersion = Helper.Appversion;
@@ -46,7 +50,7 @@ namespace DispatchValidator
             }
             if (!_bucketExist)
             {
-                _amazonS3Client.PutBucket(new PutBucketRequest().WithBucketName(_bucketName));
+                _amazonS3Client.PutBucket(new PutBucketRequest { BucketName = _bucketName });
             }
         }
         private void UploadToAmezon(string logFilePath)
@@ -65,9 +69,11 @@ namespace DispatchValidator
                      s3Key = _rootFolderName + "/" + _applicationVersion + "/" +todaysDate + "/" + fileName;
                  }
                  PutObjectRequest request = new PutObjectRequest();
-                 request.WithBucketName(_bucketName);
-                 request.WithKey(s3Key);
-                 request.WithFilePath(logFilePath);
+                 request.BucketName = _bucketName;
+                 request.Key = s3Key;
+                 request.FilePath = logFilePath;
+                 // Single-chunk upload, which any S3 server takes (the local one has no chunked signing).
+                 request.UseChunkEncoding = false;
                  _amazonS3Client.PutObject(request);
             }
             catch (Exception ex)

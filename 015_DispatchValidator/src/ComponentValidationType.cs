@@ -1,20 +1,18 @@
 namespace DispatchValidator
 {
-   public enum ValidationType
-    {
-       FileDownloader,
-       ApplicationValidator,
-       CDEWrapper,
-       PostgresValidator,
-       UploadValidator
-    }
-
    public enum ComponentTypes
    {
        QueueValidation,
        AmezonUpload,
        ApplicationValidation,
        TCP_TLSValidation,
-       CDE_TCPValidation
+       CDE_TCPValidation,
+       ConfigFile,
+       GoogleMaps,
+       MapIndex,
+       Postgres,
+       ODBC,
+       Amazon,
+       CDEWrapper
    }
 }

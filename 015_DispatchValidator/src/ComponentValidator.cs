@@ -16,6 +16,9 @@ namespace DispatchValidator
                    case ValidationType.PostgresValidator:
                        PostgresValidator.Validate(componentDetail);
                        break;
+                   case ValidationType.OdbcValidator:
+                       OdbcValidator.Validate(componentDetail);
+                       break;
                    case ValidationType.UploadValidator:
                        UploadValidator.Validate(componentDetail);
                        break;

@@ -33,7 +33,7 @@ namespace DispatchValidator
 
                 messages.Append(message);
                 
-                File.AppendAllText(Helper.LogFilePath, message.ToString());
+                File.AppendAllText(Helper.LogFilePath, message.ToString() + Environment.NewLine);
 
                 messages = new StringBuilder();
 

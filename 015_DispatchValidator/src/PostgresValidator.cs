@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
 using System.Threading;
+using DispatcherShared;
 
 namespace DispatchValidator
 {
@@ -16,6 +18,11 @@ namespace DispatchValidator
             try
             {
                 CheckDBAccessibility();               
+                // The database's map and application versions build the map index address and
+                // the upload key of the second pass.
+                Dictionary<string, string> settings = new DBLayer(SharedProperties.PGConnectionString, DBConnectionTypes.NpgSQL).GetSettings();
+                settings.TryGetValue("MAPVERSION", out Helper.Mapversion);
+                settings.TryGetValue("CURRENTAPPLICATIONVERSION", out Helper.Appversion);
             }
             catch (Exception ex)
             {
@@ -88,9 +95,9 @@ namespace DispatchValidator
         {
             try
             {
-                Environment.SetEnvironmentVariable("PGPASSWORD", "YOUR_DB_PASSWORD");
+                Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 ProcessStartInfo psi = new ProcessStartInfo();
-                psi.FileName = Path.Combine(binPath, "pg_ctl.exe");
+                psi.FileName = SharedProperties.GetPostgresTool("pg_ctl");
                 psi.Arguments = "status -D \"" + dataPath + "\"";
                 psi.CreateNoWindow = false;
                 psi.UseShellExecute = false;
@@ -150,13 +157,13 @@ namespace DispatchValidator
             try
             {
                 int exitCode = -1;
-                Environment.SetEnvironmentVariable("PGPASSWORD", "YOUR_DB_PASSWORD");
+                Environment.SetEnvironmentVariable("PGPASSWORD", SharedProperties.PGPassword);
                 ProcessStartInfo psi = new ProcessStartInfo();
                 {
                     if (string.IsNullOrEmpty(postgresPath))
                         return -1;
 
-                    psi.FileName = Path.Combine(postgresPath, utilityName + ".exe");
+                    psi.FileName = SharedProperties.GetPostgresTool(utilityName);
                     psi.Arguments = strArguments;
                     psi.UseShellExecute = false;
                     psi.CreateNoWindow = true;

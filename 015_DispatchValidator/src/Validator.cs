@@ -11,6 +11,7 @@ using System.Reflection;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using DispatchValidator.Properties;
+using DispatcherShared;
 using Microsoft.Win32;
 using Npgsql;
 
@@ -318,6 +319,7 @@ namespace DispatchValidator
             PopulateConfigFileDetails();                 
             PopulateGoogleMapApiDetails();                    
             PopulatePostgresDetails();
+            PopulateOdbcDetails();
             PopulateCDEWrapperDetails();
         }
 
@@ -452,8 +454,8 @@ namespace DispatchValidator
         }
 
         /// <summary>
-        /// Reads the DispatcherUI config that sits beside this executable, not this validator's own
-        /// config.
+        /// Reads the suite's local configuration that sits beside this executable, not this
+        /// validator's own config.
         /// </summary>
         private string GetConfigFilePath()
         {
@@ -461,7 +463,7 @@ namespace DispatchValidator
             try
             {
                 string dispatcherUIexePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "DispatcherUI.exe");
-                string dispatcherUIConfigPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "DispatcherUI.exe.config");
+                string dispatcherUIConfigPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), SharedProperties.LocalConfigurationFileName);
                 ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
                 fileMap.ExeConfigFilename = dispatcherUIConfigPath;
                 Configuration configurationFile = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
@@ -486,7 +488,7 @@ namespace DispatchValidator
                 try
                 {
                     string dispatcherUIexePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "DispatcherUI.exe");
-                    string dispatcherUIConfigPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "DispatcherUI.exe.config");
+                    string dispatcherUIConfigPath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), SharedProperties.LocalConfigurationFileName);
                     ExeConfigurationFileMap fileMap = new ExeConfigurationFileMap();
                     fileMap.ExeConfigFilename = dispatcherUIConfigPath;
                     Configuration configurationFile = ConfigurationManager.OpenMappedExeConfiguration(fileMap, ConfigurationUserLevel.None);
@@ -588,6 +590,25 @@ namespace DispatchValidator
             }
         }      
 
+        private void PopulateOdbcDetails()
+        {
+            try
+            {
+                ComponentDetail detail = new ComponentDetail();
+                detail.ComponentID = _id;
+                detail.ComponentName = Resources.Odbc;
+                detail.ComponentType = ComponentTypes.ODBC;
+                detail.Validator = ValidationType.OdbcValidator;
+                _allComponents.Add(detail);
+                _id = _id + 1;
+            }
+            catch (Exception ex)
+            {
+                SetStatus("Error populating ODBC details" + ex.ToString(), true, true, false);
+                throw;
+            }
+        }
+
         private void PopulateAmazonDetails()
         {
             try
@@ -608,9 +629,9 @@ namespace DispatchValidator
                     detail.UploadInfo = new UploadDetails();
                     // Missing keys reach Decrypt as empty strings, because GetConfigValue returns
                     // an empty string for them.
-                    detail.UploadInfo.AccessKey = CipherUtility.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("access_key", configurationFile));                    
-                    detail.UploadInfo.SecretKey = CipherUtility.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("secret_key", configurationFile));                    
-                    detail.UploadInfo.BucketName = CipherUtility.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("bucket_name", configurationFile));
+                    detail.UploadInfo.AccessKey = Crypto.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("access_key", configurationFile));                    
+                    detail.UploadInfo.SecretKey = Crypto.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("secret_key", configurationFile));                    
+                    detail.UploadInfo.BucketName = Crypto.Decrypt<System.Security.Cryptography.AesManaged>(GetConfigValue("bucket_name", configurationFile));
                     detail.UploadInfo.FilePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "dispatcher.config");                   
                 }
                 else

@@ -1,0 +1,123 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Linq;
+using Dispatcher.Tests.Backup;
+using DispatcherShared;
+using DispatchValidator;
+using Xunit;
+
+namespace Dispatcher.Tests.Validator
+{
+    /// <summary>
+    /// DispatchValidator's pre-install checks, run from its window (Validate) in an install of its own: the programs of bin
+    /// linked into &lt;install&gt;/bin beside the CDE Wrapper settings, with the local configuration given.
+    /// </summary>
+    public class ValidatorTests
+    {
+        [Fact]
+        public void ValidateChecksTheLocalDatabaseAndUploadAndLogsOneResultPerCheck()
+        {
+            string[] log = RunValidator(SharedProperties.PGPassword);
+
+            Assert.Contains(log, line => line.EndsWith("----> Validation Passed: Postgres"));
+            Assert.Contains(log, line => line.EndsWith("----> Validation Passed: Amazon S3"));
+            // The map version read from the database builds the map page's address.
+            string mapPath = "----> Path: " + SharedProperties.LocalConfiguraion.AppSettings.Settings["dispatcher_webcarduri"].Value.TrimEnd('/') + "/V_";
+            Assert.Contains(log, line => Regex.IsMatch(line, Regex.Escape(mapPath) + "[^/]+/map-service/GoogleMap/Index.html$"));
+            foreach (string check in new[] { "Dispatcher UI", "Google map Api script", "Postgres", "ODBC", "CDE Wrapper", "Index.html file", "Amazon S3" })
+            {
+                Assert.Single(log, line => line.EndsWith("----> Validation Passed: " + check) || line.EndsWith("----> Validation failed for: " + check));
+            }
+            int failed = log.Count(line => line.Contains("----> Validation failed for: "));
+            Assert.Contains(log, line => line.EndsWith("----> Validations Failed: " + failed));
+        }
+
+        [Fact]
+        public void WrongDatabasePasswordFailsThePostgresCheckAndTheMapCheck()
+        {
+            string[] log = RunValidator("not-the-password");
+
+            Assert.Contains(log, line => line.EndsWith("----> Validation failed for: Postgres"));
+            Assert.Contains(log, line => line.Contains("password authentication failed"));
+            Assert.Contains(log, line => line.EndsWith("----> Database inaccessible. Cannot fetch Index.html file"));
+        }
+
+        private static string[] RunValidator(string password)
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            // One folder per test process: Mono keeps the validator's assembly, loaded in the first domain, for the later ones.
+            string root = Path.Combine(Path.GetTempPath(), "j_validator_" + Process.GetCurrentProcess().Id);
+            string install = Path.Combine(root, "bin");
+            Directory.CreateDirectory(install);
+            if (PrivateInstall.Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = 'DispatchConsoleUTF'").ToString() == "0")
+            {
+                PrivateInstall.Shell("cd '" + bin + "' && mono DbRestore.exe 2013");
+            }
+            try
+            {
+                // The validator itself is copied: its log and the CDE Wrapper folder are found from where it stands.
+                PrivateInstall.Shell("ln -s '" + bin + "'/* '" + install + "'/ && cd '" + install + "' && rm -f DispatcherLocal.config PreValidationlog.txt"
+                    + " DispatchValidator.exe && cp '" + bin + "/DispatchValidator.exe' . && ln -s '" + Path.GetDirectoryName(bin) + "/CDE Wrapper' '" + root + "/'");
+                XDocument local = XDocument.Load(Path.Combine(bin, SharedProperties.LocalConfigurationFileName));
+                local.Descendants("add").Single(add => (string)add.Attribute("key") == "PGPassword").SetAttributeValue("value", password);
+                local.Save(Path.Combine(install, SharedProperties.LocalConfigurationFileName));
+
+                AppDomain domain = AppDomain.CreateDomain("DispatchValidator", null, new AppDomainSetup
+                {
+                    ApplicationBase = install,
+                    ConfigurationFile = Path.Combine(install, "DispatchValidator.exe.config")
+                });
+                try
+                {
+                    var run = (ValidatorWindow)domain.CreateInstanceAndUnwrap(typeof(ValidatorWindow).Assembly.FullName, typeof(ValidatorWindow).FullName);
+                    run.ClickValidate();
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+                return File.ReadAllLines(Path.Combine(install, "PreValidationlog.txt"));
+            }
+            finally
+            {
+                PrivateInstall.Shell("rm -rf '" + root + "'");
+            }
+        }
+
+        /// <summary>
+        /// The validator window in the install's own application domain: Validate is clicked and the run's "Done..."
+        /// message answered.
+        /// </summary>
+        public class ValidatorWindow : MarshalByRefObject
+        {
+            public void ClickValidate()
+            {
+                DispatchValidator.Validator form = null;
+                var shown = new ManualResetEvent(false);
+                var ui = new Thread(() =>
+                {
+                    form = new DispatchValidator.Validator();
+                    form.Shown += (sender, e) => shown.Set();
+                    Application.Run(form);
+                });
+                ui.SetApartmentState(ApartmentState.STA);
+                ui.Start();
+                Assert.True(shown.WaitOne(60000));
+                var button = (Button)typeof(DispatchValidator.Validator).GetField("btnValidate", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                form.Invoke(new MethodInvoker(button.PerformClick));
+                Form done = null;
+                PrivateInstall.WaitFor(() => (done = (Form)form.Invoke(new Func<Form>(() => Application.OpenForms.Cast<Form>().FirstOrDefault(open => open != form)))) != null, 300);
+                form.Invoke(new MethodInvoker(done.Close));
+                PrivateInstall.WaitFor(() => (bool)form.Invoke(new Func<bool>(() => button.Enabled)), 30);
+                form.Invoke(new MethodInvoker(form.Close));
+                Assert.True(ui.Join(30000));
+            }
+        }
+    }
+}
