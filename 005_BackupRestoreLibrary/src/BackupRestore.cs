@@ -769,9 +769,18 @@ namespace BackupRestoreLibrary
             objStringBuilder.Append("SELECT * FROM Win32_NetworkAdapter");
 
             ObjectQuery objObjectQuery = new ObjectQuery(objStringBuilder.ToString());
-            ManagementObjectSearcher objManagementObjectSearcher = new ManagementObjectSearcher(objManagementScope, objObjectQuery);
+            ManagementObjectCollection objManagementObjectCollection;
+            try
+            {
+                ManagementObjectSearcher objManagementObjectSearcher = new ManagementObjectSearcher(objManagementScope, objObjectQuery);
 
-            ManagementObjectCollection objManagementObjectCollection = objManagementObjectSearcher.Get();
+                objManagementObjectCollection = objManagementObjectSearcher.Get();
+            }
+            catch (NotImplementedException)
+            {
+                // No WMI (Mono): the network interfaces give the same first adapter address.
+                return System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(mac => mac != string.Empty) ?? "";
+            }
             foreach (ManagementObject obj in objManagementObjectCollection)
             {
                 if (obj["MACAddress"] != null)

@@ -201,5 +201,10 @@ namespace Dispatcher.Tests.Backup
         {
             ProcessMonitor.NotifyLogBackupService("Request for Manual Logs", "42");
         }
+
+        public void CreateActivityLog(int eventId, string message)
+        {
+            ProcessMonitor.CreateActivityLog(eventId, message);
+        }
     }
 }
