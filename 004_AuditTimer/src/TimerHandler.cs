@@ -18,7 +18,9 @@ namespace AuditTimer
     StartCommand,
     StopCommand,
     StartMonitor,
-    StopMonitor
+    StopMonitor,
+    START = StartCommand,
+    STOP = StopCommand
   }
   [Serializable]
   public class TimerMessage

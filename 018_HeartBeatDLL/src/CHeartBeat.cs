@@ -53,18 +53,26 @@ namespace HeartBeatDLL
 		
 		public void RegisterThread(ThreadMonitor threadMonitor)
 		{
-			_monitoredThread.Enqueue(threadMonitor);
+			lock (_monitoredThread)
+			{
+				_monitoredThread.Enqueue(threadMonitor);
+			}
 		}
 		
 		/// <summary>
-		/// Runs on a thread-pool thread each time the timer elapses. RegisterThread enqueueing
-		/// during this foreach invalidates the enumerator, and the exception is rethrown.
+		/// Runs on a thread-pool thread each time the timer elapses. The check walks a copy taken
+		/// under the lock, so RegisterThread may enqueue meanwhile.
 		/// </summary>
 		private void OnHeartBeatTimedEvent(Object source, ElapsedEventArgs e)
 		{
 			try
 			{
-				foreach (ThreadMonitor aThrdMonitor in _monitoredThread)
+				ThreadMonitor[] monitoredThreads;
+				lock (_monitoredThread)
+				{
+					monitoredThreads = _monitoredThread.ToArray();
+				}
+				foreach (ThreadMonitor aThrdMonitor in monitoredThreads)
 				{
 					if (aThrdMonitor.ThreadInfo.ThreadState == System.Threading.ThreadState.Stopped ||
 						aThrdMonitor.ThreadInfo.ThreadState == System.Threading.ThreadState.Aborted)
@@ -124,7 +132,7 @@ namespace HeartBeatDLL
 				// AutoReset keeps the check repeating; without it the check would fire once only.
 				_heartBeatChecker.AutoReset = true;
 				nRetVal = 0;
-                postLoggertNotification(eLogMesssageType.ERROR_LOG, "HEARTBEAT LAYER:INITIALIZED SUCCESSFULLY");
+                postLoggertNotification(eLogMesssageType.INFO_LOG, "HEARTBEAT LAYER:INITIALIZED SUCCESSFULLY");
 			}
 			catch (Exception ex)
 			{

@@ -28,6 +28,8 @@ namespace LoggerLayerDLL
         private int m_nHeartBeatPing;
         [NonSerialized]
         private Disp_QueueWrapper _loggerReceiverWrapper;
+        [NonSerialized]
+        private Disp_QueueWrapper _loggerPosterWrapper;
 
         private CLogger()
         {
@@ -37,6 +39,7 @@ namespace LoggerLayerDLL
             m_intfModuleLoader = null;
             m_nHeartBeatPing = 4;
             _loggerReceiverWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, DispatcherShared.QueueType.QUEUE_INPUTQUEUE), false);
+            _loggerPosterWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, DispatcherShared.QueueType.QUEUE_INPUTQUEUE), false);
         }
         private static void OnHeartBeat_Elapsed(System.Object source, ElapsedEventArgs e)
         {
@@ -73,7 +76,7 @@ namespace LoggerLayerDLL
 
                 // log4Net.config must sit beside this assembly. ConfigureAndWatch reapplies it
                 // whenever the file changes.
-                string strConfigFile = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + LoggerLayerConstantValue.strLogName;
+                string strConfigFile = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), LoggerLayerConstantValue.strLogName);
                 FileInfo configFile = new FileInfo(strConfigFile);
                 log4net.Config.XmlConfigurator.ConfigureAndWatch(configFile);
 
@@ -113,8 +116,6 @@ namespace LoggerLayerDLL
         {
             try
             {
-                Disp_QueueWrapper _loggerPosterWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false,DispatcherShared.QueueType.QUEUE_INPUTQUEUE), false);
-                
                 Disp_QueueMessage m_intfQueueMessage = new Disp_QueueMessage();
 
                 m_intfQueueMessage.QueueMessageFormat.Label = "Log123";

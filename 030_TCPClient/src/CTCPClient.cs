@@ -13,6 +13,14 @@ using System.Timers;
 
 namespace TCPClient
 {
+    /// <summary>
+    /// Read time-out of the server link, in milliseconds.
+    /// </summary>
+    public sealed class TimerValue
+    {
+        public static int nMilliSecHeartBeatPing = 4000;
+    }
+
     public class CTCPClient : ITCPClientInterface
     {
         private BackgroundWorker m_TCPSenderBackGroundWorker;
@@ -186,6 +194,9 @@ namespace TCPClient
                 catch (Exception ex)
                 {
                     Console.WriteLine(ex.ToString());
+                    // A client whose Connect failed cannot connect again, so the next attempt gets
+                    // a new one.
+                    m_tcpclnt = new TcpClient();
                 }
             }
 
@@ -228,11 +239,9 @@ namespace TCPClient
                     // with IOTimeout, which the handler below ignores so the loop just polls
                     // again.
                     Disp_QueueMessage qmsg = _tcpReceiverWrapper.ReceieveMessage(100);
-                    // This dereferences qmsg before the null check below, so a null result lands
-                    // in the general exception handler rather than being skipped.
-                    int nPriority = (int)qmsg.QueueMessageFormat.AppSpecific;
                     if (qmsg != null)
                     {
+                        int nPriority = qmsg.QueueMessageFormat.AppSpecific ?? 0;
                         CTransportlayerMessage transportMessage = (CTransportlayerMessage)qmsg.QueueMessageFormat.Body;
                         if (m_bServerConnected)
                         {
@@ -302,7 +311,8 @@ namespace TCPClient
             {
                 // The thread blocks until ConnectToServer signals. That happens either on success
                 // or after the configured number of reattempts is exceeded. In the failure case
-                // m_bServerConnected is false, so the thread reports 408 and ends for good.
+                // m_bServerConnected is false, so the thread reports 408 and waits for the next
+                // connection.
                 m_eventClientConnection.WaitOne();
                 if (m_bServerConnected)
                 {
@@ -311,7 +321,7 @@ namespace TCPClient
                 else
                 {
                     SendUINotification(UINotificationEvent.NOTIF_SERVER_CONNECTED, "408", "Client Unable to Connect to server.");
-                    return;
+                    continue;
                 }
                 // The AutoResetEvent has already reset on WaitOne; this Reset clears any Set that
                 // arrived while the UI notification was being sent.
@@ -325,16 +335,21 @@ namespace TCPClient
                         // there is no data, so the loop can notice m_bServerConnected going false.
                         if (m_TCPClientStream.DataAvailable)
                         {
-                            // The header read assumes the whole header arrives in one Read; a
-                            // short read here is not retried.
+                            // The header is read until all its bytes are in, since one Read may
+                            // return fewer.
                             byte[] bytes = new byte[m_nTotalTLVSize];
                             int cnt = 0;
+                            int nHeaderRead = 0;
+                            while (cnt < m_nTotalTLVSize && (nHeaderRead = m_TCPClientStream.Read(bytes, cnt, m_nTotalTLVSize - cnt)) > 0)
+                            {
+                                cnt += nHeaderRead;
+                            }
                             // A zero-byte read on the header means the server closed the
                             // connection. The TcpClient is closed and replaced because a closed
                             // client cannot reconnect. The timer then drives ConnectToServer, and
                             // the break leaves the read loop so the outer loop waits on the
                             // connection event again.
-                            if ((cnt = m_TCPClientStream.Read(bytes, 0, m_nTotalTLVSize)) == 0)
+                            if (cnt < m_nTotalTLVSize)
                             {
                                 m_tcpclnt.Close();
                                 postLoggertNotification(eLogMesssageType.LOG_ERROR, "CONNECTION LOST.");

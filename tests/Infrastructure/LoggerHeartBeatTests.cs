@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Threading;
+using DispatcherShared;
+using DBLayerDLL;
+using HeartBeatDLL;
+using LoggerLayerDLL;
+using ModuleLoader;
+using Xunit;
+
+namespace Dispatcher.Tests.Infrastructure
+{
+    public class LoggerHeartBeatTests
+    {
+        private static readonly IDBlayerInterafce Settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string> { { "HEARTBEATPINGSEC", "4" }, { "HBCHECK", "200" } });
+        private static readonly Lazy<IModuleLoader> Loader = new Lazy<IModuleLoader>(StartLogger);
+
+        private static IModuleLoader StartLogger()
+        {
+            IHBInterface heartBeat = CHeartBeat.GetHeartBeatInterface();
+            IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) => name == "GetDBInterface" ? Settings : name == "GetHeartBeatInterface" ? (object)heartBeat : null);
+            heartBeat.ZMQInitialization();
+            Assert.Equal(0, ModuleQueues.Start(() => LoggerLayerDLL.CLogger.GetLogger().InitilaizeLoggerInterface(loader)));
+            return loader;
+        }
+
+        /// <summary>
+        /// Waits for a line of the UI log (bin/Logs/&lt;program&gt;.log) whose decrypted text contains the
+        /// given text, and returns its level column.
+        /// </summary>
+        private static string WaitForLogLine(string text)
+        {
+            string logFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", AppDomain.CurrentDomain.FriendlyName + ".log");
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (DateTime.Now < end)
+            {
+                if (File.Exists(logFile))
+                {
+                    string[] lines;
+                    using (FileStream stream = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                    using (StreamReader reader = new StreamReader(stream))
+                    {
+                        lines = reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                    }
+                    foreach (string line in lines.Reverse())
+                    {
+                        string[] parts = line.TrimEnd('\r').Split(new[] { ' ' }, 2, StringSplitOptions.None);
+                        string plain;
+                        try
+                        {
+                            plain = Crypto.Decrypt<AesManaged>(parts[1].Trim());
+                        }
+                        catch (System.Exception)
+                        {
+                            continue;
+                        }
+                        if (plain.Contains(text))
+                        {
+                            return parts[0];
+                        }
+                    }
+                }
+                Thread.Sleep(100);
+            }
+            return null;
+        }
+
+        [Fact]
+        public void LogLineIsWrittenEncryptedAtTheLevelOfItsType()
+        {
+            IModuleLoader loader = Loader.Value;
+            string critical = "critical line " + Guid.NewGuid();
+            string info = "info line " + Guid.NewGuid();
+
+            LoggerLayerDLL.CLogger.GetLogger().postLoggertNotification(eLogMesssageType.LOGTYPE_CRITICAL, "T1", critical);
+            // 004/030/013 post their own names; they land on the same levels.
+            LoggerLayerDLL.CLogger.GetLogger().postLoggertNotification(eLogMesssageType.LOG_DEBUG, "T2", info);
+
+            Assert.Equal("WARN", WaitForLogLine(critical));
+            Assert.Equal("DEBUG", WaitForLogLine(info));
+        }
+
+        [Fact]
+        public void RegisteredThreadThatStopsIsLoggedByTheHeartBeat()
+        {
+            IModuleLoader loader = Loader.Value;
+            IHBInterface heartBeat = loader.GetHeartBeatInterface();
+            Assert.Equal(0, heartBeat.InitalizeHBInterface(loader));
+            string name = "Stopped worker " + Guid.NewGuid();
+            Thread worker = new Thread(() => { });
+            worker.Start();
+            worker.Join();
+
+            heartBeat.RegisterThread(new ThreadMonitor(name, worker));
+            heartBeat.StartProcessing();
+
+            Assert.Equal("ERROR", WaitForLogLine(name + " is not working"));
+        }
+    }
+}

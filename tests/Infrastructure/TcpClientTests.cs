@@ -1,0 +1,111 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using DBLayerDLL;
+using Dispatcher_Queue;
+using DispatcherShared;
+using DravaVel;
+using ModuleLoader;
+using TCPClient;
+using Xunit;
+
+namespace Dispatcher.Tests.Infrastructure
+{
+    public class TcpClientTests
+    {
+        private static int FreePort()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        private static byte[] ReadExactly(NetworkStream stream, int count)
+        {
+            byte[] buffer = new byte[count];
+            int read = 0;
+            while (read < count)
+            {
+                int n = stream.Read(buffer, read, count - read);
+                Assert.True(n > 0, "peer closed early");
+                read += n;
+            }
+            return buffer;
+        }
+
+        [Fact]
+        public void LinkSurvivesFailedConnectThenCarriesFramesBothWays()
+        {
+            BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
+            IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
+            IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
+            IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
+            {
+                { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
+                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "1" }
+            });
+            IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) =>
+                name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
+            Disp_QueueWrapper engine = ModuleQueues.Engine;
+            int port = FreePort();
+
+            ITCPClientInterface tcp = ModuleQueues.Start(CTCPClient.GetTCPInterface);
+            tcp.ZMQInitialization();
+            Assert.Equal(0, ModuleQueues.Start(() => tcp.InitilaizeTCPInterface(loader)));
+            tcp.AssignCDEWrapperAddress("tcp://127.0.0.1:" + port);
+
+            // Nobody listens yet: the retries give up and the UI hears 408.
+            Assert.False(tcp.ConnectToServer());
+            tcp.TryReconnectingToServer();
+            CUIEvent failed;
+            Assert.True(uiEvents.TryTake(out failed, 10000));
+            Assert.Equal(UINotificationEvent.MSG_EVENT_CONNECTED_TO_SERVER, failed.m_nEvent);
+            Assert.Equal("408", failed.m_strCode);
+
+            // The server comes up and the UI retries: the same receiver thread carries on.
+            TcpListener server = new TcpListener(IPAddress.Loopback, port);
+            server.Start();
+            tcp.TryReconnectingToServer();
+            using (TcpClient peer = server.AcceptTcpClient())
+            {
+                NetworkStream stream = peer.GetStream();
+                CUIEvent connected;
+                Assert.True(uiEvents.TryTake(out connected, 10000));
+                Assert.Equal("200", connected.m_strCode);
+
+                byte[] request = Encoding.UTF8.GetBytes("0123456789abc<kn_poc_dispatcher/>");
+                Disp_QueueMessage outgoing = new Disp_QueueMessage();
+                outgoing.QueueMessageFormat.Body = new CTransportlayerMessage { m_byteTransportContent = request, m_nTransactionID = 5, m_nTask = Command.LOGIN };
+                new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.eQueueTypeTcp)).SendMessage(outgoing);
+                Assert.Equal(request, ReadExactly(stream, request.Length));
+
+                // A server frame: 13-byte header, payload size big-endian at bytes 9-12, sent in two
+                // pieces.
+                string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><kn_poc_dispatcher version=\"1.0\"><header><msg-type>login_resp</msg-type><txn-id>5</txn-id></header></kn_poc_dispatcher>";
+                byte[] payload = Encoding.UTF8.GetBytes(xml);
+                byte[] header = new byte[13];
+                header[9] = (byte)(payload.Length >> 24);
+                header[10] = (byte)(payload.Length >> 16);
+                header[11] = (byte)(payload.Length >> 8);
+                header[12] = (byte)payload.Length;
+                stream.Write(header, 0, 6);
+                stream.Flush();
+                Thread.Sleep(300);
+                stream.Write(header, 6, 7);
+                stream.Write(payload, 0, payload.Length);
+
+                Disp_QueueMessage received = ModuleQueues.Receive(engine, 10000);
+                Assert.NotNull(received);
+                Assert.Equal((int)Command.CMD_STARTUP_LOGIN_RESP, received.QueueMessageFormat.AppSpecific);
+                Assert.Equal(xml, ((CEngineLayerMessage)received.QueueMessageFormat.Body).m_strMessage);
+            }
+            server.Stop();
+        }
+    }
+}
