@@ -142,7 +142,7 @@ namespace ModuleLoader
     public class CDBLastMapMembers : CMessage
     {
         public int m_nDispatcherID;
-        public string m_strContactMDN;
+        public List<object> m_strContactMDN;
         public bool m_IsGroup;
     }
 
@@ -154,8 +154,8 @@ namespace ModuleLoader
         public string m_strGroupID;
         public string m_strPeerMDN;
         public string m_strPeerName;
-        public CallTypes m_nCallType;
-        public CallSatus m_nCallStatus;
+        public int m_nCallType;
+        public int m_nCallStatus;
         public int m_nActionStatus;
         public bool m_IsIncoming;
         public bool m_IsExpired;
@@ -362,6 +362,30 @@ namespace ModuleLoader
     }
 
     /// <summary>
+    /// Progress of on-demand location requests, sent to the map page as JSON.
+    /// </summary>
+    [Serializable]
+    public class ODLStatusParams
+    {
+        public MapOnDemandReqParams reqParam { get; set; }
+        public MapOnDemandReqType reqType { get; set; }
+        public List<ODLMemberReqParams> RetriveingMDNS { get; set; }
+        public List<string> RetriveingCompletedMDNS { get; set; }
+        public List<ODLErrorCodeParams> RetriveingErrorMDNS { get; set; }
+        public List<string> ValidatedMDNS { get; set; }
+    }
+
+    [Serializable]
+    public class ODLMemberReqParams
+    {
+        public string MDN { get; set; }
+        public int Interval { get; set; }
+        public int Duration { get; set; }
+        public string StartTime { get; set; }
+        public string EndTime { get; set; }
+    }
+
+    /// <summary>
     /// One scan list and its monitored groups.
     /// </summary>
     [Serializable]
@@ -372,7 +396,7 @@ namespace ModuleLoader
             TGScListMonitoredGroups = new List<CDBMonitorGroupMessage>();
         }
 
-        public int TGScListID { get; set; }
+        public string TGScListID { get; set; }
         public string TGScListName { get; set; }
         public int TGScListIsActive { get; set; }
         public int TGScListGroupCount { get; set; }
