@@ -71,6 +71,11 @@ namespace Dispatcher.Tests.Infrastructure
         [Fact]
         public void LogLineIsWrittenEncryptedAtTheLevelOfItsType()
         {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(LoggerHeartBeatTests), nameof(LogLineIsWrittenEncryptedAtTheLevelOfItsTypeJob)));
+        }
+
+        public static void LogLineIsWrittenEncryptedAtTheLevelOfItsTypeJob()
+        {
             IModuleLoader loader = Loader.Value;
             string critical = "critical line " + Guid.NewGuid();
             string info = "info line " + Guid.NewGuid();
@@ -85,6 +90,11 @@ namespace Dispatcher.Tests.Infrastructure
 
         [Fact]
         public void RegisteredThreadThatStopsIsLoggedByTheHeartBeat()
+        {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(LoggerHeartBeatTests), nameof(RegisteredThreadThatStopsIsLoggedByTheHeartBeatJob)));
+        }
+
+        public static void RegisteredThreadThatStopsIsLoggedByTheHeartBeatJob()
         {
             IModuleLoader loader = Loader.Value;
             IHBInterface heartBeat = loader.GetHeartBeatInterface();

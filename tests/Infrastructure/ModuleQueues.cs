@@ -45,6 +45,17 @@ namespace Dispatcher.Tests.Infrastructure
             }
         }
 
+        /// <summary>
+        /// Runs a test body in a fresh application domain: the modules are singletons bound to
+        /// process-wide inproc queues, so each job gets its own. Returns the failure text, or null.
+        /// </summary>
+        public static string RunIsolated(Type testClass, string method)
+        {
+            AppDomain domain = AppDomain.CreateDomain(testClass.Name + "." + method, null, AppDomain.CurrentDomain.SetupInformation);
+            Isolated isolated = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);
+            return isolated.Run(testClass.FullName, method);
+        }
+
         public static Disp_QueueMessage Receive(Disp_QueueWrapper receiver, int milliseconds)
         {
             DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
@@ -54,6 +65,22 @@ namespace Dispatcher.Tests.Infrastructure
                 message = receiver.ReceieveMessage(100);
             }
             return message;
+        }
+    }
+
+    public class Isolated : MarshalByRefObject
+    {
+        public string Run(string testClass, string method)
+        {
+            try
+            {
+                Type.GetType(testClass).GetMethod(method).Invoke(null, null);
+                return null;
+            }
+            catch (System.Reflection.TargetInvocationException failure)
+            {
+                return failure.InnerException.ToString();
+            }
         }
     }
 

@@ -42,6 +42,11 @@ namespace Dispatcher.Tests.Infrastructure
         [Fact]
         public void LinkSurvivesFailedConnectThenCarriesFramesBothWays()
         {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(TcpClientTests), nameof(LinkSurvivesFailedConnectThenCarriesFramesBothWaysJob)));
+        }
+
+        public static void LinkSurvivesFailedConnectThenCarriesFramesBothWaysJob()
+        {
             BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
             IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
             IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);

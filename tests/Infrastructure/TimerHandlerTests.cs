@@ -23,6 +23,11 @@ namespace Dispatcher.Tests.Infrastructure
         [Fact]
         public void StartedTimerExpiresOnTheEngineQueueAsItsCommandOrAsGenericTimeOut()
         {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(TimerHandlerTests), nameof(StartedTimerExpiresOnTheEngineQueueAsItsCommandOrAsGenericTimeOutJob)));
+        }
+
+        public static void StartedTimerExpiresOnTheEngineQueueAsItsCommandOrAsGenericTimeOutJob()
+        {
             IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
             IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) => name == "GetHeartBeatInterface" ? heartBeat : null);
             TimerParams timerParams = new TimerParams();
