@@ -31,9 +31,19 @@ namespace Dispatcher.Tests.Infrastructure
         /// Waits for a line of the UI log (bin/Logs/&lt;program&gt;.log) whose decrypted text contains the
         /// given text, and returns its level column.
         /// </summary>
-        private static string WaitForLogLine(string text)
+        private static string LogFile
         {
-            string logFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", AppDomain.CurrentDomain.FriendlyName + ".log");
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", AppDomain.CurrentDomain.FriendlyName + ".log"); }
+        }
+
+        private static long LogLength
+        {
+            get { return File.Exists(LogFile) ? new FileInfo(LogFile).Length : 0; }
+        }
+
+        private static string WaitForLogLine(string text, long from)
+        {
+            string logFile = LogFile;
             DateTime end = DateTime.Now.AddSeconds(10);
             while (DateTime.Now < end)
             {
@@ -43,6 +53,7 @@ namespace Dispatcher.Tests.Infrastructure
                     using (FileStream stream = new FileStream(logFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     using (StreamReader reader = new StreamReader(stream))
                     {
+                        stream.Seek(Math.Min(from, stream.Length), SeekOrigin.Begin);
                         lines = reader.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
                     }
                     foreach (string line in lines.Reverse())
@@ -77,6 +88,7 @@ namespace Dispatcher.Tests.Infrastructure
         public static void LogLineIsWrittenEncryptedAtTheLevelOfItsTypeJob()
         {
             IModuleLoader loader = Loader.Value;
+            long from = LogLength;
             string critical = "critical line " + Guid.NewGuid();
             string info = "info line " + Guid.NewGuid();
 
@@ -84,8 +96,8 @@ namespace Dispatcher.Tests.Infrastructure
             // 004/030/013 post their own names; they land on the same levels.
             LoggerLayerDLL.CLogger.GetLogger().postLoggertNotification(eLogMesssageType.LOG_DEBUG, "T2", info);
 
-            Assert.Equal("WARN", WaitForLogLine(critical));
-            Assert.Equal("DEBUG", WaitForLogLine(info));
+            Assert.Equal("WARN", WaitForLogLine(critical, from));
+            Assert.Equal("DEBUG", WaitForLogLine(info, from));
         }
 
         [Fact]
@@ -98,6 +110,7 @@ namespace Dispatcher.Tests.Infrastructure
         {
             IModuleLoader loader = Loader.Value;
             IHBInterface heartBeat = loader.GetHeartBeatInterface();
+            long from = LogLength;
             Assert.Equal(0, heartBeat.InitalizeHBInterface(loader));
             string name = "Stopped worker " + Guid.NewGuid();
             Thread worker = new Thread(() => { });
@@ -107,7 +120,7 @@ namespace Dispatcher.Tests.Infrastructure
             heartBeat.RegisterThread(new ThreadMonitor(name, worker));
             heartBeat.StartProcessing();
 
-            Assert.Equal("ERROR", WaitForLogLine(name + " is not working"));
+            Assert.Equal("ERROR", WaitForLogLine(name + " is not working", from));
         }
     }
 }

@@ -53,7 +53,15 @@ namespace Dispatcher.Tests.Infrastructure
         {
             AppDomain domain = AppDomain.CreateDomain(testClass.Name + "." + method, null, AppDomain.CurrentDomain.SetupInformation);
             Isolated isolated = (Isolated)domain.CreateInstanceAndUnwrap(typeof(Isolated).Assembly.FullName, typeof(Isolated).FullName);
-            return isolated.Run(testClass.FullName, method);
+            try
+            {
+                return isolated.Run(testClass.FullName, method);
+            }
+            finally
+            {
+                // The modules' threads never end by themselves; unloading stops them.
+                new Thread(() => { try { AppDomain.Unload(domain); } catch (System.Exception) { } }) { IsBackground = true }.Start();
+            }
         }
 
         public static Disp_QueueMessage Receive(Disp_QueueWrapper receiver, int milliseconds)
