@@ -301,7 +301,8 @@ namespace ArchivalViewer
             dgvCallRecordings.Columns[CONST_CALL_COLUMN_CALLINDEX].Visible = false;
             dgvCallRecordings.Columns["RecorderID"].Visible = false;
             dgvCallRecordings.Columns["RecordingFileName"].Visible = false;
-            dgvCallRecordings.Columns["RecordingContent"].Visible = false;
+            // Mono makes no grid column for the byte[] content.
+            if (dgvCallRecordings.Columns.Contains("RecordingContent")) dgvCallRecordings.Columns["RecordingContent"].Visible = false;
 
             dgvCallRecordings.Columns["StartTimeStamp"].ReadOnly = true;
             dgvCallRecordings.Columns["StartTimeStamp"].DisplayIndex = 1;
