@@ -105,6 +105,15 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal("Desk 3", onUi(() => Field<TextBox>(form, "lblDispatcherNameDisplay").Text));
                 Assert.Equal("15550103", onUi(() => Field<TextBox>(form, "lblMDNDisplay").Text));
 
+                // A click on the Name header sorts by name (the query's ORDER BY), ascending after the newest-first start.
+                Assert.Equal("Alice", onUi(() =>
+                {
+                    DataGridView grid = Field<DataGridView>(form, "dgvAlertLogs");
+                    form.GetType().GetMethod("dgvAlertLogs_ColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[]
+                        { grid, new DataGridViewCellMouseEventArgs(grid.Columns["PeerName"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    return grid.Rows[0].Cells["PeerName"].Value;
+                }));
+
                 // A name filter narrows the alerts to Alice; one that matches nothing leaves the grid empty.
                 var alertFilter = (FilterControl)onUi(() => Field<FilterControl>(form, "filterControlAlertLogs"));
                 Func<string, object> find = name => onUi(() =>
