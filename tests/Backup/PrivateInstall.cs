@@ -97,11 +97,12 @@ namespace Dispatcher.Tests.Backup
         /// <summary>
         /// Starts one of the suite's programs from this folder, as `mono X.exe`.
         /// </summary>
-        public void Start(string program)
+        public Process Start(string program)
         {
             var start = new ProcessStartInfo("mono", "'" + Path.Combine(Folder, program) + "'") { UseShellExecute = false, WorkingDirectory = Folder };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             _processes.Add(Process.Start(start));
+            return _processes[_processes.Count - 1];
         }
 
         /// <summary>
@@ -110,9 +111,19 @@ namespace Dispatcher.Tests.Backup
         /// </summary>
         public void StartBackupService()
         {
-            WaitFor(() => !IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 300);
-            Start("DispatcherBackupService.exe");
-            WaitFor(() => IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
+            string address = Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress;
+            for (int attempt = 0; attempt < 5; attempt++)
+            {
+                WaitFor(() => !IsListening(address), 300);
+                Process service = Start("DispatcherBackupService.exe");
+                WaitFor(() => IsListening(address) || service.HasExited, 60);
+                // A service that finds the port taken ends at once: then another run got it first.
+                Thread.Sleep(2000);
+                if (!service.HasExited)
+                {
+                    return;
+                }
+            }
         }
 
         /// <summary>
