@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using DispatcherShared;
@@ -37,6 +38,8 @@ namespace Dispatcher.Tests.Backup
                     add.SetAttributeValue("value", Database);
                 }
             }
+            // Queue addresses that programs run from bin/ saved there belong to those runs.
+            local.Descendants("add").Where(add => ((string)add.Attribute("key")).EndsWith("Address")).Remove();
             local.Save(Path.Combine(Folder, SharedProperties.LocalConfigurationFileName));
 
             if (Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = 'DispatchConsoleUTF'").ToString() == "0")
