@@ -99,8 +99,21 @@ namespace AppLauncherCommonInterfaceInfrastructure
             {
                 return Process.GetProcessesByName(name);
             }
-            return Process.GetProcesses().Where(p => p.ProcessName == name || (p.ProcessName.StartsWith("mono")
-                   && CommandLine(p).Split('\0').Skip(1).Any(arg => string.Equals(Path.GetFileName(arg), name + ".exe", StringComparison.OrdinalIgnoreCase)))).ToArray();
+            return Process.GetProcesses().Where(p => IsProgram(p, name)).ToArray();
+        }
+
+        private static bool IsProgram(Process process, string name)
+        {
+            try
+            {
+                return process.ProcessName == name || (process.ProcessName.StartsWith("mono")
+                       && CommandLine(process).Split('\0').Skip(1).Any(arg => string.Equals(Path.GetFileName(arg), name + ".exe", StringComparison.OrdinalIgnoreCase)));
+            }
+            catch (InvalidOperationException)
+            {
+                // The process ended meanwhile.
+                return false;
+            }
         }
 
         /// <summary>
