@@ -112,7 +112,9 @@ namespace BackupRestoreLibrary
             {
                 this._postgresPassword = strPassword;
 
-                string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c -a -v -d " + dbName + " " + "\"" + tempArchivalFile + "\"";
+                // The archive also carries DispatcherInfo (for the archival viewer); only the archived tables go back,
+                // the live database has its own DispatcherInfo row.
+                string strArguments = "-h localhost -p " + _postgresPort + " -U postgres -F c -a -v -t AUDIT -t Alerts -t CallNotifications -t LocationData -t CallLogs -t CallRecordings -d " + dbName + " " + "\"" + tempArchivalFile + "\"";
                 int exitCode = this.RunPostgresUtility("pg_restore", strArguments);
                 this._errorCode = exitCode == 0 ? exitCode : 109;
             }
@@ -767,9 +769,18 @@ namespace BackupRestoreLibrary
             objStringBuilder.Append("SELECT * FROM Win32_NetworkAdapter");
 
             ObjectQuery objObjectQuery = new ObjectQuery(objStringBuilder.ToString());
-            ManagementObjectSearcher objManagementObjectSearcher = new ManagementObjectSearcher(objManagementScope, objObjectQuery);
+            ManagementObjectCollection objManagementObjectCollection;
+            try
+            {
+                ManagementObjectSearcher objManagementObjectSearcher = new ManagementObjectSearcher(objManagementScope, objObjectQuery);
 
-            ManagementObjectCollection objManagementObjectCollection = objManagementObjectSearcher.Get();
+                objManagementObjectCollection = objManagementObjectSearcher.Get();
+            }
+            catch (NotImplementedException)
+            {
+                // No WMI (Mono): the network interfaces give the same first adapter address.
+                return System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces().Select(n => n.GetPhysicalAddress().ToString()).FirstOrDefault(mac => mac != string.Empty) ?? "";
+            }
             foreach (ManagementObject obj in objManagementObjectCollection)
             {
                 if (obj["MACAddress"] != null)

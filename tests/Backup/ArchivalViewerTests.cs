@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ArchivalViewer;
+using BackupRestoreLibrary;
+using DispatcherShared;
 using Xunit;
 
 namespace Dispatcher.Tests.Backup
@@ -61,6 +63,12 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal(0L, install.Sql("SELECT count(*) FROM \"AUDIT\" WHERE \"EventID\" IN (41, 42)"));
 
                 ViewArchive(archive, Path.Combine(install.Folder, "export"));
+
+                // Restoring the archive (RestoreDispatcher's job) puts the rows back into the live database.
+                Assert.Equal(0, new BackupRestore().RestoreArchivalFile(archive, install.Database, SharedProperties.PGPassword));
+                Assert.Equal(3L, install.Sql("SELECT count(*) FROM \"Alerts\""));
+                Assert.Equal(2L, install.Sql("SELECT count(*) FROM \"CallLogs\""));
+                Assert.Equal(1L, install.Sql("SELECT count(*) FROM \"DispatcherInfo\""));
             }
         }
 
@@ -96,6 +104,15 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal(2, onUi(() => Field<DataGridView>(form, "dgvAuditLogs").Rows.Count));
                 Assert.Equal("Desk 3", onUi(() => Field<TextBox>(form, "lblDispatcherNameDisplay").Text));
                 Assert.Equal("15550103", onUi(() => Field<TextBox>(form, "lblMDNDisplay").Text));
+
+                // A click on the Name header sorts by name (the query's ORDER BY), ascending after the newest-first start.
+                Assert.Equal("Alice", onUi(() =>
+                {
+                    DataGridView grid = Field<DataGridView>(form, "dgvAlertLogs");
+                    form.GetType().GetMethod("dgvAlertLogs_ColumnHeaderMouseClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[]
+                        { grid, new DataGridViewCellMouseEventArgs(grid.Columns["PeerName"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)) });
+                    return grid.Rows[0].Cells["PeerName"].Value;
+                }));
 
                 // A name filter narrows the alerts to Alice; one that matches nothing leaves the grid empty.
                 var alertFilter = (FilterControl)onUi(() => Field<FilterControl>(form, "filterControlAlertLogs"));
