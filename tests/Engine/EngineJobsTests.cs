@@ -14,7 +14,7 @@ namespace Dispatcher.Tests.Engine
     /// </summary>
     public class EngineJobsTests : IClassFixture<ConsoleFixture>
     {
-        private const string Alice = "919900000001", Bob = "919900000002", Patrol = "1001";
+        private const string Alice = "919900000001", Bob = "919900000002", Carol = "919900000003", Patrol = "1001";
         private readonly ConsoleFixture _console;
         private readonly ConsoleSession _session;
 
@@ -124,12 +124,14 @@ namespace Dispatcher.Tests.Engine
             Assert.Equal(Alice, Expect(UINotificationEvent.INCOMING_CALL).m_strContactMDN);
         }
 
-        [Fact]
-        public void InstantPersonalAlertIsDelivered()
+        [Theory]
+        [InlineData(Alice, "200")]
+        [InlineData(Carol, "400")]  // offline: the server refuses it
+        public void InstantPersonalAlertReportsWhetherItWasDelivered(string mdn, string code)
         {
             LogIn();
-            _session.Post(Command.DISPATCHER_IPA, "Alice|IPA DETAILS" + Alice);
-            Assert.Equal(Alice, Expect(UINotificationEvent.IPA_HTTP_RESP_NOTIFY, "200").m_strContactMDN);
+            _session.Post(Command.DISPATCHER_IPA, "Contact|IPA DETAILS" + mdn);
+            Assert.Equal(mdn, Expect(UINotificationEvent.IPA_HTTP_RESP_NOTIFY, code).m_strContactMDN);
         }
 
         [Fact]
