@@ -400,7 +400,7 @@ namespace DBLayerDLL
                 if (tContactMessage.m_dtDateTime != DateTime.MinValue)
                 {
                     m_DBPresenceLocationCommand.Parameters["@ContactMDN"].Value = tContactMessage.m_strMDN;
-                    m_DBPresenceLocationCommand.Parameters["@ContactDisplayName"].Value = tContactMessage.m_strName;
+                    m_DBPresenceLocationCommand.Parameters["@ContactDisplayName"].Value = tContactMessage.m_strName ?? GetPeerName(tContactMessage.m_strMDN);
                     m_DBPresenceLocationCommand.Parameters["@LATITUDE"].Value = tContactMessage.m_strLAT;
                     m_DBPresenceLocationCommand.Parameters["@LONGITUDE"].Value = tContactMessage.m_strLONG;
                     m_DBPresenceLocationCommand.Parameters["@LocTimeStamp"].Value = tContactMessage.m_dtDateTime;

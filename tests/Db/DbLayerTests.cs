@@ -160,6 +160,31 @@ namespace Dispatcher.Tests.Db
         }
 
         [Fact]
+        public void ACellOnlyUpdateWithUnchangedPresenceLandsInLocationDataUnderTheContactsName()
+        {
+            CDBContactMessage contact = new CDBContactMessage { m_strMDN = "919900000509", m_strName = "Lee", m_strPresenceStatus = "AVAILABLE", m_nDispatcherID = 1, m_IsActivated = 1 };
+            _db.ModifyContactInfoAtDB(ref contact);
+
+            // As the engine posts a cell fix: no name, no coordinates, presence as before.
+            PostOnDbQueue(new CDBContactMessage { m_strMDN = "919900000509", m_strPresenceStatus = "AVAILABLE", m_nDispatcherID = 1, m_strLAT = "", m_strLONG = "", m_nMCC = 404, m_nMNC = 45, m_nLAC = 1234, m_nCellID = 5678, m_dtDateTime = DateTime.UtcNow });
+
+            Assert.Equal("Lee", WaitForScalar("SELECT \"ContactDisplayName\" FROM \"LocationData\" WHERE \"ContactMDN\" = '919900000509' AND \"CellID\" = 5678"));
+        }
+
+        [Fact]
+        public void APeriodicLocationRequestIsStoredAndAOneTimeRequestIsKeptInMemoryOnly()
+        {
+            _db.InsertOnDemandLocationMember(new ODLReqParams { MDNS = new List<string> { "919900000510" }, reqType = MapOnDemandReqType.Periodic, Duration = 300, Interval = 30 });
+            _db.InsertOnDemandLocationMember(new ODLReqParams { MDNS = new List<string> { "919900000511" }, reqType = MapOnDemandReqType.Onetime });
+
+            Assert.Equal(300, _pg.Scalar("SELECT \"Duration\" FROM \"OnDemandLocationMembers\" WHERE \"PeerMDN\" = '919900000510' AND \"Type\" = 2"));
+            Assert.Equal(0L, _pg.Scalar("SELECT count(*) FROM \"OnDemandLocationMembers\" WHERE \"PeerMDN\" = '919900000511'"));
+            // As the map and settings pages count them before a new request.
+            Assert.Equal(1, _db.GetOnDemandLocMembersCount(ODLReqType.ONETIME));
+            Assert.Equal(1, _db.GetOnDemandLocMembersCount(ODLReqType.PERIODIC));
+        }
+
+        [Fact]
         public void ATrackListsItsPointsInTimeOrderAcrossTheYearEnd()
         {
             foreach (DateTime time in new[] { new DateTime(2026, 12, 31, 23, 0, 0), new DateTime(2027, 1, 1, 1, 0, 0) })

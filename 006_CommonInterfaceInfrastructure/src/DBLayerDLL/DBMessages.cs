@@ -321,7 +321,7 @@ namespace ModuleLoader
         public const string OnDemandLocationMembersTable = "OnDemandLocationMembers";
         public const string MapOnDemandPeerMdn = "PeerMDN";
         public const string MapOnDemandState = "State";
-        public const string MapOnDemandLastUpdatedList = "LastUpdatedTime";
+        public const string MapOnDemandLastUpdatedList = "LastUpdatedLocalTime";
         public const string MapDateTimeFormat = "MM/dd/yyyy HH:mm:ss";
 
         public static string m_strConnectionString = DispatcherShared.SharedProperties.PGConnectionString;
@@ -336,8 +336,8 @@ namespace ModuleLoader
 
     public enum MapOnDemandReqType
     {
-        Onetime,
-        Periodic
+        Onetime = 1,
+        Periodic = 2
     }
 
     /// <summary>

@@ -871,11 +871,11 @@ namespace ModuleLoader
         AppLoad,
         ThreadRequest,
         UIRequest,
-        StopFOrFleetRefresh,
-        ONETIME = Onetime,
-        PERIODIC = Periodic,
-        LOCATION = Periodic,
-        ODL_REQ_PRESENCE = All,
+        StopFOrFleetRefresh = ThreadRequest,
+        ONETIME = AppLoad,
+        PERIODIC = ThreadRequest,
+        LOCATION = ThreadRequest,
+        ODL_REQ_PRESENCE = UIRequest,
     }
 
     /// <summary>
