@@ -6,8 +6,4 @@ namespace DispatcherUI
     /// Both arguments are passed by ref, so the target can change what the caller holds.
     /// </summary>
     internal delegate T3 GenericDelegate<T1, T2, T3>(ref T1 param1, ref T2 param2);
-
-    public delegate void NextClickDelegate();
-
-    public delegate void PreviousClickDelegate();
 }

@@ -1,15 +1,7 @@
-using ColorPickerControl;
 using CommonInterfaceInfrastructure;
 using Dispatcher.Exception;
-using Dispatcher.TanslationDictionary;
-using Dispatcher.XmlTanslationDictionary;
 using Dispatcher_Queue;
-using DockPacification;
-using DriverInterface;
-using DriverInterfaceCollection;
-using Koala;
 using ModuleLoader;
-using ModuleLoaderCollection;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -23,20 +15,13 @@ using System.Resources;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Threading;
-using System.Windows.Controls;
-using System.Windows.Documents;
 using System.Windows.Forms;
-using System.Windows.Input;
-using System.Windows.Media;
 using System.Windows.Threading;
 using WeifenLuo.WinFormsUI.Docking;
-using WPF.JoshSmith.Controls;
-using WPF.JoshSmith.ServiceProviders.DragDrop;
 using System.Media;
 using System.Windows.Forms.Integration;
 using DravaVel;
 using System.Deployment;
-using Infrastructure.Interfaces;
 
 namespace DispatcherUI
 {

@@ -2,9 +2,7 @@
 
 using CommonInterfaceInfrastructure;
 using DeviceMonitor;
-using DispatcherUI.Properties;
 using DravaVel;
-using Microsoft.DirectX.DirectInput;
 using ModuleLoader;
 using System;
 using System.ComponentModel;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
-using MonitoredGroupControl;
 using ModuleLoader;
 using Dispatcher.Exception;
 using System.Windows.Threading;
-using ModuleLoader.UserControls;
 using System.Text;
 using System.Diagnostics;
 using DravaVel;
@@ -14,7 +12,6 @@ using System.Security.Cryptography;
 using System.Data;
 using System.Collections;
 using System.Linq;
-using static DravaVel.ModuleLoaderLib;
 
 namespace DispatcherUI
 {

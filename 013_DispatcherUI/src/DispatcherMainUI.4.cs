@@ -3,22 +3,15 @@ using System.Collections.Generic;
 using System.Data;
 using System.Text;
 using System.Windows.Forms;
-using USER;
 using DispatcherUI;
 using DravaVel;
-using ComboBoxEditable;
-using DockManager;
 
 using System.Runtime.InteropServices;
-using DockManager.Docking;
 using System.Resources;
 using System.Reflection;
 using System.Media;
-using MonitoredGroupControl;
 using System.Configuration;
-using MonitoredGroupControl.UserControls;
 using DeviceMonitor;
-using FormsToastNotification;
 
 namespace DispatcherUI
 {

@@ -23,7 +23,6 @@ using ModuleLoader;
 
 using WeifenLuo.WinFormsUI.Docking;
 
-using DataConversion = ModuleLoader.DataConversion;
 
 namespace DispatcherUI
 {

@@ -13,15 +13,11 @@ using Dispatcher.Exception;
 using Npgsql;
 using System.Threading;
 using System.Resources;
-using MonitoredGroupControl;
-using ColorPick;
 using System.Drawing;
-using ImageComboBoxControl;
 using System.Net.Mail;
 using System.IO;
 using System.Globalization;
 using System.Web.Script.Serialization;
-using WorkItemQueue;
 
 namespace DispatcherUI
 {

@@ -2,14 +2,12 @@ using System;
 using System.Threading;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Dispatcher.ToolkitControls;
 using Dispatcher.Exception;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Net.NetworkInformation;
 using ColorPicker;
 using ModuleLoader;
 using Dispatcher_Queue;
-using Dispatcher.Logger;
 using DravaVel;
 using System.Drawing;
 using System.Reflection;
@@ -19,7 +17,6 @@ using System.CodeDom.Compiler;
 using System.Resources;
 using System.Xml.Serialization;
 using Microsoft.Win32;
-using MonitoredGroupControl;
 using DeviceMonitor;
 
 namespace DispatcherUI

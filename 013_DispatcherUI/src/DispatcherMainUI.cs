@@ -98,7 +98,6 @@ namespace DispatcherUI
         int _footPedal;
         int strAlertRemFrequency;
         System.Threading.Timer tAlertReminderTimer;		// red color alert tone repeater.
-        bool _mapServiceStatus;
         ProgressManager _progressManager = null;
         AudioDeviceMonitor _audioDeviceMonitor = new AudioDeviceMonitor();
         Queue<EventArgs> _deviceEventQueue = new Queue<EventArgs>();

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using ModuleLoader;
 using Dispatcher.Exception;
-using KnCustomDataGridviewExtension;
+using static DispatcherUI.KnCustomDataGridviewExtension;
 using DravaVel;
 using System.Data;
 using System.Linq;

@@ -2,6 +2,7 @@ using System;
 using Microsoft.DirectX.DirectInput;
 using Microsoft.Win32;
 using System.Threading;
+using DeviceMonitor;
 using System.Reflection;
 using System.Windows.Forms;
 using Dispatcher.Exception;

@@ -6,6 +6,7 @@ using System.Collections;
 using System.Windows.Forms;
 using Microsoft.DirectX;
 using System.Threading;
+using DeviceMonitor;
 using System.Reflection;
 using Dispatcher.Exception;
 using DravaVel;

@@ -4,7 +4,6 @@ namespace DispatcherUI
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Forms;
-    using DispatcherUI.Facade;
     using ModuleLoader;
     using System.Diagnostics;
     using System.Runtime.InteropServices;

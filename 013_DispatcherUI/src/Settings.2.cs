@@ -10,7 +10,6 @@ using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using CommonInterfaceInfrastructure;
-using ColorPickerControl;
 using ModuleLoader;
 using WeifenLuo.WinFormsUI.Docking;
 using Dispatcher.Exception;

@@ -1,9 +1,6 @@
-using ColorPickerControl;
-using ColorPickerControl.Properties;
 using CommonInterfaceInfrastructure;
 using Dispatcher.Exception;
 using DravaVel;
-using DravaVel.User;
 using ModuleLoader;
 using System;
 using System.Collections.Generic;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Dispatcher_Queue;
 using DispatcherShared;
 using ModuleLoader;
+using DravaVel;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace DispatcherUI

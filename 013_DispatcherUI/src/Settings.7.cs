@@ -1,4 +1,5 @@
 using System;
+using ColorPicker;
 using System.Data;
 using System.Drawing;
 using System.IO;
@@ -9,7 +10,6 @@ using System.Windows;
 using System.Windows.Forms;
 using DispatcherShared;
 using Dispatcher.Exception;
-using DispatcherUI.UserControls;
 using WeifenLuo.WinFormsUI.Docking;
 
 using ModuleLoader;

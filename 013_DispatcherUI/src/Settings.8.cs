@@ -6,11 +6,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using DravaVel;
 using ModuleLoader;
-using CommonInterface;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Resources;
 using System.Text.RegularExpressions;
-using DispatcherSharedCode;
 using System.IO;
 using System.Diagnostics;
 

@@ -7,13 +7,10 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Reflection;
 using System.Collections.Generic;
-using DispatcherShared.Logging;
-using DispatcherShared.Sorting;
 using DravaVel;
 using Dispatcher.Exception;
 using ModuleLoader;
 using WeifenLuo.WinFormsUI.Docking;
-using DispatcherUI.Logging;
 using ImageComboBox;
 namespace DispatcherUI
 {

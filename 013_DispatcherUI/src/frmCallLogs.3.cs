@@ -11,7 +11,7 @@ using DravaVel;
 using ModuleLoader;
 using Dispatcher.Exception;
 using System.Data.SqlClient;
-using KnCustomDataGridviewExtension;
+using static DispatcherUI.KnCustomDataGridviewExtension;
 using Npgsql;
 using DispatcherShared;
 using System.Linq;

@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Drawing;
-using KnCustomDataGridviewExtension;
+using static DispatcherUI.KnCustomDataGridviewExtension;
 using ModuleLoader;
 using DravaVel;
 using System.Reflection;

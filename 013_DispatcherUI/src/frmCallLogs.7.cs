@@ -1,25 +1,11 @@
 using CommonInterfaceInfrastructure;
-using CommonInterfaceInfrastructure.EventArgument;
 using System.Windows.Forms;
-using Subscriber;
-using LogicLayer.Infrastructure;
 using System.Collections.Generic;
 using System.Threading;
 using System.IO;
-using LogicLayer.DatabaseObjects.Implementation.PaymentScheme;
-using LogicLayer.DatabaseObjects.Declaration;
-using LogicLayer.BusinessObjects;
 using System.Web.Script.Serialization;
-using LogicLayer.DatabaseObjects.Declaration.HistoryInfo;
-using PrintSmsLayer;
-using CommonTaskLayer;
-using ConfigManager.ConfigManager;
 using System.Web;
-using GUIData.specific;
 using WeifenLuo.WinFormsUI.Docking;
-using Dispatcher.Data;
-using GridManager.Declaration;
-using DispatcherUI.TaskLayer;
 namespace DispatcherUI
 {
     public partial class frmCallLogs : DockContent

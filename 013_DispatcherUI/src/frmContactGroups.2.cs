@@ -13,7 +13,6 @@ using CommonInterfaceInfrastructure;
 using DravaVel;
 using WeifenLuo.WinFormsUI.Docking;
 using System.Drawing;
-using Microsoft.DirectX.DirectInput;
 
 namespace DispatcherUI
 {

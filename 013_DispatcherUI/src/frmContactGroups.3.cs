@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using DispatcherLibrary;
 using System.Media;
 using System.Collections.Generic;
 using System.Reflection;

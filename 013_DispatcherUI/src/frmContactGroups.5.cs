@@ -1,7 +1,7 @@
 namespace DispatcherUI
 {
     using Dispatcher.Exception;
-    using KnCustomDataGridviewExtension;
+    using static DispatcherUI.KnCustomDataGridviewExtension;
     using DravaVel;
     using ModuleLoader;
     using System;

@@ -1,12 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Interop.COMMONINTERFACELib;
 using DispatcherShared;
 using WeifenLuo.WinFormsUI.Docking;
-using DispatcherShared.Constants;
-using DispatcherUI.Utility;
-using DispatcherUIShared;
 
 namespace DispatcherUI
 {

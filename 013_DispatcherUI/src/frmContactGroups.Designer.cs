@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Security.Permissions;
 using System.Windows.Forms;
-using Dispatcher.ExceptionManagerNS;
 using DispatcherShared;
-using Logger = DispatcherShared.Logger;
 
 namespace DispatcherUI
 {
