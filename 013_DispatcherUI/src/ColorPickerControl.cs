@@ -84,6 +84,7 @@ namespace ColorPicker
 
         public ColorPickerControl()
         {
+            DisplayAdapter = new ColorPickerDisplayAdapter(this);
             DropDownStyle = ComboBoxStyle.DropDownList;
             DrawMode = DrawMode.OwnerDrawFixed;
             foreach (KnownColor knownColor in Enum.GetValues(typeof(KnownColor)))
@@ -95,6 +96,11 @@ namespace ColorPicker
                 }
             }
         }
+
+        /// <summary>
+        /// How the picker shows itself; HasDropDownAppearance opens or closes its colour list.
+        /// </summary>
+        public ColorPickerDisplayAdapter DisplayAdapter { get; private set; }
 
         public Color Color
         {
@@ -202,6 +208,22 @@ namespace ColorPicker
 
         public void PrepareEditingControlForEdit(bool selectAll)
         {
+        }
+    }
+
+    public class ColorPickerDisplayAdapter
+    {
+        private readonly ComboBox _owner;
+
+        public ColorPickerDisplayAdapter(ComboBox owner)
+        {
+            _owner = owner;
+        }
+
+        public bool HasDropDownAppearance
+        {
+            get { return _owner.DroppedDown; }
+            set { _owner.DroppedDown = value; }
         }
     }
 }

@@ -130,7 +130,7 @@ namespace DispatcherUI
                 _frmNonMonitoredActiveGroupCalls.DockState = DockState.Unknown;
                 _tgsGroup.DockState = DockState.Unknown;
 
-                dockPanelMainController = new WeifenLuo.WinFormsUI.Docking.DockPanel();
+                dockPanelMainController = new WeifenLuo.WinFormsUI.Docking.DockPanel() { Theme = new DispatcherDockTheme(dockPanelMainController.Theme.Skin) };
                 this.Controls.Add(dockPanelMainController);
                 this.dockPanelMainController.Dock = DockStyle.Fill;
                 this.dockPanelMainController.DocumentStyle = DocumentStyle.DockingWindow;

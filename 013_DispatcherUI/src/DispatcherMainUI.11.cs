@@ -369,7 +369,7 @@ namespace DispatcherUI
             dockPaneStripToolWindowGradient1.InactiveTabGradient = tabGradient7;
             dockPaneStripSkin1.ToolWindowGradient = dockPaneStripToolWindowGradient1;
             dockPanelSkin1.DockPaneStripSkin = dockPaneStripSkin1;
-            this.dockPanelMainController.Skin = dockPanelSkin1;
+            this.dockPanelMainController.Theme = new DispatcherDockTheme(dockPanelSkin1);
             this.dockPanelMainController.TabIndex = 14;
             // 
             // DispatcherMainUI

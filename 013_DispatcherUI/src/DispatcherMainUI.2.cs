@@ -489,7 +489,7 @@ namespace DispatcherUI
             DravaVel.CallInitiatingDevices ArgCallDevice = new CallInitiatingDevices();
             ArgCallDevice.AccessoryType = AccessoryType.JOYSTICK;
             ArgCallDevice.DeviceName = e.DeviceName;
-            ArgCallDevice.StateofDevice = e.deviceState;
+            ArgCallDevice.StateofDevice = (DeviceState)e.deviceState;
             ArgCallDevice.VID_PID = e.VID_PID;
             // Both press and release forward the same device data. The device state in the event
             // argument is what tells them apart downstream.
@@ -506,7 +506,7 @@ namespace DispatcherUI
             DravaVel.CallInitiatingDevices ArgCallDevice = new CallInitiatingDevices();
             ArgCallDevice.AccessoryType = AccessoryType.JOYSTICK;
             ArgCallDevice.DeviceName = e.DeviceName;
-            ArgCallDevice.StateofDevice = e.deviceState;
+            ArgCallDevice.StateofDevice = (DeviceState)e.deviceState;
             ArgCallDevice.VID_PID = e.VID_PID;
             HandlePTTDeviceNotification(ArgCallDevice);
 

@@ -584,13 +584,13 @@ namespace DispatcherUI
 
             if (groupList != null && groupList.Count > 0)
             {
-                extInterGrp = _intfModuleLoader.GetDBInterface().GetExternalandInternalContactsFromGroups(groupList, ref isGroupsExternal);
+                extInterGrp = _intfModuleLoader.GetDBInterface().GetExternalandInternalContactsFromGroups(groupList, out isGroupsExternal);
                 postLoggertNotification(eLogMesssageType.DEBUG, "Groups to locate::" + groupList.Aggregate((x, y) => x + "," + y).ToString());
             }
 
             if (lclGrpList != null && lclGrpList.Count > 0)
             {
-                extInterLclGrp = _intfModuleLoader.GetDBInterface().GetExternalandInternalContactsFromGroups(lclGrpList, ref isLclGroupsExternal);
+                extInterLclGrp = _intfModuleLoader.GetDBInterface().GetExternalandInternalContactsFromGroups(lclGrpList, out isLclGroupsExternal);
                 postLoggertNotification(eLogMesssageType.DEBUG, "Local Groups to locate::" + lclGrpList.Aggregate((x, y) => x + "," + y).ToString());
             }
 

@@ -136,7 +136,7 @@ namespace DispatcherUI
 
                 // Confirmation is asked for only while a call is in progress. Answering No keeps
                 // the window open.
-                if(CallContext.Instance.CurrentCallInformation.CallStatus != CallState.CALL_STATUS_NONE)
+                if(CallContext.Instance.CurrentCallInformation.CallStatus != (int)CallState.CALL_STATUS_NONE)
                 {
                     DialogResult active_call_confirm_result = MessageBox.Show(_resourceManager.GetString("txtLogOutConfirmation"), 
                         _resourceManager.GetString("txtLogOut"), MessageBoxButtons.YesNo, MessageBoxIcon.Question);

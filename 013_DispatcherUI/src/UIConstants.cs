@@ -94,6 +94,28 @@ namespace DispatcherUI
     /// <summary>
     /// Position of a flag in the ENABLETONES parameter.
     /// </summary>
+    /// <summary>
+    /// GPSStatus of a contact row, as the DB layer stores ModuleLoader.LocationTypes.
+    /// </summary>
+    public enum GPSStatus
+    {
+        NO_GPS_AVAILABLE = (int)ModuleLoader.LocationTypes.None,
+        GPS_LOCATION = (int)ModuleLoader.LocationTypes.GPS,
+        CELL_REFINED_GPS_AVAILABLE = (int)ModuleLoader.LocationTypes.CellInfo,
+        GPS_EXPIRED = (int)ModuleLoader.LocationTypes.OldLocation
+    }
+
+    /// <summary>
+    /// CallType column of the call logs.
+    /// </summary>
+    public enum CallType
+    {
+        CALL_1X1 = 1,
+        CALL_ADHOC = 2,
+        CALL_GROUP = 3,
+        CALL_BROADCAST = 5
+    }
+
     public enum TonePlayIndex
     {
         ON_CALL = 0,

@@ -317,10 +317,10 @@ namespace DispatcherUI
                 this.filterControlAuditLogs.SetResources(ref m_resourceManager, ref tUIInterface, ModuleLoader.FilterType.AUDITLOGS);
 
                 //Wpf Media Player
-                this.wpfMediaPlayer.SetResources(ref m_resourceManager, ref tUIInterface, ref m_tModuleLoader);
+                this.wpfMediaPlayer?.SetResources(ref m_resourceManager, ref tUIInterface, ref m_tModuleLoader);
                 // SetResources must run before Initialize, which relies on the resources it has
                 // just received.
-                this.wpfMediaPlayer.Initialize();
+                this.wpfMediaPlayer?.Initialize();
 
                 m_strAlertsColumnAlertType = m_resourceManager.GetString("frmLogsAlertsColumnAlertType");
                 m_strAlertsColumnActionStatus = m_resourceManager.GetString("frmLogsAlertsColumnActionStatus");

@@ -12,8 +12,14 @@ namespace ImageComboBox
             ImageIndex = -1;
         }
 
+        public ImageComboBoxItem(object item) : this()
+        {
+            Item = item;
+        }
+
         public string Text { get; set; }
         public int ImageIndex { get; set; }
+        public object Item { get; set; }
 
         public override string ToString()
         {

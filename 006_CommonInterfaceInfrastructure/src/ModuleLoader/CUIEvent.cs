@@ -38,7 +38,7 @@ namespace ModuleLoader
         public double CallDuration;
         public long CallIndex;
         public DateTime m_dtCallTimeStamp;
-        public DateTime m_dtIncomingIPA;
+        public System.Data.DataTable m_dtIncomingIPA;
         public int AlertsReminderCount;
         public ArrayList m_tMonitercallAlertExpired;
         public string m_strJSONAddedContacts;
