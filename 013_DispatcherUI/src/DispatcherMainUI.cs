@@ -629,7 +629,7 @@ namespace DispatcherUI
 
                 // Receive-side queue for launcher messages; it has to be created before the
                 // log-upload worker starts, since that worker reads from it straight away.
-                _uiRecieverWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.LogUploadToRLS), false);
+                _uiRecieverWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.LogUploadToRLS), true);
 
                 m_LogUploadBackGroundWorker = new System.ComponentModel.BackgroundWorker();
                 m_LogUploadBackGroundWorker.WorkerReportsProgress = true;

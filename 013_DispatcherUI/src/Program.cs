@@ -54,10 +54,11 @@ namespace DispatcherUI
                 // With no arguments nothing is created and the process simply exits.
                 if (args.Count() > 0)
                 {
-                    System.Windows.Application app = new System.Windows.Application();
-                    // The WPF Application is created only so WPF windows share this thread;
-                    // explicit shutdown stops it ending the process when one of them closes.
-                    app.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+                    // Mono has no WPF; its type is only touched in CreateWpfApplication.
+                    if (!IsMono)
+                    {
+                        CreateWpfApplication();
+                    }
 
                     System.Windows.Forms.Application.EnableVisualStyles();
                     System.Windows.Forms.Application.SetCompatibleTextRenderingDefault(false);
@@ -67,7 +68,7 @@ namespace DispatcherUI
                     
                     // The console starts only when the parent process name contains "applauncher",
                     // compared in lower case; any other parent exits silently.
-                    if (startedProc.ProcessName.ToLower().Contains("applauncher"))
+                    if (ProcessNameOf(startedProc).ToLower().Contains("applauncher"))
                     {
                         System.Windows.Forms.Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
                         System.Windows.Forms.Application.SetUnhandledExceptionMode(UnhandledExceptionMode.Automatic);
@@ -94,6 +95,35 @@ namespace DispatcherUI
 
         private static DispatcherMainUI _mainUIInstance;
 
+        private static bool IsMono
+        {
+            get { return Type.GetType("Mono.Runtime") != null; }
+        }
+
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void CreateWpfApplication()
+        {
+            System.Windows.Application app = new System.Windows.Application();
+            // The WPF Application is created only so WPF windows share this thread;
+            // explicit shutdown stops it ending the process when one of them closes.
+            app.ShutdownMode = ShutdownMode.OnExplicitShutdown;
+        }
+
+        /// <summary>
+        /// Under Mono a program is the process "mono" running its .exe: the name is that of the
+        /// first .exe on the process's command line (Linux /proc).
+        /// </summary>
+        private static string ProcessNameOf(Process process)
+        {
+            if (!IsMono || !System.IO.File.Exists("/proc/" + process.Id + "/cmdline"))
+            {
+                return process.ProcessName;
+            }
+            string exe = System.IO.File.ReadAllText("/proc/" + process.Id + "/cmdline").Split('\0')
+                .FirstOrDefault(arg => arg.EndsWith(".exe", StringComparison.OrdinalIgnoreCase));
+            return exe == null ? process.ProcessName : System.IO.Path.GetFileNameWithoutExtension(exe);
+        }
+
         static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             // Errors raised on the UI thread are logged rather than shown, and the loop keeps
@@ -111,6 +141,13 @@ namespace DispatcherUI
         {
             int parentProcessId = 0;
             int currntPid = Process.GetCurrentProcess().Id;
+
+            // Where kernel32 is missing (Linux), /proc/self/stat gives the parent id: its fourth field.
+            if (System.IO.File.Exists("/proc/self/stat"))
+            {
+                string stat = System.IO.File.ReadAllText("/proc/self/stat");
+                return Process.GetProcessById(int.Parse(stat.Substring(stat.LastIndexOf(')') + 2).Split(' ')[1]));
+            }
 
             // Snapshot of every process (flag 2, process id 0 means all); the handle is never
             // closed here.
