@@ -171,7 +171,10 @@ namespace DispatcherUI
                 
                 //Validate the Google map provider and client ID
                 if (IsValidGoogleMapDetails() == false)
+                {
                     Close();
+                    return -1;
+                }
                 LoadMapTextSetting();
                 Icon = (Icon)_resourceManager.GetObject("DispatcherIcon");
                 _intfModuleLoader.GetTCPInterface().AssignCDEWrapperAddress(_cdeWrapperAddress);
@@ -232,7 +235,9 @@ namespace DispatcherUI
                         else if (Results == DialogResult.Cancel)
                         {
                             MessageBox.Show(this, _resourceManager.GetString("txtApplicationClosing"));
+                            _progressManager.StopProgressNotification();
                             Close();
+                            return -1;
                         }
                         _progressManager.ShowProgress(Command.CMD_MM_SEND_ACTIVATION.ToString(), _resourceManager.GetString("txtGenericActionNameActivation") + " " + _resourceManager.GetString("txtGenericReqTrying"), false, true, CommandPriority.Low);
                     }

@@ -205,7 +205,12 @@ namespace DispatcherUI
         private void InitializeDevices()
         {
             RegisterForDeviceEvents();
-            _audioDeviceMonitor.Initialize();
+            // Mono has none of the Windows audio APIs the monitor uses (winmm, MMDevice COM): there
+            // the console runs without audio devices.
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                _audioDeviceMonitor.Initialize();
+            }
         }
 
         public void playtonehandler(ToneType toneType)

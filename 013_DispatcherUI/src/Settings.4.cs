@@ -522,6 +522,12 @@ namespace DispatcherUI
 
         private void cmbxBackupInterval_Validating(object sender, CancelEventArgs e)
         {
+            // Closing the console validates every control under Mono, also before the panel is
+            // filled; with no interval chosen there is nothing to check.
+            if (cmbxBackupInterval.SelectedItem == null)
+            {
+                return;
+            }
             ValidateBackupInterval();
         }
 

@@ -400,6 +400,12 @@ namespace DispatcherUI
 
         private void cboReportInterval_Validating(object sender, CancelEventArgs e)
         {
+            // Closing the console validates every control under Mono, also before the panel is
+            // filled; with no interval chosen there is nothing to check.
+            if (cboReportInterval.SelectedItem == null)
+            {
+                return;
+            }
             ValidateReportInterval();
         }
 

@@ -1,0 +1,292 @@
+// Test driver for DispatcherUI (compiled by the UI tests into bin/, run with mono under Xvfb).
+// It starts the console as DispatcherUI's Main does after its launcher check (DispatcherMainUI
+// with the launcher queue address and the PTT server address) and plays a user on the UI thread
+// with a WinForms timer, printing one line per step ("STEP ...") for the test to check.
+// Modes:
+//   activation <pttPort>: the start stops at the activation dialog; a key is refused and the
+//                         dialog returns; Cancel closes the console.
+//   ready <pttPort> [setting]: the test answers the console's subscription status request
+//                         itself with ENABLED (a relay in front of the PTT server forwards every
+//                         other frame), so the start goes on to UI_READY; then the Settings panel
+//                         is opened, the alert expiry read (and set to [setting] and applied),
+//                         and Log Out is pressed.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+
+public static class ConsoleDriver
+{
+    private static Form _console;
+    private static string _mode;
+    private static int _step;
+    private static DateTime _stepStarted = DateTime.Now;
+    private static string _newAlertExpiry;
+
+    [STAThread]
+    public static int Main(string[] args)
+    {
+        _mode = args[0];
+        int pttPort = int.Parse(args[1]);
+        _newAlertExpiry = args.Length > 2 ? args[2] : null;
+        if (_mode == "ready")
+        {
+            pttPort = SubscriptionRelay.Start(pttPort);
+        }
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.ThreadException += (s, e) => Step("exception " + e.Exception);
+        System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 250 };
+        timer.Tick += (s, e) => Play();
+        timer.Start();
+        // args[0] as the launcher gives it (its IPC queue address), args[1] the PTT server side.
+        _console = new DispatcherUI.DispatcherMainUI(new[] { "tcp://127.0.0.1:" + FreePort(), "tcp://127.0.0.1:" + pttPort });
+        // The console ends its process when its window has closed (DispatcherMainUI_FormClosed).
+        _console.FormClosing += (s, e) => { if (!e.Cancel) Step("closing"); };
+        Application.Run(_console);
+        return 0;
+    }
+
+    private static void Step(string text)
+    {
+        Console.WriteLine("STEP " + text);
+        Console.Out.Flush();
+    }
+
+    private static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    private static T Field<T>(object owner, string name)
+    {
+        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(owner);
+    }
+
+    private static Form OpenForm(string typeName)
+    {
+        return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == typeName && f.Visible);
+    }
+
+    private static Form MessageBoxForm()
+    {
+        return Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+    }
+
+    private static Control Find(Control parent, string name)
+    {
+        return parent.Controls.Find(name, true).FirstOrDefault();
+    }
+
+    private static void Dump(Control c, string indent)
+    {
+        Console.WriteLine(indent + c.GetType().Name + " " + c.Name + " " + c.Bounds + " vis=" + c.Visible);
+        foreach (Control child in c.Controls) if (indent.Length < 12) Dump(child, indent + "  ");
+    }
+
+    private static void Next()
+    {
+        _step++;
+        _stepStarted = DateTime.Now;
+    }
+
+    private static void Play()
+    {
+        if ((DateTime.Now - _stepStarted).TotalSeconds > 90)
+        {
+            Step("timeout at step " + _step);
+            Environment.Exit(2);
+        }
+        if (_mode == "activation")
+        {
+            PlayActivation();
+        }
+        else
+        {
+            PlayReady();
+        }
+    }
+
+    private static void PlayActivation()
+    {
+        Form dialog = OpenForm("frmActivationInformation");
+        Form box = MessageBoxForm();
+        switch (_step)
+        {
+            case 0:
+                if (dialog != null)
+                {
+                    Step("activation dialog");
+                    ((TextBox)Find(dialog, "txtActivationKey")).Text = "1234-5678-9012";
+                    ((Button)Find(dialog, "btnOK")).PerformClick();
+                    Next();
+                }
+                break;
+            case 1:
+                if (box != null)
+                {
+                    Step("message " + box.Text);
+                    box.Close();
+                    Next();
+                }
+                break;
+            case 2:
+                if (dialog != null)
+                {
+                    Step("activation dialog again");
+                    ((Button)Find(dialog, "btnCancel")).PerformClick();
+                    Next();
+                }
+                break;
+            case 3:
+                if (box != null)
+                {
+                    Step("message " + box.Text);
+                    box.Close();
+                    Next();
+                }
+                break;
+            case 4:
+                if ((DateTime.Now - _stepStarted).TotalSeconds > 5)
+                {
+                    Step("debug enabled=" + _console.Enabled + " visible=" + _console.Visible + " forms=" + string.Join(",", Application.OpenForms.Cast<Form>().Select(f => f.GetType().Name + ":" + f.Visible + ":" + f.Enabled)));
+                    Next();
+                }
+                break;
+        }
+    }
+
+    private static void PlayReady()
+    {
+        Form box = MessageBoxForm();
+        if (box != null)
+        {
+            Step("message " + box.Text);
+            box.Close();
+            return;
+        }
+        switch (_step)
+        {
+            case 0:
+                if (Field<bool>(_console, "_isAllRegSuccess"))
+                {
+                    Step("ready " + Find(_console, "lblDispatcherName").Text + " | " + Find(_console, "lblPhoneNo").Text + " | " + Find(_console, "imgCmbBoxDispatcherPresence").Text);
+                    Next();
+                }
+                break;
+            case 1:
+                if (Environment.GetEnvironmentVariable("DRIVER_HOLD") != null && (DateTime.Now - _stepStarted).TotalSeconds < int.Parse(Environment.GetEnvironmentVariable("DRIVER_HOLD"))) break;
+                if (Environment.GetEnvironmentVariable("DRIVER_DUMP") != null) Dump(Find(_console, "dockPanelMainController"), "");
+                Form settings = Field<Form>(_console, "_frmSettings");
+                ((WeifenLuo.WinFormsUI.Docking.DockContent)settings).Activate();
+                NumericUpDown alertExpiry = (NumericUpDown)Find(settings, "nudAlertExpiry");
+                Step("settings " + settings.Controls.Find("tabControlSettings", true).Length + " alert expiry " + alertExpiry.Value);
+                if (_newAlertExpiry != null)
+                {
+                    alertExpiry.Value = decimal.Parse(_newAlertExpiry);
+                    ((Button)Find(settings, "btnApply")).PerformClick();
+                    Step("applied " + alertExpiry.Value);
+                }
+                Next();
+                break;
+            case 2:
+                ((Button)Find(_console, "btnLogOut")).PerformClick();
+                Next();
+                break;
+        }
+    }
+
+    /// <summary>
+    /// Sits between the console and the PTT server: every frame is passed on, except the
+    /// console's subscription status request, which the relay answers itself with ENABLED.
+    /// </summary>
+    private static class SubscriptionRelay
+    {
+        public static int Start(int serverPort)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient console = listener.AcceptTcpClient();
+                    TcpClient server = new TcpClient("127.0.0.1", serverPort);
+                    object writeLock = new object();
+                    new Thread(() => Pump(server.GetStream(), console.GetStream(), null, writeLock)) { IsBackground = true }.Start();
+                    new Thread(() => Pump(console.GetStream(), server.GetStream(), console.GetStream(), writeLock)) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+            return ((IPEndPoint)listener.LocalEndpoint).Port;
+        }
+
+        private static void Pump(NetworkStream from, NetworkStream to, NetworkStream consoleSide, object writeLock)
+        {
+            byte[] header = new byte[13];
+            try
+            {
+                while (ReadAll(from, header))
+                {
+                    byte[] payload = new byte[header[9] << 24 | header[10] << 16 | header[11] << 8 | header[12]];
+                    if (!ReadAll(from, payload))
+                    {
+                        break;
+                    }
+                    string xml = Encoding.UTF8.GetString(payload);
+                    if (consoleSide != null && xml.Contains("<msg-type>subscription_status_req</msg-type>"))
+                    {
+                        string txn = xml.Split(new[] { "<txn-id>" }, StringSplitOptions.None)[1].Split('<')[0];
+                        Write(consoleSide, writeLock, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\r\n<kn_poc_dispatcher version=\"1.0\"><header><msg-type>subscription_status_resp</msg-type><txn-id>" + txn +
+                            "</txn-id></header><body><status><code>200</code><description>OK</description></status><dispatcher><subscription-status>ENABLED</subscription-status></dispatcher></body></kn_poc_dispatcher>");
+                        continue;
+                    }
+                    lock (writeLock)
+                    {
+                        to.Write(header, 0, header.Length);
+                        to.Write(payload, 0, payload.Length);
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+        }
+
+        private static void Write(NetworkStream stream, object writeLock, string xml)
+        {
+            byte[] payload = Encoding.UTF8.GetBytes(xml);
+            byte[] header = new byte[13];
+            header[9] = (byte)(payload.Length >> 24);
+            header[10] = (byte)(payload.Length >> 16);
+            header[11] = (byte)(payload.Length >> 8);
+            header[12] = (byte)payload.Length;
+            lock (writeLock)
+            {
+                stream.Write(header, 0, header.Length);
+                stream.Write(payload, 0, payload.Length);
+            }
+        }
+
+        private static bool ReadAll(NetworkStream stream, byte[] buffer)
+        {
+            for (int read = 0, n; read < buffer.Length; read += n)
+            {
+                if ((n = stream.Read(buffer, read, buffer.Length - read)) == 0)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+    }
+}
