@@ -1050,7 +1050,8 @@ namespace DispatcherUI
             object[] result;
             try
             {
-                object arrayObject = this.webBrowserMaps.Document.InvokeScript("knGetMapAttributes", null);
+                // Until the map page has loaded (status 3) its script is not there: nothing to read.
+                object arrayObject = _mapLoadStatus == 3 ? this.webBrowserMaps.Document.InvokeScript("knGetMapAttributes", null) : null;
                 result = ConvertJsArray(arrayObject);
             }
             catch (Exception x)
@@ -1070,7 +1071,7 @@ namespace DispatcherUI
             object[] result;
             try
             {
-                object arrayObject = this.webBrowserMaps.Document.InvokeScript("knGetCurrentMembers", null);
+                object arrayObject = _mapLoadStatus == 3 ? this.webBrowserMaps.Document.InvokeScript("knGetCurrentMembers", null) : null;
                 result = ConvertJsArray(arrayObject);
 
             }
@@ -1091,7 +1092,7 @@ namespace DispatcherUI
             object[] result;
             try
             {
-                object arrayObject = this.webBrowserMaps.Document.InvokeScript("knGetCurrentGroups", null);
+                object arrayObject = _mapLoadStatus == 3 ? this.webBrowserMaps.Document.InvokeScript("knGetCurrentGroups", null) : null;
 
                 result = ConvertJsArray(arrayObject);
             }

@@ -175,6 +175,14 @@ public static class ConsoleDriver
             box.Close();
             return;
         }
+        // The console's exception window (ExceptionManager): the user reads it and goes on.
+        Form error = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType() == typeof(Form) && f.Visible && f.AcceptButton != null);
+        if (error != null)
+        {
+            Step("error " + error.Controls.OfType<Label>().Select(l => l.Text.Replace(Environment.NewLine, " ")).FirstOrDefault());
+            error.DialogResult = DialogResult.OK;
+            return;
+        }
         switch (_step)
         {
             case 0:
@@ -200,7 +208,9 @@ public static class ConsoleDriver
                 Next();
                 break;
             case 2:
-                ((Button)Find(_console, "btnLogOut")).PerformClick();
+                // Clicked from the message loop, not inside this tick: Mono does not tick a timer
+                // again while its tick runs, and closing may open modal windows.
+                _console.BeginInvoke(new Action(((Button)Find(_console, "btnLogOut")).PerformClick));
                 Next();
                 break;
         }
