@@ -202,14 +202,22 @@ public static class ConsoleDriver
                 if (_newAlertExpiry != null)
                 {
                     alertExpiry.Value = decimal.Parse(_newAlertExpiry);
-                    ((Button)Find(settings, "btnApply")).PerformClick();
-                    Step("applied " + alertExpiry.Value);
+                    // Clicked from the message loop, not inside this tick: Mono does not tick a
+                    // timer again while its tick runs, and Apply or closing may open modal windows.
+                    _console.BeginInvoke(new Action(((Button)Find(settings, "btnApply")).PerformClick));
                 }
                 Next();
                 break;
             case 2:
-                // Clicked from the message loop, not inside this tick: Mono does not tick a timer
-                // again while its tick runs, and closing may open modal windows.
+                if ((DateTime.Now - _stepStarted).TotalSeconds < 3) break;
+                if (_newAlertExpiry != null)
+                {
+                    Form shown = Field<Form>(_console, "_frmSettings");
+                    Step("applied " + ((NumericUpDown)Find(shown, "nudAlertExpiry")).Value + " errors " + string.Join(",", shown.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_bIsErrorFound") && (bool)f.GetValue(shown)).Select(f => f.Name)));
+                }
+                Next();
+                break;
+            case 3:
                 _console.BeginInvoke(new Action(((Button)Find(_console, "btnLogOut")).PerformClick));
                 Next();
                 break;

@@ -8,20 +8,37 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Microsoft.CSharp;
-using Npgsql;
+using Dispatcher.Tests.Db;
 using Xunit;
 
 namespace Dispatcher.Tests.UI
 {
     /// <summary>
     /// DispatcherUI started as its Main starts it (launcher queue address, PTT server address),
-    /// against the PTT server stand-in and the product database, with a user played by
-    /// UI/ConsoleDriver.cs in the console's own process (the console ends its process on close).
+    /// against the PTT server stand-in and a private cluster with the product database, with a user
+    /// played by UI/ConsoleDriver.cs in the console's own process (the console ends its process on
+    /// close). The console runs from a copy of bin/ whose DispatcherLocal.config names that cluster.
     /// </summary>
-    public class ConsoleStartTests
+    public sealed class ConsoleStartTests : IClassFixture<PrivatePostgres>, IDisposable
     {
         private static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
-        private static readonly object DriverLock = new object();
+        private readonly PrivatePostgres _db;
+        private readonly string _app;
+
+        public ConsoleStartTests(PrivatePostgres db)
+        {
+            _db = db;
+            _app = Path.Combine(db.Root, "console-" + Guid.NewGuid().ToString("N"));
+            CopyFolder(Bin, _app);
+            File.WriteAllText(Path.Combine(_app, "DispatcherLocal.config"), File.ReadAllText(Path.Combine(Bin, "DispatcherLocal.config")).Replace("\"5432\"", "\"" + db.Port + "\""));
+            // The installer's backup folder, which Settings checks before it saves.
+            Directory.CreateDirectory(Setting("BACKUPPATH"));
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_app, true);
+        }
 
         [Fact]
         public void StartStopsAtActivationDialogRefusedKeyShowsItAgainAndCancelCloses()
@@ -40,28 +57,21 @@ namespace Dispatcher.Tests.UI
         {
             string original = Setting("ALERTEXPIRY");
             string changed = original == "20" ? "21" : "20";
-            try
-            {
-                string server;
-                List<string> first = RunConsole("ready " + changed, out server);
+            string server;
+            List<string> first = RunConsole("ready " + changed, out server);
 
-                Assert.Contains(first, s => s.StartsWith("ready Dispatcher One | 919900000100"));
-                Assert.Contains("settings 1 alert expiry " + Convert.ToInt32(Convert.ToDouble(original)), first);
-                Assert.Contains("applied " + changed, first);
-                Assert.Equal(changed, Setting("ALERTEXPIRY"));
-                Assert.Equal("closing", first.Last());
-                Assert.Contains("<- logout_req", server);
+            Assert.Contains(first, s => s.StartsWith("ready Dispatcher One | 919900000100"));
+            Assert.Contains("settings 1 alert expiry " + Convert.ToInt32(Convert.ToDouble(original)), first);
+            Assert.Contains("applied " + changed + " errors ", first);
+            Assert.Equal(changed, Setting("ALERTEXPIRY"));
+            Assert.Equal("closing", first.Last());
+            Assert.Contains("<- logout_req", server);
 
-                List<string> second = RunConsole("ready");
-                Assert.Contains("settings 1 alert expiry " + changed, second);
-            }
-            finally
-            {
-                SetSetting("ALERTEXPIRY", original);
-            }
+            List<string> second = RunConsole("ready");
+            Assert.Contains("settings 1 alert expiry " + changed, second);
         }
 
-        private static List<string> RunConsole(string mode)
+        private List<string> RunConsole(string mode)
         {
             string server;
             return RunConsole(mode, out server);
@@ -71,19 +81,21 @@ namespace Dispatcher.Tests.UI
         /// Runs the driver against a PTT server stand-in of its own; returns the driver's steps
         /// and the server's log.
         /// </summary>
-        private static List<string> RunConsole(string mode, out string serverLog)
+        private List<string> RunConsole(string mode, out string serverLog)
         {
             string driver = CompileDriver();
             int port = FreePort();
             string[] modeArgs = mode.Split(' ');
-            using (Process server = Start("CDEWrapper.exe", "d --port=" + port + " --control-port=0"))
+            using (Process server = Start(Bin, "CDEWrapper.exe", "d --port=" + port + " --control-port=0"))
             {
                 System.Text.StringBuilder log = new System.Text.StringBuilder();
                 server.OutputDataReceived += (sender, e) => { lock (log) log.AppendLine(e.Data); };
                 server.BeginOutputReadLine();
                 Thread.Sleep(2000);
                 List<string> steps = new List<string>();
-                using (Process console = Start(Path.GetFileName(driver), modeArgs[0] + " " + port + (modeArgs.Length > 1 ? " " + modeArgs[1] : "")))
+                using (Process console = Start(_app, Path.GetFileName(driver), modeArgs[0] + " " + port + (modeArgs.Length > 1 ? " " + modeArgs[1] : "")))
+                // The driver ends a step that waits too long itself; this is for a console that hangs.
+                using (new Timer(_ => { try { console.Kill(); } catch (InvalidOperationException) { } }, null, 300000, Timeout.Infinite))
                 {
                     string line;
                     while ((line = console.StandardOutput.ReadLine()) != null)
@@ -103,34 +115,27 @@ namespace Dispatcher.Tests.UI
             }
         }
 
-        private static Process Start(string exe, string arguments)
+        private static Process Start(string folder, string exe, string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(Bin, exe) + "\" " + arguments)
+            ProcessStartInfo info = new ProcessStartInfo("mono", "--debug \"" + Path.Combine(folder, exe) + "\" " + arguments)
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
-                WorkingDirectory = Bin
+                WorkingDirectory = folder
             };
             info.EnvironmentVariables["MONO_IOMAP"] = "all";
             return Process.Start(info);
         }
 
-        private static string CompileDriver()
+        private string CompileDriver()
         {
-            lock (DriverLock)
-            {
-                string exe = Path.Combine(Bin, "ConsoleDriver.exe");
-                string source = Path.Combine(Bin, "UI", "ConsoleDriver.cs");
-                if (!File.Exists(exe) || File.GetLastWriteTimeUtc(exe) < File.GetLastWriteTimeUtc(source))
-                {
-                    CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll",
-                        Path.Combine(Bin, "DispatcherUI.exe"), Path.Combine(Bin, "CommonInterfaceInfrastructure.dll"), Path.Combine(Bin, "WeifenLuo.WinFormsUI.Docking.dll") }, exe);
-                    parameters.GenerateExecutable = true;
-                    CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, source);
-                    Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
-                }
-                return exe;
-            }
+            string exe = Path.Combine(_app, "ConsoleDriver.exe");
+            CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll",
+                Path.Combine(Bin, "DispatcherUI.exe"), Path.Combine(Bin, "CommonInterfaceInfrastructure.dll"), Path.Combine(Bin, "WeifenLuo.WinFormsUI.Docking.dll") }, exe);
+            parameters.GenerateExecutable = true;
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(Bin, "UI", "ConsoleDriver.cs"));
+            Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
+            return exe;
         }
 
         private static int FreePort()
@@ -142,26 +147,21 @@ namespace Dispatcher.Tests.UI
             return port;
         }
 
-        private static string Setting(string name)
+        private string Setting(string name)
         {
-            using (NpgsqlConnection connection = new NpgsqlConnection(DispatcherShared.SharedProperties.PGConnectionString))
-            using (NpgsqlCommand command = new NpgsqlCommand("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = @name", connection))
-            {
-                connection.Open();
-                command.Parameters.AddWithValue("name", name);
-                return Convert.ToString(command.ExecuteScalar());
-            }
+            return Convert.ToString(_db.Scalar("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = '" + name + "'"));
         }
 
-        private static void SetSetting(string name, string value)
+        private static void CopyFolder(string from, string to)
         {
-            using (NpgsqlConnection connection = new NpgsqlConnection(DispatcherShared.SharedProperties.PGConnectionString))
-            using (NpgsqlCommand command = new NpgsqlCommand("UPDATE \"DispatcherSettings\" SET \"ParamValue\" = @value WHERE \"ParamName\" = @name", connection))
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
             {
-                connection.Open();
-                command.Parameters.AddWithValue("name", name);
-                command.Parameters.AddWithValue("value", value);
-                command.ExecuteNonQuery();
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                CopyFolder(folder, Path.Combine(to, Path.GetFileName(folder)));
             }
         }
     }
