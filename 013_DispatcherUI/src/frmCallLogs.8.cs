@@ -144,6 +144,11 @@ namespace DispatcherUI
             filterControlCallLogs.pbExport.Click += new EventHandler(CallLogspbExport_Click);
             filterControlAlertLogs.btnRefresh.Click += new EventHandler(btnAlertsRefresh_Click);
             filterControlCallLogs.btnRefresh.Click += new EventHandler(btnCallRefresh_Click);
+
+            // The first pages are fetched unfiltered, newest first, from the empty filter controls.
+            ConstructAlertParams();
+            ConstructCallParams();
+            ConstructAuditParams();
         }
 
         /// <summary>
