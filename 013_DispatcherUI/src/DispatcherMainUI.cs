@@ -98,7 +98,6 @@ namespace DispatcherUI
         int _footPedal;
         int strAlertRemFrequency;
         System.Threading.Timer tAlertReminderTimer;		// red color alert tone repeater.
-        bool _mapServiceStatus;
         ProgressManager _progressManager = null;
         AudioDeviceMonitor _audioDeviceMonitor = new AudioDeviceMonitor();
         Queue<EventArgs> _deviceEventQueue = new Queue<EventArgs>();
@@ -206,7 +205,12 @@ namespace DispatcherUI
         private void InitializeDevices()
         {
             RegisterForDeviceEvents();
-            _audioDeviceMonitor.Initialize();
+            // Mono has none of the Windows audio APIs the monitor uses (winmm, MMDevice COM): there
+            // the console runs without audio devices.
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                _audioDeviceMonitor.Initialize();
+            }
         }
 
         public void playtonehandler(ToneType toneType)
@@ -630,7 +634,7 @@ namespace DispatcherUI
 
                 // Receive-side queue for launcher messages; it has to be created before the
                 // log-upload worker starts, since that worker reads from it straight away.
-                _uiRecieverWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.LogUploadToRLS), false);
+                _uiRecieverWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.LogUploadToRLS), true);
 
                 m_LogUploadBackGroundWorker = new System.ComponentModel.BackgroundWorker();
                 m_LogUploadBackGroundWorker.WorkerReportsProgress = true;
