@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Dispatcher_Queue;
 using DispatcherShared;
-using Npgsql;
 using Xunit;
 
 namespace Dispatcher.Tests.AppLauncher
@@ -12,42 +11,15 @@ namespace Dispatcher.Tests.AppLauncher
     public class AppLauncherTests
     {
         [Fact]
-        public void LauncherPreparesItsPostgreSqlAndTheSchema()
-        {
-            using (LauncherInstall install = new LauncherInstall())
-            {
-                install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
-                install.Create<LauncherProbe>().PrepareDatabase();
-
-                using (NpgsqlConnection connection = new NpgsqlConnection(install.ConnectionString))
-                using (NpgsqlCommand command = new NpgsqlCommand("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'DBSCHEMAVERSION'", connection))
-                {
-                    connection.Open();
-                    Assert.Equal("2013", command.ExecuteScalar());
-                }
-                Assert.Equal("False", install.Setting("DispatchInstaller.config", "UPGRADE_DATABASE"));
-            }
-        }
-
-        [Fact]
-        public void ProcessMonitorRestartsAKilledComponentAndPassesTheLogout()
+        public void LogoutFromTheConsoleReachesTheLauncher()
         {
             using (LauncherInstall install = new LauncherInstall())
             {
                 LauncherProbe probe = install.Create<LauncherProbe>();
-                string address = probe.StartMonitor();
+                string address = probe.Initialize();
                 Assert.Equal(address, install.Setting("DispatcherLocal.config", "AppLauncherAddress"));
-                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("CDEWrapper.exe").Length == 1, 10));
-
-                install.Processes("CDEWrapper.exe").Single().Kill();
-                Assert.True(LauncherInstall.WaitUntil(() => probe.Codes.Contains(400), 15));
-                Assert.Equal(new[] { 390, 400 }, probe.Codes);
-                Assert.Single(install.Processes("CDEWrapper.exe"));
 
                 Assert.True(SendToLauncher(address, "Logout", (int)MessageType.LOGOUT, 1, () => probe.Codes.Contains(10)));
-
-                probe.StopMonitor();
-                Assert.Empty(install.Processes("CDEWrapper.exe"));
             }
         }
 
@@ -69,7 +41,7 @@ namespace Dispatcher.Tests.AppLauncher
         /// <summary>
         /// Sends a message to the launcher's queue as the console does, again until it has arrived.
         /// </summary>
-        private static bool SendToLauncher(string address, string label, int code, object body, Func<bool> arrived)
+        internal static bool SendToLauncher(string address, string label, int code, object body, Func<bool> arrived)
         {
             Disp_QueueWrapper console = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.LAUNCHER_INCOMING_QUEUE) { Address = address }, true);
             Disp_QueueMessage message = new Disp_QueueMessage();

@@ -25,7 +25,8 @@ namespace Dispatcher.Tests.AppLauncher
             Run("cp", "-r -t \"" + Bin + "\" " + string.Join(" ", entries.Where(e => Path.GetFileName(e) != "Logs").Select(e => "\"" + e + "\"")));
             PgPort = FreePort();
             SetAppSetting("DispatcherLocal.config", "PgPortNumber", PgPort.ToString());
-            SetAppSetting("CDEWrapper.exe.config", "CDEWrapperPort", FreePort().ToString());
+            CdePort = FreePort();
+            SetAppSetting("CDEWrapper.exe.config", "CDEWrapperPort", CdePort.ToString());
             SetAppSetting("CDEWrapper.exe.config", "CDEWrapperControlPort", "0");
             Domain = AppDomain.CreateDomain("launcher", null, new AppDomainSetup { ApplicationBase = Bin + Path.DirectorySeparatorChar });
         }
@@ -33,6 +34,7 @@ namespace Dispatcher.Tests.AppLauncher
         public string Folder { get; private set; }
         public string Bin { get; private set; }
         public int PgPort { get; private set; }
+        public int CdePort { get; private set; }
         public AppDomain Domain { get; private set; }
 
         public string ConnectionString
@@ -61,6 +63,22 @@ namespace Dispatcher.Tests.AppLauncher
             }
             setting.SetAttributeValue("value", value);
             document.Save(path);
+        }
+
+        /// <summary>
+        /// Starts a program of this installation as a user does (mono, from its folder).
+        /// </summary>
+        public Process Start(string exe)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, exe) + "\"") { UseShellExecute = false, WorkingDirectory = Bin };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            // Its output (and that of the tools it runs) is read off, so that no full pipe stops it.
+            start.RedirectStandardOutput = true;
+            start.RedirectStandardError = true;
+            Process process = Process.Start(start);
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
         }
 
         /// <summary>

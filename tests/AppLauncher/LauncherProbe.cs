@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AppLauncher;
 using AppLauncherCommonInterfaceInfrastructure;
-using Dispatcher_Queue;
-using DispatcherShared;
 using LoggerLayer;
 using ProcessMonitorLibrary.ProcessMonitorComponent;
 
@@ -40,11 +37,6 @@ namespace Dispatcher.Tests.AppLauncher
             }
         }
 
-        public void PrepareDatabase()
-        {
-            new DataBaseInitializer(Helper.CurrentPath, new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.AppLauncherLogger), false));
-        }
-
         /// <summary>
         /// Binds the launcher's queue; returns its address.
         /// </summary>
@@ -53,26 +45,6 @@ namespace Dispatcher.Tests.AppLauncher
             ProcessMonitor.Initialize(this, null);
             ProcessMonitor.postAsyncEvent += Receive;
             return ProcessMonitor.Address;
-        }
-
-        /// <summary>
-        /// Starts the process monitor with the PTT server side as its component.
-        /// </summary>
-        public string StartMonitor()
-        {
-            string address = Initialize();
-            ProcessMonitor.AddComponent(new ComponentDetail(Helper.CDEWrapper_ServiceName, Helper.CDEWrapperPath, Helper.CDEWrapper_DisplayName,
-                                        new List<string>() { "d" }, new List<QueueType>() { QueueType.CDEWrapperInput }));
-            ProcessMonitor.StartAllComponents();
-            ProcessMonitor.StartMonitoringComponents();
-            return address;
-        }
-
-        public void StopMonitor()
-        {
-            ProcessMonitor.StopMonitoringComponents(true);
-            ProcessMonitor.StopAllComponents();
-            ProcessMonitor.UnInitializeDispatcherComponents();
         }
     }
 }

@@ -1,0 +1,57 @@
+using System.Diagnostics;
+using System.Linq;
+using DispatcherShared;
+using Npgsql;
+using Xunit;
+
+namespace Dispatcher.Tests.AppLauncher
+{
+    public class LauncherRunTests
+    {
+        /// <summary>
+        /// mono AppLauncher.exe as a user starts it: its PostgreSQL and schema, the PTT server side and
+        /// the console with the launcher's queue and the PTT address; a killed console comes back; a
+        /// console that logged out stays down until a second start hands over to the running launcher;
+        /// Exit (the engine's 182, the tray's Exit handler) stops everything and the launcher ends.
+        /// </summary>
+        [Fact]
+        public void LauncherStartsWatchesHandsOverAndExits()
+        {
+            using (LauncherInstall install = new LauncherInstall())
+            {
+                install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
+                Process launcher = install.Start("AppLauncher.exe");
+                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
+                string address = install.Setting("DispatcherLocal.config", "AppLauncherAddress");
+                Process console = install.Processes("DispatcherUI.exe").Single();
+                Assert.EndsWith("DispatcherUI.exe\0" + address + "\0tcp://127.0.0.1:" + install.CdePort + "\0", LauncherInstall.CommandLine(console));
+                Assert.EndsWith("CDEWrapper.exe\0d\0", LauncherInstall.CommandLine(install.Processes("CDEWrapper.exe").Single()));
+                using (NpgsqlConnection connection = new NpgsqlConnection(install.ConnectionString))
+                using (NpgsqlCommand command = new NpgsqlCommand("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'DBSCHEMAVERSION'", connection))
+                {
+                    connection.Open();
+                    Assert.Equal("2013", command.ExecuteScalar());
+                }
+                Assert.Equal("False", install.Setting("DispatchInstaller.config", "UPGRADE_DATABASE"));
+
+                console.Kill();
+                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Any(p => p.Id != console.Id), 30), "console restarted");
+
+                console = install.Processes("DispatcherUI.exe").Single();
+                Assert.True(AppLauncherTests.SendToLauncher(address, "Logout", (int)MessageType.LOGOUT, 1, () => true), "logout sent");
+                console.Kill();
+                Assert.False(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length > 0, 5), "console stays down after logout");
+                Process second = install.Start("AppLauncher.exe");
+                Assert.True(second.WaitForExit(30000), "second start ends");
+                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 60), "relaunched");
+                Assert.Single(install.Processes("AppLauncher.exe"));
+
+                Assert.True(AppLauncherTests.SendToLauncher(address, "WyUpdate", 182, "LCMS_Exit_AppLauncher", () => true), "exit sent");
+                Assert.True(launcher.WaitForExit(60000), "launcher ended");
+                Assert.Empty(install.Processes("DispatcherUI.exe"));
+                Assert.Empty(install.Processes("CDEWrapper.exe"));
+                Assert.Throws<NpgsqlException>(() => new NpgsqlConnection(install.ConnectionString + "Pooling=false;").Open());
+            }
+        }
+    }
+}
