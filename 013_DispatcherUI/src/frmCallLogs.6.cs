@@ -586,6 +586,12 @@ namespace DispatcherUI
                 {
                     this.dgvAuditLogs.Rows[e.RowIndex].Cells["ActionName"].ToolTipText = m_resourceManager.GetString("txtAuditFilterNetworkEvents");
                 }
+                // A row with no event icon holds DBNull, which Mono's image cell cannot size or
+                // draw; null is drawn as no image on both.
+                if (e.Value == DBNull.Value)
+                {
+                    e.Value = null;
+                }
                 // Setting FormattingApplied tells the grid not to apply its own formatting to this
                 // cell's value.
                 e.FormattingApplied = true;

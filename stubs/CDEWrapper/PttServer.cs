@@ -183,6 +183,8 @@ namespace CDEWrapper
                     Reply(s, "sync_ntfy", null, new XElement("sync-status", "BEGIN"));
                     Reply(s, "sync_ntfy", null, new XElement("sync-status", "ENDED"));
                     Reply(s, "all_reg_success_ntfy", null);
+                    // The dispatcher's own presence, as the server notifies it on registration.
+                    Reply(s, "presence_ntfy", null, Status(200, "OK"), new XElement("dispatcher", new XElement("presence", (string)_dispatcher.Attribute("presence"))));
                     break;
                 case "logout_req":
                     if (!s.LoggedIn) { Reply(s, "logout_resp", txn, Status(412, "precondition failed (not logged in)")); break; }

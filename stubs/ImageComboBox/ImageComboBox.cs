@@ -51,8 +51,10 @@ namespace ImageComboBox
                 int textLeft = e.Bounds.Left + Indent;
                 if (imageItem != null && ImageList != null && imageItem.ImageIndex >= 0 && imageItem.ImageIndex < ImageList.Images.Count)
                 {
-                    ImageList.Draw(e.Graphics, textLeft, e.Bounds.Top, imageItem.ImageIndex);
-                    textLeft += ImageList.ImageSize.Width;
+                    // An image taller than the row is drawn scaled down to the row's height.
+                    int side = System.Math.Min(ImageList.ImageSize.Height, e.Bounds.Height);
+                    e.Graphics.DrawImage(ImageList.Images[imageItem.ImageIndex], new Rectangle(textLeft, e.Bounds.Top, side * ImageList.ImageSize.Width / ImageList.ImageSize.Height, side));
+                    textLeft += side * ImageList.ImageSize.Width / ImageList.ImageSize.Height;
                 }
                 using (Brush brush = new SolidBrush(e.ForeColor))
                 {

@@ -60,7 +60,8 @@ namespace Dispatcher.Tests.UI
             string server;
             List<string> first = RunConsole("ready " + changed, out server);
 
-            Assert.Contains(first, s => s.StartsWith("ready Dispatcher One | 919900000100"));
+            Assert.Contains("ready Dispatcher One | 919900000100 | Available", first);
+            Assert.DoesNotContain(first, s => s.StartsWith("error"));
             Assert.Contains("settings 1 alert expiry " + Convert.ToInt32(Convert.ToDouble(original)), first);
             Assert.Contains("applied " + changed + " errors ", first);
             Assert.Equal(changed, Setting("ALERTEXPIRY"));
