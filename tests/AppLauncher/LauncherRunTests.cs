@@ -17,8 +17,13 @@ namespace Dispatcher.Tests.AppLauncher
         [Fact]
         public void LauncherStartsWatchesHandsOverAndExits()
         {
+            // The launcher allows one copy per machine: runs of this test from other checkouts wait here.
+            using (Process machineLock = Process.Start(new ProcessStartInfo("flock", "/tmp/DispatchConsoleLauncherTest.lock -c \"echo locked; cat\"")
+                                                       { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true }))
             using (LauncherInstall install = new LauncherInstall())
             {
+                Assert.Equal("locked", machineLock.StandardOutput.ReadLine());
+                Assert.True(LauncherInstall.WaitUntil(() => !Process.GetProcesses().Any(p => LauncherInstall.CommandLine(p).Contains("AppLauncher.exe\0")), 300), "no other launcher");
                 install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
                 Process launcher = install.Start("AppLauncher.exe");
                 Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
