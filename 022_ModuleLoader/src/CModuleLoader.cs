@@ -218,8 +218,8 @@ namespace ModuleLoader
             // this method.
             int nRetVal = m_intfLoggerLayer.InitilaizeLoggerInterface(this);
 
-            // GetTimerParams registers every timer command with its duration. A command not
-            // registered there has no duration known to the timer handler.
+            // GetTimerParams registers the timer commands with their durations. A command not
+            // registered there (a request's time-out) runs TimerParams.DefaultExpiryDuration (60 s).
             int nTimerRetVal = m_TimerHandler.Initialize(this, GetTimerParams());
 
             int nHBRetValue = _heartBeat.InitalizeHBInterface(this);
