@@ -5,6 +5,8 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using ArchivalViewer;
+using BackupRestoreLibrary;
+using DispatcherShared;
 using Xunit;
 
 namespace Dispatcher.Tests.Backup
@@ -52,7 +54,7 @@ namespace Dispatcher.Tests.Backup
                 Live(install, audit + "(21, 1, 41, 'OK', @t, 'Dispatcher logged in', 0, 'desk')", 40);
                 Live(install, audit + "(22, 1, 42, 'OK', @t, 'Server sync finished', 0, 'desk')", 38);
 
-                install.Start("DispatcherBackupService.exe");
+                install.StartBackupService();
                 PrivateInstall.WaitFor(() => install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 3") != null, 120);
                 string archive = (string)install.Sql("SELECT \"BackupLocation\" FROM \"BackupLogs\" WHERE \"BackupType\" = 3");
                 Assert.True(File.Exists(archive));
@@ -61,6 +63,12 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal(0L, install.Sql("SELECT count(*) FROM \"AUDIT\" WHERE \"EventID\" IN (41, 42)"));
 
                 ViewArchive(archive, Path.Combine(install.Folder, "export"));
+
+                // Restoring the archive (RestoreDispatcher's job) puts the rows back into the live database.
+                Assert.Equal(0, new BackupRestore().RestoreArchivalFile(archive, install.Database, SharedProperties.PGPassword));
+                Assert.Equal(3L, install.Sql("SELECT count(*) FROM \"Alerts\""));
+                Assert.Equal(2L, install.Sql("SELECT count(*) FROM \"CallLogs\""));
+                Assert.Equal(1L, install.Sql("SELECT count(*) FROM \"DispatcherInfo\""));
             }
         }
 
