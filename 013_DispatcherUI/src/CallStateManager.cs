@@ -228,6 +228,11 @@ namespace DravaVel
             {
                 return -1;
             }
+            // A group picked by its ID alone is shown (and called) under its stored name.
+            if (string.IsNullOrEmpty(context.Name) && (context.CallType == CallTypes.GROUP_CALL || context.CallType == CallTypes.BROADCAST_CALL_INDIVIDUAL))
+            {
+                context.Name = _uiInterface.GetModuleLoader().GetDBInterface().GetGroupName(context.ID);
+            }
             context.IsReady = true;
 
             bool readyStateRequired = context.IsReadyStateRequired;

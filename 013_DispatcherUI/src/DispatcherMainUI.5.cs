@@ -66,19 +66,24 @@ namespace DispatcherUI
                         else if (tUIEvent.m_strFloorStatus == "GRANTED")
                         {
                             // After a grant, the floor is released at once in two cases: when no
-                            // accessory is set, or when the accessory is still attached. In both
-                            // cases the state still moves to SpeakerOn and the granted tone plays
-                            // below.
+                            // accessory is set, or when the accessory's button was let go before
+                            // the grant came. Otherwise the accessory holds the floor until it is
+                            // let go. In every case the state moves to SpeakerOn and the granted
+                            // tone plays below.
                             if (CallContext.Instance.AccessoryType == AccessoryType.eNone)
                             {
                                 postLoggertNotification(eLogMesssageType.eLogNotify, " GRANTED response recvd, Floor Taken = False " + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 
                                 ReleaseFloor(tUIEvent.m_strCallID);
                             }
-                            else if (divice.StateofDevice != DeviceState.Detached)
+                            else if (divice.StateofDevice != DeviceState.Occupied)
                             {
                                 postLoggertNotification(eLogMesssageType.eLogNotify, " GRANTED response recvd, Floor Taken = False " + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                                 ReleaseFloor(tUIEvent.m_strCallID);
+                            }
+                            else
+                            {
+                                CallContext.Instance.FloorTaken = true;
                             }
 
                             // These three steps run on every GRANTED, whether or not ReleaseFloor

@@ -39,9 +39,11 @@ namespace DispatcherUI
                 cImg.ReadOnly = true;
                 cImg.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCellsExceptHeader;
 
-                // The image column is added before the DataSource is bound, so it shows up as an
-                // extra unbound column next to the generated ones.
-                dataGridViewAdhocMembersInfo.Columns.Add(cImg);
+                // The image column is an extra unbound column next to the bound ones, added once.
+                if (!dataGridViewAdhocMembersInfo.Columns.Contains(cImg.Name))
+                {
+                    dataGridViewAdhocMembersInfo.Columns.Add(cImg);
+                }
 
                 dataGridViewAdhocMembersInfo.DataSource = m_dtSelectedAdhocMembers;
                 dataGridViewAdhocMembersInfo.Columns["ADGroupID"].Visible = false;
@@ -60,8 +62,10 @@ namespace DispatcherUI
                 // created.
                 SetMyLocalGroupsToolTip = m_intfModuleLoader.GetDBInterface().RetrieveAdhocGroupCount().ToString();
 
-                // The handlers are attached every time this method runs. Calling it more than once
-                // attaches them again, and each event then runs the handler more than once.
+                // The handlers are detached before they are attached, so running this again (the
+                // local groups are read again after each change) leaves each attached once.
+                dataGridViewAdhocGroupsInfo.SelectionChanged -= new EventHandler(dataGridViewAdhocGroupsInfo_SelectionChanged);
+                dataGridViewAdhocGroupsInfo.CellValueChanged -= new DataGridViewCellEventHandler(dataGridViewAdhocGroupsInfo_CellValueChanged);
                 dataGridViewAdhocGroupsInfo.SelectionChanged += new EventHandler(dataGridViewAdhocGroupsInfo_SelectionChanged);
                 dataGridViewAdhocGroupsInfo.CellValueChanged += new DataGridViewCellEventHandler(dataGridViewAdhocGroupsInfo_CellValueChanged);
 
@@ -321,6 +325,8 @@ namespace DispatcherUI
                 TrackContact tPrefs = new TrackContact();
                 tPrefs.MDN = m_tLocateMembers.MEMBERS[0].ToString();
                 tPrefs.Name = m_tLocateMembers.NAME[0].ToString();
+                // The map follows the tracked contact.
+                m_tUIInterface.mapLocateNotification(m_JSONCreator.Serialize(new[] { tPrefs.MDN }));
 
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.DEBUG_INFO, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
             }
@@ -532,9 +538,9 @@ namespace DispatcherUI
                               
                                 dataGridContactAndGroups.RefreshEdit();
                                 HandleAdhocGroupCreation();
-                                // This revalidation passes AddAdhocMode, while the first check in
-                                // this handler passes AddMembersToAdhocMode.
-                                status = (enumLocalGrpErrorCodes)(m_intfModuleLoader.GetDBInterface().ValidaSelectedContacts(enumLocalGroupModes.AddAdhocMode));
+                                // The reduced selection is validated again in add-members mode,
+                                // as the first check in this handler is.
+                                status = (enumLocalGrpErrorCodes)(m_intfModuleLoader.GetDBInterface().ValidaSelectedContacts(enumLocalGroupModes.AddMembersToAdhocMode));
                                 if (status == enumLocalGrpErrorCodes.communication1to1ErrorCode)
                                 {
                                     // Control jumps out of the loop into the matching case, which

@@ -539,7 +539,8 @@ namespace DispatcherUI
                 PrepareAlertsGrid();
 
                 // m_nTotalRecords bounds the rows that CellValueNeeded and CellFormatting will
-                // serve.
+                // serve. The filter is read first, as UpdateAlerts does.
+                alertType = (DisplayAlertType) Convert.ToInt32(m_tModuleLoader.GetDBInterface().GetParamValue("ALERTFILTERTYPE"));
                 m_nTotalRecords = m_tModuleLoader.GetDBInterface().AlertsDataRetreiverCount(alertType);
 				try
 				{

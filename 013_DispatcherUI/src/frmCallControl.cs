@@ -120,7 +120,7 @@ namespace DispatcherUI
             }
             catch (System.Exception ex)
             {
-                _uiInterface.postLoggertNotification(eLogMesssageType.LOGLEVEL_ERROR, ex.ToString());
+                // setResourceManager has not run yet, so there is no interface to log through.
                 ExceptionManager.Instance.Display(ex.Message, ex);
             }
         }
@@ -395,7 +395,7 @@ namespace DispatcherUI
                             ArrayList nameList = m_tModuleLoader.GetDBInterface().GetLocalGroupMembersName(CallReadyContext.Instance.ID);
                             ArrayList mdnList = m_tModuleLoader.GetDBInterface().GetLocalGroupMembersMDN(CallReadyContext.Instance.ID);
 
-                            if (nameList != null && nameList != null)
+                            if (nameList != null && mdnList != null)
                             {
                                 lblGroupName.Text = CallReadyContext.Instance.Name;
                                 CallReadyContext.Instance.NameList = nameList;

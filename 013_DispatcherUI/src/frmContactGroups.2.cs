@@ -283,6 +283,7 @@ namespace DispatcherUI
                     m_tSelectedMember = new CSelectedMember();
                     m_tSelectedMember.MEMBER = entry.Key;
                     m_tSelectedMember.NAME = entry.Value.strContactName;
+                    m_tSelectedMember.IsSelected = true;
                     m_tDBAdhocInfoMessage.Contacts.ContactMembers.Add(m_tSelectedMember);
                 }
             }

@@ -137,6 +137,8 @@ namespace DispatcherUI
             _defaultContactsFont = dataGridContactAndGroups.Font;
             _strikeoutFont = new Font(dataGridContactAndGroups.Font, FontStyle.Strikeout);
             PrepareContactAndGroupGrids();
+            // SetBroadcastControls puts the broadcast tab back when the feature is on.
+            tabCntrlContactsGroups.TabPages.Remove(tabPageBroadcastGroups);
         }
 
         /// <summary>
@@ -195,6 +197,19 @@ namespace DispatcherUI
                 dataGridViewGroupMembers.Columns[hidden].Visible = false;
             }
             dataGridViewGroupMembers.Columns[ADHOC_MEMBER_LIST_COLUMN].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
+
+            // The local group grids bind the DB layer's LocalGroup and LocalGroupMembers tables
+            // through columns of their own, so a rebinding keeps the columns and their settings.
+            foreach (string column in new[] { "ADGroupName", "DispatcherID", ADHOC_GROUP_ID_COLUMN, "GroupState" })
+            {
+                dataGridViewAdhocGroupsInfo.Columns.Add(new DataGridViewTextBoxColumn { Name = column, DataPropertyName = column });
+            }
+            foreach (string column in new[] { "ClientType", "ContactType", ADHOC_GROUP_ID_COLUMN, "GroupMember", "MemberDisplayName" })
+            {
+                dataGridViewAdhocMembersInfo.Columns.Add(new DataGridViewTextBoxColumn { Name = column, DataPropertyName = column });
+            }
+            dataGridViewAdhocGroupsInfo.AutoGenerateColumns = false;
+            dataGridViewAdhocMembersInfo.AutoGenerateColumns = false;
         }
 
         public void SetResourceManager(ref ResourceManager tResourceManager, IUIInterface tUIInterface)
@@ -250,8 +265,8 @@ namespace DispatcherUI
                 contextMenuStripAddAdhocGroups.Items.Add(m_resourceManager.GetString("txtTrackMember"), null, trackMemberToolStripItem_Click);
                 cntxMenuDeleteAdhocGroups.Items.Clear();
                 cntxMenuDeleteAdhocGroups.Items.Add(m_resourceManager.GetString("txtDeleteLocalGroupMembers"), null, LocalGroupDeleteMembers_Click);
-
-                PrepareBroadcastGroups();
+                cntxMenuDeleteAdhocGroups.Items.Add(m_resourceManager.GetString("txtRenameLocalGroup"), null, LocalGroupRename_Click);
+                cntxMenuDeleteAdhocGroups.Items.Add(m_resourceManager.GetString("txtDeleteLocalGroup"), null, LocalGroupDelete_Click);
             }
             catch (Exception ex)
             {
@@ -464,6 +479,64 @@ namespace DispatcherUI
             object groupId = dataGridViewAdhocGroupsInfo.CurrentRow.Cells[ADHOC_GROUP_ID_COLUMN].Value;
             m_strHighlightedAdhocGrpID = groupId == null ? string.Empty : groupId.ToString();
             PopulateAdhocGroupMembers();
+        }
+
+        /// <summary>
+        /// Renames the one checked local group in the local group dialog.
+        /// </summary>
+        private void LocalGroupRename_Click(object sender, EventArgs e)
+        {
+            if (CheckedLocalGroup())
+            {
+                m_frmAddAdhocGroup = new AddAdhocGroup(LocalGrpMode.Rename, m_tDBAdhocInfoMessage, m_resourceManager, m_tUIInterface);
+                m_frmAddAdhocGroup.ShowDialog();
+                m_frmAddAdhocGroup = null;
+            }
+        }
+
+        /// <summary>
+        /// Deletes the one checked local group and its members after the operator confirms.
+        /// </summary>
+        private void LocalGroupDelete_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (!CheckedLocalGroup() || MessageBox.Show(this, string.Format(m_resourceManager.GetString("txtDeleteLocalGroupConfirm"), m_tDBAdhocInfoMessage.m_strADGroupName),
+                    m_resourceManager.GetString("txtGenericApplicationName"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes)
+                {
+                    return;
+                }
+                if (m_intfModuleLoader.GetDBInterface().DeleteAdhocGroupAndMembers(new AdhocParams { AdhocGroupID = m_tDBAdhocInfoMessage.m_strADGroupID }) == 0)
+                {
+                    m_tUIInterface.SetAuditParameters(AuditCommands.TXTAUDITFORMATLOCALGROUPDELETED, string.Format(m_intfModuleLoader.GetAuditDetails()[AuditCommands.TXTAUDITFORMATLOCALGROUPDELETED].Message, m_tDBAdhocInfoMessage.m_strADGroupName));
+                }
+                m_tLocateADGroup.ADGROUPID.Clear();
+                m_tLocateADGroup.ADGROUPNAME.Clear();
+                m_strHighlightedAdhocGrpID = string.Empty;
+                PopulateAdhocGroupMembers();
+                SetMyLocalGroupsToolTip = m_intfModuleLoader.GetDBInterface().RetrieveAdhocGroupCount().ToString();
+            }
+            catch (Exception ex)
+            {
+                m_tUIInterface.postLoggertNotification(eLogMesssageType.ERROR, ex.ToString());
+                ExceptionManager.Instance.Display(ex.Message, ex, FormDisplayType.BOX);
+            }
+        }
+
+        /// <summary>
+        /// Rename and delete act on exactly one checked local group, which becomes the dialog's
+        /// group; otherwise the operator is told to check one.
+        /// </summary>
+        private bool CheckedLocalGroup()
+        {
+            if (m_tLocateADGroup.ADGROUPID.Count != 1)
+            {
+                MessageBox.Show(m_resourceManager.GetString(m_tLocateADGroup.ADGROUPID.Count == 0 ? "txtSelectAtleastOneLocalGroup" : "txtSelectOnlyOneLocalGroup"), m_resourceManager.GetString("txtGenericApplicationName"), MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            m_tDBAdhocInfoMessage.m_strADGroupID = (long)m_tLocateADGroup.ADGROUPID[0];
+            m_tDBAdhocInfoMessage.m_strADGroupName = m_tLocateADGroup.ADGROUPNAME[0].ToString();
+            return true;
         }
     }
 }

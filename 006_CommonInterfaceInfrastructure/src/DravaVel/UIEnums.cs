@@ -115,11 +115,11 @@ namespace DravaVel
         AddMembers,
         Modify,
         Rename,
-        DELETE,
         ADD_ADHOC_MODE = CreateGroup,
         Create = CreateGroup,
         ADD_MEMEBERS_MODE = AddMembers,
         RemoveMembers = Modify,
+        DELETE = Modify,
     }
 
     /// <summary>
