@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Xml.Linq;
 using DispatcherShared;
@@ -37,6 +38,8 @@ namespace Dispatcher.Tests.Backup
                     add.SetAttributeValue("value", Database);
                 }
             }
+            // Queue addresses that programs run from bin/ saved there belong to those runs.
+            local.Descendants("add").Where(add => ((string)add.Attribute("key")).EndsWith("Address")).Remove();
             local.Save(Path.Combine(Folder, SharedProperties.LocalConfigurationFileName));
 
             if (Scalar("postgres", "SELECT count(*) FROM pg_database WHERE datname = 'DispatchConsoleUTF'").ToString() == "0")
@@ -97,11 +100,12 @@ namespace Dispatcher.Tests.Backup
         /// <summary>
         /// Starts one of the suite's programs from this folder, as `mono X.exe`.
         /// </summary>
-        public void Start(string program)
+        public Process Start(string program)
         {
             var start = new ProcessStartInfo("mono", "'" + Path.Combine(Folder, program) + "'") { UseShellExecute = false, WorkingDirectory = Folder };
             start.EnvironmentVariables["MONO_IOMAP"] = "all";
             _processes.Add(Process.Start(start));
+            return _processes[_processes.Count - 1];
         }
 
         /// <summary>
@@ -110,9 +114,19 @@ namespace Dispatcher.Tests.Backup
         /// </summary>
         public void StartBackupService()
         {
-            WaitFor(() => !IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 300);
-            Start("DispatcherBackupService.exe");
-            WaitFor(() => IsListening(Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress), 60);
+            string address = Dispatcher_Queue.Disp_QueueHelper.DispatcherServiceIPCAddress;
+            for (int attempt = 0; attempt < 5; attempt++)
+            {
+                WaitFor(() => !IsListening(address), 300);
+                Process service = Start("DispatcherBackupService.exe");
+                WaitFor(() => IsListening(address) || service.HasExited, 60);
+                // A service that finds the port taken ends at once: then another run got it first.
+                Thread.Sleep(2000);
+                if (!service.HasExited)
+                {
+                    return;
+                }
+            }
         }
 
         /// <summary>
