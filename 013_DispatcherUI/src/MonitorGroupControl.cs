@@ -452,7 +452,7 @@ namespace DispatcherUI
             // non-empty session ID.
             if (callingSessionID.CompareTo("") != 0)
             {
-                _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupWariningCapmpingEndCall"));
+                _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupWariningCapmpingEndCall"), NotificationStatus.Warning);
                 _uiInterface.postLoggertNotification(eLogMesssageType.Information, " EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return;
             }
@@ -467,7 +467,7 @@ namespace DispatcherUI
                     // Proxy for the group being valid
                     if (!_moduleLoader.GetDBInterface().IsGroupActive(monitorGroup.CDEGroupID))
                     {
-                        _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupCantnotCampDeletedGroup"));
+                        _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupCantnotCampDeletedGroup"), NotificationStatus.Warning);
                         return;
                     }
 
@@ -522,7 +522,7 @@ namespace DispatcherUI
                     // Proxy for the group being valid
                     if (!_moduleLoader.GetDBInterface().IsGroupActive(curMonitorGroup.CDEGroupID))
                     {
-                        _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupCantnotCampDeletedGroup"));
+                        _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupCantnotCampDeletedGroup"), NotificationStatus.Warning);
                         return;
                     }
                     // Subscribers are notified before this position is written as camped. The
@@ -711,7 +711,7 @@ namespace DispatcherUI
                 // must first be set back to monitor only.
                 if (_uiInterface.IsTGSFeatureEnabled && _previousPriority != 0)
                 {
-                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("txtTryingToRemoveTGScGroup"));
+                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("txtTryingToRemoveTGScGroup"), NotificationStatus.Warning);
                     return;
                 }
                 toolStripButtonClose.AccessibleDescription = string.Empty;
@@ -849,7 +849,7 @@ namespace DispatcherUI
                 if (groupInfo != null && data.strGroupID.CompareTo(groupInfo.GroupID) == 0)
                 {
                     strAudit = string.Format("Group {0} is in an active call", monitoredGroup.GroupDisplayName);
-                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupAlreadyActiveCantMonitor"));
+                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("frmMonitoredGroupAlreadyActiveCantMonitor"), NotificationStatus.Warning);
                     return;
                 }
                 // In TGS mode a position whose current group has a priority other than 0 cannot be
@@ -857,7 +857,7 @@ namespace DispatcherUI
                 if (_uiInterface.IsTGSFeatureEnabled && monitoredGroup.Priority != 0)
                 {
                     strAudit = string.Format("Group {0} is part of active TGSc group with priority {1}", monitoredGroup.GroupDisplayName, monitoredGroup.Priority);
-                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("txtOverrideTGScGroup"));
+                    _uiInterface.ShowTaskBar(_resourceManager.GetString("frmMonitoredGroup"), _resourceManager.GetString("txtOverrideTGScGroup"), NotificationStatus.Warning);
                     return;
                 }
 

@@ -489,7 +489,10 @@ namespace DispatcherUI
             if (CheckedLocalGroup())
             {
                 m_frmAddAdhocGroup = new AddAdhocGroup(LocalGrpMode.Rename, m_tDBAdhocInfoMessage, m_resourceManager, m_tUIInterface);
-                m_frmAddAdhocGroup.ShowDialog();
+                if (m_frmAddAdhocGroup.ShowDialog() == DialogResult.OK)
+                {
+                    m_tLocateADGroup.ADGROUPNAME[0] = m_tDBAdhocInfoMessage.m_strADGroupName;
+                }
                 m_frmAddAdhocGroup = null;
             }
         }

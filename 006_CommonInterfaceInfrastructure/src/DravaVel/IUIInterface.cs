@@ -70,7 +70,7 @@ namespace DravaVel
         /// meaning the implementer decides.
         /// </summary>
         long ClientCapabilites { get; set; }
-        void ShowTaskBar(string title, string message, NotificationStatus notificationStatus = NotificationStatus.Info);
+        void ShowTaskBar(string title, string message, NotificationStatus notificationStatus);
         void SetMapGroupColors(string jsMapColors);
         ResourceManager GetResourceManager();
         string GetDispatchersMDN();
