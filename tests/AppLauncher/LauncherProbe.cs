@@ -27,7 +27,16 @@ namespace Dispatcher.Tests.AppLauncher
 
         public void postLoggertNotification(eLogMesssageType MsgType, string transactionID, string strLogMessage)
         {
+            lock (_notices)
+            {
+                Log += strLogMessage + "\n";
+            }
         }
+
+        /// <summary>
+        /// What the process monitor logged (shown when a test fails).
+        /// </summary>
+        public string Log { get; private set; }
 
         private void Receive(CUIParams cuiParams)
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using System.Linq;
 using DispatcherShared;
@@ -9,9 +10,9 @@ namespace Dispatcher.Tests.AppLauncher
     public class LauncherRunTests
     {
         /// <summary>
-        /// mono AppLauncher.exe as a user starts it: its PostgreSQL and schema, the PTT server side and
-        /// the console with the launcher's queue and the PTT address; a killed console comes back; a
-        /// console that logged out stays down until a second start hands over to the running launcher;
+        /// mono AppLauncher.exe as a user starts it: its PostgreSQL and schema, the splash, the PTT server side and
+        /// the console with the launcher's queue and the PTT address, which runs to the activation dialog; a killed
+        /// console comes back; a console that logged out stays down until a second start hands over to the running launcher;
         /// Exit (the engine's 182, the tray's Exit handler) stops everything and the launcher ends.
         /// </summary>
         [Fact]
@@ -26,7 +27,8 @@ namespace Dispatcher.Tests.AppLauncher
                 Assert.True(LauncherInstall.WaitUntil(() => !Process.GetProcesses().Any(p => LauncherInstall.CommandLine(p).Contains("AppLauncher.exe\0")), 300), "no other launcher");
                 install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
                 Process launcher = install.Start("AppLauncher.exe");
-                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
+                bool splash = false;
+                Assert.True(LauncherInstall.WaitUntil(() => (splash |= XWindows.Names().Exists(name => name.StartsWith("Version "))) && install.Processes("DispatcherUI.exe").Length == 1, 180), "splash shown, console started");
                 string address = install.Setting("DispatcherLocal.config", "AppLauncherAddress");
                 Process console = install.Processes("DispatcherUI.exe").Single();
                 Assert.EndsWith("DispatcherUI.exe\0" + address + "\0tcp://127.0.0.1:" + install.CdePort + "\0", LauncherInstall.CommandLine(console));
@@ -38,6 +40,7 @@ namespace Dispatcher.Tests.AppLauncher
                     Assert.Equal("2013", command.ExecuteScalar());
                 }
                 Assert.Equal("False", install.Setting("DispatchInstaller.config", "UPGRADE_DATABASE"));
+                Assert.True(LauncherInstall.WaitUntil(() => XWindows.Names().Exists(name => name.IndexOf("activation", StringComparison.OrdinalIgnoreCase) >= 0), 120), "console at the activation dialog");
 
                 console.Kill();
                 Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Any(p => p.Id != console.Id), 30), "console restarted");
