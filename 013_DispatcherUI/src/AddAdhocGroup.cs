@@ -580,8 +580,9 @@ namespace DispatcherUI
                 }
 
                 // Only AddMembers subscribes to this event. The mode check keeps the member logic
-                // from running in any other mode.
-                if (_localGrpMode == LocalGrpMode.AddMembers)
+                // from running in any other mode, and the visibility check from running in a closed
+                // dialog whose combo is still bound to the shared local group table.
+                if (_localGrpMode == LocalGrpMode.AddMembers && Visible)
                 {
                     _cDBAdhocInfoMessage.m_strADGroupID = (long)cboADGroupNames.SelectedValue;
 

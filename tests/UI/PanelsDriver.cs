@@ -21,6 +21,8 @@ public static class PanelsDriver
 {
     private static Form _console;
     private static int _controlPort;
+    private static string _lastReply;
+    private static string _incomingCall;
     private static int _step;
     private static DateTime _stepStarted = DateTime.Now;
     private static string _screenshot;
@@ -199,6 +201,27 @@ public static class PanelsDriver
             () => Step("call back ready: " + CallControl().Text + " | " + Participants()));
         Act(() => AlertMenu("Bob Rescue", 4));
         Do(() => AlertsGrid().RowCount == 1, () => Step("alerts after completed " + Alerts()));
+        // An incoming call from Bob, who talks first; then the operator takes the floor; Bob hangs up.
+        Do(() => Control("call 919900000002"));
+        Do(() => CallStatus() != 0 && Label("lblTalker") == "Bob Rescue", () =>
+        {
+            _incomingCall = _lastReply.Split(' ')[1];
+            Step("incoming: " + CallControl().Text + " | talker " + Label("lblTalker") + " | " + Participants());
+            Control("talk " + _incomingCall + " none");
+        });
+        Do(() => Label("lblTalker") == Text("txtGenericNone"), () => Press(true));
+        Do(() => Label("lblTalker") != Text("txtGenericNone"));
+        Do(() => (DateTime.Now - _stepStarted).TotalSeconds > 2, () =>
+        {
+            Step("incoming floor taken: talker " + Label("lblTalker"));
+            Press(false);
+        });
+        Do(() => Label("lblTalker") == Text("txtGenericNone"), () =>
+        {
+            Step("incoming floor released: talker " + Label("lblTalker"));
+            Control("hangup " + _incomingCall);
+        });
+        Do(() => CallStatus() == 0, () => Step("incoming ended: " + CallControl().Text));
         Act(() =>
         {
             if (_screenshot != null)
@@ -287,10 +310,16 @@ public static class PanelsDriver
         return DravaVel.CallContext.Instance.CurrentCallInformation.CallStatus;
     }
 
+    /// <summary>Alert rows as "name/type/status", the type and status as their tooltips read on hover.</summary>
     private static string Alerts()
     {
         DataGridView grid = AlertsGrid();
-        return string.Join(", ", Enumerable.Range(0, grid.RowCount).Select(r => grid.Rows[r].Cells["PeerName"].Value + "/" + grid.Rows[r].Cells["AlertType"].Value));
+        MethodInfo hover = typeof(DataGridView).GetMethod("OnCellMouseEnter", BindingFlags.Instance | BindingFlags.NonPublic);
+        return string.Join(", ", Enumerable.Range(0, grid.RowCount).Select(r => grid.Rows[r].Cells["PeerName"].Value + string.Concat(new[] { "AlertTypeImage", "AlertStatusImage" }.Select(c =>
+        {
+            hover.Invoke(grid, new object[] { new DataGridViewCellEventArgs(grid.Columns[c].Index, r) });
+            return "/" + grid.Rows[r].Cells[c].ToolTipText;
+        }))));
     }
 
     private static string Tone()
@@ -389,7 +418,8 @@ public static class PanelsDriver
         {
             StreamWriter writer = new StreamWriter(client.GetStream()) { AutoFlush = true };
             writer.WriteLine(command);
-            Step("server " + command + " -> " + new StreamReader(client.GetStream()).ReadLine());
+            _lastReply = new StreamReader(client.GetStream()).ReadLine();
+            Step("server " + command + " -> " + _lastReply);
         }
         return true;
     }

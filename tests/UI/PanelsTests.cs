@@ -190,11 +190,13 @@ namespace Dispatcher.Tests.UI
         }
 
         [Fact]
-        public void IpaAndMissedCallFromTheServerAppearInAlertsWithTheirTones()
+        public void IpaAndMissedCallFromTheServerAppearInAlertsWithTheirTextsAndTones()
         {
-            // Alert types as stored: 1 IPA, 2 one-to-one missed call; newest first.
-            Assert.Equal("Bob Rescue/1 tone ipa_set.wav", _session.Steps.First(s => s.StartsWith("alerts ")).Substring(7));
-            Assert.Equal("Alice Patrol/2, Bob Rescue/1 tone mca_set.wav", _session.Steps.Last(s => s.StartsWith("alerts ") && s.Contains(" tone ")).Substring(7));
+            // Newest first: name / type / status, as the row's tooltips read.
+            string ipa = "Bob Rescue/" + _session.Text("txtGenericAlertTypeIpaAlert") + "/" + _session.Text("txtGenericAlertActionStatusUnattended");
+            Assert.Equal(ipa + " tone ipa_set.wav", _session.Steps.First(s => s.StartsWith("alerts ")).Substring(7));
+            Assert.Equal("Alice Patrol/" + _session.Text("txtGenericAlertTypeOneToOneMissedCallAlert") + "/" + _session.Text("txtGenericAlertActionStatusUnattended") + ", " + ipa + " tone mca_set.wav",
+                _session.Steps.Last(s => s.StartsWith("alerts ") && s.Contains(" tone ")).Substring(7));
         }
 
         [Fact]
@@ -202,7 +204,24 @@ namespace Dispatcher.Tests.UI
         {
             Assert.StartsWith(_session.Text("txtReadyStateMessage") + " " + _session.Text("txtGenericCallTypeOneToOneCall"), _session.Step("call back ready:"));
             Assert.EndsWith(" | Alice Patrol", _session.Step("call back ready:"));
-            Assert.Equal("Alice Patrol/2", _session.Step("alerts after completed"));
+            Assert.StartsWith("Alice Patrol/" + _session.Text("txtGenericAlertTypeOneToOneMissedCallAlert") + "/", _session.Step("alerts after completed"));
+        }
+
+        [Fact]
+        public void IncomingCallShowsTheCallerAndTheOperatorTakesAndReleasesTheFloor()
+        {
+            Assert.Equal(_session.Text("frmCallControlCallType") + " " + _session.Text("txtGenericCallTypeOneToOneCall") + " (" + _session.Text("txtGenericDirectionIncoming") + ") | talker Bob Rescue | Bob Rescue",
+                _session.Step("incoming:"));
+            Assert.Equal("talker Dispatcher One", _session.Step("incoming floor taken:"));
+            Assert.Equal("talker " + _session.Text("txtGenericNone"), _session.Step("incoming floor released:"));
+            Assert.StartsWith(_session.Text("txtReadyStateMessage") + " ", _session.Step("incoming ended:"));
+        }
+
+        [Fact]
+        public void SessionEndsWithoutErrorWindows()
+        {
+            Assert.Contains("done", _session.Steps);
+            Assert.DoesNotContain(_session.Steps, s => s.StartsWith("exception"));
         }
     }
 }
