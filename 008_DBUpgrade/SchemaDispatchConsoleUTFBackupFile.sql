@@ -11,7 +11,7 @@ CREATE TABLE "DispatcherInfo" (
     "LastMapCenteLong" character varying,
     "LastMapZoom" integer,
     "DispatcherVersion" character varying,
-    "PresenceStatus" integer,
+    "PresenceStatus" character varying,
     "HardwareID" character varying
 );
 

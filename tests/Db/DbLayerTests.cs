@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Resources;
@@ -228,6 +229,34 @@ namespace Dispatcher.Tests.Db
             _db.DestroyOneTimeCommand(command);
 
             Assert.Equal(9, _pg.Scalar("SELECT \"LastMapZoom\" FROM \"DispatcherInfo\" WHERE \"DispatcherID\" = " + dispatcherId));
+        }
+
+        [Fact]
+        public void TheAuditLogShowsOperationEventsOfTheTypeTheFilterPicks()
+        {
+            _pg.Scalar("INSERT INTO \"AUDIT\"(\"AuditID\", \"EventID\", \"Timestamp\", \"Message\") VALUES (9001, 41, now(), 'filter probe'), (9002, 42, now(), 'filter probe'), (9003, 26, now(), 'filter probe')");
+            Func<AuditTypes, string> shown = type => string.Join(",", _db.GetTableValues(new AuditLogsFilterParams { AuditType = type, Description = "filter probe", SortColumn = "AuditID", IsDescending = false })
+                .AsEnumerable().Select(row => row["EventID"] + (row["ActionName"] is System.Drawing.Image ? "+image" : "")));
+
+            // As the log filter's type list sets it: all (the three operation kinds), then server operations.
+            Assert.Equal("41+image,42+image", shown(AuditTypes.Any));
+            Assert.Equal("42+image", shown(AuditTypes.ServerOperation));
+        }
+
+        [Fact]
+        public void TheDispatchersProfileAndPresenceAreSavedAsTheEngineWritesThem()
+        {
+            int dispatcherId = _db.GetDispatcherID();
+            NpgsqlCommand command = _db.GetOneTimeCommand(_db.GetOneTimeQuery(QueryID.UPDATE_SELF_PRESENCE));
+            command.Parameters.AddWithValue("@DispatcherID", dispatcherId);
+            command.Parameters.AddWithValue("@DispatcherMDN", "919900000100");
+            command.Parameters.AddWithValue("@DispatcherDisplayName", "Dispatcher One");
+            command.Parameters.AddWithValue("@PresenceStatus", "AVAILABLE");
+
+            _db.ExecuteOneTimeCommand(command, QueryType.INSERT);
+            _db.DestroyOneTimeCommand(command);
+
+            Assert.Equal("919900000100|AVAILABLE", _pg.Scalar("SELECT \"DispatcherMDN\" || '|' || \"PresenceStatus\" FROM \"DispatcherInfo\" WHERE \"DispatcherID\" = " + dispatcherId));
         }
 
         [Fact]

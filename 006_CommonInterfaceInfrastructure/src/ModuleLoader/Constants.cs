@@ -965,9 +965,9 @@ namespace ModuleLoader
         DispatcherOperation,
         ServerOperation,
         NetworkOperations,
-        MENUAL_REL,
+        ALERT_REL = Any,
         ACK = DispatcherOperation,
-        ALERT_REL = ServerOperation,
+        MENUAL_REL = ServerOperation,
         AUTO_REL = NetworkOperations,
     }
     public enum AuditType
