@@ -502,6 +502,7 @@ namespace DispatcherUI
         public void UpdateNonMonitorView()
         {
             postLoggertNotification(eLogMesssageType.eLogNotify, "ENTER::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+            _frmNonMonitoredActiveGroupCalls.UpdateNonMonitoredGroup();
 
             postLoggertNotification(eLogMesssageType.eLogNotify, " EXIT::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
         }

@@ -920,7 +920,7 @@ namespace DispatcherUI
                         if (0 == _moduleLoader.GetDBInterface().UpdateMonitoredList(ref monitorGroup))
                         {
                             HandleState(ControlState.GroupAdded, monitorGroup);
-                            strAudit = string.Format("Group {0} is added for monitoring at position {1}", monitorGroup.GroupDisplayName, monitorGroup.Priority);
+                            strAudit = string.Format("Group {0} is added for monitoring at position {1}", monitorGroup.GroupDisplayName, monitorGroup.PositionIndex);
                             _uiInterface.postAuditMessage("MONITORGROUP", "UPDATE TO MONITOR GROUPS: " + data.strGroupName + ", AT POSOTION:" + ControlIndex, 0, "");
                         }
                     }
@@ -935,6 +935,7 @@ namespace DispatcherUI
                 // A filled position takes part in tab navigation. HandleGroupRemove and
                 // HandleGroupDeleted take it out again.
                 TabStop = true;
+                _uiInterface.UpdateNonMonitorView();
             }
             catch (Exception es)
             {

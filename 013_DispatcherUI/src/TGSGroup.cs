@@ -47,7 +47,8 @@ namespace DispatcherUI
 
                             // Called after the three fields are assigned, because building the
                             // grid logs through _uiInterface and reads resources in TGSModeChange.
-                            AddMonitorGroupControls();
+                            if (_monitoredGroupControlList.Count == 0)
+                                AddMonitorGroupControls();
 
                             this.Text = m_oResourceManager.GetString("frmMonitoredGroupsName");
                             this.AccessibleName = m_oResourceManager.GetString("frmMonitoredGroupsName");
@@ -175,6 +176,8 @@ namespace DispatcherUI
             // handles the action, and the post-task runs after it, e.g. to restore camping on
             // disconnect.
             PerformPreTask(action, details);
+            // Outgoing calls name their group only; the tile is the one that monitors it.
+            if (details is TGSCallEvent) details.m_nPositionIndex = _moduleLoader.GetDBInterface().IsGroupMonitored(((TGSCallEvent)details).m_strGroupID);
 
             MonitorGroupControl _controlToUpdate = _monitoredGroupControlList.Where(obj => obj.ControlIndex.Equals(details.m_nPositionIndex)).SingleOrDefault();
 
@@ -184,6 +187,7 @@ namespace DispatcherUI
             }
 
             PerformPostTask(action,details);
+            _uiInterface.UpdateNonMonitorView();
             _uiInterface.postLoggertNotification(eLogMesssageType.INFO, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
 
@@ -205,8 +209,6 @@ namespace DispatcherUI
                 case MonitorGroupActions.REMOVE_MONITORGROUP:
                     break;
                 case MonitorGroupActions.UPDATE_MONITORGROUP:
-                    break;
-                case MonitorGroupActions.RETRIEVE_MONITORLIST:
                     break;
                 case MonitorGroupActions.LOAD_MONITOREDGROUPS:
                     break;

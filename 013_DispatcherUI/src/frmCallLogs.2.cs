@@ -301,6 +301,8 @@ namespace DispatcherUI
                 
                 EventHandler handlerExportContextMenu = new EventHandler(HandleContextMenuCallLogClick);
                 EventHandler handlerExportRecordContextMenu = new EventHandler(HandleContextMenuExportClick);
+                contextMenuStripAlertLogs.Items.Clear();
+                contextMenuStripCallLogs.Items.Clear();
                 contextMenuStripAlertLogs.Items.Add(m_resourceManager.GetString("txtGenericCall"), (Image)m_resourceManager.GetObject("Call"), handlerCallIPAContextMenu);
                 this.contextMenuStripCallLogs.Items.Add(m_resourceManager.GetString("txtGenericCall"), (Image)m_resourceManager.GetObject("Call"), handlerExportContextMenu);
                 this.contextMenuStripCallLogs.Items.Add(m_resourceManager.GetString("txtExportRecordFile"), (Image)m_resourceManager.GetObject("imgExportRecordFile"), handlerExportRecordContextMenu);

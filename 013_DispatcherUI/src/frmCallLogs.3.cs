@@ -69,7 +69,7 @@ namespace DispatcherUI
         }
 
         /// <summary>
-        /// This decides only from the directory's ACL entries and never opens a file. Inherited
+        /// Where the runtime has ACLs, this decides only from the directory's ACL entries. Inherited
         /// rules are included, and rules are read by SID. Any Deny that covers Write overrides
         /// every Allow, so it returns true only when at least one Allow grants Write and no rule
         /// denies it.
@@ -78,7 +78,26 @@ namespace DispatcherUI
         {
             var writeAllow = false;
             var writeDeny = false;
-            var accessControlList = Directory.GetAccessControl(path);
+            System.Security.AccessControl.DirectorySecurity accessControlList;
+            try
+            {
+                accessControlList = Directory.GetAccessControl(path);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                // No ACLs where the runtime lacks them (Mono): writing and removing a file there answers the same question.
+                string probe = Path.Combine(path, Path.GetRandomFileName());
+                try
+                {
+                    File.WriteAllText(probe, string.Empty);
+                    File.Delete(probe);
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            }
             if (accessControlList == null)
                 return false;
             // Passing true twice includes both explicit and inherited rules, so a Deny inherited

@@ -159,7 +159,7 @@ namespace DispatcherUI
             m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_ENTER_FUNCTION, "ENTER::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
             try
             {
-                wpfMediaPlayer.Stop();
+                wpfMediaPlayer?.Stop();
             }
             catch (Exception ex)
             {
@@ -244,11 +244,11 @@ namespace DispatcherUI
                 // is refused during a call, and the player shows the "call running" text instead.
                 if (String.Compare(m_tUIInterface.GetCurrentCallInfo().SessionID, "") != 0)
                 {
-                    wpfMediaPlayer.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
+                    wpfMediaPlayer?.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
                     return;
                 }
                 
-                wpfMediaPlayer.Play();
+                wpfMediaPlayer?.Play();
 
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_ENTER_FUNCTION, " EXIT::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
             }
@@ -315,7 +315,7 @@ namespace DispatcherUI
             {
                 // The player is reset first, so a failed lookup or a running call never leaves the
                 // previous recording loaded.
-                wpfMediaPlayer.ResetMediaPlayer();
+                wpfMediaPlayer?.ResetMediaPlayer();
                 // The recording is loaded into the player only when no call is active. Otherwise
                 // only the "call running" text is shown, and the player stays reset.
                 if (String.Compare(m_tUIInterface.GetCurrentCallInfo().SessionID, "") == 0)
@@ -336,19 +336,19 @@ namespace DispatcherUI
 
                         if (recordingFile != null)
                         {
-                            wpfMediaPlayer.SelectedAudioStream = recordingFile;
-                            wpfMediaPlayer.SetRecordDetails(string.Format(m_resourceManager.GetString("txtMPTimeStamps"), strStartTime, strEndTime));
+                            if (wpfMediaPlayer != null) wpfMediaPlayer.SelectedAudioStream = recordingFile;
+                            wpfMediaPlayer?.SetRecordDetails(string.Format(m_resourceManager.GetString("txtMPTimeStamps"), strStartTime, strEndTime));
                         }
                         else
                         {
-                            wpfMediaPlayer.SetRecordDetails(m_resourceManager.GetString("txtMPNoDataFound"));
+                            wpfMediaPlayer?.SetRecordDetails(m_resourceManager.GetString("txtMPNoDataFound"));
                             return;
                         }
                     }
                 }
                 else
                 {
-                    wpfMediaPlayer.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
+                    wpfMediaPlayer?.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
                 }
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_ENTER_FUNCTION, " EXIT::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
             }
@@ -376,11 +376,11 @@ namespace DispatcherUI
                 // call, only the "call running" text is shown.
                 if (String.Compare(m_tUIInterface.GetCurrentCallInfo().SessionID, "") != 0)
                 {
-                    wpfMediaPlayer.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
+                    wpfMediaPlayer?.SetRecordDetails(m_resourceManager.GetString("txtMPCallRunning"));
                     return;
                 }
 
-                wpfMediaPlayer.Play();
+                wpfMediaPlayer?.Play();
 
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_ENTER_FUNCTION, " EXIT::" + GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
             }
@@ -396,7 +396,7 @@ namespace DispatcherUI
             try
             {
                 //Clear audio stream
-                wpfMediaPlayer.ResetMediaPlayer();
+                wpfMediaPlayer?.ResetMediaPlayer();
                 if (dataGridViewCallLogs.SelectedRows.Count < 1)
                     return;
                 // This throws if the call index cell is null; the catch below then logs the error

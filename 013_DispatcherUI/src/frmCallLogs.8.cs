@@ -144,6 +144,83 @@ namespace DispatcherUI
             filterControlCallLogs.pbExport.Click += new EventHandler(CallLogspbExport_Click);
             filterControlAlertLogs.btnRefresh.Click += new EventHandler(btnAlertsRefresh_Click);
             filterControlCallLogs.btnRefresh.Click += new EventHandler(btnCallRefresh_Click);
+            auditLogsDataGridViewTraversal.NextClick += new NextClickDelegate(auditLogsDataGridViewTraversal_NextClick);
+            auditLogsDataGridViewTraversal.PreviousClick += new PreviousClickDelegate(auditLogsDataGridViewTraversal_PreviousClick);
+            filterControlAuditLogs.btnFind.Click += new EventHandler(btnFindAudit_Click);
+            filterControlAuditLogs.pbExport.Click += new EventHandler(AuditLogspbExport_Click);
+            filterControlAuditLogs.btnRefresh.Click += new EventHandler(btnAuditRefresh_Click);
+        }
+
+        /// <summary>
+        /// The audit tab's paging: the filtered or the unfiltered page counter, as for the other tabs.
+        /// </summary>
+        private void auditLogsDataGridViewTraversal_NextClick()
+        {
+            ShowAuditLogsPage(m_bIsAuditLogsPageFiltered ? FetchNextFilteredPage(AuditLogsPage()) : FetchNextValues(AuditLogsPage()));
+        }
+
+        private void auditLogsDataGridViewTraversal_PreviousClick()
+        {
+            ShowAuditLogsPage(m_bIsAuditLogsPageFiltered ? FetchPreviousFilteredPage(AuditLogsPage()) : FetchPreviousValues(AuditLogsPage()));
+        }
+
+        private AuditLogsFilterParams AuditLogsPage()
+        {
+            _auditLogsParams.CurrentPage = m_bIsAuditLogsPageFiltered ? auditLogsDataGridViewTraversal.FilteredCurrentPage : auditLogsDataGridViewTraversal.CurrentPage;
+            return _auditLogsParams;
+        }
+
+        /// <summary>
+        /// The audit tab's Find: the first page of the audits matching the filter.
+        /// </summary>
+        private void btnFindAudit_Click(object sender, EventArgs e)
+        {
+            ConstructAuditParams();
+            m_bIsAuditLogsPageFiltered = true;
+            ShowAuditLogsPage(FetchFirstFilteredPage(_auditLogsParams));
+        }
+
+        /// <summary>
+        /// The audit tab's Refresh: the filter is cleared and the first page shown again.
+        /// </summary>
+        private void btnAuditRefresh_Click(object sender, EventArgs e)
+        {
+            ResetAuditLogControlValues();
+            ShowAuditLogsPage(FetchFirst(_auditLogsParams));
+        }
+
+        private void ShowAuditLogsPage(DataTable dtGridData)
+        {
+            try
+            {
+                if (dtGridData != null)
+                {
+                    dgvAuditLogs.DataSource = dtGridData;
+                    SetAuditLogsDisplayIndex();
+                }
+            }
+            catch (Exception ex)
+            {
+                m_tUIInterface.postLoggertNotification(eLogMesssageType.ERROR, ex.ToString());
+            }
+        }
+
+        /// <summary>
+        /// The audit tab's export: all audits matching the filter go to the chosen CSV file.
+        /// </summary>
+        private void AuditLogspbExport_Click(object sender, EventArgs e)
+        {
+            if (tabControlLogs.SelectedTab != tbPageAuditLogs)
+            {
+                return;
+            }
+            saveFileDialog1 = new SaveFileDialog();
+            saveFileDialog1.Filter = "CSV (*.csv)|*.csv";
+            saveFileDialog1.FileName = "Audit_" + DateTime.Now.ToString("MM-dd-yyyy_HH-mm-ss");
+            if (saveFileDialog1.ShowDialog() == DialogResult.OK && !m_tExportBackgroundWorker.IsBusy)
+            {
+                m_tExportBackgroundWorker.RunWorkerAsync(new CExportParams { m_strFormat = CONST_FORMAT_CSV, m_strSelectedTabName = "tbPageAuditLogs", m_strFileName = saveFileDialog1.FileName });
+            }
         }
 
         /// <summary>

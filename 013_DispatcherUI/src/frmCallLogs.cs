@@ -45,15 +45,15 @@ namespace DispatcherUI
             // The mapping depends on the item order in the type combo box. Index 0, or -1 when
             // nothing is selected, means no type filter.
             if (filterControlAlertLogs.cmbxType.SelectedIndex == 1)
-                _alertLogsParams.AlertType = AlertTypes.ActiveAlerts;
+                _alertLogsParams.AlertType = AlertTypes.IpaAlert;
             else if (filterControlAlertLogs.cmbxType.SelectedIndex == 2)
-                _alertLogsParams.AlertType = AlertTypes.EmergencyAlerts;
+                _alertLogsParams.AlertType = AlertTypes.OneToOneMissedCallAlert;
             else if (filterControlAlertLogs.cmbxType.SelectedIndex == 3)
-                _alertLogsParams.AlertType = AlertTypes.MissedAlerts;
+                _alertLogsParams.AlertType = AlertTypes.AdhocGroupMissedCall;
             else if (filterControlAlertLogs.cmbxType.SelectedIndex == 4)
-                _alertLogsParams.AlertType = AlertTypes.SMSAlerts;
+                _alertLogsParams.AlertType = AlertTypes.PreArrangedGroupMissedCallAlert;
             else if (filterControlAlertLogs.cmbxType.SelectedIndex == 5)
-                _alertLogsParams.AlertType = AlertTypes.RequestCallback;
+                _alertLogsParams.AlertType = AlertTypes.BroadcastMissedCallAlert;
             else
                 _alertLogsParams.AlertType = AlertTypes.None;
 

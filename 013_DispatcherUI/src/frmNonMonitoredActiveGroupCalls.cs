@@ -141,10 +141,12 @@ namespace DispatcherUI
             try
             {
                 PrepareDataGrid();
+                m_dtNonMonitoredGroup = tDtNonMonitoredGroup;
+                m_dtMonitredList = tDtMonitredList;
                 #region Virtual Mode Code
                 // In virtual mode RowCount decides how many rows request values. m_nTotalRecords
                 // also bounds CellFormatting and CellValueNeeded, so the two must be set together.
-                m_nTotalRecords = 0;
+                m_nTotalRecords = m_tModuleLoader.GetDBInterface().CallNotificationDataRetreiverCount();
                 dataGridViewNonMonitoredActiveGroupCalls.RowCount = m_nTotalRecords;
                 #endregion
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.Trace, " EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
@@ -327,8 +329,9 @@ namespace DispatcherUI
             try
             {
                 #region Virtual Mode Code
-                m_nTotalRecords = 0;
+                m_nTotalRecords = m_tModuleLoader.GetDBInterface().CallNotificationDataRetreiverCount();
                 dataGridViewNonMonitoredActiveGroupCalls.RowCount = m_nTotalRecords;
+                dataGridViewNonMonitoredActiveGroupCalls.Refresh();
                 #endregion
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.Trace, " EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return 0;

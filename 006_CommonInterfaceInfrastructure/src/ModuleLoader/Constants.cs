@@ -965,9 +965,9 @@ namespace ModuleLoader
         DispatcherOperation,
         ServerOperation,
         NetworkOperations,
-        MENUAL_REL,
+        MENUAL_REL = ServerOperation,
         ACK = DispatcherOperation,
-        ALERT_REL = ServerOperation,
+        ALERT_REL = Any,
         AUTO_REL = NetworkOperations,
     }
     public enum AuditType
