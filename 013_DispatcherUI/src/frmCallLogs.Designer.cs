@@ -72,6 +72,9 @@ namespace DispatcherUI
                 grid.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
                 grid.MultiSelect = false;
                 grid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+                // Made now, so that a grid on a tab not yet shown keeps the column settings made when it is filled
+                // (Mono binds a grid again when its window is made).
+                IntPtr handle = grid.Handle;
             }
             this.dataGridViewIPA.Name = "dataGridViewIPA";
             this.dataGridViewCallLogs.Name = "dataGridViewCallLogs";

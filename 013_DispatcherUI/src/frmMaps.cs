@@ -1752,7 +1752,7 @@ namespace DispatcherUI
                     if (mi == null)
                         mi = delegate
                         {
-                            string webPage = this.webBrowserMaps.Url.AbsolutePath;
+                            string webPage = this.webBrowserMaps.Url?.AbsolutePath;
                             SetImageSrctoWebBrowser(m_resourceManager.GetString("txtMapLoadFailedRetry"));
                         };
                     // Invoke moves the retry page onto the UI thread, which owns the browser
