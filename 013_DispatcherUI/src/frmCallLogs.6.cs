@@ -572,7 +572,8 @@ namespace DispatcherUI
         {
             // Tooltips are attached to the ActionName cell only for rows whose EventID text is 41,
             // 42 or 43. Other rows keep whatever tooltip they had.
-            if (e.RowIndex > -1 && e.ColumnIndex == this.dgvAuditLogs.Columns["ActionName"].Index)
+            // While Mono binds a new table the ActionName cells are measured before EventID exists.
+            if (e.RowIndex > -1 && e.ColumnIndex == this.dgvAuditLogs.Columns["ActionName"].Index && this.dgvAuditLogs.Columns.Contains("EventID"))
             {
                 if ((this.dgvAuditLogs.Rows[e.RowIndex].Cells["EventID"].Value.ToString() == "41"))
                 {

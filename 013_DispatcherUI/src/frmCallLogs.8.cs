@@ -149,6 +149,9 @@ namespace DispatcherUI
             filterControlAuditLogs.btnFind.Click += new EventHandler(btnFindAudit_Click);
             filterControlAuditLogs.pbExport.Click += new EventHandler(AuditLogspbExport_Click);
             filterControlAuditLogs.btnRefresh.Click += new EventHandler(btnAuditRefresh_Click);
+            ConstructAlertParams();
+            ConstructCallParams();
+            ConstructAuditParams();
         }
 
         /// <summary>
