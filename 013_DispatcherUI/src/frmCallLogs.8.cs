@@ -149,6 +149,8 @@ namespace DispatcherUI
             filterControlAuditLogs.btnFind.Click += new EventHandler(btnFindAudit_Click);
             filterControlAuditLogs.pbExport.Click += new EventHandler(AuditLogspbExport_Click);
             filterControlAuditLogs.btnRefresh.Click += new EventHandler(btnAuditRefresh_Click);
+
+            // The first pages are fetched unfiltered, newest first, from the empty filter controls.
             ConstructAlertParams();
             ConstructCallParams();
             ConstructAuditParams();
