@@ -373,9 +373,9 @@ namespace DBLayerDLL
 
             m_OdbcDataAdapterCallRecordings.SelectCommand = new NpgsqlCommand(
                 "SELECT \"CallIndex\", \"RecorderID\", \"StartTimeStamp\", \"EndTimeStamp\", \"RecordingFileName\", \"RecordingContent\" FROM \"CallRecordings\"", m_OdbcConnectionCallInfo);
-            // With this set, filled values come back as Npgsql provider types instead of the plain
-            // CLR types. Code that reads this table's values should expect those types.
-            m_OdbcDataAdapterCallRecordings.ReturnProviderSpecificTypes = true;
+            // Filled values come back as the plain CLR types: the recording rows are written and
+            // found by DateTime (InsertRecordingData, UpdateRecordingData).
+            m_OdbcDataAdapterCallRecordings.ReturnProviderSpecificTypes = false;
             m_OdbcDataAdapterCallRecordings.MissingSchemaAction = MissingSchemaAction.AddWithKey;
 
             m_OdbcDataAdapterCallRecordings.FillSchema(m_OdbcDataTableCallRecordings, SchemaType.Mapped);

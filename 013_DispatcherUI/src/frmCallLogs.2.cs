@@ -104,6 +104,8 @@ namespace DispatcherUI
         /// </summary>
         public void RefreshAuditLogs(CUIEvent cAuditUIEvent)
         {
+            // Audits are written from any thread (SetAuditParameters); the grid is read and rebound on its own.
+            if (InvokeRequired) { Invoke(new Action<CUIEvent>(RefreshAuditLogs), cAuditUIEvent); return; }
             m_tUIInterface.postLoggertNotification(eLogMesssageType.LOGINFO, "ENTER::" + this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
             // A grid with no columns has not been set up yet, so the refresh is logged and
             // skipped.

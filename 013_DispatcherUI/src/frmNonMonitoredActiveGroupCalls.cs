@@ -580,7 +580,8 @@ namespace DispatcherUI
                 // leaves e.Value as it was, so the cell shows empty. Any Refresh makes every
                 // visible cell fetch again.
                 object data = m_tModuleLoader.GetDBInterface().CallNotificationDataReteriver(e.RowIndex, e.ColumnIndex, m_strSortColumnName + " " + m_strSortOrder);
-                if (data != null)
+                // An empty image cell stays null: Mono's image cells cannot format DBNull.
+                if (data != null && data != DBNull.Value)
                 {
                     e.Value = data;
                 }

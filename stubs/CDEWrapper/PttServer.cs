@@ -362,6 +362,13 @@ namespace CDEWrapper
                 call.Owner = null;          // the group session goes on without the console; it can join again
                 _calls[call.Id] = call;
             }
+            else if (call.GroupId != null && _sessions.Any(x => x.LoggedIn))
+            {
+                // The group session is over: the dispatcher gets the session's END alert.
+                Send(_sessions.Last(x => x.LoggedIn), Message("missed_call_ntfy", null, new XElement("call", new XAttribute("session-id", call.SessionId),
+                    new XElement("group", new XAttribute("id", call.GroupId), new XElement("name", _groups[call.GroupId].Name)),
+                    new XElement("type", call.Type), new XElement("alert-type", "END"), new XElement("event-timestamp", Timestamp()))));
+            }
         }
 
         private void DropCalls(Session s)

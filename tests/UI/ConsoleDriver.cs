@@ -10,6 +10,8 @@
 //                         other frame), so the start goes on to UI_READY; then the Settings panel
 //                         is opened, the alert expiry read (and set to [setting] and applied),
 //                         and Log Out is pressed.
+//   logs <pttPort> <controlPort> <folder>: behind the check as in ready; UI/LogsDriver.cs plays
+//                         the logs, monitored groups, non-monitored calls and map panels.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -21,21 +23,26 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 
-public static class ConsoleDriver
+public static partial class ConsoleDriver
 {
     private static Form _console;
     private static string _mode;
     private static int _step;
     private static DateTime _stepStarted = DateTime.Now;
     private static string _newAlertExpiry;
+    private static string[] _args;
+
+    // Mode "logs" (UI/LogsDriver.cs, compiled with this file by the logs tests).
+    static partial void PlayLogs();
 
     [STAThread]
     public static int Main(string[] args)
     {
         _mode = args[0];
+        _args = args;
         int pttPort = int.Parse(args[1]);
         _newAlertExpiry = args.Length > 2 ? args[2] : null;
-        if (_mode == "ready")
+        if (_mode != "activation")
         {
             pttPort = SubscriptionRelay.Start(pttPort);
         }
@@ -110,6 +117,10 @@ public static class ConsoleDriver
         if (_mode == "activation")
         {
             PlayActivation();
+        }
+        else if (_mode == "logs")
+        {
+            PlayLogs();
         }
         else
         {
