@@ -965,9 +965,9 @@ namespace ModuleLoader
         DispatcherOperation,
         ServerOperation,
         NetworkOperations,
-        MENUAL_REL = ServerOperation,
-        ACK = DispatcherOperation,
         ALERT_REL = Any,
+        ACK = DispatcherOperation,
+        MENUAL_REL = ServerOperation,
         AUTO_REL = NetworkOperations,
     }
     public enum AuditType
