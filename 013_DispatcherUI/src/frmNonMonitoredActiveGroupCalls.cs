@@ -141,10 +141,12 @@ namespace DispatcherUI
             try
             {
                 PrepareDataGrid();
+                m_dtNonMonitoredGroup = tDtNonMonitoredGroup;
+                m_dtMonitredList = tDtMonitredList;
                 #region Virtual Mode Code
                 // In virtual mode RowCount decides how many rows request values. m_nTotalRecords
                 // also bounds CellFormatting and CellValueNeeded, so the two must be set together.
-                m_nTotalRecords = 0;
+                m_nTotalRecords = m_tModuleLoader.GetDBInterface().CallNotificationDataRetreiverCount();
                 dataGridViewNonMonitoredActiveGroupCalls.RowCount = m_nTotalRecords;
                 #endregion
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.Trace, " EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
@@ -327,8 +329,9 @@ namespace DispatcherUI
             try
             {
                 #region Virtual Mode Code
-                m_nTotalRecords = 0;
+                m_nTotalRecords = m_tModuleLoader.GetDBInterface().CallNotificationDataRetreiverCount();
                 dataGridViewNonMonitoredActiveGroupCalls.RowCount = m_nTotalRecords;
+                dataGridViewNonMonitoredActiveGroupCalls.Refresh();
                 #endregion
                 m_tUIInterface.postLoggertNotification(eLogMesssageType.Trace, " EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
                 return 0;
@@ -577,7 +580,8 @@ namespace DispatcherUI
                 // leaves e.Value as it was, so the cell shows empty. Any Refresh makes every
                 // visible cell fetch again.
                 object data = m_tModuleLoader.GetDBInterface().CallNotificationDataReteriver(e.RowIndex, e.ColumnIndex, m_strSortColumnName + " " + m_strSortOrder);
-                if (data != null)
+                // An empty image cell stays null: Mono's image cells cannot format DBNull.
+                if (data != null && data != DBNull.Value)
                 {
                     e.Value = data;
                 }
