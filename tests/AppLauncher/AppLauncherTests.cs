@@ -32,10 +32,6 @@ namespace Dispatcher.Tests.AppLauncher
                 string address = probe.Initialize();
                 string serverFile = Path.Combine(install.Folder, "latest.txt");
                 File.WriteAllText(serverFile, "9.9.9");
-                // Mono notices that wyUpdate has ended on its finalizer thread: what earlier tests left to
-                // finalize is finalized first, so that it does not delay the check's answer.
-                GC.Collect();
-                System.Threading.Tasks.Task.Run(() => GC.WaitForPendingFinalizers()).Wait(30000);
 
                 Assert.True(SendToLauncher(address, "WyUpdate", 180, "0|" + serverFile + "|" + install.Folder, () => probe.Codes.Contains(180)), probe.Log);
                 Assert.Equal("180/0/2/", probe.Notices.Distinct().Single());
@@ -52,7 +48,7 @@ namespace Dispatcher.Tests.AppLauncher
             message.QueueMessageFormat.Label = label;
             message.QueueMessageFormat.AppSpecific = code;
             message.QueueMessageFormat.Body = body;
-            return LauncherInstall.WaitUntil(() => { console.SendMessage(message); Thread.Sleep(500); return arrived(); }, 30);
+            return LauncherInstall.WaitUntil(() => { console.SendMessage(message); Thread.Sleep(500); return arrived(); }, 15);
         }
     }
 }
