@@ -20,8 +20,13 @@ namespace Dispatcher.Tests.AppLauncher
         [Fact]
         public void TakeDatabaseBackupWritesABackupFile()
         {
+            // As in LauncherRunTests: a launcher start counts the AppLauncher.exe copies of the machine.
+            using (Process machineLock = Process.Start(new ProcessStartInfo("flock", "/tmp/DispatchConsoleLauncherTest.lock -c \"echo locked; cat\"")
+                                                       { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true }))
             using (LauncherInstall install = new LauncherInstall())
             {
+                Assert.Equal("locked", machineLock.StandardOutput.ReadLine());
+                Assert.True(LauncherInstall.WaitUntil(() => !Process.GetProcesses().Any(p => LauncherInstall.CommandLine(p).Contains("AppLauncher.exe\0")), 300), "no other launcher");
                 string backup = Path.Combine(install.Folder, "backup");
                 install.SetAppSetting("DispatchInstaller.config", "TARGETBACKUPDIRECTORY", backup);
                 install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
