@@ -38,6 +38,7 @@ namespace CDEWrapper
         private readonly Dictionary<string, Timer> _odlTimers = new Dictionary<string, Timer>();
         private string _clientCapabilities;
         private int _lastId = 100;
+        private int _tgscMode;      // talk-group scan mode: 0 off, 1 on
 
         public PttServer(XElement data)
         {
@@ -286,6 +287,27 @@ namespace CDEWrapper
                     Reply(s, "get_participant_list_ntfy", txn, Status(200, "OK"), new XElement("call", new XElement("session-id", sessionId), new XElement("requestid", requestId),
                         new XElement("groupid", legs[0].GroupId), new XElement("ispartialinfo", "false"), new XElement("participantcount", legs.Count),
                         new XElement("participant_list", legs.Select(c => new XElement("participant", D("mdn"))))));
+                    break;
+                case "get_tgsc_config_info_req":
+                    Reply(s, "get_tgsc_config_info_resp", txn, Status(200, "OK"), new XElement("config", new XElement("default-group-priority", 1),
+                        new XElement("is-edit-enabled", "true"), new XElement("max-groups", 16), new XElement("max-priority", 16), new XElement("max-scan-lists", 1)));
+                    break;
+                case "get_all_tgsc_list_req":
+                    // Scan lists from the data file: <tgsc-list id=".." active="1" groups="<groupId>:<priority> ..." />.
+                    Reply(s, "get_all_tgsc_list_resp", txn, Status(200, "OK"), new XElement("tgsc-lists", _dispatcher.Parent.Elements("tgsc-list").Select(l =>
+                    {
+                        string[] groups = ((string)l.Attribute("groups")).Split(' ');
+                        return new XElement("tgsc-list", new XElement("tgsc-list-id", (string)l.Attribute("id")), new XElement("group-count", groups.Length), new XElement("is-active", (string)l.Attribute("active")),
+                            new XElement("groups", groups.Select(g => new XElement("group", new XAttribute("id", g.Split(':')[0]), new XElement("priority", g.Split(':')[1])))));
+                    })));
+                    break;
+                case "get_tgsc_mode_req":
+                    Reply(s, "get_tgsc_mode_resp", txn, Status(200, "OK"), new XElement("mode", _tgscMode));
+                    break;
+                case "set_tgsc_mode_req":
+                    int.TryParse(Find(body, "mode"), out _tgscMode);
+                    Reply(s, "set_tgsc_mode_resp", txn, Status(202, "in progress"));
+                    Reply(s, "set_tgsc_mode_ntfy", txn, Status(200, "OK"), new XElement("mode", _tgscMode));
                     break;
                 case "log_level":
                 case "play_audio_tone_req":

@@ -161,14 +161,15 @@ public static partial class ConsoleDriver
         yield return () => Directory.GetFiles(recordFolder, "F2Record*").Length > 0;
         Step("recording exported " + string.Join(",", Directory.GetFiles(recordFolder, "F2Record*").Select(Path.GetFileName)));
 
-        // Monitored groups: Patrol dropped on the first slot, called from there, the call ended, the group removed.
+        // Monitored groups: the server's active scan list fills the first slot; Patrol dropped on the second, called from there, the call ended, the group removed.
         Form tgs = Field<Form>(_console, "_tgsGroup");
         List<MonitorGroupControl> slots = Field<List<MonitorGroupControl>>(tgs, "_monitoredGroupControlList");
+        Step("slots filled " + string.Join(",", slots.Select(slot => Field<string>(slot, "_groupName")).Where(name => !string.IsNullOrEmpty(name))));
         CMonitoredGroup patrol = new CMonitoredGroup { strGroupID = "1001", strGroupName = "Patrol", nSourceForm = 1 };
         typeof(MonitorGroupControl).GetMethod("MonitorGroupControl_DragDrop", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(slots[0], new object[] { slots[0], new DragEventArgs(new DataObject(patrol), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
-        Step("slot 1 " + Field<string>(slots[0], "_groupName") + " call " + slots[0].btnCall.Enabled);
-        Click(slots[0].btnCall);
+            .Invoke(slots[1], new object[] { slots[1], new DragEventArgs(new DataObject(patrol), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy) });
+        Step("slot 2 " + Field<string>(slots[1], "_groupName") + " call " + slots[1].btnCall.Enabled);
+        Click(slots[1].btnCall);
         yield return Later(1);
         // The slot puts the console in the call ready state; the Talk button (pressed as a user presses it) places the call.
         Press(Find(callControl, "btnTalk"), true);
@@ -181,10 +182,10 @@ public static partial class ConsoleDriver
         yield return InCall(false);
         // The server's END alert for the group session ends the slot's call; then it can be removed.
         yield return Later(3);
-        Click(Field<Button>(slots[0], "btnClose"));
-        Step("slot 1 removed '" + Field<string>(slots[0], "_groupName") + "'");
+        Click(Field<Button>(slots[1], "btnClose"));
+        Step("slot 2 removed '" + Field<string>(slots[1], "_groupName") + "'");
         tgs.GetType().GetMethod("setResourceManager").Invoke(tgs, new object[] { Field<object>(_console, "_resourceManager"), Field<object>(_console, "_intfModuleLoader"), _console });
-        Step("slots " + Field<List<MonitorGroupControl>>(tgs, "_monitoredGroupControlList").Count);
+        Step("slots after setup " + Field<List<MonitorGroupControl>>(tgs, "_monitoredGroupControlList").Count);
 
         // A group call of Patrol (now not monitored) that the console leaves goes on without it: the non-monitored panel lists it and joins it.
         string groupCall = Server(controlPort, "groupcall 1001 919900000002").Split(' ')[1];
@@ -213,6 +214,18 @@ public static partial class ConsoleDriver
         Step("map " + map.Text + " shown " + map.Visible);
         map.GetType().GetMethod("knReqForOnDemandLocation").Invoke(map, new object[] { "{\"reqParam\":0,\"reqType\":1,\"MDNS\":[\"919900000001\"],\"Interval\":0,\"Duration\":0}" });
         yield return Later(3);
+
+        // Talk-group scan mode turned on and off from the monitored groups panel (later: the click shows a toast).
+        Label mode = Field<Label>(tgs, "lblTgsMode");
+        Step("tgsc off " + mode.Text);
+        _console.BeginInvoke((Action)(() => Click(Field<Control>(tgs, "btnTGSMode"))));
+        string before = mode.Text;
+        yield return () => mode.Text != before;
+        Step("tgsc on " + mode.Text);
+        // And off again.
+        _console.BeginInvoke((Action)(() => Click(Field<Control>(tgs, "btnTGSMode"))));
+        yield return () => mode.Text == before;
+        Step("tgsc off again " + mode.Text);
     }
 
     private static Func<bool> InCall(bool inCall)

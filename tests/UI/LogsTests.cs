@@ -37,6 +37,10 @@ namespace Dispatcher.Tests.UI
             _postgres.Scalar("UPDATE \"DispatcherSettings\" SET \"ParamValue\" = '2' WHERE \"ParamName\" = 'PAGESIZE'");
             CopyFolder(PrivatePostgres.Bin, Folder);
             Directory.CreateDirectory(Path.Combine(Folder, "records"));
+            // The server's subscription holds talk-group scan (client capability bit 28), with one active scan list.
+            string data = Path.Combine(Folder, "CDEWrapperData.xml");
+            System.IO.File.WriteAllText(data, System.IO.File.ReadAllText(data).Replace("capabilities=\"63\"", "capabilities=\"" + (63 | 1 << 28) + "\"")
+                .Replace("</cdewrapper>", "<tgsc-list id=\"1\" active=\"1\" groups=\"1002:1\" /></cdewrapper>"));
             File.WriteAllText(Path.Combine(Folder, "DispatcherLocal.config"), File.ReadAllText(Path.Combine(PrivatePostgres.Bin, "DispatcherLocal.config")).Replace("\"5432\"", "\"" + _postgres.Port + "\""));
             _strings = XDocument.Load(Path.Combine(Folder, "Resources", "Resources-en-US.xml"));
 
@@ -175,10 +179,12 @@ namespace Dispatcher.Tests.UI
         [Fact]
         public void GroupDroppedOnAMonitorSlotIsCalledFromItAndRemovedAndTheSlotsAreNotAddedAgain()
         {
-            Assert.Equal("Patrol call True", _session.Step("slot 1"));
+            // The first slot holds the server's scan list group.
+            Assert.Equal("Depot", _session.Step("slots filled"));
+            Assert.Equal("Patrol call True", _session.Step("slot 2"));
             Assert.Contains("slot call connected", _session.Steps);
-            Assert.Equal("''", _session.Step("slot 1 removed"));
-            Assert.Equal("16", _session.Step("slots"));
+            Assert.Equal("''", _session.Step("slot 2 removed"));
+            Assert.Equal("16", _session.Step("slots after setup"));
         }
 
         [Fact]
@@ -193,6 +199,15 @@ namespace Dispatcher.Tests.UI
         {
             Assert.Equal("Map shown True", _session.Step("map"));
             Assert.Contains("<- on_demad_loc_req", _session.ServerLog);
+        }
+
+        [Fact]
+        public void TalkGroupScanModeIsTurnedOnAndOffThroughTheEngineAndTheServer()
+        {
+            Assert.Equal(_session.Text("txtTGScModeOff"), _session.Step("tgsc off"));
+            Assert.Equal(_session.Text("txtTGScModeOn"), _session.Step("tgsc on"));
+            Assert.Equal(_session.Text("txtTGScModeOff"), _session.Step("tgsc off again"));
+            Assert.Equal(2, _session.ServerLog.Split('\n').Count(l => l.StartsWith("<- set_tgsc_mode_req")));
         }
     }
 }
