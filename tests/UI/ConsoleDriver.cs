@@ -52,8 +52,8 @@ public static partial class ConsoleDriver
         System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 250 };
         timer.Tick += (s, e) => Play();
         timer.Start();
-        // args[0] as the launcher gives it (its IPC queue address), args[1] the PTT server side.
-        _console = new DispatcherUI.DispatcherMainUI(new[] { "tcp://127.0.0.1:" + FreePort(), "tcp://127.0.0.1:" + pttPort });
+        // args[0] as the launcher gives it (its IPC queue address: the test's, else one nobody listens on), args[1] the PTT server side.
+        _console = new DispatcherUI.DispatcherMainUI(new[] { _mode == "ready" && args.Length > 3 ? args[3] : "tcp://127.0.0.1:" + FreePort(), "tcp://127.0.0.1:" + pttPort });
         // The console ends its process when its window has closed (DispatcherMainUI_FormClosed).
         _console.FormClosing += (s, e) => { if (!e.Cancel) Step("closing"); };
         Application.Run(_console);

@@ -9,6 +9,8 @@ using System.Net.Sockets;
 using System.Threading;
 using Microsoft.CSharp;
 using Dispatcher.Tests.Db;
+using Dispatcher_Queue;
+using DispatcherShared;
 using Xunit;
 
 namespace Dispatcher.Tests.UI
@@ -53,12 +55,14 @@ namespace Dispatcher.Tests.UI
         }
 
         [Fact]
-        public void BehindActivationStartReachesReadySettingIsSavedAndReadBackAndLogOutLogsOut()
+        public void BehindActivationStartReachesReadySettingIsSavedAndReadBackAndLogOutLogsOutAndReachesTheLauncher()
         {
             string original = Setting("ALERTEXPIRY");
             string changed = original == "20" ? "21" : "20";
             string server;
-            List<string> first = RunConsole("ready " + changed, out server);
+            // The launcher's queue, as AppLauncher's process monitor makes it; its address is the console's args[0].
+            Disp_QueueWrapper launcher = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher), true);
+            List<string> first = RunConsole("ready " + changed + " " + launcher.Address, out server);
 
             Assert.Contains("ready Dispatcher One | 919900000100 | Available", first);
             Assert.DoesNotContain(first, s => s.StartsWith("error"));
@@ -67,6 +71,13 @@ namespace Dispatcher.Tests.UI
             Assert.Equal(changed, Setting("ALERTEXPIRY"));
             Assert.Equal("closing", first.Last());
             Assert.Contains("<- logout_req", server);
+            Disp_QueueMessage message;
+            DateTime until = DateTime.Now.AddSeconds(30);
+            while ((message = launcher.ReceieveMessage(1000)) != null ? message.QueueMessageFormat.Label != "Logout" : DateTime.Now < until)
+            {
+            }
+            launcher.Uninitialize(true);
+            Assert.Equal((int)MessageType.LOGOUT, message?.QueueMessageFormat.AppSpecific);
 
             List<string> second = RunConsole("ready");
             Assert.Contains("settings 1 alert expiry " + changed, second);
@@ -94,7 +105,7 @@ namespace Dispatcher.Tests.UI
                 server.BeginOutputReadLine();
                 Thread.Sleep(2000);
                 List<string> steps = new List<string>();
-                using (Process console = Start(_app, Path.GetFileName(driver), modeArgs[0] + " " + port + (modeArgs.Length > 1 ? " " + modeArgs[1] : "")))
+                using (Process console = Start(_app, Path.GetFileName(driver), modeArgs[0] + " " + port + " " + string.Join(" ", modeArgs.Skip(1))))
                 // The driver ends a step that waits too long itself; this is for a console that hangs.
                 using (new Timer(_ => { try { console.Kill(); } catch (InvalidOperationException) { } }, null, 300000, Timeout.Infinite))
                 {
