@@ -26,13 +26,14 @@ namespace Dispatcher.Tests.Backup
                 string backup = Path.Combine(install.Folder, "backup");
                 Settings(install, backup);
                 install.Setting("LASTBACKUPTIME", DateTime.UtcNow.AddDays(-2).ToString("ddMMyyyyHHmm"));
-                install.Setting("LASTREPORTINGTIME", DateTime.UtcNow.AddDays(-3).ToString("ddMMyyyyHHmm"));
+                string lastReport = DateTime.UtcNow.AddDays(-3).ToString("ddMMyyyyHHmm");
+                install.Setting("LASTREPORTINGTIME", lastReport);
                 install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550109', 'Desk 9')");
                 install.Sql("INSERT INTO \"AUDIT\" (\"AuditID\", \"DispatcherID\", \"EventID\", \"Status\", \"Timestamp\", \"Message\", \"TransactionKey\", \"DispatcherUserName\") VALUES (5, 1, 41, 'OK', (now() at time zone 'utc') - interval '1 day', 'Dispatcher logged in', 0, 'desk')");
                 install.Launcher(); // the report generator logs to the launcher's queue
                 install.StartBackupService();
                 string reports = Path.Combine(backup, "Reports", DateTime.Today.AddDays(-2).ToString("MM-dd-yyyy") + "__" + DateTime.Today.AddDays(-1).ToString("MM-dd-yyyy"));
-                PrivateInstall.WaitFor(() => File.Exists(Path.Combine(reports, "Audit.xls")) && (string)install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTREPORTINGTIME'") != DateTime.UtcNow.AddDays(-3).ToString("ddMMyyyyHHmm"), 120);
+                PrivateInstall.WaitFor(() => File.Exists(Path.Combine(reports, "Audit.xls")) && (string)install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTREPORTINGTIME'") != lastReport, 120);
 
                 Assert.True(File.Exists(Path.Combine(reports, "Audit.xls")));
                 Assert.Equal(DateTime.Today.AddSeconds(-1).ToUniversalTime().ToString("ddMMyyyyHHmm"), install.Sql("SELECT \"ParamValue\" FROM \"DispatcherSettings\" WHERE \"ParamName\" = 'LASTREPORTINGTIME'"));
