@@ -145,7 +145,7 @@ namespace Dispatcher.Tests.UI
             CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Drawing.dll", "System.Windows.Forms.dll",
                 Path.Combine(Bin, "DispatcherUI.exe"), Path.Combine(Bin, "CommonInterfaceInfrastructure.dll"), Path.Combine(Bin, "WeifenLuo.WinFormsUI.Docking.dll") }, exe);
             parameters.GenerateExecutable = true;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(Bin, "UI", "ConsoleDriver.cs"));
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(Bin, "UI", "ConsoleDriver.cs"), Path.Combine(Bin, "UI", "SubscriptionRelay.cs"));
             Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
             return exe;
         }

@@ -48,7 +48,7 @@ namespace Dispatcher.Tests.UI
             CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Data.dll", "System.Drawing.dll", "System.Windows.Forms.dll",
                 Path.Combine(Folder, "DispatcherUI.exe"), Path.Combine(Folder, "CommonInterfaceInfrastructure.dll"), Path.Combine(Folder, "WeifenLuo.WinFormsUI.Docking.dll") }, driver);
             parameters.GenerateExecutable = true;
-            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(Folder, "UI", "ConsoleDriver.cs"), Path.Combine(Folder, "UI", "LogsDriver.cs"));
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(Folder, "UI", "ConsoleDriver.cs"), Path.Combine(Folder, "UI", "LogsDriver.cs"), Path.Combine(Folder, "UI", "SubscriptionRelay.cs"));
             Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
 
             int pttPort = FreePort(), controlPort = FreePort();
