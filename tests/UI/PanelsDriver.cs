@@ -254,9 +254,11 @@ public static class PanelsDriver
         {
             Do(() => ExpectMessage(confirm));
         }
-        Do(() => CallControl().Text.StartsWith(Text("txtReadyStateMessage")) && CallControl().Text.Contains(Text(callTypeKey)), () =>
+        // The step reports the title the check saw: the call control may retitle itself from the engine's thread.
+        string ready = null;
+        Do(() => (ready = CallControl().Text).StartsWith(Text("txtReadyStateMessage")) && ready.Contains(Text(callTypeKey)), () =>
         {
-            Step(name + " ready: " + CallControl().Text + " | " + Label("lblGroupName") + " | " + Participants());
+            Step(name + " ready: " + ready + " | " + Label("lblGroupName") + " | " + Participants());
             Press(true);
         });
         Do(() => CallStatus() == 2 && Find<Button>(CallControl(), "btnTalk").Enabled, () =>
