@@ -84,6 +84,7 @@ namespace LoggerLayer
 
                 string logFile = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), LoggerLayerConstantValue.strLogName);
                 System.IO.FileInfo loggerInfoFile = new System.IO.FileInfo(logFile);
+                log4net.GlobalContext.Properties["LogFolder"] = "AppLauncher";
                 // The config file sits beside the executing assembly, and log4net watches it, so
                 // edits to levels or appenders apply without a restart.
                 log4net.Config.XmlConfigurator.ConfigureAndWatch(loggerInfoFile);

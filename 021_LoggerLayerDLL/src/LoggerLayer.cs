@@ -78,6 +78,7 @@ namespace LoggerLayerDLL
                 // whenever the file changes.
                 string strConfigFile = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), LoggerLayerConstantValue.strLogName);
                 FileInfo configFile = new FileInfo(strConfigFile);
+                GlobalContext.Properties["LogFolder"] = "DispatchConsole";
                 log4net.Config.XmlConfigurator.ConfigureAndWatch(configFile);
 
                 // These names must match logger names defined in log4Net.config.

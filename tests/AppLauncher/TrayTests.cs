@@ -1,7 +1,9 @@
 using System.CodeDom.Compiler;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Amazon.S3;
 using Dispatcher.Tests.Backup;
 using Dispatcher_Queue;
 using Microsoft.CSharp;
@@ -15,10 +17,11 @@ namespace Dispatcher.Tests.AppLauncher
         /// <summary>
         /// The tray menu's Take Database Backup, confirmed, in a launcher started as a user starts it (its own Main,
         /// run by AppLauncherTrayDriver): the backup service writes a backup of the launcher's database into
-        /// BACKUPPATH/Data Backup (DbRestore sets BACKUPPATH in the installer's TARGETBACKUPDIRECTORY).
+        /// BACKUPPATH/Data Backup (DbRestore sets BACKUPPATH in the installer's TARGETBACKUPDIRECTORY); Send Debug Logs
+        /// uploads a zip of the launcher's and the console's log files.
         /// </summary>
         [Fact]
-        public void TakeDatabaseBackupWritesABackupFile()
+        public void TakeDatabaseBackupWritesABackupFileAndSendDebugLogsUploadsTheLogs()
         {
             // As in LauncherRunTests: a launcher start counts the AppLauncher.exe copies of the machine.
             using (Process machineLock = Process.Start(new ProcessStartInfo("flock", "/tmp/DispatchConsoleLauncherTest.lock -c \"echo locked; cat\"")
@@ -39,13 +42,9 @@ namespace Dispatcher.Tests.AppLauncher
 
                 Process launcher = install.Start("AppLauncherTrayDriver.exe");
                 Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
-                // Behind the activation check: the backup service backs up an activated console only.
-                using (NpgsqlConnection connection = new NpgsqlConnection(install.ConnectionString))
-                using (NpgsqlCommand command = new NpgsqlCommand("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550101', 'Desk 2')", connection))
-                {
-                    connection.Open();
-                    command.ExecuteNonQuery();
-                }
+                // Behind the activation check: the backup service backs up an activated console only (the log backup reads
+                // the row of the highest id: this one, not the one the console adds at its start).
+                Scalar(install, "INSERT INTO \"DispatcherInfo\" (\"DispatcherID\", \"DispatcherMDN\", \"DispatcherDisplayName\") VALUES (1000, 'tel:+15550101', 'Desk 2')");
                 // Its queue port is fixed: a service of another checkout's run may hold it for a while.
                 string address = Disp_QueueHelper.DispatcherServiceIPCAddress;
                 Process service = null;
@@ -60,8 +59,35 @@ namespace Dispatcher.Tests.AppLauncher
                 File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "tsmItemTakeDBBackup");
                 string folder = Path.Combine(backup, "DispatcherFullBackup", "Data Backup");
                 Assert.True(LauncherInstall.WaitUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*.backup").Any(file => new FileInfo(file).Length > 0), 120), "backup file written");
+
+                // Send Debug Logs, confirmed: the log backup program zips the logs the launcher and the console wrote and
+                // uploads the zip to S3 (s3rver, bucket and key as its LogsBackup row names).
+                install.Start("DispatcherLogBackup.exe");
+                Assert.True(LauncherInstall.WaitUntil(() => File.ReadAllText(Path.Combine(install.Bin, "DispatcherLocal.config")).Contains("LogBackupAddress"), 60), "log backup started");
+                File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "takeLogBackupToolStripMenuItem");
+                string zip = null;
+                Assert.True(LauncherInstall.WaitUntil(() => (zip = Scalar(install, "SELECT \"FileName\" FROM \"LogsBackup\" WHERE \"Status\" = 2") as string) != null, 120), "zip uploaded");
+                AmazonS3Client s3 = new AmazonS3Client("S3RVER", "S3RVER", new AmazonS3Config { ServiceURL = "http://127.0.0.1:4568", ForcePathStyle = true });
+                using (MemoryStream stream = new MemoryStream())
+                {
+                    s3.GetObject("dispatchconsole-logs", s3.ListObjects("dispatchconsole-logs", "tel:+15550101/").S3Objects.Single(o => o.Key.EndsWith("/" + zip)).Key).ResponseStream.CopyTo(stream);
+                    stream.Position = 0;
+                    List<string> entries = Ionic.Zip.ZipFile.Read(stream).Where(entry => entry.UncompressedSize > 0).Select(entry => entry.FileName).ToList();
+                    Assert.Contains("AppLauncher/AppLauncherTrayDriver.exe.log", entries);
+                    Assert.Contains("DispatchConsole/DispatcherUI.exe.log", entries);
+                }
                 File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "exitToolStripMenuItem");
                 Assert.True(launcher.WaitForExit(60000), "launcher ended");
+            }
+        }
+
+        private static object Scalar(LauncherInstall install, string sql)
+        {
+            using (NpgsqlConnection connection = new NpgsqlConnection(install.ConnectionString))
+            using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
+            {
+                connection.Open();
+                return command.ExecuteScalar();
             }
         }
     }

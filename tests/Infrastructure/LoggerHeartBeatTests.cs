@@ -28,12 +28,12 @@ namespace Dispatcher.Tests.Infrastructure
         }
 
         /// <summary>
-        /// Waits for a line of the UI log (bin/Logs/&lt;program&gt;.log) whose decrypted text contains the
+        /// Waits for a line of the UI log (bin/Logs/DispatchConsole/&lt;program&gt;.log) whose decrypted text contains the
         /// given text, and returns its level column.
         /// </summary>
         private static string LogFile
         {
-            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", AppDomain.CurrentDomain.FriendlyName + ".log"); }
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "DispatchConsole", AppDomain.CurrentDomain.FriendlyName + ".log"); }
         }
 
         private static long LogLength
