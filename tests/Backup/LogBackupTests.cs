@@ -26,14 +26,12 @@ namespace Dispatcher.Tests.Backup
         }
 
         [Fact]
-        public void LogBackupRequestUploadsZipToS3AndRowEndsUploaded()
+        public void LogBackupRequestUploadsZipToS3AndRowEndsUploadedOrAnswersUploadFailed()
         {
             using (var install = new PrivateInstall("h_logbackup_test"))
             {
                 install.Setting("BACKUPPATH", Path.Combine(install.Folder, "backup"));
                 install.Sql("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('15550101', 'Desk 2')");
-                Directory.CreateDirectory(Path.Combine(install.Folder, "Logs", "AppLauncher"));
-                File.WriteAllText(Path.Combine(install.Folder, "Logs", "AppLauncher", "AppLauncher.exe.log"), "launcher log line");
                 install.Start("DispatcherLogBackup.exe");
                 PrivateInstall.WaitFor(() => LogBackupAddress(install) != null, 60);
 
@@ -53,6 +51,16 @@ namespace Dispatcher.Tests.Backup
                 // The launcher then records the upload in the activity log (005's audit row, event 41).
                 launcher.CreateActivityLog(41, "Debug logs uploaded");
                 Assert.Equal(41, install.Sql("SELECT \"EventID\" FROM \"AUDIT\" WHERE \"Message\" = 'Debug logs uploaded'"));
+
+                // An S3 endpoint where nothing listens (its own dispatcher.config, read by a second start): upload failed.
+                string address = LogBackupAddress(install);
+                File.Delete(Path.Combine(install.Folder, "dispatcher.config"));
+                File.WriteAllText(Path.Combine(install.Folder, "dispatcher.config"), File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dispatcher.config")).Replace("127.0.0.1:4568", "127.0.0.1:1"));
+                install.Start("DispatcherLogBackup.exe");
+                PrivateInstall.WaitFor(() => LogBackupAddress(install) != null && LogBackupAddress(install) != address, 60);
+                launcher.NotifyLogBackupService();
+                PrivateInstall.WaitFor(() => launcher.Answers.Length == 2, 120);
+                Assert.StartsWith("507|", launcher.Answers[1]);
             }
         }
     }

@@ -2,7 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Security.Cryptography;
-using Amazon.S3;
+using Amazon.Runtime;
 using Amezon;
 using Brinetec.Zipper;
 using Dispatcher_Queue;
@@ -101,7 +101,7 @@ namespace Dispatcher_Log_Backup
                 {
                     s3.UploadLogFile(zipPath);
                 }
-                catch (AmazonS3Exception ex)
+                catch (AmazonServiceException ex)
                 {
                     return ex.ErrorCode == "RequestTimeTooSkewed" ? 230 : 507;
                 }
