@@ -181,6 +181,8 @@ namespace TCPClient
                         m_TCPClientStream = m_tcpclnt.GetStream();
                         m_bServerConnected = true;
                         m_trReconnectionTimer.Enabled = false;
+                        // A later loss gets the configured attempts again.
+                        m_nNumberOfReattempts = 0;
                         // Wakes the receiver thread, which then reports the connection and starts
                         // reading.
                         m_eventClientConnection.Set();
@@ -333,7 +335,8 @@ namespace TCPClient
                        
                         // Polling DataAvailable with a 100 ms sleep keeps Read from blocking while
                         // there is no data, so the loop can notice m_bServerConnected going false.
-                        if (m_TCPClientStream.DataAvailable)
+                        // Poll also reports the server's close, which the read below finds.
+                        if (m_TCPClientStream.DataAvailable || m_tcpclnt.Client.Poll(0, SelectMode.SelectRead))
                         {
                             // The header is read until all its bytes are in, since one Read may
                             // return fewer.

@@ -40,12 +40,12 @@ namespace Dispatcher.Tests.Infrastructure
         }
 
         [Fact]
-        public void LinkSurvivesFailedConnectThenCarriesFramesBothWays()
+        public void LinkSurvivesFailedConnectThenCarriesFramesBothWaysAndComesBackAfterEachServerClose()
         {
-            Assert.Null(ModuleQueues.RunIsolated(typeof(TcpClientTests), nameof(LinkSurvivesFailedConnectThenCarriesFramesBothWaysJob)));
+            Assert.Null(ModuleQueues.RunIsolated(typeof(TcpClientTests), nameof(LinkSurvivesFailedConnectThenCarriesFramesBothWaysAndComesBackAfterEachServerCloseJob)));
         }
 
-        public static void LinkSurvivesFailedConnectThenCarriesFramesBothWaysJob()
+        public static void LinkSurvivesFailedConnectThenCarriesFramesBothWaysAndComesBackAfterEachServerCloseJob()
         {
             BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
             IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
@@ -53,7 +53,7 @@ namespace Dispatcher.Tests.Infrastructure
             IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
             {
                 { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
-                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "1" }
+                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "5" }
             });
             IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) =>
                 name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
@@ -109,6 +109,21 @@ namespace Dispatcher.Tests.Infrastructure
                 Assert.NotNull(received);
                 Assert.Equal((int)Command.CMD_STARTUP_LOGIN_RESP, received.QueueMessageFormat.AppSpecific);
                 Assert.Equal(xml, ((CEngineLayerMessage)received.QueueMessageFormat.Body).m_strMessage);
+            }
+
+            // The server closes the link, is down a while and comes back, again and again: each
+            // time the client finds the link lost and connects anew.
+            for (int i = 0; i < 4; i++)
+            {
+                server.Stop();
+                Thread.Sleep(500);
+                server.Start();
+                System.Threading.Tasks.Task<TcpClient> accepted = server.AcceptTcpClientAsync();
+                Assert.True(accepted.Wait(10000), "no reconnect after close " + i);
+                CUIEvent reconnected;
+                Assert.True(uiEvents.TryTake(out reconnected, 10000));
+                Assert.Equal("200", reconnected.m_strCode);
+                accepted.Result.Close();
             }
             server.Stop();
         }
