@@ -532,6 +532,14 @@ namespace DispatcherUI
                 // progress was shown.
                 case ResponseCode.ResponseCode200:
                     _progressManager.StopShowingCommand("ConnectToServer", false);
+                    // Connected again after the link was lost: the server side starts afresh, so
+                    // the console initializes, logs in and registers again.
+                    if (_isAllRegSuccess)
+                    {
+                        postEngineNotification(Command.INITIALIZATION, GetIEVersion());
+                        postEngineNotification(Command.LOGINREQUEST, "");
+                        HandleIPConnectivityLoginInProgress();
+                    }
                     break;
                 // A 408 timeout is fatal. Notifications are stopped and the module loader is
                 // uninitialised before the message box and the close, so no further events reach

@@ -199,6 +199,9 @@ namespace CDEWrapper
                 case "set_audio_device_req":
                 case "set_audio_tone_req":
                     Reply(s, type.Replace("_req", "_resp"), txn, Status(200, "OK"));
+                    // A data init (the console waits for it to register, also after a re-login) is answered
+                    // with the registrations done.
+                    if (FindAttribute(body, "track-app-event", "type") == "DATA_INIT") Reply(s, "all_reg_success_ntfy", null);
                     break;
                 case "get_all_contacts_req":
                     Reply(s, "get_all_contacts_resp", txn, new XElement("members", _users.Values.Select(u => Member(u, "name", "presence", "memtype", "member-privilege", "client-type", "member-corp"))), Status(200, "OK"));
