@@ -377,6 +377,8 @@ namespace ProcessMonitorLibrary.ProcessMonitorComponent
             if (component.BatchFileDetails != null)
             {
                 RunBatch(component.BatchFileDetails.StopBatchPath, component.BatchFileDetails.StopArgs);
+                // The launcher's pooled connections to the stopped server are dead: its later queries open new ones.
+                Npgsql.NpgsqlConnection.ClearAllPools();
                 return;
             }
             Process process = component.RunningProcess;
