@@ -2,7 +2,8 @@
 // program. Its client file (client.wyc) holds the installed version as text; the server file
 // (-server=<url or path>, or -proxy:<url> for LCMS) holds the latest version as text.
 // With /justcheck it answers with the updater's exit codes: 0 up to date, 1 check failed, 2 update
-// found. Without it, it "installs" the update by recording the new version in its client file.
+// found. Without it, it "installs" the update by recording the new version in the client file of the
+// folder being updated, the folder it is started in (the launcher starts a temp copy in its own working folder).
 using System;
 using System.IO;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace wyUpdate
                     return latest > installed ? 2 : 0;
                 }
                 Console.WriteLine("Updating {0} to {1} from {2} ({3})", installed, latest, server, Argument(args, "-updatepath="));
-                File.WriteAllText(clientFile, latest.ToString());
+                File.WriteAllText(Path.Combine(Environment.CurrentDirectory, "client.wyc"), latest.ToString());
                 return 0;
             }
             catch (Exception ex)
