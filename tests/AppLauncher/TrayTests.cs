@@ -25,20 +25,9 @@ namespace Dispatcher.Tests.AppLauncher
                                                        { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true }))
             using (LauncherInstall install = new LauncherInstall())
             {
-                Assert.Equal("locked", machineLock.StandardOutput.ReadLine());
-                Assert.True(LauncherInstall.WaitUntil(() => !Process.GetProcesses().Any(p => LauncherInstall.CommandLine(p).Contains("AppLauncher.exe\0")), 300), "no other launcher");
                 string backup = Path.Combine(install.Folder, "backup");
                 install.SetAppSetting("DispatchInstaller.config", "TARGETBACKUPDIRECTORY", backup);
-                install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
-                File.Copy(Path.Combine(install.Bin, "AppLauncher.exe.config"), Path.Combine(install.Bin, "AppLauncherTrayDriver.exe.config"));
-                CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Windows.Forms.dll", Path.Combine(install.Bin, "AppLauncher.exe"),
-                                                                               Path.Combine(install.Bin, "AppLauncherCommonInterfaceInfrastructure.dll") },
-                                                                       Path.Combine(install.Bin, "AppLauncherTrayDriver.exe")) { GenerateExecutable = true };
-                CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(install.Bin, "AppLauncher", "AppLauncherTrayDriver.cs"));
-                Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
-
-                Process launcher = install.Start("AppLauncherTrayDriver.exe");
-                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
+                Process launcher = StartTrayLauncher(machineLock, install);
                 // Behind the activation check: the backup service backs up an activated console only.
                 using (NpgsqlConnection connection = new NpgsqlConnection(install.ConnectionString))
                 using (NpgsqlCommand command = new NpgsqlCommand("INSERT INTO \"DispatcherInfo\" (\"DispatcherMDN\", \"DispatcherDisplayName\") VALUES ('tel:+15550101', 'Desk 2')", connection))
@@ -63,6 +52,65 @@ namespace Dispatcher.Tests.AppLauncher
                 File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "exitToolStripMenuItem");
                 Assert.True(launcher.WaitForExit(60000), "launcher ended");
             }
+        }
+
+        /// <summary>
+        /// The console's upgrade settings find a newer version on the server, the console logs out, the tray's Relaunch
+        /// restarts the programs and PostgreSQL, then Upgrade stops them and runs wyUpdate on this installation: its
+        /// client.wyc holds the new version and a new check is up to date.
+        /// </summary>
+        [Fact]
+        public void UpgradeAfterRelaunchUpdatesTheInstallation()
+        {
+            using (Process machineLock = Process.Start(new ProcessStartInfo("flock", "/tmp/DispatchConsoleLauncherTest.lock -c \"echo locked; cat\"")
+                                                       { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true }))
+            using (LauncherInstall install = new LauncherInstall())
+            {
+                Process launcher = StartTrayLauncher(machineLock, install);
+                string serverFile = Path.Combine(install.Folder, "latest.txt");
+                File.WriteAllText(serverFile, "9.9.9");
+                string address = install.Setting("DispatcherLocal.config", "AppLauncherAddress");
+                Assert.True(AppLauncherTests.SendToLauncher(address, "WyUpdate", 180, "0|" + serverFile + "|" + install.Folder, () => true), "upgrade settings sent");
+                Process console = install.Processes("DispatcherUI.exe").Single();
+                Assert.True(AppLauncherTests.SendToLauncher(address, "Logout", (int)DispatcherShared.MessageType.LOGOUT, 1, () => true), "logout sent");
+                console.Kill();
+                Assert.False(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length > 0, 5), "console stays down after logout");
+                File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "relaunchToolStripMenuItem");
+                Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 120), "relaunched");
+
+                File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "upgradeToolStripMenuItem");
+                Assert.True(launcher.WaitForExit(90000), "launcher ended");
+                Assert.Empty(install.Processes("DispatcherUI.exe"));
+                Assert.Empty(install.Processes("CDEWrapper.exe"));
+                Assert.Throws<NpgsqlException>(() => new NpgsqlConnection(install.ConnectionString + "Pooling=false;").Open());
+                Assert.Equal("9.9.9", File.ReadAllText(Path.Combine(install.Bin, "client.wyc")));
+                using (Process check = Process.Start(new ProcessStartInfo("mono", "\"" + Path.Combine(install.Bin, "wyUpdate.exe") + "\" -server=" + serverFile + " /justcheck") { UseShellExecute = false }))
+                {
+                    check.WaitForExit();
+                    Assert.Equal(0, check.ExitCode);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Once the machine's launcher lock is held and no other launcher runs: compiles AppLauncherTrayDriver beside the
+        /// installation's AppLauncher.exe and starts it (its database prepared by DbRestore); returns when the console runs.
+        /// </summary>
+        private static Process StartTrayLauncher(Process machineLock, LauncherInstall install)
+        {
+            Assert.Equal("locked", machineLock.StandardOutput.ReadLine());
+            Assert.True(LauncherInstall.WaitUntil(() => !Process.GetProcesses().Any(p => LauncherInstall.CommandLine(p).Contains("AppLauncher.exe\0")), 300), "no other launcher");
+            install.SetAppSetting("DispatchInstaller.config", "UPGRADE_DATABASE", "True");
+            File.Copy(Path.Combine(install.Bin, "AppLauncher.exe.config"), Path.Combine(install.Bin, "AppLauncherTrayDriver.exe.config"));
+            CompilerParameters parameters = new CompilerParameters(new[] { "System.dll", "System.Core.dll", "System.Windows.Forms.dll", Path.Combine(install.Bin, "AppLauncher.exe"),
+                                                                           Path.Combine(install.Bin, "AppLauncherCommonInterfaceInfrastructure.dll") },
+                                                                   Path.Combine(install.Bin, "AppLauncherTrayDriver.exe")) { GenerateExecutable = true };
+            CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromFile(parameters, Path.Combine(install.Bin, "AppLauncher", "AppLauncherTrayDriver.cs"));
+            Assert.Empty(results.Errors.Cast<CompilerError>().Where(e => !e.IsWarning));
+
+            Process launcher = install.Start("AppLauncherTrayDriver.exe");
+            Assert.True(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length == 1, 180), "console started");
+            return launcher;
         }
     }
 }
