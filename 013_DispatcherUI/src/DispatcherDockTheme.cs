@@ -281,11 +281,13 @@ namespace DispatcherUI
         }
 
         /// <summary>
-        /// The console never auto-hides a panel, so the auto-hide strips take no room.
+        /// The console never auto-hides a panel, so the auto-hide strips take no room. The dock
+        /// panel sizes this control to its whole area and leaves only the strips in its Region;
+        /// Mono's windows ignore a Region, so the control is kept hidden or it covers the panels.
         /// </summary>
         private class AutoHideStrip : AutoHideStripBase
         {
-            public AutoHideStrip(DockPanel panel) : base(panel) { }
+            public AutoHideStrip(DockPanel panel) : base(panel) { Visible = false; }
 
             protected override int MeasureHeight()
             {

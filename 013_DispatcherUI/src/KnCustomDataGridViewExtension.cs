@@ -7,6 +7,17 @@ namespace DispatcherUI
     public class KnCustomDataGridviewExtension
     {
         /// <summary>
+        /// Opens the ContextMenuStrip the code attaches to a grid row on a right-click on that row.
+        /// Mono's DataGridView opens only the grid's own menu, so a right press hands the grid the
+        /// pressed row's menu (none off the rows); Windows finds the row's menu first either way.
+        /// </summary>
+        public static void OpenRowMenus(DataGridView grid)
+        {
+            grid.MouseDown += (sender, e) => { if (e.Button == MouseButtons.Right) grid.ContextMenuStrip = null; };
+            grid.CellMouseDown += (sender, e) => { if (e.Button == MouseButtons.Right && e.RowIndex >= 0) grid.ContextMenuStrip = grid.Rows[e.RowIndex].ContextMenuStrip; };
+        }
+
+        /// <summary>
         /// An image cell that screen readers announce through a composed name instead of its image
         /// value.
         /// </summary>

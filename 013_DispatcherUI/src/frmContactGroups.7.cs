@@ -124,6 +124,8 @@ namespace DispatcherUI
         public frmContactGroups()
         {
             InitializeComponent();
+            KnCustomDataGridviewExtension.OpenRowMenus(dataGridContactAndGroups);
+            KnCustomDataGridviewExtension.OpenRowMenus(dataGridViewAdhocGroupsInfo);
             m_btnFormCloseDisable = new Button();
             m_JSONCreator = new JavaScriptSerializer();
             m_tLocateMembers = new CLocateMembers();

@@ -48,6 +48,7 @@ namespace DispatcherUI
             try
             {
                 InitializeComponent();
+                KnCustomDataGridviewExtension.OpenRowMenus(dataGridViewNonMonitoredActiveGroupCalls);
 
                 // This button is never placed on the form. Its Enabled flag serves only as the
                 // close switch read in FormClosing.

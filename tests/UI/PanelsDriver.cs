@@ -13,6 +13,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -91,6 +92,7 @@ public static class PanelsDriver
         Do(() => ContactsGrid().RowCount > 0 && GroupsGrid().RowCount > 0 && Grid("dgBroadcastGroups").RowCount > 0, () =>
         {
             Step("contacts " + Rows(ContactsGrid(), "DisplayName", "PresenceCode"));
+            Step("screen contacts panel shown " + OnScreen(Contacts()));
             Step("groups " + Rows(GroupsGrid(), "GroupDisplayName"));
             Step("broadcast groups " + Rows(Grid("dgBroadcastGroups"), "GroupName"));
         });
@@ -122,7 +124,7 @@ public static class PanelsDriver
         {
             Tick(ContactsGrid(), "DisplayName", "Alice Patrol");
             Tick(ContactsGrid(), "DisplayName", "Bob Rescue");
-            Menu(Contacts(), "contextMenuStripAddAdhocGroups", 0);
+            RowMenu(ContactsGrid(), "DisplayName", "Bob Rescue", "contextMenuStripAddAdhocGroups", 0);
         });
         LocalGroupDialog("create", dialog => Find<TextBox>(dialog, "txtADGroupName").Text = "Night Shift");
         Do(() => ExpectMessage("local group created"));
@@ -165,7 +167,7 @@ public static class PanelsDriver
         {
             Tick(LocalGroupsGrid(), "ADGroupName", "Night Shift");
             Step("local group members after remove " + Rows(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
-            Menu(Contacts(), "cntxMenuDeleteAdhocGroups", 1);
+            RowMenu(LocalGroupsGrid(), "ADGroupName", "Night Shift", "cntxMenuDeleteAdhocGroups", 1);
         });
         LocalGroupDialog("rename", dialog => Find<TextBox>(dialog, "txtADGroupName").Text = "Late Shift");
         Do(() => ExpectMessage("local group renamed"));
@@ -371,6 +373,41 @@ public static class PanelsDriver
     private static void Menu(Form form, string menu, int item)
     {
         Field<ContextMenuStrip>(form, menu).Items[item].PerformClick();
+    }
+
+    /// <summary>Right-click on the row of `value` as the mouse gives it to the grid (it moves onto
+    /// the cell, the right button goes down and up there), then the item of the menu that opened.</summary>
+    private static void RowMenu(DataGridView grid, string column, string value, string menu, int item)
+    {
+        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
+        foreach (int message in new[] { 0x200, 0x204, 0x205 })
+        {
+            typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Message.Create(grid.Handle, message, (IntPtr)(message == 0x200 ? 0 : 2), (IntPtr)((cell.Y + 5) << 16 | cell.X + 5)) });
+        }
+        ContextMenuStrip strip = Field<ContextMenuStrip>(Contacts(), menu);
+        Step("right-click opens " + menu + " " + strip.Visible);
+        strip.Close();
+        strip.Items[item].PerformClick();
+    }
+
+    [DllImport("libX11")] private static extern IntPtr XOpenDisplay(IntPtr name);
+    [DllImport("libX11")] private static extern IntPtr XDefaultRootWindow(IntPtr display);
+    [DllImport("libX11")] private static extern bool XTranslateCoordinates(IntPtr display, IntPtr from, IntPtr to, int x, int y, out int toX, out int toY, out IntPtr child);
+    [DllImport("libX11")] private static extern int XQueryTree(IntPtr display, IntPtr window, out IntPtr root, out IntPtr parent, out IntPtr children, out int count);
+    [DllImport("libX11")] private static extern int XCloseDisplay(IntPtr display);
+
+    /// <summary>Whether the deepest X window shown at the centre of `control` is the control's own
+    /// window or one inside it, i.e. nothing covers it on the screen.</summary>
+    private static bool OnScreen(Control control)
+    {
+        IntPtr display = XOpenDisplay(IntPtr.Zero), root = XDefaultRootWindow(display), window = root, child, parent, children;
+        System.Drawing.Point centre = control.PointToScreen(new System.Drawing.Point(control.Width / 2, control.Height / 2));
+        int x, y, count;
+        while (XTranslateCoordinates(display, root, window, centre.X, centre.Y, out x, out y, out child) && child != IntPtr.Zero) window = child;
+        while (window != control.Handle && window != root && XQueryTree(display, window, out child, out parent, out children, out count) != 0) window = parent;
+        XCloseDisplay(display);
+        return window == control.Handle;
     }
 
     /// <summary>Right-click on the alert row of `peer` and the item of its menu.</summary>

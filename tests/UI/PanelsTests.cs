@@ -130,6 +130,7 @@ namespace Dispatcher.Tests.UI
         public void ContactsAndGroupsPanelListsTheServersUsersAndGroupsWithPresence()
         {
             Assert.Equal("Alice Patrol/AVAILABLE, Bob Rescue/AVAILABLE, Carol Depot/OFFLINE", _session.Step("contacts"));
+            Assert.Equal("True", _session.Step("screen contacts panel shown"));
             Assert.Equal("Depot, Patrol", _session.Step("groups"));
             Assert.Equal("Alice Patrol, Bob Rescue, Carol Depot", _session.Step("group members"));
             Assert.Equal("All Units", _session.Step("broadcast groups"));
@@ -167,6 +168,7 @@ namespace Dispatcher.Tests.UI
         [Fact]
         public void LocalGroupIsCreatedWithTwoContactsChangedRenamedAndDeleted()
         {
+            Assert.Equal("True", _session.Step("right-click opens contextMenuStripAddAdhocGroups"));
             Assert.Equal(_session.Text("txtCreateAdhcGroupFormName") + " | Alice Patrol, Bob Rescue", _session.Step("local group create dialog"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessfullyCreated"), _session.Step("message local group created:"));
             Assert.Equal("Night Shift", _session.Step("local groups"));
@@ -176,6 +178,7 @@ namespace Dispatcher.Tests.UI
             Assert.Equal("Alice Patrol, Bob Rescue, Carol Depot", _session.Step("local group members after add"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessFullyUpdated"), _session.Step("message local group members removed:"));
             Assert.Equal("Alice Patrol, Bob Rescue", _session.Step("local group members after remove"));
+            Assert.Equal("True", _session.Step("right-click opens cntxMenuDeleteAdhocGroups"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessFullyRenamed"), _session.Step("message local group renamed:"));
             Assert.Equal("Late Shift", _session.Step("local groups after rename"));
             Assert.Equal(string.Format(_session.Text("txtDeleteLocalGroupConfirm"), "Late Shift"), _session.Step("message delete local group:"));
