@@ -141,6 +141,7 @@ namespace DispatcherUI
             this.dataGridContactAndGroups.TabIndex = 0;
             this.dataGridContactAndGroups.VirtualMode = true;
             this.dataGridContactAndGroups.CellMouseEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridContactAndGroups_CellMouseEnter);
+            this.dataGridContactAndGroups.CellEnter += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridContactAndGroups_CellEnter);
             this.dataGridContactAndGroups.CellPainting += new System.Windows.Forms.DataGridViewCellPaintingEventHandler(this.dataGridContactAndGroups_CellPainting);
             this.dataGridContactAndGroups.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridContactAndGroups_CellValueChanged);
             this.dataGridContactAndGroups.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.dataGridContactAndGroups_CellValueNeeded);
