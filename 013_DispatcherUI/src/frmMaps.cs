@@ -382,7 +382,8 @@ namespace DispatcherUI
             try
             {
                 LoggerObject.Instance.postLoggertNotification(eLogMesssageType.Verbose, "knUpdateMapSettings :: " + jsonMapSettings);
-                this.webBrowserMaps.Document.InvokeScript("knUpdateMapSettings", new object[] { jsonMapSettings });
+                if (_mapScriptsLoadStatus == 3)
+                    this.webBrowserMaps.Document.InvokeScript("knUpdateMapSettings", new object[] { jsonMapSettings });
             }
             catch (Exception x)
             {

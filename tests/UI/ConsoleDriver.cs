@@ -8,8 +8,8 @@
 //   ready <pttPort> [setting]: the test answers the console's subscription status request
 //                         itself with ENABLED (a relay in front of the PTT server forwards every
 //                         other frame), so the start goes on to UI_READY; then the Settings panel
-//                         is opened, the alert expiry read (and set to [setting] and applied),
-//                         and Log Out is pressed.
+//                         is opened, the alert expiry read (and set to [setting] and applied
+//                         with the other date format), and Log Out is pressed.
 //   logs <pttPort> <controlPort> <folder>: behind the check as in ready; UI/LogsDriver.cs plays
 //                         the logs, monitored groups, non-monitored calls and map panels.
 using System;
@@ -213,6 +213,9 @@ public static partial class ConsoleDriver
                 if (_newAlertExpiry != null)
                 {
                     alertExpiry.Value = decimal.Parse(_newAlertExpiry);
+                    // The other date format (MM/dd/yy or dd/MM/yy) is applied with it.
+                    ComboBox dateFormat = (ComboBox)Find(settings, "cmbxDateFormat");
+                    dateFormat.SelectedIndex = 1 - dateFormat.SelectedIndex;
                     // Clicked from the message loop, not inside this tick: Mono does not tick a
                     // timer again while its tick runs, and Apply or closing may open modal windows.
                     _console.BeginInvoke(new Action(((Button)Find(settings, "btnApply")).PerformClick));
@@ -225,6 +228,9 @@ public static partial class ConsoleDriver
                 {
                     Form shown = Field<Form>(_console, "_frmSettings");
                     Step("applied " + ((NumericUpDown)Find(shown, "nudAlertExpiry")).Value + " errors " + string.Join(",", shown.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.Name.StartsWith("m_bIsErrorFound") && (bool)f.GetValue(shown)).Select(f => f.Name)));
+                    // The newest audit log's time as the logs show it, and its value in the formats now chosen.
+                    DataGridViewCell time = ((DataGridView)Find(Field<Form>(_console, "_frmCallLogs"), "dgvAuditLogs")).Rows[0].Cells["Timestamp"];
+                    Step("log time " + time.FormattedValue + " | " + ((DateTime)time.Value).ToString(Find(shown, "cmbxDateFormat").Text + " " + Find(shown, "cmbxTimeFormat").Text));
                 }
                 Next();
                 break;

@@ -55,9 +55,9 @@ namespace Dispatcher.Tests.UI
         }
 
         [Fact]
-        public void BehindActivationStartReachesReadySettingIsSavedAndReadBackAndLogOutLogsOutAndReachesTheLauncher()
+        public void BehindActivationStartReachesReadySettingsAreSavedAppliedAndReadBackAndLogOutLogsOutAndReachesTheLauncher()
         {
-            string original = Setting("ALERTEXPIRY");
+            string original = Setting("ALERTEXPIRY"), originalDateFormat = Setting("DATEFORMAT");
             string changed = original == "20" ? "21" : "20";
             string server;
             // The launcher's queue, as AppLauncher's process monitor makes it; its address is the console's args[0].
@@ -69,6 +69,10 @@ namespace Dispatcher.Tests.UI
             Assert.Contains("settings 1 alert expiry " + Convert.ToInt32(Convert.ToDouble(original)), first);
             Assert.Contains("applied " + changed + " errors ", first);
             Assert.Equal(changed, Setting("ALERTEXPIRY"));
+            // The date format changed with it: no error window (above), and the logs show the new format.
+            Assert.NotEqual(originalDateFormat, Setting("DATEFORMAT"));
+            string[] logTime = first.Single(s => s.StartsWith("log time ")).Substring(9).Split('|');
+            Assert.Equal(logTime[1].Trim(), logTime[0].Trim());
             Assert.Equal("closing", first.Last());
             Assert.Contains("<- logout_req", server);
             Disp_QueueMessage message;
