@@ -371,13 +371,17 @@ namespace DispatcherUI
                         dataGridViewAdhocGroupsInfo.SelectionChanged -= new System.EventHandler(this.dataGridViewAdhocGroupsInfo_SelectionChanged);
 
                         // The row whose ID equals the highlighted ad-hoc group is selected, and
-                        // its members are reloaded each time this cell is formatted.
+                        // its members are reloaded each time this cell is formatted. Selected and
+                        // the checkbox are written only when they differ (an unset checkbox shows
+                        // unticked): Mono repaints the row on any Selected write, and a Value write
+                        // raises CellValueChanged, whose untick branch clears the selection.
                         if (m_strHighlightedAdhocGrpID == strAdhocGroupID)
                         {
-                            dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Selected = true;
+                            if (!dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Selected)
+                                dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Selected = true;
                             PopulateAdhocGroupMembers();
                         }
-                        else
+                        else if (dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Selected)
                         {
                             dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Selected = false;
                         }
@@ -385,9 +389,10 @@ namespace DispatcherUI
                         // group row shows as checked.
                         if (m_strSelectedAdhocGroup == strAdhocGroupID)
                         {
-                            dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_SELECTED_ADHOC_COLUMN].Value = true;
+                            if (!true.Equals(dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_SELECTED_ADHOC_COLUMN].Value))
+                                dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_SELECTED_ADHOC_COLUMN].Value = true;
                         }
-                        else
+                        else if (true.Equals(dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_SELECTED_ADHOC_COLUMN].Value))
                         {
                             dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_SELECTED_ADHOC_COLUMN].Value = false;
                         }

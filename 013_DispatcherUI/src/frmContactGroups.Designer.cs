@@ -355,6 +355,9 @@ namespace DispatcherUI
             this.dataGridViewAdhocGroupsInfo.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridViewAdhocGroupsInfo_CellValueChanged);
             this.dataGridViewAdhocGroupsInfo.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dataGridViewAdhocGroupsInfo_ColumnHeaderMouseClick);
             this.dataGridViewAdhocGroupsInfo.CurrentCellDirtyStateChanged += new System.EventHandler(this.dataGridViewAdhocGroupsInfo_CurrentCellDirtyStateChanged);
+            // Mono raises no dirty state for a checkbox click: the click itself commits the tick (and
+            // ends the edit, which would otherwise pass to the next row when this one is deleted).
+            this.dataGridViewAdhocGroupsInfo.CellContentClick += (sender, e) => this.dataGridViewAdhocGroupsInfo.EndEdit();
             this.dataGridViewAdhocGroupsInfo.MouseDown += new System.Windows.Forms.MouseEventHandler(this.dataGridViewAdhocGroupsInfo_MouseDown);
             // 
             // chkBoxSelectedAdhocGroup

@@ -142,7 +142,7 @@ public static class PanelsDriver
             Tick(ContactsGrid(), "DisplayName", "Carol Depot");
             Menu(Contacts(), "contextMenuStripAddAdhocGroups", 1);
         });
-        LocalGroupDialog("add", dialog => Find<ComboBox>(dialog, "cboADGroupNames").SelectedIndex = 0);
+        LocalGroupDialog("add", dialog => Find<ComboBox>(dialog, "cboADGroupNames").SelectedIndex = Find<ComboBox>(dialog, "cboADGroupNames").FindStringExact("Night Shift"));
         Do(() => ExpectMessage("local group members added"));
         Act(() =>
         {
@@ -172,10 +172,13 @@ public static class PanelsDriver
         Act(() =>
         {
             Step("local groups after rename " + Rows(LocalGroupsGrid(), "ADGroupName"));
+            // The second of the three is ticked with the mouse; the grid repaints before Delete.
+            MouseClick(LocalGroupsGrid(), "ADGroupName", "Bravo");
+            LocalGroupsGrid().Refresh();
             Menu(Contacts(), "cntxMenuDeleteAdhocGroups", 2);
         });
         Do(() => ExpectMessage("delete local group"));
-        Do(() => LocalGroupsGrid().RowCount == 0, () => { Step("local groups after delete " + LocalGroupsGrid().RowCount); Tab("tabPageContacts"); });
+        Do(() => LocalGroupsGrid().RowCount == 2, () => { Step("local groups after delete " + Rows(LocalGroupsGrid(), "ADGroupName")); Tab("tabPageContacts"); });
         // A broadcast call to All Units (the code asks for a confirmation first).
         CallAndTalk("broadcast", "txtBroadcastCall", () =>
         {
@@ -360,6 +363,18 @@ public static class PanelsDriver
     }
 
     private static void Untick(DataGridView grid, string column, string value) { Tick(grid, column, value, false); }
+
+    /// <summary>A left click on the first cell (the checkbox) of the row whose `column` shows `value`, as the mouse gives it.</summary>
+    private static void MouseClick(DataGridView grid, string column, string value)
+    {
+        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
+        MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
+        foreach (string step in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
+        {
+            typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { e });
+        }
+    }
 
     private static void Tab(string page)
     {

@@ -32,6 +32,8 @@ namespace Dispatcher.Tests.UI
         public PanelsSession()
         {
             Assert.Equal(0, _postgres.FirstExitCode);
+            // Two local groups (with their members) of the operator's, before the one the session creates.
+            _postgres.Scalar("INSERT INTO \"LocalGroup\" VALUES (1, 'Alpha', 1, 1), (2, 'Bravo', 1, 1); INSERT INTO \"LocalGroupMembers\" VALUES (1, '919900000001', 'Alice Patrol'), (1, '919900000002', 'Bob Rescue'), (2, '919900000001', 'Alice Patrol'), (2, '919900000003', 'Carol Depot')");
             CopyFolder(PrivatePostgres.Bin, Folder);
             File.WriteAllText(Path.Combine(Folder, "DispatcherLocal.config"), File.ReadAllText(Path.Combine(PrivatePostgres.Bin, "DispatcherLocal.config")).Replace("\"5432\"", "\"" + _postgres.Port + "\""));
             _strings = XDocument.Load(Path.Combine(Folder, "Resources", "Resources-en-US.xml"));
@@ -165,11 +167,11 @@ namespace Dispatcher.Tests.UI
         }
 
         [Fact]
-        public void LocalGroupIsCreatedWithTwoContactsChangedRenamedAndDeleted()
+        public void LocalGroupIsCreatedWithTwoContactsChangedAndRenamedAndTheSecondOfThreeIsDeleted()
         {
             Assert.Equal(_session.Text("txtCreateAdhcGroupFormName") + " | Alice Patrol, Bob Rescue", _session.Step("local group create dialog"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessfullyCreated"), _session.Step("message local group created:"));
-            Assert.Equal("Night Shift", _session.Step("local groups"));
+            Assert.Equal("Alpha, Bravo, Night Shift", _session.Step("local groups"));
             Assert.Equal("Alice Patrol, Bob Rescue", _session.Step("local group members"));
             Assert.Equal(_session.Text("txtAdhcGroupFormNameAddMembrs") + " | Carol Depot", _session.Step("local group add dialog"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessFullyUpdated"), _session.Step("message local group members added:"));
@@ -177,9 +179,9 @@ namespace Dispatcher.Tests.UI
             Assert.Equal(_session.Text("txtLocalGrpSuccessFullyUpdated"), _session.Step("message local group members removed:"));
             Assert.Equal("Alice Patrol, Bob Rescue", _session.Step("local group members after remove"));
             Assert.Equal(_session.Text("txtLocalGrpSuccessFullyRenamed"), _session.Step("message local group renamed:"));
-            Assert.Equal("Late Shift", _session.Step("local groups after rename"));
-            Assert.Equal(string.Format(_session.Text("txtDeleteLocalGroupConfirm"), "Late Shift"), _session.Step("message delete local group:"));
-            Assert.Equal("0", _session.Step("local groups after delete"));
+            Assert.Equal("Alpha, Bravo, Late Shift", _session.Step("local groups after rename"));
+            Assert.Equal(string.Format(_session.Text("txtDeleteLocalGroupConfirm"), "Bravo"), _session.Step("message delete local group:"));
+            Assert.Equal("Alpha, Late Shift", _session.Step("local groups after delete"));
         }
 
         [Fact]
