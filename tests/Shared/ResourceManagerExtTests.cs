@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Xml.Linq;
 using DispatcherShared;
 using Xunit;
 
@@ -33,6 +36,18 @@ namespace Dispatcher.Tests.Shared
         public void ShippedEnglishFileLoads()
         {
             new ResourceManagerExt(SharedProperties.DefaultResourceFile);
+        }
+
+        [Fact]
+        public void ShippedEnglishTextsOfMessageToastTooltipAndFeatureKeysAreNotTheKeySplitIntoWords()
+        {
+            // The words such a key's marker becomes when the key is split into words, e.g.
+            // txtSendIPA_EmptySelection_mBox -> "Send IPA Empty Selection m".
+            Dictionary<string, string> markers = new Dictionary<string, string> { { "_mBox", " m " }, { "TaskNotifier", " Task Notifier " }, { "ToolTip", " Tool Tip " }, { "PoC", " Po C " } };
+            List<string> keysSplitIntoWords = XDocument.Load(SharedProperties.DefaultResourceFile).Root.Elements("data")
+                .Where(d => markers.Any(m => ((string)d.Attribute("name")).Contains(m.Key) && (" " + (string)d.Element("value") + " ").Contains(m.Value)))
+                .Select(d => (string)d.Attribute("name") + ": " + (string)d.Element("value")).ToList();
+            Assert.Empty(keysSplitIntoWords);
         }
     }
 }
