@@ -46,14 +46,16 @@ namespace DispatcherUI
                 }
 
                 dataGridViewAdhocMembersInfo.DataSource = m_dtSelectedAdhocMembers;
+                // The columns are hidden before the name column is set to fill: Mono sizes a fill
+                // column when its mode is set, not when another column is hidden.
                 dataGridViewAdhocMembersInfo.Columns["ADGroupID"].Visible = false;
                 dataGridViewAdhocMembersInfo.Columns["GroupMember"].Visible = false;
+                dataGridViewAdhocMembersInfo.Columns["ClientType"].Visible = false;
+                dataGridViewAdhocMembersInfo.Columns["ContactType"].Visible = false;
                 dataGridViewAdhocMembersInfo.Columns["MemberDisplayName"].HeaderCell = new KnCustomDataGridViewColumnHeaderCell();
                 dataGridViewAdhocMembersInfo.Columns["MemberDisplayName"].HeaderText = m_resourceManager.GetString("txtAdhocGroupMemberName");
                 dataGridViewAdhocMembersInfo.Columns["MemberDisplayName"].ReadOnly = true;
                 dataGridViewAdhocMembersInfo.Columns["MemberDisplayName"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
-                dataGridViewAdhocMembersInfo.Columns["ClientType"].Visible = false;
-                dataGridViewAdhocMembersInfo.Columns["ContactType"].Visible = false;
                 // Turning auto-generation off after binding stops later rebinding from adding
                 // columns again. The columns hidden above must still exist by name.
                 dataGridViewAdhocMembersInfo.AutoGenerateColumns = false;

@@ -138,7 +138,7 @@ public static class PanelsDriver
         CallAndTalk("ad hoc", "txtGenericCallTypeAdhocCall", () => Tick(LocalGroupsGrid(), "ADGroupName", "Night Shift"));
         Act(() =>
         {
-            Step("local group members " + Rows(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
+            Step("local group members " + Shown(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
             // Carol is added to the group from the contacts (the dialog's add-members mode).
             Tab("tabPageContacts");
             Tick(ContactsGrid(), "DisplayName", "Carol Depot");
@@ -152,7 +152,7 @@ public static class PanelsDriver
             Tab("tabPageMyLocalGroup");
             Untick(LocalGroupsGrid(), "ADGroupName", "Night Shift");
             Tick(LocalGroupsGrid(), "ADGroupName", "Night Shift");
-            Step("local group members after add " + Rows(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
+            Step("local group members after add " + Shown(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
             Menu(Contacts(), "cntxMenuDeleteAdhocGroups", 0);
         });
         // ... and removed again (its remove mode): the rows ticked are the members removed.
@@ -166,7 +166,7 @@ public static class PanelsDriver
         Act(() =>
         {
             Tick(LocalGroupsGrid(), "ADGroupName", "Night Shift");
-            Step("local group members after remove " + Rows(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
+            Step("local group members after remove " + Shown(Grid("dataGridViewAdhocMembersInfo"), "MemberDisplayName"));
             RowMenu(LocalGroupsGrid(), "ADGroupName", "Night Shift", "cntxMenuDeleteAdhocGroups", 1);
         });
         LocalGroupDialog("rename", dialog => Find<TextBox>(dialog, "txtADGroupName").Text = "Late Shift");
@@ -354,6 +354,14 @@ public static class PanelsDriver
             ? grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible && !(c is DataGridViewImageColumn) && !(c is DataGridViewCheckBoxColumn))
             : columns.Select(c => grid.Columns[c]);
         return string.Join(", ", Enumerable.Range(0, grid.RowCount).Select(r => string.Join("/", cols.Select(c => Convert.ToString(grid.Rows[r].Cells[c.Index].Value)))));
+    }
+
+    /// <summary>The texts of `column` that its cells show in full on the screen, as "a, b".</summary>
+    private static string Shown(DataGridView grid, string column)
+    {
+        int c = grid.Columns[column].Index;
+        return string.Join(", ", Enumerable.Range(0, grid.RowCount).Select(r => Convert.ToString(grid.Rows[r].Cells[c].Value))
+            .Where((text, r) => TextRenderer.MeasureText(text, grid.Font).Width <= grid.GetCellDisplayRectangle(c, r, true).Width));
     }
 
     private static void Tick(DataGridView grid, string column, string value, bool on = true)
