@@ -75,6 +75,10 @@ namespace DispatcherUI
                 // Made now, so that a grid on a tab not yet shown keeps the column settings made when it is filled
                 // (Mono binds a grid again when its window is made).
                 IntPtr handle = grid.Handle;
+                // A new DataSource keeps the generated columns it still fills, with their settings (.NET clones them);
+                // Mono removes them and generates bare ones: they are put back, and bound again by their DataPropertyName.
+                if (Type.GetType("Mono.Runtime") != null)
+                    grid.ColumnRemoved += (s, e) => grid.Columns.Insert(e.Column.Index, e.Column);
             }
             this.dataGridViewIPA.Name = "dataGridViewIPA";
             this.dataGridViewCallLogs.Name = "dataGridViewCallLogs";

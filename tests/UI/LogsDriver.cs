@@ -126,6 +126,10 @@ public static partial class ConsoleDriver
             filter.dtpFromDate.Value = DateTime.Today;
             Click(filter.btnFind);
             Step(tabs[tab] + " from today " + Page(grid, pages, true) + " | " + Rows(grid));
+            // The columns set up at the first filling, still after the pages and filters: the visible ones, the time in the set formats.
+            DataGridViewCell time = grid.Rows[0].Cells[new[] { "AlertTimeStamp", "CallTimeStamp", "Timestamp" }[tab]];
+            Step(tabs[tab] + " columns " + string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name)) + " | " +
+                time.FormattedValue + " | " + ((DateTime)time.Value).ToString(Field<string>(logs, "m_strDateFormat") + " " + Field<string>(logs, "m_strTimeFormat")));
             _saveAs = Path.Combine(folder, tabs[tab] + ".csv");
             // Later, so that the Save As dialog's own loop keeps this driver's timer running.
             _console.BeginInvoke((Action)(() => Click(filter.pbExport)));

@@ -145,11 +145,13 @@ namespace Dispatcher.Tests.UI
         }
 
         [Theory]
-        [InlineData("Alert", "2 rows, page 1/2", "2 rows, page 2/2", "2 rows, page 1/2 | Bob Rescue;Bob Rescue", "1 rows, page 1/1 | Alice Patrol", 4)]
-        [InlineData("Call", "1 rows, page 1/1", "1 rows, page 1/1", "1 rows, page 1/1 | Alice Patrol", "1 rows, page 1/1 | Alice Patrol", 0)]
+        [InlineData("Alert", "2 rows, page 1/2", "2 rows, page 2/2", "2 rows, page 1/2 | Bob Rescue;Bob Rescue", "1 rows, page 1/1 | Alice Patrol", 4,
+            "DirectionImage,AlertTypeImage,PeerMDN,PeerName,AlertTimeStamp")]
+        [InlineData("Call", "1 rows, page 1/1", "1 rows, page 1/1", "1 rows, page 1/1 | Alice Patrol", "1 rows, page 1/1 | Alice Patrol", 0,
+            "DirectionImage,CallTypeImage,DisplayName,CallTimeStamp,PeerMDN,CallDuration")]
         [InlineData("Audit", "2 rows, page 1/2", "1 rows, page 2/2", "1 rows, page 1/1 | Logged in",
-            "2 rows, page 1/1 | Dispatcher presence changed to AVAILABLE (Previous presence: OFFLINE);Logged in", 2)]
-        public void LogsTabListsPagesFiltersByNameTypeAndDateAndExportsTheGridsRowsToCsv(string tab, string all, string next, string name, string type, int csvColumn)
+            "2 rows, page 1/1 | Dispatcher presence changed to AVAILABLE (Previous presence: OFFLINE);Logged in", 2, "ActionName,Timestamp,Message")]
+        public void LogsTabListsPagesFiltersByNameTypeAndDateAndExportsTheGridsRowsToCsv(string tab, string all, string next, string name, string type, int csvColumn, string columns)
         {
             Assert.Equal(all, _session.Step(tab + " all"));
             Assert.Equal(next, _session.Step(tab + " next"));
@@ -160,6 +162,10 @@ namespace Dispatcher.Tests.UI
             Assert.Equal("0 rows, page 1/0", _session.Step(tab + " nothing"));
             Assert.Equal("0 rows, page 1/0", _session.Step(tab + " from tomorrow"));
             Assert.Equal(type, _session.Step(tab + " from today"));
+            // The grid keeps the columns set up at its first filling: only the visible ones, the time in the set date and time formats.
+            string[] shown = _session.Step(tab + " columns").Split('|');
+            Assert.Equal(columns, shown[0].Trim());
+            Assert.Equal(shown[2].Trim(), shown[1].Trim());
             string[] csv = _session.Read(tab + ".csv").Split(new[] { Environment.NewLine }, StringSplitOptions.None);
             Assert.Equal("MDN- 919900000100", csv[0]);
             Assert.Equal(type.Split('|')[1].Trim(), string.Join(";", csv.Skip(3).Where(l => l.Length > 0).Select(l => l.Split(',')[csvColumn].Trim('"'))));
