@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using DispatcherShared;
 using Xunit;
@@ -39,14 +41,22 @@ namespace Dispatcher.Tests.Shared
         }
 
         [Fact]
-        public void ShippedEnglishTextsOfMessageToastTooltipAndFeatureKeysAreNotTheKeySplitIntoWords()
+        public void ShippedEnglishTextsOfMessageKeysAreNotTheKeySplitIntoWords()
         {
-            // The words such a key's marker becomes when the key is split into words, e.g.
-            // txtSendIPA_EmptySelection_mBox -> "Send IPA Empty Selection m".
-            Dictionary<string, string> markers = new Dictionary<string, string> { { "_mBox", " m " }, { "TaskNotifier", " Task Notifier " }, { "ToolTip", " Tool Tip " }, { "PoC", " Po C " } };
+            // A key that names a message box, caption, header, toast, confirmation, error, failure, tooltip or feature
+            // ships the text its caller shows, not its own words: a text of three or more words does not take all its
+            // words from the key (txtErrBkpSpcNotAvailable -> "Err Bkp Spc Not Available", txtSendIPA_EmptySelection_mBox
+            // -> "Send IPA Empty Selection m"), and a caption or header does not hold the word "Caption", "Header" or
+            // "Title" (txtMessageBoxCaptionSubscriptionStatus -> "Caption Subscription Status").
+            string[] markers = { "MessageBox", "MsgBox", "mBox", "Caption", "Header", "Toast", "TaskNotifier", "Confirm", "Err", "Fail", "ToolTip", "PoC" };
+            Func<string, List<string>> words = text => Regex.Matches(text, "[A-Z]+(?![a-z])|[A-Z]?[a-z]+").Cast<Match>().Select(m => m.Value.ToLowerInvariant()).ToList();
             List<string> keysSplitIntoWords = XDocument.Load(SharedProperties.DefaultResourceFile).Root.Elements("data")
-                .Where(d => markers.Any(m => ((string)d.Attribute("name")).Contains(m.Key) && (" " + (string)d.Element("value") + " ").Contains(m.Value)))
-                .Select(d => (string)d.Attribute("name") + ": " + (string)d.Element("value")).ToList();
+                .Where(d => d.Attribute("type") == null && markers.Any(((string)d.Attribute("name")).Contains))
+                .Select(d => new { Key = (string)d.Attribute("name"), Text = (string)d.Element("value") })
+                .Where(e => e.Key.Contains("Caption") || e.Key.Contains("Header")
+                    ? words(e.Text).Intersect(new[] { "caption", "header", "hdr", "title" }).Any()
+                    : words(e.Text).Count >= 3 && words(e.Text).All(words(e.Key).Contains))
+                .Select(e => e.Key + ": " + e.Text).ToList();
             Assert.Empty(keysSplitIntoWords);
         }
     }
