@@ -1,8 +1,8 @@
 // Part of the UI test driver (compiled with ConsoleDriver.cs). Mode "logs <pttPort> <controlPort> <folder>":
 // behind the activation check (the relay answers the subscription status), the PTT server stand-in is made
 // to send IPAs and calls through its control port, then the logs, monitored groups, non-monitored calls and
-// map panels are played as a user would, one STEP line per thing seen. CSV files and exported recordings
-// go to <folder>.
+// map panels are played as a user would, one STEP line per thing seen; last, the test stops and restarts the
+// stand-in and the presence is changed after the console's re-login. CSV files and exported recordings go to <folder>.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -226,6 +226,19 @@ public static partial class ConsoleDriver
         _console.BeginInvoke((Action)(() => Click(Field<Control>(tgs, "btnTGSMode"))));
         yield return () => mode.Text == before;
         Step("tgsc off again " + mode.Text);
+
+        // The PTT server goes away while the console is logged in (the test stops it here and starts it again
+        // on the same port 8 s later): the console connects and logs in again by itself, and the next presence
+        // the user picks in the header reaches the server.
+        Step("stop server");
+        yield return () => SubscriptionRelay.Links == 2;
+        Step("reconnected");
+        yield return Later(2);
+        yield return () => Field<bool>(_console, "_isAllRegSuccess") && Field<bool>(_console, "reLoginRegSuccess");
+        ComboBox presence = Field<ComboBox>(_console, "imgCmbBoxDispatcherPresence");
+        presence.SelectedIndex = 0;
+        yield return () => Convert.ToInt32(Field<object>(_console, "_currentPresenceStatus")) == 0;
+        Step("presence after restart " + presence.Text);
     }
 
     private static Func<bool> InCall(bool inCall)

@@ -26,7 +26,7 @@ namespace Dispatcher.Tests.UI
         private readonly PrivatePostgres _postgres = new PrivatePostgres();
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "dispatcher-logs-" + Guid.NewGuid().ToString("N"));
         public readonly List<string> Steps = new List<string>();
-        public string ServerLog;
+        public string ServerLog, RestartedServerLog;
         private readonly XDocument _strings;
 
         public LogsSession()
@@ -57,6 +57,7 @@ namespace Dispatcher.Tests.UI
                 server.StandardOutput.ReadLine();
                 Thread log = new Thread(() => ServerLog = server.StandardOutput.ReadToEnd()) { IsBackground = true };
                 log.Start();
+                Process restarted = null;
                 using (Process session = Start(driver, "logs " + pttPort + " " + controlPort + " " + Folder))
                 // The driver ends a step that waits too long itself; this is for a console that hangs.
                 using (new Timer(_ => { try { session.Kill(); } catch (InvalidOperationException) { } }, null, 600000, Timeout.Infinite))
@@ -68,12 +69,20 @@ namespace Dispatcher.Tests.UI
                         {
                             Steps.Add(line.Substring(5));
                         }
+                        // The server stops while the console is logged in, and is started again on the same ports 8 s later.
+                        if (line == "STEP stop server")
+                        {
+                            server.Kill();
+                            Thread.Sleep(8000);
+                            restarted = Start("CDEWrapper.exe", "d --port=" + pttPort + " --control-port=" + controlPort);
+                        }
                     }
                     session.WaitForExit();
                 }
-                server.Kill();
+                (restarted ?? server).Kill();
                 server.WaitForExit();
                 log.Join(10000);
+                RestartedServerLog = restarted?.StandardOutput.ReadToEnd();
             }
         }
 
@@ -199,6 +208,15 @@ namespace Dispatcher.Tests.UI
         {
             Assert.Equal("Map shown True", _session.Step("map"));
             Assert.Contains("<- on_demad_loc_req", _session.ServerLog);
+        }
+
+        [Fact]
+        public void ConsoleLogsInAgainAfterTheServerIsStoppedAndStartedAndTheNextPresenceChangeReachesIt()
+        {
+            Assert.Contains("reconnected", _session.Steps);
+            Assert.Contains("<- login_req", _session.RestartedServerLog);
+            Assert.Contains("<- presence_req", _session.RestartedServerLog);
+            Assert.Equal(_session.Text("txtGenericPresenceStatusDND"), _session.Step("presence after restart"));
         }
 
         [Fact]

@@ -9,32 +9,75 @@ using System.Threading;
 
 /// <summary>
 /// Sits between the console and the PTT server: every frame is passed on, except the
-/// console's subscription status request, which the relay answers itself with ENABLED.
+/// console's subscription status request, which the relay answers itself with ENABLED. Like the server,
+/// it drops the console when the server's link ends and refuses its connects until the server is back.
 /// </summary>
 internal static class SubscriptionRelay
 {
     /// <summary>Tone files the console asks the server side to play.</summary>
     public static readonly System.Collections.Concurrent.ConcurrentQueue<string> Tones = new System.Collections.Concurrent.ConcurrentQueue<string>();
 
+    /// <summary>Console links the relay has made to the server.</summary>
+    public static int Links;
+
     public static int Start(int serverPort)
     {
         TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         new Thread(() =>
         {
             while (true)
             {
-                TcpClient console = listener.AcceptTcpClient();
-                TcpClient server = new TcpClient("127.0.0.1", serverPort);
-                object writeLock = new object();
-                new Thread(() => Pump(server.GetStream(), console.GetStream(), null, writeLock)) { IsBackground = true }.Start();
-                new Thread(() => Pump(console.GetStream(), server.GetStream(), console.GetStream(), writeLock)) { IsBackground = true }.Start();
+                TcpClient console = listener.AcceptTcpClient(), server = Connect(serverPort);
+                bool consoleLeft = false;
+                if (server != null)
+                {
+                    Links++;
+                    object writeLock = new object();
+                    new Thread(() => { consoleLeft = Pump(console.GetStream(), server.GetStream(), console.GetStream(), writeLock); server.Close(); }) { IsBackground = true }.Start();
+                    Pump(server.GetStream(), console.GetStream(), null, writeLock);
+                }
+                // As the server would: the console's link ends with the server's, and the console's connects
+                // are refused until the server has gone (a stopping server may accept a moment longer) and accepts again.
+                console.Close();
+                if (consoleLeft)
+                {
+                    continue;
+                }
+                listener.Stop();
+                while ((server = Connect(serverPort)) != null)
+                {
+                    server.Close();
+                    Thread.Sleep(300);
+                }
+                while ((server = Connect(serverPort)) == null)
+                {
+                    Thread.Sleep(300);
+                }
+                server.Close();
+                listener = new TcpListener(IPAddress.Loopback, port);
+                listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                listener.Start();
             }
         }) { IsBackground = true }.Start();
-        return ((IPEndPoint)listener.LocalEndpoint).Port;
+        return port;
     }
 
-    private static void Pump(NetworkStream from, NetworkStream to, NetworkStream consoleSide, object writeLock)
+    private static TcpClient Connect(int port)
+    {
+        try
+        {
+            return new TcpClient("127.0.0.1", port);
+        }
+        catch (SocketException)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>Passes frames on until `from` ends its side (true) or a stream fails (false).</summary>
+    private static bool Pump(NetworkStream from, NetworkStream to, NetworkStream consoleSide, object writeLock)
     {
         byte[] header = new byte[13];
         try
@@ -67,7 +110,13 @@ internal static class SubscriptionRelay
         }
         catch (IOException)
         {
+            return false;
         }
+        catch (ObjectDisposedException)
+        {
+            return false;
+        }
+        return true;
     }
 
     private static void Write(NetworkStream stream, object writeLock, string xml)
