@@ -128,7 +128,7 @@ namespace DispatcherUI
             {
                 // Only changes in the checkbox column are handled. Any change there, check or
                 // uncheck, refreshes both the groups and the members.
-                if (dataGridViewGroupName.Columns[e.ColumnIndex].Name == "chkBoxSelectGroup")
+                if (dataGridViewGroupName.Columns[e.ColumnIndex].Name == "chkBoxSelectGroup" && !m_IsGroupsUpdating)
                 {
                     DataGridViewCheckBoxCell groupChkBoxCell = (DataGridViewCheckBoxCell)dataGridViewGroupName.Rows[e.RowIndex].Cells["chkBoxSelectGroup"];
                     if ((bool)groupChkBoxCell.Value)
@@ -138,7 +138,11 @@ namespace DispatcherUI
                         m_strHighlightedGroupID = (string)dataGridViewGroupName.Rows[e.RowIndex].Cells["GroupID"].Value;
 
                     }
+                    // Under Mono, resetting the rows ends the checkbox's edit, which commits it
+                    // again and raises this event again: that nested call does nothing.
+                    m_IsGroupsUpdating = true;
                     UpdateGroups();
+                    m_IsGroupsUpdating = false;
                     UpdateGroupMembers();
 
                 }

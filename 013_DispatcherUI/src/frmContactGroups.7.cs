@@ -111,6 +111,7 @@ namespace DispatcherUI
         private bool _isContactCellValueneededEnabled;
         private bool _isBroadcastCellValueNeededEnabled;
         private bool m_IsFilteringInProcess;
+        private bool m_IsGroupsUpdating;
         private bool bStopContactSelectionChangedEvent;
 
         private string m_strCall;

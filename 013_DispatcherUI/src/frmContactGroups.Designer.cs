@@ -213,6 +213,8 @@ namespace DispatcherUI
             this.dataGridViewGroupName.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.dataGridViewGroupName_CellValueNeeded);
             this.dataGridViewGroupName.CellValuePushed += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.dataGridViewGroupName_CellValuePushed);
             this.dataGridViewGroupName.CurrentCellDirtyStateChanged += new System.EventHandler(this.dataGridViewGroupName_CurrentCellDirtyStateChanged);
+            // Mono raises no dirty state for a checkbox click: the click itself commits the tick.
+            this.dataGridViewGroupName.CellContentClick += (sender, e) => this.dataGridViewGroupName.EndEdit();
             // 
             // chkBoxSelectGroup
             // 

@@ -114,8 +114,10 @@ public static class PanelsDriver
         {
             Untick(ContactsGrid(), "DisplayName", "Alice Patrol");
             Tab("tabPageGroups");
-            Tick(GroupsGrid(), "GroupDisplayName", "Patrol");
+            // Patrol is ticked with the mouse, then another group's name is clicked.
+            MouseClick(GroupsGrid(), "GroupDisplayName", "Patrol");
             Step("group members " + Rows(Grid("dataGridViewGroupMembers"), "GroupMemberDisplayName"));
+            NameClick(GroupsGrid(), "GroupDisplayName", "Depot");
         });
         Act(() => { Untick(GroupsGrid(), "GroupDisplayName", "Patrol"); Tab("tabPageContacts"); });
         // An ad hoc (local) group with Alice and Bob.
@@ -384,6 +386,19 @@ public static class PanelsDriver
         {
             typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { e });
         }
+    }
+
+    /// <summary>A left click on the `column` cell of the row that shows `value` there, as the window system gives it: the
+    /// release is queued, then the press goes to the grid (the code starts a drag of the row there, which the release ends).</summary>
+    private static void NameClick(DataGridView grid, string column, string value)
+    {
+        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
+        IntPtr at = (IntPtr)((cell.Y + 5) << 16 | cell.X + 5);
+        Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+        typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null)
+            .Invoke(null, new object[] { grid.Handle, Enum.ToObject(msg, 0x202), IntPtr.Zero, at });
+        typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { Message.Create(grid.Handle, 0x201, (IntPtr)1, at) });
     }
 
     private static void Tab(string page)
