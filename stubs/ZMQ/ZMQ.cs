@@ -152,9 +152,9 @@ namespace ZMQ
                     return message;
                 }
             }
-            catch (System.Exception) when (_disposed)
+            catch (System.Exception e) when (_disposed && !(e is ThreadAbortException))
             {
-                // closed by another thread while waiting
+                // closed by another thread while waiting (an abort goes on: Mono raises it no more after a filtered catch)
             }
             if (_disposed)
             {
