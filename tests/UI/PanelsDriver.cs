@@ -366,9 +366,15 @@ public static class PanelsDriver
             .Where((text, r) => TextRenderer.MeasureText(text, grid.Font).Width <= grid.GetCellDisplayRectangle(c, r, true).Width));
     }
 
+    /// <summary>The index of the first row whose `column` shows `value`.</summary>
+    private static int RowOf(DataGridView grid, string column, string value)
+    {
+        return Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+    }
+
     private static void Tick(DataGridView grid, string column, string value, bool on = true)
     {
-        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        int row = RowOf(grid, column, value);
         grid.CurrentCell = grid.Rows[row].Cells[0];
         grid.Rows[row].Cells[0].Value = on;
         grid.Refresh();
@@ -379,7 +385,7 @@ public static class PanelsDriver
     /// <summary>A left click on the first cell (the checkbox) of the row whose `column` shows `value`, as the mouse gives it.</summary>
     private static void MouseClick(DataGridView grid, string column, string value)
     {
-        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        int row = RowOf(grid, column, value);
         System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(0, row, false);
         MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, cell.X + cell.Width / 2, cell.Y + cell.Height / 2, 0);
         foreach (string step in new[] { "OnMouseDown", "OnMouseUp", "OnMouseClick" })
@@ -392,7 +398,7 @@ public static class PanelsDriver
     /// release is queued, then the press goes to the grid (the code starts a drag of the row there, which the release ends).</summary>
     private static void NameClick(DataGridView grid, string column, string value)
     {
-        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        int row = RowOf(grid, column, value);
         System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
         IntPtr at = (IntPtr)((cell.Y + 5) << 16 | cell.X + 5);
         Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
@@ -417,7 +423,7 @@ public static class PanelsDriver
     /// the cell, the right button goes down and up there), then the item of the menu that opened.</summary>
     private static void RowMenu(DataGridView grid, string column, string value, string menu, int item)
     {
-        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells[column].Value) == value);
+        int row = RowOf(grid, column, value);
         System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns[column].Index, row, false);
         foreach (int message in new[] { 0x200, 0x204, 0x205 })
         {
@@ -452,7 +458,7 @@ public static class PanelsDriver
     private static void AlertMenu(string peer, int item)
     {
         DataGridView grid = AlertsGrid();
-        int row = Enumerable.Range(0, grid.RowCount).First(r => Convert.ToString(grid.Rows[r].Cells["PeerName"].Value) == peer);
+        int row = RowOf(grid, "PeerName", peer);
         System.Drawing.Rectangle cell = grid.GetCellDisplayRectangle(grid.Columns["PeerName"].Index, row, false);
         grid.ClearSelection();
         grid.Rows[row].Selected = true;
