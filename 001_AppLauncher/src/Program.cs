@@ -137,6 +137,7 @@ namespace AppLauncher
         /// </summary>
         private static void Application_ThreadException(object sender, System.Threading.ThreadExceptionEventArgs e)
         {
+            frmAppLauncher?.postLoggertNotification(LoggerLayer.eLogMesssageType.ErrorLog, string.Empty, e.Exception.ToString());
         }
 
         /// <summary>
