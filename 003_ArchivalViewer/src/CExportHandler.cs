@@ -18,10 +18,11 @@ namespace ArchivalViewer
    public class CExportHandler
     {
         /// <summary>
-        /// This is static, but every constructor replaces it, so a new handler drops any call
-        /// indexes tracked by an earlier one.
+        /// This is static and shared by every handler. Only the first constructor creates it, so
+        /// call indexes tracked by an earlier handler are kept.
         /// </summary>
         private static Dictionary<string, DateTime> m_dCallIndex;
+        private static readonly object m_oCallIndexLock = new object();
         public string CallIndex, Prefix;
         private ResourceManager _resourceMgr;
         private Logger _logger;
@@ -35,8 +36,8 @@ namespace ArchivalViewer
             _resourceMgr = resourceMgr;
             _logger = Logger.Instance;
             _dbLayer = DbLayer.DbInstance;
-            // Resetting here clears in-flight exports that belong to any other instance.
-            m_dCallIndex = new Dictionary<string, DateTime>();
+            // Only the first handler creates the set, so in-flight exports of other instances are kept.
+            lock (m_oCallIndexLock) { if (m_dCallIndex == null) m_dCallIndex = new Dictionary<string, DateTime>(); }
         }
 
         // Export Handle on Windows Client
@@ -88,7 +89,7 @@ namespace ArchivalViewer
                     // Add throws if this call index is already in flight. The exception goes to
                     // the outer catch, and the notification there closes the earlier export's
                     // entry.
-                    m_dCallIndex.Add(callIndex, DateTime.Now);
+                    lock (m_oCallIndexLock) { m_dCallIndex.Add(callIndex, DateTime.Now); }
                     // The timer starts only after the entry exists, so the two-minute window is
                     // measured from this point.
                     timerExport.Start();
@@ -126,7 +127,7 @@ namespace ArchivalViewer
                             {
                                 // The entry is gone if the timer already reported a timeout. The
                                 // conversion then stops without touching the remaining files.
-                                if (!m_dCallIndex.ContainsKey(callIndex)) break;
+                                lock (m_oCallIndexLock) { if (!m_dCallIndex.ContainsKey(callIndex)) break; }
                                 // The AMR file keeps the temp file's name with its extension
                                 // changed, so _1.amr stays _1.amr and a single-channel .wav
                                 // becomes .amr.
@@ -157,7 +158,7 @@ namespace ArchivalViewer
                             {
                                 // This stops copying once a timeout has already been reported for
                                 // this call.
-                                if (!m_dCallIndex.ContainsKey(callIndex)) break;
+                                lock (m_oCallIndexLock) { if (!m_dCallIndex.ContainsKey(callIndex)) break; }
                                 _logger.WriteLog(eLogMesssageType.DEBUG, "Start to Convert AMR to WAV. src File Name :: " + strTempWaveExportFilePath + " Dest File Name :: " + System.IO.Path.GetFileName(strFile));
                                 // The stored recording is AMR: mode 1 converts it to WAV in the
                                 // WAV folder (mode 2 gives AMR, as the console's export does).
@@ -178,7 +179,7 @@ namespace ArchivalViewer
                     {
                         // After a timeout, files not yet copied are never delivered, even though
                         // the temp folder is still deleted below.
-                        if (!m_dCallIndex.ContainsKey(callIndex)) break;
+                        lock (m_oCallIndexLock) { if (!m_dCallIndex.ContainsKey(callIndex)) break; }
                         // The overwrite flag replaces files of the same name already in the user's
                         // folder.
                         System.IO.File.Copy(exportFile, System.IO.Path.Combine(strDestination, System.IO.Path.GetFileName(exportFile)), true);
@@ -228,7 +229,8 @@ namespace ArchivalViewer
                 // ToDictionary takes a snapshot, because SendUINotification removes entries while
                 // this loop runs. An entry qualifies when its start time is more than two minutes
                 // before now.
-                var timedoutCalls = m_dCallIndex.Where(r => r.Value < DateTime.Now.AddMinutes(-2)).ToDictionary(t => t.Key);
+                Dictionary<string, KeyValuePair<string, DateTime>> timedoutCalls;
+                lock (m_oCallIndexLock) { timedoutCalls = m_dCallIndex.Where(r => r.Value < DateTime.Now.AddMinutes(-2)).ToDictionary(t => t.Key); }
                 foreach (string callIndex in timedoutCalls.Keys)
                 {
                     _logger.WriteLog(eLogMesssageType.DEBUG, "Timed Out :: callIndex :: " + callIndex);
@@ -243,16 +245,18 @@ namespace ArchivalViewer
         }
 
         /// <summary>
-        /// Shows at most one message per in-flight call index. Removing the entry afterwards is
-        /// what makes the later loop checks and any later notifications skip it.
+        /// Shows at most one message per in-flight call index. Removing the entry is what makes
+        /// the later loop checks and any later notifications skip it.
         /// </summary>
         private void SendUINotification(string strCode, string callIndex, string strmsg)
         {
             try
             {
                 _logger.WriteLog(eLogMesssageType.DEBUG, "ENTER::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
+                bool bTracked;
+                lock (m_oCallIndexLock) { bTracked = m_dCallIndex.Remove(callIndex); }
                 // When the call index is not tracked, nothing is shown and nothing is removed.
-                if (m_dCallIndex.ContainsKey(callIndex))
+                if (bTracked)
                 {
                     _logger.WriteLog(eLogMesssageType.DEBUG, "SendUINotification for CallIndex :: " + callIndex + " and strCode ::" + strCode);
                     if (strCode == "200")
@@ -263,9 +267,8 @@ namespace ArchivalViewer
                     {
                         MessageBox.Show(_resourceMgr.GetString("txtExportRecordFileFailure"), _resourceMgr.GetString("txtExportRecordFileCaption"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     }
-                    // The entry is removed only after the message box is closed, because
-                    // MessageBox.Show blocks until then.
-                    m_dCallIndex.Remove(callIndex);
+                    // The entry was removed before the message box opened, because
+                    // MessageBox.Show blocks until it is closed.
                     _logger.WriteLog(eLogMesssageType.DEBUG, " CallID has been removed from m_dCallIndex :: " + callIndex + " and strCode ::" + strCode);
                 }
             }
@@ -378,9 +381,10 @@ namespace ArchivalViewer
             }
             catch (Exception)
             {
-                // Any failure to start or wait on the process is logged here, and the export goes
-                // on with the next file.
+                // Any failure to start or wait on the process is logged here and passed on to the
+                // caller, which marks the export as failed.
                 _logger.WriteLog(eLogMesssageType.DEBUG, "ERROR :: AmrToWaveConverter.exe can't be found.");
+                throw;
             }
             _logger.WriteLog(eLogMesssageType.DEBUG, "EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
