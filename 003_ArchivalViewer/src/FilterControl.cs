@@ -307,13 +307,13 @@ namespace ArchivalViewer
             // An empty box stays empty; ParseExact would throw on it.
             if (!string.IsNullOrEmpty(txtFromDate.Text.Trim()))
             {
-                DateTime filterDate = DateTime.ParseExact(txtFromDate.Text.Trim(), m_strDateFormat, CultureInfo.InvariantCulture);
+                DateTime filterDate = DateTime.ParseExact(txtFromDate.Text.Trim(), m_strDateFormat, CultureInfo.CurrentCulture);
                 txtFromDate.Text = filterDate.ToString(Utility.DateFormat);
             }
 
             if (!string.IsNullOrEmpty(txtToDate.Text.Trim()))
             {
-                DateTime filterDate = DateTime.ParseExact(txtToDate.Text.Trim(), m_strDateFormat, CultureInfo.InvariantCulture);
+                DateTime filterDate = DateTime.ParseExact(txtToDate.Text.Trim(), m_strDateFormat, CultureInfo.CurrentCulture);
                 txtToDate.Text = filterDate.ToString(Utility.DateFormat);
             }
 
