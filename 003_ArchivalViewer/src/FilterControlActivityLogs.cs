@@ -115,14 +115,14 @@ namespace ArchivalViewer
         {
             if (!string.IsNullOrEmpty(txtFromDate.Text.Trim()))
             {
-                DateTime dtFromDate = DateTime.ParseExact(txtFromDate.Text.Trim(), m_strDateFormat, CultureInfo.InvariantCulture);
+                DateTime dtFromDate = DateTime.ParseExact(txtFromDate.Text.Trim(), m_strDateFormat, CultureInfo.CurrentCulture);
                 txtFromDate.Text = dtFromDate.ToString(Utility.DateFormat);
             }
 
 
             if (!string.IsNullOrEmpty(txtToDate.Text.Trim()))
             {
-                DateTime dtFromDate = DateTime.ParseExact(txtToDate.Text.Trim(), m_strDateFormat, CultureInfo.InvariantCulture);
+                DateTime dtFromDate = DateTime.ParseExact(txtToDate.Text.Trim(), m_strDateFormat, CultureInfo.CurrentCulture);
                 txtToDate.Text = dtFromDate.ToString(Utility.DateFormat);
             }
 
