@@ -224,7 +224,7 @@ namespace ArchivalViewer
             try
             {
                 // No call Log is selected
-                if (dgvCallRecordings.SelectedRows.Count < 1)
+                if (dgvCallLogs.SelectedRows.Count < 1)
                 {
                     MessageBox.Show(_resourceManager.GetString("txtCallLogsExportRecordingNotificationNoCallFound"), _resourceManager.GetString("txtCallLogsExportRecordingNotificationHeader"),
                         MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
