@@ -388,11 +388,12 @@ namespace ArchivalViewer
             }
 
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            // Any failure in the export is swallowed and logged at DEBUG level. The user gets no
-            // error, only the final progress report.
-            _logger.WriteLog(eLogMesssageType.DEBUG, DateTime.Now.ToUniversalTime() + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+            // Any failure in the export is logged with its details and passed on to the worker,
+            // which reports it through the completion event's Error property.
+            _logger.WriteLog(eLogMesssageType.ERROR, DateTime.Now.ToUniversalTime() + " " + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + " " + ex.ToString());
+            throw;
         }
         finally
         {

@@ -845,6 +845,11 @@ namespace ArchivalViewer
 
                 filterControlAuditLogs.pbExport.BackgroundImage = filterControlAuditLogs.m_imgExport;
                 filterControlAuditLogs.pbExport.BackgroundImageLayout = ImageLayout.Center;
+
+                if (e.Error != null)
+                {
+                    MessageBox.Show(_resourceManager.GetString("frmLogsExport") + " " + _resourceManager.GetString("txtGenericFailed"), _resourceManager.GetString("txtDataTool_mBox_Header"), MessageBoxButtons.OK);
+                }
             }
             catch (Exception ex)
             {
