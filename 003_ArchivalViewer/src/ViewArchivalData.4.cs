@@ -546,17 +546,26 @@ namespace ArchivalViewer
                 _dbLayer.ClearDataFromTbls();
                 if (dgvCallLogs.Rows.Count > 0)
                 {
-                    dgvCallLogs.Rows.Clear();
+                    if (dgvCallLogs.DataSource != null)
+                        dgvCallLogs.DataSource = null;
+                    else
+                        dgvCallLogs.Rows.Clear();
                 }
 
                 if (dgvAlertLogs.Rows.Count > 0)
                 {
-                    dgvAlertLogs.Rows.Clear();
+                    if (dgvAlertLogs.DataSource != null)
+                        dgvAlertLogs.DataSource = null;
+                    else
+                        dgvAlertLogs.Rows.Clear();
                 }
 
                 if (dgvAuditLogs.Rows.Count > 0)
                 {
-                    dgvAuditLogs.Rows.Clear();
+                    if (dgvAuditLogs.DataSource != null)
+                        dgvAuditLogs.DataSource = null;
+                    else
+                        dgvAuditLogs.Rows.Clear();
                 }
                 // This grid is bound through DataSource, so it is cleared by unbinding. Calling
                 // Rows.Clear on a bound grid would throw.
