@@ -58,6 +58,7 @@ namespace AuditTimer
     private static readonly Object _lockerTimerTransactionalCommand = new Object();
     private static readonly Object _lockerTimerParams = new Object();
     private static readonly Object _lockerStoppedCommands = new Object();
+    private static readonly Object _lockerExpiredCommands = new Object();
 
     private TimerHandler()
     {
@@ -203,7 +204,19 @@ namespace AuditTimer
       }
       else if (timerMessage.TimerMessageType == TimerMessageType.StartCommand && timerMessage.IsRecursive == false)
       {
-        HandleStopCommand(timerMessage);
+        lock (_lockerTimerCommand)
+        {
+          // Only the entry that fired is dropped; its one-shot timer is already gone, so no stop mark is set.
+          int index = _timerCommands.FindIndex(item => item.TimerCommand == timerMessage.TimerCommand && item.IncommingTimeStamp == timerMessage.IncommingTimeStamp);
+          if (index >= 0)
+          {
+            _timerCommands.RemoveAt(index);
+          }
+        }
+      }
+      lock (_lockerExpiredCommands)
+      {
+        _expiredCommands.RemoveAll(item => item.TimerCommand == timerMessage.TimerCommand && item.IncommingTimeStamp == timerMessage.IncommingTimeStamp && string.Compare(item.MonitorId, timerMessage.MonitorId) == 0);
       }
 
       Disp_QueueMessage queueMessage = CreateEngineLayerMessage(timerMessage);
@@ -307,8 +320,9 @@ namespace AuditTimer
         if (item == null)
         {
           _timerTransactionCommands.Add(timerMessage);
-          // Several transactions for one command share a timer, which finds all of them by age.
-          // _timersCreated is never added to here, so this check always passes.
+          // Each transaction gets its own timer (_timersCreated is never added to, so this check
+          // always passes); every timer takes all expired entries of its command out of the list,
+          // and a transaction timer that finds none is released.
           if (_timersCreated.Contains(timerMessage.TimerCommand) == false)
           {
             StartTimer(timerMessage);
@@ -368,13 +382,22 @@ namespace AuditTimer
             // past. Example: arrived 10:00:00, duration 30 s, so it qualifies on any tick after
             // 10:00:30.
             expiredTimer = _timerTransactionCommands.FindAll(item => item.TimerCommand == auditTimer.AuditCommand && item.IncommingTimeStamp.AddSeconds(seconds) < DateTime.Now);
+            _timerTransactionCommands.RemoveAll(item => expiredTimer.Contains(item));
           }
           if (expiredTimer != null)
           {
-            // Expired entries are not removed here; they leave the list only when the worker
-            // handles the expired message and calls the stop path.
-            _expiredCommands.AddRange(expiredTimer);
+            // Expired entries are taken out of the list as they are found, so each is posted once
+            // even when several timers scan the same command.
+            lock (_lockerExpiredCommands)
+            {
+              _expiredCommands.AddRange(expiredTimer);
+            }
             PostExpiredMessages(expiredTimer);
+            if (expiredTimer.Count == 0)
+            {
+              // Nothing is left for this timer to report, so it is released below.
+              auditTimer.AutoReset = false;
+            }
           }
         }
         else
@@ -389,7 +412,10 @@ namespace AuditTimer
             // Flagging the message before queueing it makes the worker treat it as an expiry
             // instead of a new start.
             item.IsExpired = true;
-            _expiredCommands.Add(item);
+            lock (_lockerExpiredCommands)
+            {
+              _expiredCommands.Add(item);
+            }
             Disp_QueueMessage deMessage = GetTimerQueueMessage(item);
             _timerSenderWrapper.SendMessage(deMessage);
           }
