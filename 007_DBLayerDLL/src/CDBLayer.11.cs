@@ -84,6 +84,7 @@ namespace DBLayerDLL
             postLoggertNotification(ModuleLoader.eLogMesssageType.LOG_DEBUG, "ENTER::" + this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
 
             int nRetval = 0;
+            m_tMutexContactRetreiver.WaitOne();
             try
             {
               
@@ -199,6 +200,10 @@ namespace DBLayerDLL
             {
                 postLoggertNotification(ModuleLoader.eLogMesssageType.LOG_ERROR, e.ToString());
                 Dispatcher.Exception.ExceptionManager.Instance.Display(e.Message, e, Dispatcher.Exception.FormDisplayType.WinForm);            
+            }
+            finally
+            {
+                m_tMutexContactRetreiver.ReleaseMutex();
             }
             postLoggertNotification(ModuleLoader.eLogMesssageType.LOG_DEBUG, "EXIT::" + this.GetType().FullName + "." + MethodInfo.GetCurrentMethod().Name);
             return nRetval;
