@@ -503,6 +503,10 @@ namespace DBLayerDLL
                     "SELECT \"RecorderID\", \"EndTimeStamp\", \"RecordingFileName\", \"StartTimeStamp\", \"CallIndex\" " +
                     "FROM \"CallRecordings\" WHERE \"CallIndex\" = @CallIndex";
 
+                if (m_OdbcRecordingConnection != null)
+                {
+                    m_OdbcRecordingConnection.Dispose();
+                }
                 m_OdbcRecordingConnection = new NpgsqlConnection(m_strConnectionString);
                 m_OdbcRecordingConnection.Open();
 
@@ -525,6 +529,10 @@ namespace DBLayerDLL
                 string strGetCallRecodingFileDetailsQuery = "SELECT \"RecordingContent\" FROM \"CallRecordings\" " +
                 "WHERE \"CallIndex\" = @CallIndex AND \"RecorderID\" = @RecorderID";
 
+                if (m_OdbcRecordingConnection != null)
+                {
+                    m_OdbcRecordingConnection.Dispose();
+                }
                 m_OdbcRecordingConnection = new NpgsqlConnection(m_strConnectionString);
                 m_OdbcRecordingConnection.Open();
 
