@@ -305,15 +305,16 @@ namespace DBLayerDLL
             clientAdapter.SelectCommand.Parameters.Add("@PeerName", NpgsqlDbType.Varchar).Value = string.Format("%{0}%", name);
             clientAdapter.SelectCommand.Parameters.Add("@PeerMDN", NpgsqlDbType.Varchar).Value = string.Format("%{0}%", mdn);
             clientAdapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
-            // Open and Fill errors are swallowed silently without being logged, and an empty table
-            // is returned. Close in finally is harmless even when Open failed.
+            // Open and Fill errors are logged, and an empty table is returned. Close in finally
+            // is harmless even when Open failed.
             try
             {
                 m_clientConnection.Open();
                 clientAdapter.Fill(m_tAlertsDataTable);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                postLoggertNotification(eLogMesssageType.ERROR_LOG, ex.Message);
             }
             finally
             {
