@@ -67,6 +67,9 @@ namespace DBLayerDLL
                                         ).Skip(nRowIndex).Take(1).ToArray();
                     }
 
+                    if (results.Length == 0)
+                        return null;
+
                     // Column 0 shows direction, column 1 the alert type icon and column 2 the
                     // action status icon.
                     if (nColumnIndex == 0)
