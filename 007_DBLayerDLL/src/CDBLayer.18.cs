@@ -238,7 +238,7 @@ namespace DBLayerDLL
                 {
                     // Contains is a substring match, so an MDN can select a row whose PeerMDN only
                     // contains it. Only the first match is deleted for each contact.
-                    dr = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.Field<string>("PeerMDN").Contains(item.m_strMDN)).FirstOrDefault();
+                    dr = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("PeerMDN").Contains(item.m_strMDN)).FirstOrDefault();
                     if (dr != null)
                     {
                         dr.Delete();
