@@ -447,9 +447,9 @@ namespace DBLayerDLL
             m_tMutexODL.WaitOne();
             try
             {
-                // Contains matches any row whose PeerMDN includes this MDN as a substring, and
-                // only the first such row is deleted; a null PeerMDN throws and is logged.
-                DataRow rowFound = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.Field<String>("PeerMDN").Contains(peerMDN)).FirstOrDefault();
+                // Matches only a row whose PeerMDN equals this MDN exactly, and only the first
+                // such row is deleted.
+                DataRow rowFound = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.Field<String>("PeerMDN") == peerMDN).FirstOrDefault();
                 if (rowFound != null)
                 {
                     rowFound.Delete();
