@@ -386,7 +386,7 @@ namespace DBLayerDLL
             m_dtDispatcherInfo = new DataTable("DispatcherInfo");
 
             // HardwareID is matched as text against the MAC string, which has no separators.
-            m_OdbcDataAdapterDispatcherInfo.SelectCommand = new NpgsqlCommand("SELECT \"DispatcherID\", \"DispatcherMDN\", \"DispatcherDisplayName\", \"LastMapCenterLat\", \"LastMapCenteLong\", \"LastMapZoom\", \"DispatcherVersion\", \"PresenceStatus\" from \"DispatcherInfo\" where \"HardwareID\"=@HardwareID;", m_OdbcConnectionDispatcherInfo);
+            m_OdbcDataAdapterDispatcherInfo.SelectCommand = new NpgsqlCommand("SELECT \"DispatcherID\", \"DispatcherMDN\", \"DispatcherDisplayName\", \"LastMapCenterLat\", \"LastMapCenteLong\", \"LastMapZoom\", \"DispatcherVersion\", \"PresenceStatus\", \"HardwareID\" from \"DispatcherInfo\" where \"HardwareID\"=@HardwareID;", m_OdbcConnectionDispatcherInfo);
             m_OdbcDataAdapterDispatcherInfo.SelectCommand.Parameters.Add("@HardwareID", NpgsqlDbType.Varchar);
             FetchMACID();
 
@@ -576,12 +576,12 @@ namespace DBLayerDLL
         }
 
         /// <summary>
-        /// Rows.Find searches the primary key, which is DispatcherID, so the argument is compared
-        /// against dispatcher IDs. A miss returns 0.
+        /// The argument is compared against the HardwareID column of the loaded rows. A miss
+        /// returns 0.
         /// </summary>
         private int FindDispatcherID(string strHardWareID)
         {
-            DataRow ipRow = m_dtDispatcherInfo.Rows.Find(strHardWareID);
+            DataRow ipRow = m_dtDispatcherInfo.AsEnumerable().FirstOrDefault(row => row.Field<string>("HardwareID") == strHardWareID);
             int retDispatcherID = 0;
 
             if (ipRow != null)
