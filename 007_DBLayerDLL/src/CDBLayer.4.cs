@@ -271,12 +271,18 @@ namespace DBLayerDLL
         {
             try
             {
-                // Rows.Clear removes rows without marking them Deleted, so
-                // GetChanges(DataRowState.Deleted) below finds no deleted rows and yields null.
-                // Update on a null table throws ArgumentNullException, and the catch below reports
-                // it.
-                m_OdbcDataTableLastMapMembers.Rows.Clear();
-                m_OdbcDataAdapterLastMapMembers.Update(((DataTable)m_OdbcDataTableLastMapMembers).GetChanges(DataRowState.Deleted));
+                // Each row is marked Deleted. The DeleteCommand has no WHERE clause and empties the
+                // whole table in one run, so only the first deleted row is sent to it; a second
+                // run would affect no row and throw DBConcurrencyException.
+                for (int i = m_OdbcDataTableLastMapMembers.Rows.Count - 1; i >= 0; i--)
+                {
+                    m_OdbcDataTableLastMapMembers.Rows[i].Delete();
+                }
+                DataRow[] deletedRows = m_OdbcDataTableLastMapMembers.Select(null, null, DataViewRowState.Deleted);
+                if (deletedRows.Length > 0)
+                {
+                    m_OdbcDataAdapterLastMapMembers.Update(new DataRow[] { deletedRows[0] });
+                }
                 m_OdbcDataTableLastMapMembers.AcceptChanges();
             }
             catch(Exception e)
