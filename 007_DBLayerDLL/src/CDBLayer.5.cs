@@ -212,7 +212,7 @@ namespace DBLayerDLL
                     // member.
                     DataRow rDataRow = m_DataTableAdhocGroupMemberInfo.AsEnumerable().Where(row => 
                         row.Field<long>("ADGroupID") == cDBAdhocInfoMessage.m_strADGroupID && 
-                        row.Field<string>("GroupMember") == member.MEMBER).Single();
+                        row.Field<string>("GroupMember") == member.MEMBER).SingleOrDefault();
                     if(rDataRow != null)
                     {
                         postLoggertNotification(eLogMesssageType.Error, m_intfModuleLoader.GetAuditString("DB", AuditType.EVT, Direction.NONE, "Local Group member deleted"));
@@ -232,7 +232,7 @@ namespace DBLayerDLL
         {
             //Issue : Local Admin rename the adhoc grp
             DataRow rDataRow = m_DataTableAdhocGroupsInfo.AsEnumerable().Where(row => 
-                row.Field<long>("ADGroupID") == cDBAdhocInfoMessage.m_strADGroupID).Single();
+                row.Field<long>("ADGroupID") == cDBAdhocInfoMessage.m_strADGroupID).SingleOrDefault();
 
             if (rDataRow != null && rDataRow["ADGroupName"].ToString() != cDBAdhocInfoMessage.m_strADGroupName)
             {
