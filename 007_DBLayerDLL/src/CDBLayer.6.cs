@@ -65,8 +65,8 @@ namespace DBLayerDLL
             m_OdbcDataAdapterIPA.UpdateCommand.Parameters["@AlertID"].SourceVersion = DataRowVersion.Original;
             m_OdbcDataAdapterIPA.UpdateCommand.UpdatedRowSource = UpdateRowSource.Both;
             // The WHERE clause is sent exactly as written. SQL evaluates AND before OR, so the
-            // IsHistory and IsIncoming conditions apply only to ActionStatus 0.
-            m_OdbcDataAdapterIPA.SelectCommand = new NpgsqlCommand("SELECT \"AlertID\", \"AlertType\", \"ActionStatus\", \"IsIncoming\", \"PeerMDN\", \"PeerName\", \"DispatcherID\", \"AlertTimeStamp\", \"IsHistory\" FROM \"Alerts\" WHERE \"IsHistory\"='false' and \"IsIncoming\"='true' and \"ActionStatus\"=0 or \"ActionStatus\"=1 or \"ActionStatus\"=2  or \"ActionStatus\"=4  or \"ActionStatus\"=5", m_OdbcConnectionIPA);
+            // ActionStatus alternatives are grouped and IsHistory and IsIncoming apply to each.
+            m_OdbcDataAdapterIPA.SelectCommand = new NpgsqlCommand("SELECT \"AlertID\", \"AlertType\", \"ActionStatus\", \"IsIncoming\", \"PeerMDN\", \"PeerName\", \"DispatcherID\", \"AlertTimeStamp\", \"IsHistory\" FROM \"Alerts\" WHERE \"IsHistory\"='false' and \"IsIncoming\"='true' and (\"ActionStatus\"=0 or \"ActionStatus\"=1 or \"ActionStatus\"=2  or \"ActionStatus\"=4  or \"ActionStatus\"=5)", m_OdbcConnectionIPA);
             // AddWithKey brings key and column constraints from the database into the table schema
             // during Fill.
             m_OdbcDataAdapterIPA.MissingSchemaAction = MissingSchemaAction.AddWithKey;
