@@ -50,6 +50,10 @@ namespace DBLayerDLL
                 postLoggertNotification(eLogMesssageType.ERROR_PROD, e.ToString());
                 ExceptionManager.Instance.Display(e.Message, e, FormDisplayType.OkCancel);
             }
+            finally
+            {
+                m_DBConnection.Close();
+            }
 
             // This is the number of rows affected, or 0 if the command failed.
             return nResult;
@@ -735,7 +739,7 @@ namespace DBLayerDLL
                 // which has same peerMDN and actionStatus.
                 foundRows = m_OdbcDataTableIPA.AsEnumerable()
                     .Where(row => 
-                            ((peerMDN.Trim() == row.Field<string>("PeerMDN").Trim()) &&
+                            ((peerMDN.Trim() == (row.Field<string>("PeerMDN") ?? string.Empty).Trim()) &&
                             (row.Field<int>("ActionStatus") != (int)ActionStatus.ACTION_ATTTENDED))
                         )
                     .ToArray();
