@@ -53,8 +53,9 @@ namespace DBLayerDLL
         }
         public void UpdateCallJoinedorLeftNtfy(String sessionID, bool joinorLeft)
         {
-            // This method, the two below it and the participant-list methods read and write the
-            // shared table without taking m_tMutexCallNotification, and they change only the
+            // This method, the two below it and the participant-list methods other than
+            // UpdateTimeOutOfParticipantReq read and write the shared table without taking
+            // m_tMutexCallNotification, and they change only the
             // in-memory row; nothing here sends HasDispJoined to the database.
             DataRow drUpdate = m_OdbcDataTableCallNotification.Rows.Cast<DataRow>()
                 .Where(row => row["SessionID"].ToString() == sessionID)
@@ -117,27 +118,35 @@ namespace DBLayerDLL
         {
             postLoggertNotification(eLogMesssageType.enumTRACELOG, " ENTER::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
             List<String> lstFinalresults = new List<string>();
-            EnumerableRowCollection<DataRow> drUpdate = m_OdbcDataTableCallNotification.AsEnumerable()
-                                                    .Where(datarow =>
-                                                           {
-                                                               // Only live calls whose request is still in the
-                                                               // Requested state are checked, so a request that has
-                                                               // already been answered or timed out is never
-                                                               // reported twice.
-                                                               if (!(bool)datarow["IsExpired"] && (int)datarow["PartcpntLstReqStatus"] == (int)ParticipantListReqStatus.enumRequested)
-                                                               {
-                                                                   DateTime dttemp = Convert.ToDateTime(datarow["PartcpntLstReqTime"].ToString());
-                                                                   return dttemp.AddSeconds(timeOut).CompareTo(DateTime.Now)<0;
-                                                               }
-                                                               return false;
-                                                           });
-            // The query is lazy, and each row is checked again as the loop reaches it. Changing
-            // the status inside the loop is fine because only the current row changes.
-            foreach (DataRow timedoutRow in  drUpdate)
+            m_tMutexCallNotification.WaitOne();
+            try
             {
-                timedoutRow["PartcpntLstReqStatus"] = ParticipantListReqStatus.enumTimedOut;
-                lstFinalresults.Add(timedoutRow["SessionID"].ToString());
+                EnumerableRowCollection<DataRow> drUpdate = m_OdbcDataTableCallNotification.AsEnumerable()
+                                                        .Where(datarow =>
+                                                               {
+                                                                   // Only live calls whose request is still in the
+                                                                   // Requested state are checked, so a request that has
+                                                                   // already been answered or timed out is never
+                                                                   // reported twice.
+                                                                   if (!(bool)datarow["IsExpired"] && (int)datarow["PartcpntLstReqStatus"] == (int)ParticipantListReqStatus.enumRequested)
+                                                                   {
+                                                                       DateTime dttemp = Convert.ToDateTime(datarow["PartcpntLstReqTime"].ToString());
+                                                                       return dttemp.AddSeconds(timeOut).CompareTo(DateTime.Now)<0;
+                                                                   }
+                                                                   return false;
+                                                               });
+                // The query is lazy, and each row is checked again as the loop reaches it. Changing
+                // the status inside the loop is fine because only the current row changes.
+                foreach (DataRow timedoutRow in  drUpdate)
+                {
+                    timedoutRow["PartcpntLstReqStatus"] = ParticipantListReqStatus.enumTimedOut;
+                    lstFinalresults.Add(timedoutRow["SessionID"].ToString());
                
+                }
+            }
+            finally
+            {
+                m_tMutexCallNotification.ReleaseMutex();
             }
             postLoggertNotification(eLogMesssageType.enumTRACELOG, " Requests updated count " + lstFinalresults.Count);
             postLoggertNotification(eLogMesssageType.enumTRACELOG, " EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
