@@ -494,10 +494,11 @@ namespace DBLayerDLL
             {
                 if (isSetAllToDefault)
                 {
-                    // The "all" path gives every entry, including the three defaults, the current
-                    // default contacts colour, and marks them all for saving.
-                    Color defaultContactsColor = _mapColorSettingsList.Find(mapSetting => mapSetting.GroupId == MapColorConstantValue.DefaultContactsColorID ).Color;
-                    _mapColorSettingsList.ForEach(mapcolorSetting => { mapcolorSetting.Color = defaultContactsColor; mapcolorSetting.IsModified = true; });
+                    // The "all" path gives every entry except the contacts and common-member
+                    // defaults the current default groups colour, and marks them for saving.
+                    Color defaultGroupsColor = _mapColorSettingsList.Find(mapSetting => mapSetting.GroupId == MapColorConstantValue.DefaultGroupsColorID ).Color;
+                    _mapColorSettingsList.Where(mapcolorSetting => mapcolorSetting.GroupId != MapColorConstantValue.DefaultContactsColorID && mapcolorSetting.GroupId != MapColorConstantValue.DefaultCommonMemberColorID)
+                                         .ToList().ForEach(mapcolorSetting => { mapcolorSetting.Color = defaultGroupsColor; mapcolorSetting.IsModified = true; });
                 }
                 else
                 {
