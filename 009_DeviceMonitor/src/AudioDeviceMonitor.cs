@@ -217,15 +217,22 @@ namespace DeviceMonitor
         /// <param name="e"></param>
         private void backGroundWorker_DoWork(object sender, DoWorkEventArgs e)
         {
-            // The loop never checks CancellationPending, so CancelAsync in Uninitialize does not
-            // end it; the worker runs until the process exits.
-            while (true)
+            // The loop checks CancellationPending, so CancelAsync in Uninitialize ends it.
+            while (!_deviceMonitorBGWorker.CancellationPending)
             {
                 try
                 {
                     // Polls every 500 ms instead of waiting on a signal, so a change is picked up
                     // up to half a second after it is queued.
-                    if (_audioDeviceMonitorQueue.Count > 0)
+                    bool _changePending;
+                    lock (_audioDeviceMonitorQueue)
+                    {
+                        _changePending = _audioDeviceMonitorQueue.Count > 0;
+                        // Clearing before the device list is fetched lets a notification that arrives
+                        // during the fetch or the diff queue a fresh pass rather than being dropped.
+                        _audioDeviceMonitorQueue.Clear();
+                    }
+                    if (_changePending)
                     {
                         LogHelper.PostLoggerNotification(LogMesssageType.INFO, "DEVICE LOGS >>>> AUDIO DEVICE LOG >>> AudioDeviceMonitor.backGroundWorker_DoWork() --- ITEM ENQUEUED::", false);
                         List<AudioDeviceInfo> _tempDeviceList = _directxWrapper.GetDevices();
@@ -235,9 +242,6 @@ namespace DeviceMonitor
                             LogHelper.PostLoggerNotification(LogMesssageType.INFO, String.Format("List before comparison  Device ID: {0}  Device Name: {1}  Device Type: {2}  Device Status: {3}", device.DeviceID, device.DeviceName, device.DeviceType, device.Status), false);
                         }
 
-                        // Clearing before the comparison lets a notification that arrives during
-                        // the diff queue a fresh pass rather than being dropped.
-                        _audioDeviceMonitorQueue.Clear();
                         AudioDeviceMonitorEventArgs _audioDevMonitorEventArgs = new AudioDeviceMonitorEventArgs();
                         _audioDevMonitorEventArgs.DeviceList = CompareDevice(_tempDeviceList);
                         foreach (AudioDeviceInfo device in _audioDevMonitorEventArgs.DeviceList)
@@ -424,8 +428,7 @@ namespace DeviceMonitor
             LogHelper.PostLoggerNotification(LogMesssageType.INFO, "DEVICE LOGS >>>> AUDIO DEVICE LOG >>> AudioDeviceMonitor.RegistryChangeEventHandler() --- ENTER::", false);
             try
             {
-                // Locks on the queue itself, which the worker reads and clears without taking the
-                // same lock.
+                // Locks on the queue itself, the same lock the worker takes to read and clear it.
                 Monitor.Enter(_audioDeviceMonitorQueue);
                 if (_audioDeviceMonitorQueue.Count == 0)
                 {
