@@ -46,8 +46,8 @@ namespace DeviceMonitor
         }
 
         /// <summary>
-        /// The caller gets the shared static list itself, not a copy. The next call clears and
-        /// refills that same list under the lock.
+        /// The caller gets a copy of the shared static list. The next call clears and
+        /// refills the shared list under the lock.
         /// </summary>
         public List<AudioDeviceInfo> GetDevices()
         {
@@ -178,7 +178,7 @@ namespace DeviceMonitor
                     throw ex;
                 }
                 LogHelper.PostLoggerNotification(LogMesssageType.INFO, "DEVICE LOGS >>> AUDIO DEVICE LOG >>> DirectXWrapper.GetDevices() --- EXIT::", false);
-                return _currentDeviceInfoList;
+                return new List<AudioDeviceInfo>(_currentDeviceInfoList);
             }
         }
 
