@@ -381,6 +381,7 @@ namespace DispatcherBackupService
         /// </summary>
         public void DeleteBackupInfoFromDB(BackupDetail backupDetail)
         {
+            _odbcTransaction = null;
             try
             {
                 _odbcConnection.Open();
@@ -394,7 +395,10 @@ namespace DispatcherBackupService
             }
             catch
             {
-                RollBackTransaction();
+                if (_odbcTransaction != null)
+                {
+                    RollBackTransaction();
+                }
             }
             finally
             {
