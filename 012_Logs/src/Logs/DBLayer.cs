@@ -233,12 +233,13 @@ namespace Logs
 
         /// <summary>
         /// If the delete fails, it is rolled back and the exception is swallowed, so callers are
-        /// not told. If Open itself fails, no transaction exists yet when the rollback runs.
+        /// not told. If Open itself fails, no transaction exists yet and no rollback runs.
         /// </summary>
         public void DeleteLogsBackupInfo(LogBackupInfo logBackupInfo)
         {
             try
             {
+                _odbcTransaction = null;
                 _odbcConnection.Open();
                 BeginOdbcTransaction();
                 _odbcCommand.CommandText = "DELETE FROM \"LogsBackup\"" +
@@ -252,7 +253,10 @@ namespace Logs
             }
             catch
             {
-                RollBackTransaction();
+                if (_odbcTransaction != null)
+                {
+                    RollBackTransaction();
+                }
             }
             finally
             {
