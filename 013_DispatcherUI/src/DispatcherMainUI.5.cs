@@ -703,13 +703,16 @@ namespace DispatcherUI
                     _frmMaps.SetMapRadiusType();
                 }
 
-                // When the map did not load, this call marks the provider as down. The lines after
-                // it then set the status to up and show the up image.
+                // When the map did not load, this call marks the provider as down. Otherwise the
+                // lines after it set the status to up and show the up image.
                 SendColorsAndContactsToMapOnLoad();
 
-                _mapServiceStatus = true;
                 picMapProviderStatus.SizeMode = PictureBoxSizeMode.CenterImage;
-                picMapProviderStatus.Image = (Image)_resourceManager.GetObject("MapProviderStatus");
+                if (_frmMaps.LoadStatus == (int)GeoBootStatus.Loaded)
+                {
+                    _mapServiceStatus = true;
+                    picMapProviderStatus.Image = (Image)_resourceManager.GetObject("MapProviderStatus");
+                }
             }
             catch (Exception ex)
             {
