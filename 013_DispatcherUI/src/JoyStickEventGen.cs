@@ -108,6 +108,15 @@ namespace DispatcherUI
                         joyStickManager.JoyStickButtonReleased(EventArgs);
                         ExceptionManager.Instance.Display(ex.Message, ex, FormDisplayType.Modeless);
                         joyStickManager._uiInterface.postLoggertNotification(ModuleLoader.eLogMesssageType.DP_ERROR, ex.ToString());
+                        try
+                        {
+                            // Reacquire so the device signals input again; the next input wakes the loop.
+                            joystickDevice.Acquire();
+                        }
+                        catch (System.Exception acquireEx)
+                        {
+                            joyStickManager._uiInterface.postLoggertNotification(ModuleLoader.eLogMesssageType.DP_ERROR, acquireEx.ToString());
+                        }
                   
                     }
                 }
