@@ -239,6 +239,7 @@ namespace DispatcherUI
                         // One polling thread per new device. The thread stops by itself when the
                         // device reports it is detached.
                         Thread eventThread = new Thread(new ThreadStart(joyStickEventGen.startDeviceEventThread));
+                        eventThread.IsBackground = true;
                         eventThread.Start();
                         // Adding here lets the next removal scan see this name as previously
                         // connected.
