@@ -139,9 +139,9 @@ namespace DispatcherUI
                 {
                     get
                     {
-                        // Throws if Value is null or not a bool, for example in a new row that has
-                        // no value yet.
-                        string checkBoxState = (bool) _dataGridViewCell.Value ? "Checked" : "Not Checked";
+                        // Reads as not checked if Value is null or not a bool, for example in a new
+                        // row that has no value yet.
+                        string checkBoxState = _dataGridViewCell.Value is bool && (bool) _dataGridViewCell.Value ? "Checked" : "Not Checked";
 
                         // For example, "Active Row 2 Checked".
                         return String.Format("{0} {1} {2} {3}",
