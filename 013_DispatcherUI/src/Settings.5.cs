@@ -393,12 +393,12 @@ namespace DispatcherUI
                 int alertRemFrequency = m_intfModuleLoader.GetDBInterface().UpdateParamValues("ALERTREMINDERFREQUENCY", "15", null);
                 int alertRemDuration = m_intfModuleLoader.GetDBInterface().UpdateParamValues("ALERTREMINDERDURATION", "20", null);
                 int alertRepeatcnt = m_intfModuleLoader.GetDBInterface().UpdateParamValues("ALERTREMINDERREPEATCOUNT", "3", null);
-                // If the reminder flag was saved, the timer follows the checkbox. At this point
-                // the checkbox still holds its old value, because it is only reloaded further
+                // If the reminder flag was saved, the timer follows the stored flag. The checkbox
+                // still holds its old value at this point, because it is only reloaded further
                 // down.
                 if (isalertreminders == 0)
                 {
-                    if (chkAlertRem.Checked)
+                    if ((m_intfModuleLoader.GetDBInterface().GetParamValue("ISALERTREMINDERENABLED")).ToString() == "1")
                     {
                         m_intfModuleLoader.GetDBInterface().UpdateRepeatCountValue();
                         _uiInterface.StartAlertReminderTimer();
