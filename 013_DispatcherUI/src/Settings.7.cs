@@ -303,7 +303,7 @@ namespace DispatcherUI
                         // get the bounding rectange for cell. Use this if you want to reogniza if the context clicked is on the cell
                         Rectangle CellRect = dgvDefaultColors.GetCellDisplayRectangle(1, dgvDefaultColors.Rows[rowclicked].Index, false);
                         //Brings up Context Menu, allowing user to click items.
-                        contextMenuMapColor.Show(dgMapColor, e.X, e.Y);
+                        contextMenuMapColor.Show(dgvDefaultColors, e.X, e.Y);
                     }
                 }
                 else
@@ -499,7 +499,8 @@ namespace DispatcherUI
                 dgMapColor.EndEdit();
                 // This relies on the right-click handler having selected the row. With no
                 // selection, the index throws and the error is displayed.
-                DataGridViewRow row = dgMapColor.SelectedRows[0];
+                DataGridView sourceGrid = (contextMenuMapColor.SourceControl as DataGridView) ?? dgMapColor;
+                DataGridViewRow row = sourceGrid.SelectedRows[0];
                 m_intfModuleLoader.GetDBInterface().SetToDefault(false, row.Cells["GroupId"].Value.ToString());
                 // Both grids are refreshed, since resetting a group changes its row and may be
                 // shown in the defaults grid as well.
