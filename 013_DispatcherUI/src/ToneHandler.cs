@@ -11,6 +11,7 @@ namespace DispatcherUI
     public class ToneHandler
     {
         private IUIInterface _uiInterface;
+        private Exception _constructionError;
         /// <summary>
         /// This lock guards only the creation of the lazy singleton; the rest of the state is not
         /// synchronised.
@@ -76,7 +77,8 @@ namespace DispatcherUI
             catch (Exception ex)
             {
                 // The interface is always null at this point because SetUIInterface cannot have
-                // run yet, so construction errors are never logged.
+                // run yet, so the error is kept and logged once SetUIInterface supplies it.
+                _constructionError = ex;
                 if (_uiInterface != null)
                 {
                     _uiInterface.postLoggertNotification(eLogMesssageType.eError, ex.ToString());
@@ -87,6 +89,11 @@ namespace DispatcherUI
         public void SetUIInterface(IUIInterface iUIInterface)
         {
             _uiInterface = iUIInterface;
+            if (_constructionError != null && _uiInterface != null)
+            {
+                _uiInterface.postLoggertNotification(eLogMesssageType.eError, _constructionError.ToString());
+                _constructionError = null;
+            }
         }
 
         /// <summary>
