@@ -613,7 +613,10 @@ namespace DispatcherUI
                         _alertLogsSortColumnName = CONST_ALERT_COLUMN_TIMESTAMP;
                     }
 
-                    // Each header click flips the order, whichever column is clicked, so clicking
+                    if (string.IsNullOrEmpty(columnName))
+                        return;
+
+                    // Each header click on a sortable column flips the order, so clicking
                     // a new column may start in either direction.
                     if (_alertLogsSortOrder)
                         _alertLogsSortOrder = false;
@@ -654,8 +657,7 @@ namespace DispatcherUI
                     }
 
                     // IsDescending true maps to the descending glyph. A click on any other column
-                    // leaves columnName empty, so the lookup throws and goes to the catch, which
-                    // shows an error dialog after the data is already refetched.
+                    // returned earlier, so columnName names one of the handled columns here.
                     if (_alertLogsSortOrder)
                         dataGridViewIPA.Columns[columnName].HeaderCell.SortGlyphDirection = SortOrder.Descending;
                     else
