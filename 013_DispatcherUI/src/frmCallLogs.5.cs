@@ -497,9 +497,10 @@ namespace DispatcherUI
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_ENTER_FUNCTION, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+                m_tUIInterface.postLoggertNotification(eLogMesssageType.CONST_LOGMESSAGE_VALUE_EXCEPTION, GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + " " + ex.ToString());
+                throw;
             }
             finally
             {

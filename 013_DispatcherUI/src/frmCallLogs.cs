@@ -529,6 +529,10 @@ namespace DispatcherUI
                 filterControlAlertLogs.pbExport.BackgroundImageLayout = ImageLayout.Center;
                 filterControlCallLogs.pbExport.BackgroundImage = filterControlCallLogs.m_imgExport;
                 filterControlCallLogs.pbExport.BackgroundImageLayout = ImageLayout.Center;
+                if (e.Error != null)
+                {
+                    ExceptionManager.Instance.Display(e.Error.Message, e.Error, FormDisplayType.Centered);
+                }
             }
             catch (Exception ex)
             {
