@@ -98,7 +98,7 @@ namespace DispatcherUI
             }
             else if (dtTable.Columns[j].ColumnName == CONST_CALL_COLUMN_DURATION)
             {
-                if (dtTable.Rows[i][j] != null)
+                if (dtTable.Rows[i][j] != null && dtTable.Rows[i][j] != DBNull.Value)
                 {
                     // Duration is stored in minutes and shown as hh:mm:ss. The first 8 characters
                     // drop the fraction of a second: 1.501 min gives "00:01:30.0600000", shown as
