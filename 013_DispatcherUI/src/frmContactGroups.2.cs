@@ -46,8 +46,11 @@ namespace DispatcherUI
                             m_tLocateADGroupMembers.ADGROUPMEMBERSNAME.Clear();
                             m_dtSelectedAdhocMembers.Rows.Clear();
                             m_dtSelectedAdhocMembers.AcceptChanges();
-                            // Only the first row's checkbox is cleared here.
-                            dataGridViewAdhocGroupsInfo.Rows[0].Cells["chkBoxSelectedAdhocGroup"].Value = false;
+                            // The checked row is unticked, whichever it is (none when the grid is empty). Only a
+                            // ticked cell is written: each write raises CellValueChanged.
+                            foreach (DataGridViewRow row in dataGridViewAdhocGroupsInfo.Rows)
+                                if (true.Equals(row.Cells["chkBoxSelectedAdhocGroup"].Value))
+                                    row.Cells["chkBoxSelectedAdhocGroup"].Value = false;
                             m_tLocateADGroup.ADGROUPID.Clear();
                             m_tLocateADGroup.ADGROUPNAME.Clear();
                             dataGridViewAdhocMembersInfo.Columns["MemberDisplayName"].HeaderText = String.Format("{0}", m_resourceManager.GetString("txtAdhocGroupMemberName"));
