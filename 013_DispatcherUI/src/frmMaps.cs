@@ -1941,10 +1941,10 @@ namespace DispatcherUI
                         else
                         {
                             // A list within the limit goes as one piece, and the engine receives
-                            // the page's JSON string as it arrived, not a reserialized copy.
+                            // the request reserialized with its filtered MDNS list.
                             odLocalReqParams.MDNS = odLocReqParams.MDNS;
                             SendValidatedODLListToMap(odLocalReqParams);
-                            m_tUIInterface.PostODLReqToEngineLayer((String)jsMapParameters);
+                            m_tUIInterface.PostODLReqToEngineLayer(new JavaScriptSerializer().Serialize(odLocReqParams));
                         }
 
                     }
