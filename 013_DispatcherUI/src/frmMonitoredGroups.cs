@@ -594,13 +594,14 @@ namespace DispatcherUI
         /// <summary>
         /// Validates a drop onto a slot and then adds or replaces the group there. Returns -1 when
         /// the slot has a session in progress or the dropped group is the dispatcher's current
-        /// call. Otherwise returns 0, including when the user declines a replace or the group is
-        /// already monitored elsewhere.
+        /// call. Returns 1 when the user declines a replace or the group is already monitored
+        /// elsewhere. Otherwise returns 0.
         /// </summary>
         private int HandleGroupInsertion(int nPositionIndex, CMonitoredGroup data)
         {
             m_tUIInterface.postLoggertNotification(eLogMesssageType.DEBUG_MSG, " ENTER::" + GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
             bool bIsCamped = false;
+            int nResult = 1;
             resetDefaultMonitorGroupMessage(ref m_tDBMonitorGroupMessage);
             if (m_tModuleLoader.GetDBInterface().FetchMonitoredGroupDetails(nPositionIndex, ref m_tDBMonitorGroupMessage) == 0)
             {
@@ -656,11 +657,13 @@ namespace DispatcherUI
                         // A replace writes IsCamped false, so a camped group loses camping when
                         // its slot is overwritten.
                         UpdateMonitoredGroupList(nPositionIndex, data, m_GroupIndexToGroupID[nPositionIndex].ToString());
+                        nResult = 0;
                     }
                 }
                 else
                 {
                     AddMonitoredGroupList(nPositionIndex, data);
+                    nResult = 0;
                 }
             }
             else
@@ -672,7 +675,7 @@ namespace DispatcherUI
             }
 
             m_tUIInterface.postLoggertNotification(eLogMesssageType.DEBUG_MSG, " EXIT::" + GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            return 0;
+            return nResult;
         }
         /// <summary>
         /// The map entry and the enabled look follow only a successful insert; a failed insert
