@@ -17,7 +17,7 @@ namespace DispatchValidator
             {
                 PrincipalContext PC = new PrincipalContext(ContextType.Machine, Environment.MachineName);
                 UserPrincipal up = new UserPrincipal(PC);
-                up.Name = WindowsIdentity.GetCurrent().Name;
+                up.Name = WindowsIdentity.GetCurrent().Name.Split('\\').Last();
                 PrincipalSearchResult<Principal> userExists = new PrincipalSearcher(up).FindAll();
                 if (userExists.Count() == 1)
                 {
