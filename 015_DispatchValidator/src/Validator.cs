@@ -379,10 +379,9 @@ namespace DispatchValidator
                 serverUrl = pElement.InnerText;
                 break;
             }
-            // A relative string passes this check, but new Uri(serverUrl) then throws
-            // UriFormatException, which ends the run. If the check fails, serverPath and
+            // Only an absolute URL passes this check. If the check fails, serverPath and
             // serverPort keep their previous values, which are null and 0 on the first run.
-            if (Uri.IsWellFormedUriString(serverUrl, UriKind.RelativeOrAbsolute))
+            if (Uri.IsWellFormedUriString(serverUrl, UriKind.Absolute))
             {
                 CDEUri = new Uri(serverUrl);
                 serverPath = CDEUri.DnsSafeHost;
