@@ -1519,11 +1519,10 @@ namespace EngineLayerDLL
                             strName=String.Format(m_cEngineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.PRIVATE_GRP_CREATE].Message, CONTACT_GRP_MSG.m_strGroupName);
                             m_cEngineLayer.SetAuditParameters(AuditCommands.PRIVATE_GRP_CREATE, strName);
 
-                            // The filter is applied to every added group in the message, not only
-                            // the current one. Applying it again on later iterations gives the
-                            // same result.
+                            // The filter is applied only to the current group, after its members
+                            // have been written.
                             CGroupModifiedInfo[] lstGrpMemDetails = groupModified.getGroupModifiedBody.groupAdded.groupModified;
-                            foreach (CGroupModifiedInfo grpInfo in lstGrpMemDetails)
+                            foreach (CGroupModifiedInfo grpInfo in new CGroupModifiedInfo[] { cgmInfo })
                             {
                                 // Only locatable, MEMBER_CORP_PUBLIC members go to the UI. The
                                 // database already holds every member.
@@ -1547,8 +1546,8 @@ namespace EngineLayerDLL
                             // their defaults.
                             var broadcastObj = new BroadcastGroup { GroupID = cgmInfo.GroupID, GroupName = cgmInfo.GroupName, MemberCount = Convert.ToInt32(cgmInfo.MemberCount) };
                             // The rename and its audit run only when GetBroadcastGroup returns
-                            // null for this ID.
-                            if (m_cEngineLayer.ModuleLoader.GetDBInterface().GetBroadcastGroup(cgmInfo.GroupID) == null)
+                            // a group for this ID.
+                            if (m_cEngineLayer.ModuleLoader.GetDBInterface().GetBroadcastGroup(cgmInfo.GroupID) != null)
                             {
                                 if (m_cEngineLayer.ModuleLoader.GetDBInterface().GetBroadcastGroupName(cgmInfo.GroupID) != cgmInfo.GroupName)
                                 {
@@ -1606,7 +1605,7 @@ namespace EngineLayerDLL
                             m_cEngineLayer.SendUINotification(tUIEvent1);
                             }
                             CGroupModifiedInfo[] lstGrpMemDetails = groupModified.getGroupModifiedBody.groupModified.groupModified;
-                            foreach (CGroupModifiedInfo grpInfo in lstGrpMemDetails)
+                            foreach (CGroupModifiedInfo grpInfo in new CGroupModifiedInfo[] { cgmInfo })
                             {
                                 grpInfo.groupMemberDetails = grpInfo.groupMemberDetails.Where(x => ((m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false)&&(m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false))&&(((MemberCorp)Enum.Parse(typeof(MemberCorp), x.MemberCorp)) == MemberCorp.MEMBER_CORP_PUBLIC)).ToArray();
                             }
