@@ -159,6 +159,7 @@ namespace EngineLayerDLL
 
                 if (tLogUploadResponse.Body.Status.Code != "202")
                 {
+                    processingFiles.Remove(Path.GetFileName(taskObj.LogUploadFile));
                     CUIEvent tEvent = new CUIEvent
                     {
                         m_nEvent = UINotificationEvent.LOGS_UPLOAD_COMAND_RESP,
