@@ -74,8 +74,8 @@ namespace HeartBeatDLL
 				}
 				foreach (ThreadMonitor aThrdMonitor in monitoredThreads)
 				{
-					if (aThrdMonitor.ThreadInfo.ThreadState == System.Threading.ThreadState.Stopped ||
-						aThrdMonitor.ThreadInfo.ThreadState == System.Threading.ThreadState.Aborted)
+					if ((aThrdMonitor.ThreadInfo.ThreadState & System.Threading.ThreadState.Stopped) != 0 ||
+						(aThrdMonitor.ThreadInfo.ThreadState & System.Threading.ThreadState.Aborted) != 0)
 					{
 						postLoggertNotification(eLogMesssageType.ERROR_LOG, "-------------------->>>>>>>> " + aThrdMonitor.ThreadName + " is not working");
 					}
