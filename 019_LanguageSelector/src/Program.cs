@@ -144,6 +144,7 @@ namespace LanguageSelector
                 StringBuilder valueBuf;
                 int valueBufSize = 0;
 
+                _productCodes.Clear();
                 EnumAllRelatedProducts(_preInstallerUpgradeCode);
 
                 foreach (string product in _productCodes)
