@@ -30,6 +30,19 @@ namespace ModuleLoader
         /// timeout.
         /// </summary>
         private static Dictionary<string, DateTime> m_dCallIndex;
+        private static readonly object m_oCallIndexLock = new object();
+
+        private static bool IsCallPending(string callIndex)
+        {
+            lock (m_oCallIndexLock)
+                return m_dCallIndex.ContainsKey(callIndex);
+        }
+
+        private static int PendingCount()
+        {
+            lock (m_oCallIndexLock)
+                return m_dCallIndex.Count;
+        }
 
         string m_strStartTimeStampColumn = "StartTimeStamp";
         string m_strStartTimeFormat ="yyyy_MM_dd_HHmmss";
@@ -79,6 +92,7 @@ namespace ModuleLoader
             string callIndex = CallIndex;
             string prefix = Prefix;
             int recordNumber = 1;
+            bool isTracked = false;
 
             try
             {
@@ -123,7 +137,9 @@ namespace ModuleLoader
                     // Add throws if this callIndex is already present, which happens when the same
                     // call is exported again before its earlier entry was removed. The outer catch
                     // then reports a failure for that call.
-                    m_dCallIndex.Add(callIndex, DateTime.Now);
+                    lock (m_oCallIndexLock)
+                        m_dCallIndex.Add(callIndex, DateTime.Now);
+                    isTracked = true;
 
                     timerExport.Start();
 
@@ -155,7 +171,7 @@ namespace ModuleLoader
                         }
                     }
 
-                    if (exportType == 1)
+                    if (exportType != 0)
                     {
                         m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"Export Type is Wave for CallID :: " + callIndex);
                         try
@@ -167,7 +183,7 @@ namespace ModuleLoader
                                 // This exits once SendUINotification has removed the call, as the
                                 // timer does on timeout. That way no further conversion is done
                                 // for an export the user interface has already been told about.
-                                if (!m_dCallIndex.ContainsKey(callIndex))
+                                if (!IsCallPending(callIndex))
                                     break;
 
                                 string destPathFile = Path.ChangeExtension(Path.Combine(destPathConvert, Path.GetFileName(file)),".amr");
@@ -190,7 +206,7 @@ namespace ModuleLoader
                             CreateDirectory(destPathConvert2);
                             foreach (string file in Directory.GetFiles(destPathGeneric))
                             {
-                                if (!m_dCallIndex.ContainsKey(callIndex))
+                                if (!IsCallPending(callIndex))
                                     break;
                                 m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", "Start to Convert AMR to WAV. src File Name :: " + destPathConvert2 + " Dest File Name :: " + Path.GetFileName(file));
                                 ConvertAmrnbToWave(file, Path.Combine(destPathConvert2, Path.GetFileName(file)), 1);
@@ -206,9 +222,9 @@ namespace ModuleLoader
 
                     // This copies only from the folder matching the export type. The copy
                     // overwrites existing files of the same name in the configured export folder.
-                    foreach (string file in Directory.GetFiles(exportType == 1 ? destPathConvert : destPathConvert2))
+                    foreach (string file in Directory.GetFiles(exportType != 0 ? destPathConvert : destPathConvert2))
                     {
-                        if (!m_dCallIndex.ContainsKey(callIndex))
+                        if (!IsCallPending(callIndex))
                             break;
 
                         File.Copy(file, Path.Combine(exportFilePath, Path.GetFileName(file)), true);
@@ -235,11 +251,15 @@ namespace ModuleLoader
             // The status code is "408" on any error and "200" otherwise. SendUINotification posts
             // it only if the call is still in the dictionary, so a call that already timed out
             // gets no second status.
+            if (!isTracked)
+                lock (m_oCallIndexLock)
+                    if (!m_dCallIndex.ContainsKey(callIndex))
+                        m_dCallIndex.Add(callIndex, DateTime.Now);
             SendUINotification(hasError ? "408" : "200", callIndex, errorMessage);
 
             // The timer is stopped only when no export is still outstanding. While other calls are
             // pending it keeps running, and its handler sees the shared dictionary.
-            if (m_dCallIndex.Count == 0)
+            if (PendingCount() == 0)
             {
                 timerExport.Stop();
                 m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"Export Record Timer Stoped.");
@@ -254,7 +274,7 @@ namespace ModuleLoader
         /// </summary>
         private void timerExport_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (m_dCallIndex.Count < 1)
+            if (PendingCount() < 1)
                 return;
 
               m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"Export Timer Started.");
@@ -264,7 +284,9 @@ namespace ModuleLoader
                 // An entry counts as timed out once it has been in the dictionary for more than
                 // two minutes. For example, an entry added at 10:00:00 is picked up by the first
                 // tick after 10:02:00.
-                var list = m_dCallIndex.Where(r => r.Value < DateTime.Now.AddMinutes(-2)).ToDictionary(t => t.Key);
+                Dictionary<string, KeyValuePair<string, DateTime>> list;
+                lock (m_oCallIndexLock)
+                    list = m_dCallIndex.Where(r => r.Value < DateTime.Now.AddMinutes(-2)).ToDictionary(t => t.Key);
 
                 // The keys are taken from a snapshot, because SendUINotification removes entries
                 // from m_dCallIndex and that would break enumeration of the live dictionary.
@@ -290,6 +312,7 @@ namespace ModuleLoader
             {
                 m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", "ENTER::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 
+                lock (m_oCallIndexLock)
                 if (m_dCallIndex.ContainsKey(callIndex))
                 {
                     m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"SendUINotification for CallIndex :: " + callIndex + " and strCode ::" + strCode);
@@ -384,7 +407,7 @@ namespace ModuleLoader
             try
             {
                 // FileMode.Create truncates any existing file with this name. If the write fails,
-                // the error is only logged, so a partial or empty file may be left for conversion.
+                // the error is logged and rethrown to the caller.
                 using (FileStream fileStream = new FileStream(DestPath, FileMode.Create))
                 {
                     if (callAudioContent != null)
@@ -397,6 +420,7 @@ namespace ModuleLoader
             catch (Exception ex)
             {
                 m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_ERROR, "", "ERROR ::" + ex.Message);
+                throw;
             }
             m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", "EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
         }
@@ -423,17 +447,21 @@ namespace ModuleLoader
                 process.StartInfo = startInfo;
                 process.Start();
                 // The converter gets up to 120 seconds per file before it is killed. Killing it
-                // does not throw here, so the loop moves on to the next file.
+                // throws here, so the calling loop records the error.
                 if (!process.WaitForExit(120 * 1000)) // 120sec
                 {
                     process.Kill();
                     m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $" AmrToWaveConverter.exe process has killed. srcPath :: " + sourcePath + " DestPath :: " + destinationPath);
+                    throw new TimeoutException("AmrToWaveConverter.exe timed out. srcPath :: " + sourcePath);
                 }
+                if (!File.Exists(destinationPath))
+                    throw new IOException("AmrToWaveConverter.exe produced no file. DestPath :: " + destinationPath);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"ERROR :: AmrToWaveConverter.exe can't be found.");
+                m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", $"ERROR :: AmrToWaveConverter.exe failed. " + ex.Message);
+                throw;
             }
             m_intfLoggerLayer.postLoggertNotification(eLogMesssageType.eLogMesssageType_INFO, "", "EXIT::" + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
 
