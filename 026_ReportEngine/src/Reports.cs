@@ -402,7 +402,7 @@ namespace ReportEngine
                 if (reportDefination.IsDynamic)
                 {
                     // Setting Sort Column Name and Order By Clause       
-                    if (reportDefination.SortColumn != null)
+                    if (!string.IsNullOrEmpty(reportDefination.SortColumn))
                     {
                         sortOrderClause += " ORDER BY \"" + reportDefination.SortColumn.Replace("\"", "\"\"") + "\"";
                     }
