@@ -392,6 +392,7 @@ namespace RestoreDispatcher
             this.archivalGrid.CanUserAddRows = false;
             // At startup only running conflicting processes are checked. If any is found,
             // _validationPassed turns false and the application shuts down.
+            _validationPassed = true;
             ValidateRestoreProcess(string.Empty, true);
             if (!_validationPassed)
             {
