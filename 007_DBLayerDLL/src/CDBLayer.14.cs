@@ -463,8 +463,7 @@ namespace DBLayerDLL
             {
                 
                 // The bound is checked against all rows, not the filtered rows. A row index past
-                // the filtered count leaves foundAlertRows empty, so [0] throws. The catch then
-                // logs it, shows an error and returns null.
+                // the filtered count leaves foundAlertRows empty, and null is returned.
                 if (nRowIndex <= (m_OdbcDataTableIPA.Rows.Count - 1))
                 {
                     DataRow[] foundAlertRows;
@@ -526,6 +525,10 @@ namespace DBLayerDLL
 
                         }
 
+                    }
+                    if (foundAlertRows.Length == 0)
+                    {
+                        return null;
                     }
                     if (nColumnIndex == 0)
                     {
