@@ -236,9 +236,8 @@ namespace DBLayerDLL
                 DataRow dr;
                 foreach (CDBContactMessage item in tContactMessages)
                 {
-                    // Contains is a substring match, so an MDN can select a row whose PeerMDN only
-                    // contains it. Only the first match is deleted for each contact.
-                    dr = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("PeerMDN").Contains(item.m_strMDN)).FirstOrDefault();
+                    // Only the first row whose PeerMDN equals the MDN is deleted for each contact.
+                    dr = m_OdbcDataTableOnDemand.AsEnumerable().Where(row => row.RowState != DataRowState.Deleted && row.Field<string>("PeerMDN") == item.m_strMDN).FirstOrDefault();
                     if (dr != null)
                     {
                         dr.Delete();
