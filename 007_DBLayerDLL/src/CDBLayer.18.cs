@@ -496,6 +496,7 @@ namespace DBLayerDLL
             catch (Exception framEx)
             {
                 postLoggertNotification(eLogMesssageType.emException, framEx.ToString());
+                m_OdbcDataTableOnDemand.RejectChanges();
             }
             finally
             {

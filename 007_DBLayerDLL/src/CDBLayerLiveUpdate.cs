@@ -462,6 +462,7 @@ namespace DBLayerDLL
             catch (Exception retVal)
             {
                 postLoggertNotification(eLogMesssageType.error, retVal.ToString());
+                m_OdbcDataTableOnDemand.RejectChanges();
             }
             finally
             {
