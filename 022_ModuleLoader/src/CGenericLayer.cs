@@ -24,12 +24,11 @@ namespace ModuleLoader
     {
         private LoggerLayerDLL.ILoggerLayerInterface m_intfLoggerLayer;
         /// <summary>
-        /// This field is static, so every CExportHandler instance shares it, yet the constructor
-        /// replaces it with a new dictionary. An entry is removed only by SendUINotification, and
-        /// the loops check for their call's entry before each file so they can stop early after a
-        /// timeout.
+        /// This field is static and created once, so every CExportHandler instance shares it. An
+        /// entry is removed only by SendUINotification, and the loops check for their call's entry
+        /// before each file so they can stop early after a timeout.
         /// </summary>
-        private static Dictionary<string, DateTime> m_dCallIndex;
+        private static Dictionary<string, DateTime> m_dCallIndex = new Dictionary<string, DateTime>();
         private static readonly object m_oCallIndexLock = new object();
 
         private static bool IsCallPending(string callIndex)
@@ -53,8 +52,6 @@ namespace ModuleLoader
         public CExportHandler()
         {
             m_intfLoggerLayer = LoggerLayerDLL.CLogger.GetLogger();
-
-            m_dCallIndex = new Dictionary<string, DateTime>();
         }
 
         /// <summary>
