@@ -532,7 +532,7 @@ namespace DispatcherUI
             m_tUIInterface.postLoggertNotification(eLogMesssageType.LOGINFO, "ENTER::" + this.GetType().FullName + "." + System.Reflection.MethodInfo.GetCurrentMethod().Name);
             try
             {
-                if (this.dataGridViewRecordings.SelectedRows.Count < 1)
+                if (this.dataGridViewCallLogs.SelectedRows.Count < 1)
                 {
                     m_tUIInterface.ShowTaskBar(m_resourceManager.GetString("txtCallLogsExportRecordingNotificationHeader"), m_resourceManager.GetString("txtCallLogsExportRecordingNotificationNoCallFound"), NotificationStatus.Error);
                     return;
