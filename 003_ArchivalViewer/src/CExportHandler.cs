@@ -45,6 +45,7 @@ namespace ArchivalViewer
         {
             _logger.WriteLog(eLogMesssageType.DEBUG, "ENTER::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
             bool bError = false;
+            bool bTracked = false;
             // The timer ticks every second. Each tick only checks for exports older than two
             // minutes, so a timeout is reported up to about a second late.
             System.Timers.Timer timerExport = new System.Timers.Timer();
@@ -60,8 +61,8 @@ namespace ArchivalViewer
                 string strTempWaveExportFilePath = System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "ArchivalTempFiles"), callIndex), "WAV");
                 string strSuffix = string.Empty;
 
-                // A call index that is not numeric throws here and lands in the outer catch. Its
-                // entry was never added, so SendUINotification shows nothing.
+                // A call index that is not numeric throws here and lands in the outer catch, which
+                // reports the failure.
                 System.Data.DataTable dt = _dbLayer.GetRecordingDetails(Convert.ToInt64(callIndex));
                 if (dt != null && dt.Rows.Count > 0)
                 {
@@ -90,6 +91,7 @@ namespace ArchivalViewer
                     // the outer catch, and the notification there closes the earlier export's
                     // entry.
                     lock (m_oCallIndexLock) { m_dCallIndex.Add(callIndex, DateTime.Now); }
+                    bTracked = true;
                     // The timer starts only after the entry exists, so the two-minute window is
                     // measured from this point.
                     timerExport.Start();
@@ -192,8 +194,6 @@ namespace ArchivalViewer
                 else
                 {
                     _logger.WriteLog(eLogMesssageType.DEBUG, "No Records Found for CallID :: " + callIndex);
-                    // The entry was not added on this path, so SendUINotification finds no entry
-                    // and the user sees no message.
                     bError = true;
                     strMsg = "No Records Found.";
                 }
@@ -205,7 +205,10 @@ namespace ArchivalViewer
                 bError = true;
             }
             // Any value other than "200" gives the failure box. If a timeout was already reported,
-            // the entry is gone and this call shows nothing.
+            // the entry is gone and this call shows nothing. A failure before the entry was added
+            // adds it here, so that the failure is still shown.
+            if (!bTracked)
+                lock (m_oCallIndexLock) { if (!m_dCallIndex.ContainsKey(callIndex)) m_dCallIndex.Add(callIndex, DateTime.Now); }
             SendUINotification(bError ? "408" : "200", callIndex, strMsg);
             // The timer keeps running while any export is still tracked, including exports from
             // other calls.
@@ -351,6 +354,7 @@ namespace ArchivalViewer
             catch (Exception e)
             {
                 _logger.WriteLog(eLogMesssageType.ERROR, "ERROR ::" + e.Message);
+                throw;
             }
             _logger.WriteLog(eLogMesssageType.DEBUG, "EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
         }
@@ -377,13 +381,16 @@ namespace ArchivalViewer
                 {
                     process.Kill();
                     _logger.WriteLog(eLogMesssageType.DEBUG, "AmrToWaveConverter.exe process has killed. srcPath :: " + sourcePath + " DestPath :: " + destinationPath);
+                    throw new TimeoutException("AmrToWaveConverter.exe timed out. srcPath :: " + sourcePath);
                 }
+                if (!File.Exists(destinationPath))
+                    throw new IOException("AmrToWaveConverter.exe produced no file. DestPath :: " + destinationPath);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
                 // Any failure to start or wait on the process is logged here and passed on to the
                 // caller, which marks the export as failed.
-                _logger.WriteLog(eLogMesssageType.DEBUG, "ERROR :: AmrToWaveConverter.exe can't be found.");
+                _logger.WriteLog(eLogMesssageType.DEBUG, "ERROR :: AmrToWaveConverter.exe failed. " + ex.Message);
                 throw;
             }
             _logger.WriteLog(eLogMesssageType.DEBUG, "EXIT::" + this.GetType().FullName + "." + System.Reflection.MethodBase.GetCurrentMethod().Name);
