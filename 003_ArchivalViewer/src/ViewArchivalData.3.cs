@@ -827,7 +827,7 @@ namespace ArchivalViewer
             // The cell must hold a double number of minutes. For example, 1.51 minutes gives
             // TimeSpan "00:01:30.6000000", and the first 8 characters "00:01:30" keep hh:mm:ss and
             // drop the fraction.
-            if (dtTable.Rows[i][j] != null)
+            if (dtTable.Rows[i][j] != null && dtTable.Rows[i][j] != DBNull.Value)
                 strReturnVal = Convert.ToString(TimeSpan.FromMinutes((double)dtTable.Rows[i][j])).Substring(0, 8);
         }
         else if (dtTable.Columns[j].ColumnName == CONST_ALERT_CALL_COLUMN_PEERMDN)
