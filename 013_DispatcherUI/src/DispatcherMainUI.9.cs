@@ -769,7 +769,8 @@ namespace DispatcherUI
                         // Audio device events are handled directly. Any other device event only
                         // triggers a full reinitialization of the device list, and event types not
                         // listed here are dropped.
-                        EventArgs args = _deviceEventQueue.Dequeue();
+                        EventArgs args;
+                        _deviceEventQueue.TryDequeue(out args);
                         if (args is CommonInterfaceInfrastructure.AudioDeviceMonitorEventArgs)
                         {
                             postLoggertNotification(eLogMesssageType.eLogLevelInfo, "DEVICE LOG UI >>> DEVICE NOTIFICATION FROM AUDIO DEVICE IN BACKGROUND WORKER.");

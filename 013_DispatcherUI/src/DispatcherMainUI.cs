@@ -100,7 +100,7 @@ namespace DispatcherUI
         System.Threading.Timer tAlertReminderTimer;		// red color alert tone repeater.
         ProgressManager _progressManager = null;
         AudioDeviceMonitor _audioDeviceMonitor = new AudioDeviceMonitor();
-        Queue<EventArgs> _deviceEventQueue = new Queue<EventArgs>();
+        System.Collections.Concurrent.ConcurrentQueue<EventArgs> _deviceEventQueue = new System.Collections.Concurrent.ConcurrentQueue<EventArgs>();
         TaskbarNotifier _taskbarNotifier;
         /// <summary>
         /// The lock object is a string literal, which is interned, so any other code that locks on
