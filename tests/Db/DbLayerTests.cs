@@ -145,6 +145,18 @@ namespace Dispatcher.Tests.Db
         }
 
         [Fact]
+        public void ACallToAPeerMarksItsAlertAttendedBesideAMissedAdhocCallAlertWithoutPeer()
+        {
+            // As the engine stores a missed ad hoc (dispatcher) call: its alert row gets no PeerMDN.
+            _db.InsertCallNotification(new CDBCallNotificationMessage { m_nDispatcherID = 1, m_strSessionID = "700301", m_strPeerName = "Mo", m_strPeerMDN = "919900000530", m_nCallType = (int)CallTypes.AdhocCall, m_IsIncoming = true, m_IsReqToGenerateMCA = true, m_dtCallTimeStamp = DateTime.UtcNow });
+            _db.ExecuteIPAMessage(new CIPADBMessage { m_nAlertType = (int)AlertTypes.IpaAlert, m_bIsIncoming = true, m_strPeerMDN = "919900000531", m_strPeerName = "Ned", m_nDispatcherID = 1, m_dtAlertTimeStamp = DateTime.UtcNow });
+            Assert.Equal(1L, _pg.Scalar("SELECT count(*) FROM \"Alerts\" WHERE \"PeerMDN\" IS NULL"));
+
+            Assert.Equal(0, _db.UpdateAlertsActionStatus("919900000531"));
+            Assert.Equal((int)ActionStatus.Attended, _pg.Scalar("SELECT \"ActionStatus\" FROM \"Alerts\" WHERE \"PeerMDN\" = '919900000531'"));
+        }
+
+        [Fact]
         public void AnOldGpsFixIsReportedOnceAsExpired()
         {
             CDBContactMessage contact = new CDBContactMessage { m_strMDN = "919900000505", m_strName = "Hal", m_strPresenceStatus = "AVAILABLE", m_nDispatcherID = 1, m_IsActivated = 1 };
@@ -183,6 +195,19 @@ namespace Dispatcher.Tests.Db
             // As the map and settings pages count them before a new request.
             Assert.Equal(1, _db.GetOnDemandLocMembersCount(ODLReqType.ONETIME));
             Assert.Equal(1, _db.GetOnDemandLocMembersCount(ODLReqType.PERIODIC));
+        }
+
+        [Fact]
+        public void ContactsRemovedTogetherLoseOnlyTheirOwnPeriodicLocationRequests()
+        {
+            // The second number stands inside the first, whose request stays.
+            _db.InsertOnDemandLocationMember(new ODLReqParams { MDNS = new List<string> { "919900000520", "9900000520", "919900000521" }, reqType = MapOnDemandReqType.Periodic, Duration = 300, Interval = 30 });
+
+            // As the engine deletes the contacts the server removed: one call for all of them.
+            _db.DeleteContactInfoFromOndemandDB(new List<CDBContactMessage> { new CDBContactMessage { m_strMDN = "9900000520" }, new CDBContactMessage { m_strMDN = "919900000521" } });
+
+            Assert.Equal("919900000520", _pg.Scalar("SELECT string_agg(\"PeerMDN\", ',') FROM \"OnDemandLocationMembers\" WHERE \"PeerMDN\" LIKE '%990000052_'"));
+            _db.DeleteContactInfoFromOndemandDB(new List<CDBContactMessage> { new CDBContactMessage { m_strMDN = "919900000520" } });
         }
 
         [Fact]
@@ -229,6 +254,23 @@ namespace Dispatcher.Tests.Db
             _db.DestroyOneTimeCommand(command);
 
             Assert.Equal(9, _pg.Scalar("SELECT \"LastMapZoom\" FROM \"DispatcherInfo\" WHERE \"DispatcherID\" = " + dispatcherId));
+        }
+
+        [Fact]
+        public void SetAllToDefaultGivesGroupsTheDefaultGroupsColourAndKeepsTheThreeDefaults()
+        {
+            CDBGroupMessage group = new CDBGroupMessage { m_strGroupID = "7005", m_strGroupName = "Quay" };
+            _db.ModifyGroupInfoAtDB(ref group);
+            _db.PrepareMapColors();
+            _db.UpdateMapColorSettingsInLocal("7005", System.Drawing.Color.Red);
+
+            // As the settings page's "set all to default", then Apply.
+            _db.SetToDefault(true, "");
+            _db.UpdateAllMapColorSettingsToDB();
+
+            // The shipped defaults (DispatcherLocal.config): groups blue, contacts green, common members orange.
+            Assert.Equal("7005=255,0,0,255 DefaultCommonMemberColor=255,255,140,0 DefaultContactsColor=255,0,128,0 DefaultGroupsColor=255,0,0,255",
+                _pg.Scalar("SELECT string_agg(\"Id\" || '=' || \"Color\", ' ' ORDER BY \"Id\") FROM \"MapColorSettings\" WHERE \"Id\" = '7005' OR \"Id\" LIKE 'Default%'"));
         }
 
         [Fact]
