@@ -388,11 +388,12 @@ namespace ArchivalViewer
             }
 
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            // Any failure in the export is swallowed and logged at DEBUG level. The user gets no
-            // error, only the final progress report.
-            _logger.WriteLog(eLogMesssageType.DEBUG, DateTime.Now.ToUniversalTime() + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name);
+            // Any failure in the export is logged with its details and passed on to the worker,
+            // which reports it through the completion event's Error property.
+            _logger.WriteLog(eLogMesssageType.ERROR, DateTime.Now.ToUniversalTime() + " " + this.GetType().FullName + "." + MethodBase.GetCurrentMethod().Name + " " + ex.ToString());
+            throw;
         }
         finally
         {
@@ -826,7 +827,7 @@ namespace ArchivalViewer
             // The cell must hold a double number of minutes. For example, 1.51 minutes gives
             // TimeSpan "00:01:30.6000000", and the first 8 characters "00:01:30" keep hh:mm:ss and
             // drop the fraction.
-            if (dtTable.Rows[i][j] != null)
+            if (dtTable.Rows[i][j] != null && dtTable.Rows[i][j] != DBNull.Value)
                 strReturnVal = Convert.ToString(TimeSpan.FromMinutes((double)dtTable.Rows[i][j])).Substring(0, 8);
         }
         else if (dtTable.Columns[j].ColumnName == CONST_ALERT_CALL_COLUMN_PEERMDN)

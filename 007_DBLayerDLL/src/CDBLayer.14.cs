@@ -305,15 +305,16 @@ namespace DBLayerDLL
             clientAdapter.SelectCommand.Parameters.Add("@PeerName", NpgsqlDbType.Varchar).Value = string.Format("%{0}%", name);
             clientAdapter.SelectCommand.Parameters.Add("@PeerMDN", NpgsqlDbType.Varchar).Value = string.Format("%{0}%", mdn);
             clientAdapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
-            // Open and Fill errors are swallowed silently without being logged, and an empty table
-            // is returned. Close in finally is harmless even when Open failed.
+            // Open and Fill errors are logged, and an empty table is returned. Close in finally
+            // is harmless even when Open failed.
             try
             {
                 m_clientConnection.Open();
                 clientAdapter.Fill(m_tAlertsDataTable);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                postLoggertNotification(eLogMesssageType.ERROR_LOG, ex.Message);
             }
             finally
             {
@@ -462,8 +463,7 @@ namespace DBLayerDLL
             {
                 
                 // The bound is checked against all rows, not the filtered rows. A row index past
-                // the filtered count leaves foundAlertRows empty, so [0] throws. The catch then
-                // logs it, shows an error and returns null.
+                // the filtered count leaves foundAlertRows empty, and null is returned.
                 if (nRowIndex <= (m_OdbcDataTableIPA.Rows.Count - 1))
                 {
                     DataRow[] foundAlertRows;
@@ -525,6 +525,10 @@ namespace DBLayerDLL
 
                         }
 
+                    }
+                    if (foundAlertRows.Length == 0)
+                    {
+                        return null;
                     }
                     if (nColumnIndex == 0)
                     {
