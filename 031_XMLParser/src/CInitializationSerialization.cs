@@ -3,58 +3,38 @@ using System.Xml.Serialization;
 namespace XMLParser
 {
     /// <summary>
-    /// Incoming call notification, despite the file name.
+    /// Outgoing initialization request.
     /// </summary>
     [XmlRootAttribute("kn_poc_dispatcher")]
-    public class IncomingCallNotify
+    public class CInitialization
     {
         [XmlAttribute("version")]
-        public string _version { get; set; }
-        [XmlElement("header")]
-        public HeaderNotifySerializationDeserialization _header = new HeaderNotifySerializationDeserialization();
-
-        [XmlElement("body")]
-        public IncomingCallBody _incomingCallBody = new IncomingCallBody();
+        public string Version { get; set; }
+        [XmlElement("header")] public HeaderSerializationDeserialization cHeader = new HeaderSerializationDeserialization();
+        [XmlElement("body")] public CInitializationBody cIntializationBody = new CInitializationBody();
     }
-
-    public class IncomingCallBody
+    public class CInitializationBody
     {
-        [XmlElement("call")]
-        public IncomingCallDetails _incomingDetails = new IncomingCallDetails();
+        [XmlElement("dispatcher-settings")] public CDispSettings tDispatcherSettings = new CDispSettings();
     }
     /// <summary>
-    /// Id, session id and key come as attributes, the rest as child elements.
+    /// Element names are case-sensitive; "IEVersion" and "culture" differ from their property
+    /// names.
     /// </summary>
-    public class IncomingCallDetails
+    public class CDispSettings
     {
-        [XmlAttribute("id")]
-        public string _id { get; set; }
-        [XmlAttribute("session-id")]
-        public string _sessionID { get; set; }
-        [XmlAttribute("key")]
-        public string _key { get; set; }
-        [XmlElement("displayname")]
-        public string DisplayName { get; set; }
-        [XmlElement("type")]
-        public string _type { get; set; }
+        [XmlElement("deviceUA")] public string deviceUA { get; set; }
+        [XmlElement("manufacturer")] public string manufacturer { get; set; }
+        [XmlElement("model")] public string model { get; set; }
+        [XmlElement("buildInfo")] public string buildInfo { get; set; }
+        [XmlElement("uiVersion")] public string uiVersion { get; set; }
+        [XmlElement("IEVersion")] public string IEVersion { get; set; }
+        [XmlElement("culture")] public string UICultureName { get; set; }
         /// <summary>
-        /// Kept as a string; it is not parsed into a bool here.
+        /// Auth key and serial number appear after culture in the output, following declaration
+        /// order.
         /// </summary>
-        [XmlElement("auto-accept")]
-        public string _autoAccept { get; set; }
-        /// <summary>
-        /// "orig" is the call originator, held in a TerminatorDetails object.
-        /// </summary>
-        [XmlElement("orig")]
-        public TerminatorDetails _talkerDetails = new TerminatorDetails();
-        [XmlElement("group")]
-        public GroupDetails _groupDetails = new GroupDetails();
-    }
-    public class TerminatorDetails
-    {
-        [XmlAttribute("uri")]
-        public string _uri { get; set; }
-        [XmlElement("name")]
-        public string _name { get; set; }
+        [XmlElement("lcmsAuthKey")] public string LCMSAuthKey { get; set; }
+        [XmlElement("machineSerialNo")] public string MachineSerialNo { get; set; }
     }
 }
