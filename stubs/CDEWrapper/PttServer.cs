@@ -1,5 +1,5 @@
 // Stand-in for the PTT server side ("CDE wrapper"): the protocol and the server's state. Written from the
-// console's own code (030_TCPClient framing, 031_XMLParser messages, 016_EngineLayerDLL handlers), not
+// console's own code (TCPClient framing, XMLParser messages, EngineLayerDLL handlers), not
 // from the real server. Frame = 13-byte header (payload size big-endian at bytes 9..12) + UTF-8 XML
 // <kn_poc_dispatcher>; requests are routed on header/msg-type and answered with their txn-id. Users,
 // groups and limits come from the data file; presence, calls, floor, recordings and IPAs live in memory.
