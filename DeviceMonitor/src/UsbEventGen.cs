@@ -3,7 +3,7 @@ using System;
 namespace DeviceMonitor
 {
     /// <summary>
-    /// Base of the console's USB device watchers (013 JoyStickManager): RegisterUSBEvents starts
+    /// Base of the console's USB device watchers (DispatcherUI JoyStickManager): RegisterUSBEvents starts
     /// the USB arrival monitor and hands each arrival to OnDeviceArrived.
     /// </summary>
     public class UsbEventGen

@@ -147,7 +147,7 @@ namespace DispatcherBackupService
         }
 
         /// <summary>
-        /// Moves the rows older than the end date into BACKUPPATH\Archival\Archival_&lt;sequence&gt;.backup (005) and
+        /// Moves the rows older than the end date into BACKUPPATH\Archival\Archival_&lt;sequence&gt;.backup (BackupRestoreLibrary) and
         /// records it in BackupLogs as type Archival with the next sequence number.
         /// </summary>
         private void Archive(Dictionary<string, string> settings, DateTime endDate)
@@ -162,7 +162,7 @@ namespace DispatcherBackupService
         }
 
         /// <summary>
-        /// Runs ReportGenerator.exe (027) for the days after LASTREPORTINGTIME up to the end date, writing into
+        /// Runs ReportGenerator.exe for the days after LASTREPORTINGTIME up to the end date, writing into
         /// BACKUPPATH\Reports with the templates in ReportTemplates beside the program.
         /// </summary>
         private void GenerateReports(Dictionary<string, string> settings, DateTime endDate)

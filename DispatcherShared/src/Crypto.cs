@@ -7,7 +7,7 @@ using System.IO;
 namespace DispatcherShared
 {
     /// <summary>
-    /// The suite's one cipher (moved here from 012's CipherUtility): log lines and the secret values
+    /// The suite's one cipher (moved here from DispatcherLogBackup's CipherUtility): log lines and the secret values
     /// in dispatcher.config are AES text in Base64, keyed by Key and Saltkey.
     /// </summary>
     public class Crypto

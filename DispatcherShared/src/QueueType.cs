@@ -1,7 +1,7 @@
 namespace DispatcherShared
 {
     /// <summary>
-    /// The typed queues of Dispatcher_Queue (010). Disp_QueueHelper.GetQueueAndAddress knows the
+    /// The typed queues of Dispatcher_Queue (DispatcherQueue). Disp_QueueHelper.GetQueueAndAddress knows the
     /// eQueueType* values; every other name is the same queue under the name its caller uses, so
     /// sender and receiver meet on one address. The value travels as one byte in the IPC header,
     /// and None stays 0 so that a message whose source was never set is not taken for eQueueTypeNwm.
@@ -26,7 +26,7 @@ namespace DispatcherShared
         CDEWrapperInput,
         DispLogSender,
 
-        // Logger of the UI process (021 receives).
+        // Logger of the UI process (LoggerLayerDLL receives).
         QUEUE_INPUTQUEUE = eQueueTypeLogger,
         LOGGER_LAYER = eQueueTypeLogger,
         SNDR = eQueueTypeLogger,
@@ -36,7 +36,7 @@ namespace DispatcherShared
         logging = eQueueTypeLogger,
         CDE_LOGGER = eQueueTypeLogger,
 
-        // Logger of the launcher, backup-service and report processes (020 receives).
+        // Logger of the launcher, backup-service and report processes (LoggerLayer receives).
         AUDITLOGGER_DISPATCHER_QUEUE = eQueueTypeLoggerBackup,
         AppLauncherLogger = eQueueTypeLoggerBackup,
         RequestType = eQueueTypeLoggerBackup,

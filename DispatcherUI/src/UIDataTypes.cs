@@ -73,7 +73,7 @@ namespace DispatcherUI
     }
 
     /// <summary>
-    /// Writes the console's log lines through the UI process's logger (021).
+    /// Writes the console's log lines through the UI process's logger (LoggerLayerDLL).
     /// </summary>
     public class LoggerObject
     {

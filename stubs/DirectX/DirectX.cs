@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.DirectX (Managed DirectX: DirectSound and DirectInput), which no package
 // serves: the audio and game-controller devices are hosts this machine lacks. Only the members
-// that 009 DeviceMonitor (DirectXWrapper) and 013 DispatcherUI (JoyStickManager, JoyStickEventGen)
+// that DeviceMonitor (DirectXWrapper) and DispatcherUI (JoyStickManager, JoyStickEventGen)
 // call. The device collections hold the devices the host reports, and this host reports none.
 using System;
 using System.Collections;

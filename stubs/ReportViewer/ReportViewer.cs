@@ -1,5 +1,5 @@
 // Stand-in for Microsoft.Reporting.WinForms (the report viewer control), which no package serves.
-// It holds only the members that ReportGenerator (027) and DispatchReportViewer (014) call. It has no
+// It holds only the members that ReportGenerator and DispatchReportViewer call. It has no
 // layout engine: a report is the title lines, the visible columns and the rows of its definition
 // (.rdlc, see LocalReport.cs), shown as plain text and written as .xls, .pdf or Word (RTF) files.
 using System;

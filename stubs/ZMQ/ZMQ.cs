@@ -1,4 +1,4 @@
-// Stand-in: the clrzmq 2.x style ZeroMQ binding (namespace ZMQ) that 010 DispatcherQueue calls,
+// Stand-in: the clrzmq 2.x style ZeroMQ binding (namespace ZMQ) that DispatcherQueue calls,
 // handing on to NuGet's NetMQ. No registry serves clrzmq. Every queue address has one binding
 // receiver and any number of connecting senders, so SUB is served by a PULL socket and PUB by a
 // PUSH socket: unlike publish/subscribe, nothing sent right after Connect is lost. As with PUB,

@@ -1,4 +1,4 @@
-// Stand-in for wyUpdate.exe, the updater the launcher (025 DispatcherUpgrade) runs; not the real
+// Stand-in for wyUpdate.exe, the updater the launcher (ProcessMonitorLibrary's DispatcherUpgrade) runs; not the real
 // program. Its client file (client.wyc) holds the installed version as text; the server file
 // (-server=<url or path>, or -proxy:<url> for LCMS) holds the latest version as text.
 // With /justcheck it answers with the updater's exit codes: 0 up to date, 1 check failed, 2 update

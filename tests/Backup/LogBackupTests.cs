@@ -48,7 +48,7 @@ namespace Dispatcher.Tests.Backup
                 var objects = client.ListObjects(new ListObjectsRequest { BucketName = "dispatchconsole-logs", Prefix = "15550101/" }).S3Objects;
                 Assert.Contains(objects, o => o.Key.EndsWith("/" + Path.GetFileName(zip)) && o.Size == new FileInfo(zip).Length);
 
-                // The launcher then records the upload in the activity log (005's audit row, event 41).
+                // The launcher then records the upload in the activity log (BackupRestoreLibrary's audit row, event 41).
                 launcher.CreateActivityLog(41, "Debug logs uploaded");
                 Assert.Equal(41, install.Sql("SELECT \"EventID\" FROM \"AUDIT\" WHERE \"Message\" = 'Debug logs uploaded'"));
 

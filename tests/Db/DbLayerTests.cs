@@ -20,9 +20,9 @@ using Xunit;
 namespace Dispatcher.Tests.Db
 {
     /// <summary>
-    /// The DB layer (007) as the module loader creates it: GetDBLayer, ZMQInitialize,
+    /// The DB layer (DBLayerDLL) as the module loader creates it: GetDBLayer, ZMQInitialize,
     /// InitializeDBLayer, StartProcessing with the UI's resource manager, on the tests' own
-    /// DispatchConsoleUTF made by DbRestore. The loader here stands in for 022 and hands out
+    /// DispatchConsoleUTF made by DbRestore. The loader here stands in for ModuleLoader and hands out
     /// only what the DB layer asks it for.
     /// </summary>
     [Collection("PrivatePostgres")]

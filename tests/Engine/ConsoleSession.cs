@@ -16,7 +16,7 @@ using ModuleLoader;
 namespace Dispatcher.Tests.Engine
 {
     /// <summary>
-    /// The console's modules wired by 022's CModuleLoader (engine, TCP, DB, timer, heartbeat, logger,
+    /// The console's modules wired by ModuleLoader's CModuleLoader (engine, TCP, DB, timer, heartbeat, logger,
     /// HTTP layers), run in an AppDomain of their own because every module is a singleton on
     /// process-wide queue addresses. The UI is the test: it posts the commands DispatcherMainUI
     /// posts to the engine queue and records the events the engine raises.

@@ -19,7 +19,7 @@ namespace Dispatcher.Tests.Infrastructure
         [Fact]
         public void NumbersFixedByTheCodeAndTheStoredDataKeepTheirValues()
         {
-            // 016 CommandExpiryHandler tests the literal 155; 013 posts ODL requests with AppSpecific 165.
+            // EngineLayerDLL's CommandExpiryHandler tests the literal 155; DispatcherUI posts ODL requests with AppSpecific 165.
             Assert.Equal(155, (int)Command.TIMER_GENERIC);
             Assert.Equal(Command.COMMANDEXPIRY, Command.TIMER_GENERIC);
             Assert.Equal(165, (int)Command.CMD_MAP_OD);

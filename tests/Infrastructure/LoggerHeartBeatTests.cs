@@ -93,7 +93,7 @@ namespace Dispatcher.Tests.Infrastructure
             string info = "info line " + Guid.NewGuid();
 
             LoggerLayerDLL.CLogger.GetLogger().postLoggertNotification(eLogMesssageType.LOGTYPE_CRITICAL, "T1", critical);
-            // 004/030/013 post their own names; they land on the same levels.
+            // AuditTimer, TCPClient and DispatcherUI post their own names; they land on the same levels.
             LoggerLayerDLL.CLogger.GetLogger().postLoggertNotification(eLogMesssageType.LOG_DEBUG, "T2", info);
 
             Assert.Equal("WARN", WaitForLogLine(critical, from));

@@ -12,7 +12,7 @@ namespace Dispatcher.Tests.Infrastructure
     {
         private static void PostTimer(Disp_QueueWrapper sender, Command command, TimerMessageType type, bool isGeneric)
         {
-            // As 022 StartCommandTimer/StartCallAlertTimer post them.
+            // As ModuleLoader's StartCommandTimer/StartCallAlertTimer post them.
             Disp_QueueMessage message = new Disp_QueueMessage();
             message.QueueMessageFormat.Label = "Timer";
             message.QueueMessageFormat.AppSpecific = 7;

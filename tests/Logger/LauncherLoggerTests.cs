@@ -50,7 +50,7 @@ namespace Dispatcher.Tests.Logger
             {
                 SynchronizationContext.SetSynchronizationContext(context);
             }
-            // 001 FrmAppLauncher posts on AppLauncherLogger; 020 receives on AUDITLOGGER_DISPATCHER_QUEUE.
+            // AppLauncher's FrmAppLauncher posts on AppLauncherLogger; LoggerLayer receives on AUDITLOGGER_DISPATCHER_QUEUE.
             Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.AppLauncherLogger), false);
             string marker = Guid.NewGuid().ToString("N");
 

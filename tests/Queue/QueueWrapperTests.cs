@@ -11,7 +11,7 @@ namespace Dispatcher.Tests.Queue
 {
     public class QueueWrapperTests
     {
-        // What a second AppLauncher does (001 Program.cs): connect to the running launcher's queue,
+        // What a second AppLauncher does (AppLauncher's Program.cs): connect to the running launcher's queue,
         // send AppSpecific 250 with no Source set, and end.
         private const string PeerSource = @"
 using Dispatcher_Queue;
@@ -48,7 +48,7 @@ static class QueuePeer
         [Fact]
         public void InProcessMessageReachesReceiverUnderAliasName()
         {
-            // 004 receives on TIMER_LAYER, 022 sends on EXTERNALTIMER: one queue.
+            // AuditTimer receives on TIMER_LAYER, ModuleLoader sends on EXTERNALTIMER: one queue.
             Disp_QueueWrapper receiver = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(true, QueueType.TIMER_LAYER));
             Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.EXTERNALTIMER));
 
@@ -129,13 +129,13 @@ static class QueuePeer
             // receiver name, sender name (where each is used)
             QueueType[,] pairs =
             {
-                { QueueType.QUEUE_INPUTQUEUE, QueueType.CDE_LOGGER },             // 021 / 013
-                { QueueType.AUDITLOGGER_DISPATCHER_QUEUE, QueueType.RequestType }, // 020 / 012
-                { QueueType.eQueueTypeGenericEngine, QueueType.FORMAT_XML },       // engine / 030
-                { QueueType.FORMAT_NORMAL, QueueType.eQueueTypeTcp },              // 030 / engine
-                { QueueType.DB_DATA_RECEIVER, QueueType.mongodb },                 // 007 / 007
-                { QueueType.MODULE_LOADER_QUEUE, QueueType.CDE_APPLAUNCHER },      // 022 / 013
-                { QueueType.LogUploadToRLS, QueueType.eQueueTypeUI },              // 013 / launcher
+                { QueueType.QUEUE_INPUTQUEUE, QueueType.CDE_LOGGER },             // LoggerLayerDLL / DispatcherUI
+                { QueueType.AUDITLOGGER_DISPATCHER_QUEUE, QueueType.RequestType }, // LoggerLayer / DispatcherLogBackup
+                { QueueType.eQueueTypeGenericEngine, QueueType.FORMAT_XML },       // engine / TCPClient
+                { QueueType.FORMAT_NORMAL, QueueType.eQueueTypeTcp },              // TCPClient / engine
+                { QueueType.DB_DATA_RECEIVER, QueueType.mongodb },                 // DBLayerDLL / DBLayerDLL
+                { QueueType.MODULE_LOADER_QUEUE, QueueType.CDE_APPLAUNCHER },      // ModuleLoader / DispatcherUI
+                { QueueType.LogUploadToRLS, QueueType.eQueueTypeUI },              // DispatcherUI / launcher
             };
             for (int i = 0; i < pairs.GetLength(0); i++)
             {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Dispatcher.Tests.Reporting
 {
     /// <summary>
-    /// Runs 026 queries in an application domain based in the test database's folder, so that
+    /// Runs ReportEngine queries in an application domain based in the test database's folder, so that
     /// SharedProperties reads that folder's DispatcherLocal.config. Lambdas passed in capture
     /// nothing (they cross the domain boundary).
     /// </summary>

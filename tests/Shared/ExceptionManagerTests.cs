@@ -12,7 +12,7 @@ namespace Dispatcher.Tests.Shared
         {
             Disp_QueueInitializationMessageFormat format = new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher);
             Disp_QueueWrapper launcher = new Disp_QueueWrapper(format, true);
-            // As DispatcherUI does with its args[0] (013 DispatcherMainUI.cs).
+            // As DispatcherUI does with its args[0] (DispatcherUI's DispatcherMainUI.cs).
             ExceptionManager.Instance.ApplauncherAddress = format.Address;
             ExceptionManager.Instance.InitializeZMQ();
 

@@ -118,7 +118,7 @@ namespace ModuleLoader
     }
 
     /// <summary>
-    /// Sent as AppSpecific on the DB queue; the DB layer handles only messages carrying it (007 posts
+    /// Sent as AppSpecific on the DB queue; the DB layer handles only messages carrying it (DBLayerDLL posts
     /// its own audits with 0).
     /// </summary>
     public enum eAppSpecificID

@@ -23,7 +23,7 @@ namespace Dispatcher_Log_Backup
         {
             LoggerLayer.CLogger.GetLogger().InitilaizeLoggerInterface();
             var program = new Program();
-            // 010 gives eQueueTypeLoggerBackup to the logger (inproc), so requests come on a free tcp port whose address is
+            // DispatcherQueue gives eQueueTypeLoggerBackup to the logger (inproc), so requests come on a free tcp port whose address is
             // saved as LogBackupAddress in the local configuration, where the launcher reads it.
             var format = new Disp_QueueInitializationMessageFormat(true, QueueType.eQueueTypeAppLauncher);
             var receiver = new Disp_QueueWrapper(format, true);
