@@ -1522,12 +1522,9 @@ namespace EngineLayerDLL
                             // The filter is applied only to the current group, after its members
                             // have been written.
                             CGroupModifiedInfo[] lstGrpMemDetails = groupModified.getGroupModifiedBody.groupAdded.groupModified;
-                            foreach (CGroupModifiedInfo grpInfo in new CGroupModifiedInfo[] { cgmInfo })
-                            {
-                                // Only locatable, MEMBER_CORP_PUBLIC members go to the UI. The
-                                // database already holds every member.
-                                grpInfo.groupMemberDetails = grpInfo.groupMemberDetails.Where(x => ((m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString())) == false) && (m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString())) == false)) && (((MemberCorp)Enum.Parse(typeof(MemberCorp), x.MemberCorp)) == MemberCorp.MEMBER_CORP_PUBLIC)).ToArray();
-                            }
+                            // Only locatable, MEMBER_CORP_PUBLIC members go to the UI. The
+                            // database already holds every member.
+                            cgmInfo.groupMemberDetails = cgmInfo.groupMemberDetails.Where(x => ((m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString())) == false) && (m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString())) == false)) && (((MemberCorp)Enum.Parse(typeof(MemberCorp), x.MemberCorp)) == MemberCorp.MEMBER_CORP_PUBLIC)).ToArray();
                             strJSONAddedGroupInfo = m_tJSONSerializer.Serialize(lstGrpMemDetails);
                             // Color settings collected so far are inserted after each
                             // non-broadcast group. An earlier group can therefore appear in more
@@ -1605,10 +1602,7 @@ namespace EngineLayerDLL
                             m_cEngineLayer.SendUINotification(tUIEvent1);
                             }
                             CGroupModifiedInfo[] lstGrpMemDetails = groupModified.getGroupModifiedBody.groupModified.groupModified;
-                            foreach (CGroupModifiedInfo grpInfo in new CGroupModifiedInfo[] { cgmInfo })
-                            {
-                                grpInfo.groupMemberDetails = grpInfo.groupMemberDetails.Where(x => ((m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false)&&(m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false))&&(((MemberCorp)Enum.Parse(typeof(MemberCorp), x.MemberCorp)) == MemberCorp.MEMBER_CORP_PUBLIC)).ToArray();
-                            }
+                            cgmInfo.groupMemberDetails = cgmInfo.groupMemberDetails.Where(x => ((m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false)&&(m_cEngineLayer.ModuleLoader.GetUnLocatableClients().Contains((ClientType)Enum.Parse(typeof(ClientType), x.ClientType.ToString()))==false))&&(((MemberCorp)Enum.Parse(typeof(MemberCorp), x.MemberCorp)) == MemberCorp.MEMBER_CORP_PUBLIC)).ToArray();
                             strJSONModifiedGroupInfo = m_tJSONSerializer.Serialize(lstGrpMemDetails);
                         }
                     }
