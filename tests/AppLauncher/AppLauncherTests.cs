@@ -19,7 +19,7 @@ namespace Dispatcher.Tests.AppLauncher
                 string address = probe.Initialize();
                 Assert.Equal(address, install.Setting("DispatcherLocal.config", "AppLauncherAddress"));
 
-                Assert.True(SendToLauncher(address, "Logout", (int)MessageType.LOGOUT, 1, () => probe.Codes.Contains(10)));
+                Assert.True(SendToLauncher(address, "Logout", (int)MessageType.LOGOUT, 1, () => probe.Codes.Contains((int)MessageType.LOGOUT)));
             }
         }
 

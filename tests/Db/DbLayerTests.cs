@@ -140,7 +140,7 @@ namespace Dispatcher.Tests.Db
 
             Assert.Equal(0, _db.UpdateAlerts(new List<long> { alertId }, (int)ActionStatus.Completed));
 
-            Assert.Equal(3, _pg.Scalar("SELECT \"ActionStatus\" FROM \"Alerts\" WHERE \"AlertID\" = " + alertId));
+            Assert.Equal((int)ActionStatus.Completed, _pg.Scalar("SELECT \"ActionStatus\" FROM \"Alerts\" WHERE \"AlertID\" = " + alertId));
             Assert.Equal(-1, _db.UpdateAlerts(12345L, (int)ActionStatus.Parked));
         }
 

@@ -9,7 +9,7 @@ using Xunit;
 namespace Dispatcher.Tests.Engine
 {
     /// <summary>
-    /// 031: requests framed for the PTT server side, responses and notifies read back.
+    /// XMLParser: requests framed for the PTT server side, responses and notifies read back.
     /// </summary>
     public class XmlParserTests
     {

@@ -57,7 +57,7 @@ namespace Dispatcher.Tests.Infrastructure
             // The call-alert timer reaches the handler case under its own number.
             Assert.Equal(Command.CALLALERT_EXPIRY, expired[(int)Command.CMD_BLINK_ALERT_EXPIRY].m_nTask);
             // A generic time-out comes as TIMER_GENERIC (155) naming the command that timed out.
-            Assert.Equal(Command.CMD_STARTUP_LOGIN_REQ, expired[155].subCommand);
+            Assert.Equal(Command.CMD_STARTUP_LOGIN_REQ, expired[(int)Command.TIMER_GENERIC].subCommand);
         }
     }
 }

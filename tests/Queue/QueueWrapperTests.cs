@@ -157,7 +157,7 @@ static class QueuePeer
         {
             Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Applauncher), true);
 
-            Assert.Throws<NullReferenceException>(() => sender.SendMessage(Message(10, "logout")));
+            Assert.Throws<NullReferenceException>(() => sender.SendMessage(Message((int)MessageType.LOGOUT, "logout")));
         }
     }
 }

@@ -247,7 +247,7 @@ public static partial class ConsoleDriver
 
     private static Func<bool> InCall(bool inCall)
     {
-        return () => (DravaVel.CallContext.Instance.CurrentCallInformation.CallStatus != 0) == inCall;
+        return () => (DravaVel.CallContext.Instance.CurrentCallInformation.CallStatus != (int)DispatcherCallStatus.Idle) == inCall;
     }
 
     private static Func<bool> Later(int seconds)
