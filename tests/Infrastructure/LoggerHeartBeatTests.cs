@@ -27,10 +27,6 @@ namespace Dispatcher.Tests.Infrastructure
             return loader;
         }
 
-        /// <summary>
-        /// Waits for a line of the UI log (bin/Logs/DispatchConsole/&lt;program&gt;.log) whose decrypted text contains the
-        /// given text, and returns its level column.
-        /// </summary>
         private static string LogFile
         {
             get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs", "DispatchConsole", AppDomain.CurrentDomain.FriendlyName + ".log"); }
@@ -41,6 +37,10 @@ namespace Dispatcher.Tests.Infrastructure
             get { return File.Exists(LogFile) ? new FileInfo(LogFile).Length : 0; }
         }
 
+        /// <summary>
+        /// Waits for a line of the UI log (bin/Logs/DispatchConsole/&lt;program&gt;.log) whose decrypted text contains the
+        /// given text, and returns its level column.
+        /// </summary>
         private static string WaitForLogLine(string text, long from)
         {
             string logFile = LogFile;
