@@ -247,7 +247,7 @@ namespace DispatcherUI
             {
                 base.OnPaint(e);
                 DockPaneStripSkin skin = DockPane.DockPanel.Theme.Skin.DockPaneStripSkin;
-                DockPaneStripGradient gradient = IsDocument ? (DockPaneStripGradient)skin.DocumentGradient : skin.ToolWindowGradient;
+                DockPaneStripGradient gradient = IsDocument ? skin.DocumentGradient : skin.ToolWindowGradient;
                 using (LinearGradientBrush background = new LinearGradientBrush(ClientRectangle.Width > 0 ? ClientRectangle : new Rectangle(0, 0, 1, 1),
                     gradient.DockStripGradient.StartColor, gradient.DockStripGradient.EndColor, gradient.DockStripGradient.LinearGradientMode))
                 {
