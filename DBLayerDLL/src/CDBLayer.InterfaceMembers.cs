@@ -30,7 +30,7 @@ namespace DBLayerDLL
                 {
                     DataRow row = rows[nRowIndex];
                     CContactParams contactParams;
-                    if (nColumnIndex == -1)
+                    if (nColumnIndex == (int)ContactColumnIndex.CheckBoxColumn)
                     {
                         result = m_dictAllContacts.TryGetValue(row["ContactMDN"].ToString(), out contactParams) && contactParams.bIsContactChecked;
                     }
@@ -167,7 +167,7 @@ namespace DBLayerDLL
             try
             {
                 DateTime expiryLimit = DateTime.UtcNow.AddMinutes(-Convert.ToInt32(GetParamValue("GPSEXPIRY")));
-                DataRow[] expiredRows = m_ContactInfoDataSet.Tables["ContactTable"].AsEnumerable().Where(row => row["IsActivated"] != DBNull.Value && (int)row["IsActivated"] == 1
+                DataRow[] expiredRows = m_ContactInfoDataSet.Tables["ContactTable"].AsEnumerable().Where(row => row["IsActivated"] != DBNull.Value && (int)row["IsActivated"] == (int)CIPAStatus.IPA_ACTIVATED
                     && row["LastGPSTime"] != DBNull.Value && row.Field<DateTime>("LastGPSTime") <= expiryLimit
                     && (row["GPSStatus"] == DBNull.Value || (int)row["GPSStatus"] != (int)GpsStatus.GPS_OLD)).ToArray();
                 foreach (DataRow row in expiredRows)
