@@ -45,8 +45,8 @@ namespace DispatcherUI
             dgBroadcastGroups.Columns["GroupName"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
 
             dgBroadcastGroups.Columns["IsSelected"].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
-            dgBroadcastGroups.Columns["IsSelected"].MinimumWidth = MaxAdhocGroups;
-            dgBroadcastGroups.Columns["IsSelected"].Width = MaxAdhocGroups;
+            dgBroadcastGroups.Columns["IsSelected"].MinimumWidth = 30;
+            dgBroadcastGroups.Columns["IsSelected"].Width = 30;
 
             UpdateBroadcastGroups();
         }

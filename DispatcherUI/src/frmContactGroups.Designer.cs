@@ -453,9 +453,9 @@ namespace DispatcherUI
             this.btnIPA.Dock = System.Windows.Forms.DockStyle.Fill;
             this.btnIPA.Enabled = false;
             this.btnIPA.Location = new System.Drawing.Point(80, 3);
-            this.btnIPA.MinimumSize = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnIPA.MinimumSize = new System.Drawing.Size(75, 30);
             this.btnIPA.Name = "btnIPA";
-            this.btnIPA.Size = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnIPA.Size = new System.Drawing.Size(75, 30);
             this.btnIPA.TabIndex = 1;
             this.btnIPA.UseVisualStyleBackColor = true;
             this.btnIPA.Click += new System.EventHandler(this.btnIPA_Click);
@@ -467,9 +467,9 @@ namespace DispatcherUI
             this.btnCall.Dock = System.Windows.Forms.DockStyle.Fill;
             this.btnCall.Enabled = false;
             this.btnCall.Location = new System.Drawing.Point(3, 3);
-            this.btnCall.MinimumSize = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnCall.MinimumSize = new System.Drawing.Size(75, 30);
             this.btnCall.Name = "btnCall";
-            this.btnCall.Size = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnCall.Size = new System.Drawing.Size(75, 30);
             this.btnCall.TabIndex = 0;
             this.btnCall.UseVisualStyleBackColor = true;
             this.btnCall.Click += new System.EventHandler(this.btnCall_Click);
@@ -481,9 +481,9 @@ namespace DispatcherUI
             this.btnClearAll.Dock = System.Windows.Forms.DockStyle.Fill;
             this.btnClearAll.Enabled = false;
             this.btnClearAll.Location = new System.Drawing.Point(234, 3);
-            this.btnClearAll.MinimumSize = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnClearAll.MinimumSize = new System.Drawing.Size(75, 30);
             this.btnClearAll.Name = "btnClearAll";
-            this.btnClearAll.Size = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnClearAll.Size = new System.Drawing.Size(75, 30);
             this.btnClearAll.TabIndex = 3;
             this.btnClearAll.UseVisualStyleBackColor = true;
             this.btnClearAll.Click += new System.EventHandler(this.btnClearAll_Click);
@@ -495,9 +495,9 @@ namespace DispatcherUI
             this.btnLocate.Dock = System.Windows.Forms.DockStyle.Fill;
             this.btnLocate.Enabled = false;
             this.btnLocate.Location = new System.Drawing.Point(157, 3);
-            this.btnLocate.MinimumSize = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnLocate.MinimumSize = new System.Drawing.Size(75, 30);
             this.btnLocate.Name = "btnLocate";
-            this.btnLocate.Size = new System.Drawing.Size(75, MaxAdhocGroups);
+            this.btnLocate.Size = new System.Drawing.Size(75, 30);
             this.btnLocate.TabIndex = 2;
             this.btnLocate.UseVisualStyleBackColor = true;
             this.btnLocate.Click += new System.EventHandler(this.btnLocate_Click);
