@@ -389,7 +389,7 @@ namespace DispatcherUI
 
                         // For ad-hoc calls started from Contacts, members come from the local
                         // group with that ID. If the lookup fails, the source is switched to
-                        // Pagamees.
+                        // LocalGroup.
                         if (CallReadyContext.Instance.Source == MakeCallSource.Contacts)
                         {
                             ArrayList nameList = m_tModuleLoader.GetDBInterface().GetLocalGroupMembersName(CallReadyContext.Instance.ID);
@@ -403,7 +403,7 @@ namespace DispatcherUI
                             }
                             else
                             {
-                                CallReadyContext.Instance.Source = MakeCallSource.Pagamees;
+                                CallReadyContext.Instance.Source = MakeCallSource.LocalGroup;
                             }
                         }
 

@@ -24,7 +24,6 @@ namespace DravaVel
         CONTACTS_TAB = Contact,
         Contacts = Contact,
         GROUPS_TAB = Group,
-        Pagamees = LocalGroup,
         MAKE_CALL_SOURCE_ALERTS = Alert,
         MAKE_CALL_SOURCE_BROADCAST_ALERTS = Alert,
         Maps = Map,
