@@ -526,7 +526,7 @@ namespace DispatcherUI
             {
 
 
-                _uiInterface.SetCallInfo(tUIEvent, (int)AccessoryType.Advisor);
+                _uiInterface.SetCallInfo(tUIEvent, (int)DispatcherCallStatus.Initiated);
 
                 // Forcing these fields makes setCallProgressInformation take its CONNECTED branch.
                 // It also makes setFloorInformation show the wait image, because another party

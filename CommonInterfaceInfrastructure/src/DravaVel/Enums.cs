@@ -9,9 +9,6 @@ namespace DravaVel
         /// Kinds of accessory; None is the first and default value.
         /// </summary>
         None,Mouse,Footpedal,Headset,JoyStick,
-        // frmCallControl passes (int)Advisor to SetCallInfo as the incoming call's status, which
-        // HandleIncomingCallEvents sets to 1 and CallControlProcess reads as a live call.
-        Advisor = 1,
         eNone = None,
         MAIN = None,
         JOYSTICK = JoyStick,
