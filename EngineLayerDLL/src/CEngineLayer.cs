@@ -205,13 +205,13 @@ namespace EngineLayerDLL
                     m_tGenericHandler.InitializeGenericHandler(), m_tCallHandler.InitializeMakeCallHandler(),
                     m_tActivationHandler.InitializeActivationHandler(), m_tSubscriptionStatusHandler.InitializeGetSubscriptionStatusHandler(),
                     m_tSubscriberDetailsHandler.InitializeGetSubscriberDetailsHandler(), m_tEngCapabilitiesHandler.InitializeGetEngCapabilitiesHandler(),
-                    m_tCapabilitiesHandler.InitializeGetEngCapabilitiesHandler(), m_tClientCapabilitiesHandler.InitializeClientCapabilitiesHandler(),
+                    m_tCapabilitiesHandler.InitializeGetCapabilitiesHandler(), m_tClientCapabilitiesHandler.InitializeClientCapabilitiesHandler(),
                     m_tMaxAdhocGrpSizeHandler.InitializeGetMaxAdhocGrpSizeHandler(), m_tWakeupTriggerHandler.InitializeWakeupTriggerHandler(),
                     m_tTrackAppEventHandler.InitializeTrackAppEventHandler(), m_tContactHandler.InitializeContactHandler(),
                     m_tIPAHandler.InitializeIPAHandler(), m_tODLHandler.InitializeOnDemandHandler(),
                     m_tIPConnectivityHandler.InitializeDataSessionHandler(), m_tDeviceHandler.InitializeDeviceHandler(),
                     m_tLCMSHandler.InitLCMSHandler(), m_tSubscriptionConfigurationHandler.InitializeSubscriptionConfigurationHandler(),
-                    m_tTGSHandler.InitializeTGSHandler(), m_tCommandExpiryHandler.InitializeSubscriptionConfigurationHandler()
+                    m_tTGSHandler.InitializeTGSHandler(), m_tCommandExpiryHandler.InitializeCommandExpiryHandler()
                 };
                 if (Array.IndexOf(results, -1) >= 0)
                 {

@@ -30,7 +30,7 @@ namespace EngineLayerDLL
         /// This function creates the capabilities request parameters.
         /// </summary>
         /// <returns>0</returns>
-        public Int32 InitializeGetEngCapabilitiesHandler()
+        public Int32 InitializeGetCapabilitiesHandler()
         {
             try
             {

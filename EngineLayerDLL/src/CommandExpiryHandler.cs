@@ -44,7 +44,7 @@ namespace EngineLayerDLL
             return -1;
         }
 
-        public int InitializeSubscriptionConfigurationHandler()
+        public int InitializeCommandExpiryHandler()
         {
             return 0;
         }
