@@ -307,7 +307,7 @@ namespace DBLayerDLL
         public void ZMQInitialize()
         {
             _loggerSenderWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.logging), false);
-            _dbSenderWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.mongodb), false);
+            _dbSenderWrapper = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.eQueueTypeDBManager), false);
         }
 
         #region public functions

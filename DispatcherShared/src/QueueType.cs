@@ -53,7 +53,6 @@ namespace DispatcherShared
         ZMQWriter = eQueueTypeHttp,
 
         DB_DATA_RECEIVER = eQueueTypeDBManager,
-        mongodb = eQueueTypeDBManager,
         CDE_DATABASE = eQueueTypeDBManager,
 
         MODULE_LOADER_QUEUE = eQueueTypeGeneric,

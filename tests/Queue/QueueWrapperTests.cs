@@ -133,7 +133,7 @@ static class QueuePeer
                 { QueueType.AUDITLOGGER_DISPATCHER_QUEUE, QueueType.RequestType }, // LoggerLayer / DispatcherLogBackup
                 { QueueType.eQueueTypeGenericEngine, QueueType.FORMAT_XML },       // engine / TCPClient
                 { QueueType.FORMAT_NORMAL, QueueType.eQueueTypeTcp },              // TCPClient / engine
-                { QueueType.DB_DATA_RECEIVER, QueueType.mongodb },                 // DBLayerDLL / DBLayerDLL
+                { QueueType.DB_DATA_RECEIVER, QueueType.eQueueTypeDBManager },     // DBLayerDLL / DBLayerDLL
                 { QueueType.MODULE_LOADER_QUEUE, QueueType.CDE_APPLAUNCHER },      // ModuleLoader / DispatcherUI
                 { QueueType.LogUploadToRLS, QueueType.eQueueTypeUI },              // DispatcherUI / launcher
             };
