@@ -104,8 +104,6 @@ namespace EngineLayerDLL
         {
             try
             {
-                // Reads the initialization state through InitializationHandler rather than
-                // m_tIntializationHandler as the other handlers do.
                 if (m_cEngineLayer.m_tIntializationHandler.IsInitialized)
                 {
                     return 0;
