@@ -34,6 +34,9 @@ namespace Dispatcher.Tests.AppLauncher
                 // Behind the activation check: the backup service backs up an activated console only (the log backup reads
                 // the row of the highest id: this one, not the one the console adds at its start).
                 Scalar(install, "INSERT INTO \"DispatcherInfo\" (\"DispatcherID\", \"DispatcherMDN\", \"DispatcherDisplayName\") VALUES (1000, 'tel:+15550101', 'Desk 2')");
+                // The day's reports are made: at its start the service would run them, and a manual backup asked for while a
+                // scheduled job runs longer than 10 s is answered "busy" (8) and not taken.
+                Scalar(install, "UPDATE \"DispatcherSettings\" SET \"ParamValue\" = to_char(now() AT TIME ZONE 'UTC', 'DDMMYYYYHH24MI') WHERE \"ParamName\" = 'LASTREPORTINGTIME'");
                 // Its queue port is fixed: a service of another checkout's run may hold it for a while.
                 string address = Disp_QueueHelper.DispatcherServiceIPCAddress;
                 Process service = null;
@@ -99,6 +102,9 @@ namespace Dispatcher.Tests.AppLauncher
                 Assert.True(AppLauncherTests.SendToLauncher(address, "WyUpdate", 180, "0|" + serverFile + "|" + install.Folder, () => true), "upgrade settings sent");
                 Process console = install.Processes("DispatcherUI.exe").Single();
                 Assert.True(AppLauncherTests.SendToLauncher(address, "Logout", (int)DispatcherShared.MessageType.LOGOUT, 1, () => true), "logout sent");
+                // The launcher takes its queue's messages one by one and the upgrade check runs wyUpdate first: the console
+                // ends only once the launcher has its logout, as the console itself ends after sending it.
+                Assert.NotNull(Infrastructure.LoggerHeartBeatTests.WaitForLogLine(Path.Combine(install.Bin, "Logs", "AppLauncher", "AppLauncherTrayDriver.exe.log"), "Dispatcher UI logged out", 0));
                 console.Kill();
                 Assert.False(LauncherInstall.WaitUntil(() => install.Processes("DispatcherUI.exe").Length > 0, 5), "console stays down after logout");
                 File.WriteAllText(Path.Combine(install.Bin, "TrayClick.txt"), "relaunchToolStripMenuItem");

@@ -37,14 +37,18 @@ namespace Dispatcher.Tests.Infrastructure
             get { return File.Exists(LogFile) ? new FileInfo(LogFile).Length : 0; }
         }
 
-        /// <summary>
-        /// Waits for a line of the UI log (bin/Logs/DispatchConsole/&lt;program&gt;.log) whose decrypted text contains the
-        /// given text, and returns its level column.
-        /// </summary>
         private static string WaitForLogLine(string text, long from)
         {
-            string logFile = LogFile;
-            DateTime end = DateTime.Now.AddSeconds(10);
+            return WaitForLogLine(LogFile, text, from);
+        }
+
+        /// <summary>
+        /// Waits for a line of a program's log (e.g. bin/Logs/DispatchConsole/&lt;program&gt;.log) whose decrypted text
+        /// contains the given text, and returns its level column.
+        /// </summary>
+        internal static string WaitForLogLine(string logFile, string text, long from)
+        {
+            DateTime end = DateTime.Now.AddSeconds(30);
             while (DateTime.Now < end)
             {
                 if (File.Exists(logFile))
