@@ -318,7 +318,7 @@ namespace EngineLayerDLL
                             string message = string.Format(_cEngineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.ECMD_SEND_QUIT_AUDIT_MSG].Message, _cEngineLayer.m_DispatcherInfo.m_strDispatcherName, _cEngineLayer.m_DispatcherInfo.m_strDispatcherMDN);
                             _cEngineLayer.SetAuditParameters(AuditCommands.ECMD_SEND_QUIT_AUDIT_MSG, message);
 
-                            _cEngineLayer.SendUINotification(UINotificationEvent.ECMD_LOCATION_SHARING_STATUS_NOTIFY, "200", "Success");
+                            _cEngineLayer.SendUINotification(UINotificationEvent.MSG_EVENT_USERID_CHANGE, "200", "Success");
                         }
                         break;
                     default:
@@ -358,7 +358,7 @@ namespace EngineLayerDLL
                             string message = string.Format(_cEngineLayer.ModuleLoader.GetAuditDetails()[AuditCommands.ECM_SET_PARTIAL_SERVICE_AUDIT].Message);
                             _cEngineLayer.SetAuditParameters(AuditCommands.ECM_SET_PARTIAL_SERVICE_AUDIT, message);
 
-                            _cEngineLayer.SendUINotification(UINotificationEvent.ECMD_REQ_PREV_CALL_RECORD_LIST_NOTIFY, "200", "Success");
+                            _cEngineLayer.SendUINotification(UINotificationEvent.MSG_EVENT_SET_PARTIAL_SERVICE_DOWN, "200", "Success");
                         }
                         break;
                     default:
