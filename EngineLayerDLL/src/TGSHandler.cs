@@ -1479,9 +1479,8 @@ namespace EngineLayerDLL
 
                 //Audit response
                 long iTransactionID = Convert.ToInt64(sTransactionID);
-                // The matching request registers a plain CTransactionTask. When the ID is found,
-                // this cast to TGSTransactionTask throws, and the catch shows a modal error.
-                TGSTransactionTask tTransactionTask = (TGSTransactionTask)(m_mapOfTransactionIDtoTask.ContainsKey(sTransactionID) ? m_mapOfTransactionIDtoTask[sTransactionID] : null);
+                // The matching request registers a plain CTransactionTask, so it is read as one.
+                CTransactionTask tTransactionTask = m_mapOfTransactionIDtoTask.ContainsKey(sTransactionID) ? m_mapOfTransactionIDtoTask[sTransactionID] : null;
                 if (tTransactionTask == null)
                 {
                     _engineLayer.postLoggertNotification(eLogMesssageType.ENTRY, sTransactionID, "GET NUMBER OF TGSc LISTS RESPONSE. TRANSACTION DOES NOT EXIST.");
@@ -1538,7 +1537,7 @@ namespace EngineLayerDLL
                 //Audit request
                 _engineLayer.postAuditMessage("LOGIN", "REQUEST TO GET TGSc MODE.", iTransactionID);
                 // The stored task uses the base type with the config command, and the response
-                // handler casts it to TGSTransactionTask.
+                // handler reads it as the base type.
                 CTransactionTask tTGSTranscationTask = new CTransactionTask { m_nTransactionTask = Command.COMMAND_GET_TGSC_CONFIG_INFO_REQ };
                 m_mapOfTransactionIDtoTask[getNumOfTGScListReq.Header.TransactionID] = tTGSTranscationTask;
                 byte[] messageEvent = _engineLayer.m_DispatchXMLEncoderSerializer.Seralize<GetNumofTGScListsReq>(getNumOfTGScListReq, Command.COMMAND_GET_NUMBER_OF_TGSC_LIST_REQ);

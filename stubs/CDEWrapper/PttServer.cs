@@ -297,12 +297,22 @@ namespace CDEWrapper
                     break;
                 case "get_all_tgsc_list_req":
                     // Scan lists from the data file: <tgsc-list id=".." active="1" groups="<groupId>:<priority> ..." />.
-                    Reply(s, "get_all_tgsc_list_resp", txn, Status(200, "OK"), new XElement("tgsc-lists", _dispatcher.Parent.Elements("tgsc-list").Select(l =>
+                    Reply(s, "get_all_tgsc_list_resp", txn, Status(200, "OK"), new XElement("tgsc-lists", _dispatcher.Parent.Elements("tgsc-list").Select(ScanList)));
+                    break;
+                case "get_num_of_tgsc_lists_req":
+                    Reply(s, "get_num_of_tgsc_lists_resp", txn, Status(200, "OK"), new XElement("list-count", _dispatcher.Parent.Elements("tgsc-list").Count()));
+                    break;
+                case "update_grps_in_tgsc_list_req":
+                    // New priorities for groups of a scan list; the notify carries the whole list after the change.
+                    XElement scanList = _dispatcher.Parent.Elements("tgsc-list").FirstOrDefault(l => (string)l.Attribute("id") == Find(body, "tgsc-list-id"));
+                    if (scanList == null) { Reply(s, "update_grps_in_tgsc_list_resp", txn, Status(404, "scan list not found")); break; }
+                    foreach (XElement changed in body.Descendants("group"))
                     {
-                        string[] groups = ((string)l.Attribute("groups")).Split(' ');
-                        return new XElement("tgsc-list", new XElement("tgsc-list-id", (string)l.Attribute("id")), new XElement("group-count", groups.Length), new XElement("is-active", (string)l.Attribute("active")),
-                            new XElement("groups", groups.Select(g => new XElement("group", new XAttribute("id", g.Split(':')[0]), new XElement("priority", g.Split(':')[1])))));
-                    })));
+                        scanList.SetAttributeValue("groups", string.Join(" ", ((string)scanList.Attribute("groups")).Split(' ')
+                            .Select(g => g.Split(':')[0] == (string)changed.Attribute("id") ? g.Split(':')[0] + ":" + Find(changed, "priority") : g)));
+                    }
+                    Reply(s, "update_grps_in_tgsc_list_resp", txn, Status(202, "in progress"));
+                    Reply(s, "update_grps_in_tgsc_list_ntfy", txn, Status(200, "OK"), ScanList(scanList));
                     break;
                 case "get_tgsc_mode_req":
                     Reply(s, "get_tgsc_mode_resp", txn, Status(200, "OK"), new XElement("mode", _tgscMode));
@@ -562,6 +572,13 @@ namespace CDEWrapper
                     return "error: " + e.Message;
                 }
             }
+        }
+
+        private static XElement ScanList(XElement l)
+        {
+            string[] groups = ((string)l.Attribute("groups")).Split(' ');
+            return new XElement("tgsc-list", new XElement("tgsc-list-id", (string)l.Attribute("id")), new XElement("group-count", groups.Length), new XElement("is-active", (string)l.Attribute("active")),
+                new XElement("groups", groups.Select(g => new XElement("group", new XAttribute("id", g.Split(':')[0]), new XElement("priority", g.Split(':')[1])))));
         }
 
         private Call FindCall(Session s, XElement body)

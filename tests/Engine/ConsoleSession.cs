@@ -134,11 +134,14 @@ namespace Dispatcher.Tests.Engine
         private readonly Process _cellService;
         private readonly AppDomain _domain;
         private readonly BlockingCollection<string> _pttAnswers = new BlockingCollection<string>();
+        private readonly string _pttData = Path.Combine(Path.GetTempPath(), "cdewrapper-" + Guid.NewGuid().ToString("N") + ".xml");
 
         public ConsoleFixture()
         {
             int pttPort = FreePort();
-            _pttServer = StartProgram("CDEWrapper.exe", "--port=" + pttPort + " --control-port=0", _pttAnswers);
+            // The server's data with one active scan list (talk-group scan) holding Depot.
+            File.WriteAllText(_pttData, File.ReadAllText(Path.Combine(PrivatePostgres.Bin, "CDEWrapperData.xml")).Replace("</cdewrapper>", "<tgsc-list id=\"1\" active=\"1\" groups=\"1002:1\" /></cdewrapper>"));
+            _pttServer = StartProgram("CDEWrapper.exe", "--port=" + pttPort + " --control-port=0 --data=" + _pttData, _pttAnswers);
             _cellService = StartProgram("CellLocationService.exe", "", new BlockingCollection<string>());
             _domain = AppDomain.CreateDomain("console", null, new AppDomainSetup { ApplicationBase = PrivatePostgres.Bin });
             Session = (ConsoleSession)_domain.CreateInstanceAndUnwrap(typeof(ConsoleSession).Assembly.FullName, typeof(ConsoleSession).FullName);
@@ -195,6 +198,7 @@ namespace Dispatcher.Tests.Engine
                 process.Kill();
                 process.Dispose();
             }
+            File.Delete(_pttData);
             Db.Dispose();
         }
     }

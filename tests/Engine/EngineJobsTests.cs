@@ -154,6 +154,14 @@ namespace Dispatcher.Tests.Engine
         }
 
         [Fact]
+        public void ScanListCountReachesTheUI()
+        {
+            LogIn();
+            _session.Post(Command.COMMAND_GET_NUMBER_OF_TGSC_LIST_REQ, "");
+            Assert.Equal(1, ((TGSEvent)Expect(UINotificationEvent.TGSC_MODE_GET_NUM_OF_TGSC_LISTS_RESPONSE_RECEIVED, "200")).TGScListCount);
+        }
+
+        [Fact]
         public void LogoutIsConfirmed()
         {
             LogIn();
