@@ -433,13 +433,13 @@ namespace EngineLayerDLL
                 else
                 {
                     TGSEvent tGSEvent = new TGSEvent();
-                    tGSEvent.m_nEvent = UINotificationEvent.TGSC_MODE_DELETE_TGSC_LIST_NOTIFICATION_RECEIVED;
+                    tGSEvent.m_nEvent = UINotificationEvent.TGSC_MODE_UPDATE_GROUP_TO_TGSC_LIST_NOTIFICATION_RECEIVED;
                     tGSEvent.m_strCode = responseMessage.Body.Status.Code.ToString();
                     switch (responseMessage.Body.Status.Code.ToString())
                     {
 
                         case "202":
-                            _engineLayer.postLoggertNotification(eLogMesssageType.ENTRY, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID.ToString() + "RECEIVED UPDATE TGSC LIST RESPONSE: DELETE TGSC LIST IN PROGRESS.");
+                            _engineLayer.postLoggertNotification(eLogMesssageType.ENTRY, "DispatcherID: " + _engineLayer.m_DispatcherInfo.m_nDispatcherID.ToString() + "RECEIVED UPDATE TGSC LIST RESPONSE: UPDATE GROUP IN TGSC LIST IN PROGRESS.");
                             _engineLayer.SendUINotification(tGSEvent);
                             break;
 

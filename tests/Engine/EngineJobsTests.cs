@@ -162,6 +162,17 @@ namespace Dispatcher.Tests.Engine
         }
 
         [Fact]
+        public void ScanListPriorityChangeIsAnsweredAsAnUpdate()
+        {
+            LogIn();
+            // As the monitored groups view changes a priority in the active scan list.
+            _session.Post(Command.CMD_ALL_TGSC_LIST_DETAILS, "");
+            Expect(UINotificationEvent.TGSC_MODE_GET_ALL_TGSC_LIST_RESPONSE_RECEIVED, "200");
+            _session.Post(Command.TGSaENGINEREQTGSUpdate, new CEngineLayerTGSMessage { PositionIndex = 1, Priority = 2 });
+            Expect(UINotificationEvent.TGSC_MODE_UPDATE_GROUP_TO_TGSC_LIST_NOTIFICATION_RECEIVED, "202");
+        }
+
+        [Fact]
         public void LogoutIsConfirmed()
         {
             LogIn();
