@@ -22,6 +22,8 @@ namespace DispatchValidator
                 if (componentDetail.ComponentOptions.IgnoreSSLVerification)
                     SetStatus("SSL Verification Ignored");
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(componentDetail.ComponentUri);
+                if (componentDetail.ComponentOptions.IgnoreSSLVerification)
+                    request.ServerCertificateValidationCallback = ServerCertificateValidation;
 
                 if (componentDetail.ComponentOptions.UseDefaultProxyCred)
                     request.Proxy.Credentials = CredentialCache.DefaultCredentials;
@@ -89,7 +91,6 @@ namespace DispatchValidator
         public static void EnableLazySSL()
         {
             System.Net.ServicePointManager.Expect100Continue = false;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(ServerCertificateValidation);
         }
 
         static bool ServerCertificateValidation(object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors)

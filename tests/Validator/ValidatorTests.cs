@@ -2,7 +2,12 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -48,6 +53,23 @@ namespace Dispatcher.Tests.Validator
             Assert.Contains(log, line => line.EndsWith("----> Database inaccessible. Cannot fetch Index.html file"));
         }
 
+        [Fact]
+        public void IgnoreSslAcceptsTheServersCertificateForTheComponentsDownloadsOnly()
+        {
+            using (var server = new ComponentServer(Encoding.ASCII.GetBytes("component")))
+            {
+                FileDownloader.DownloadComponent(Component(server.Url, true));
+                Assert.Throws<WebException>(() => WebRequest.Create(server.Url).GetResponse().Close());
+                FileDownloader.DownloadComponent(Component(server.Url, true));
+                Assert.Throws<WebException>(() => FileDownloader.DownloadComponent(Component(server.Url, false)));
+            }
+        }
+
+        private static ComponentDetail Component(string url, bool ignoreSsl)
+        {
+            return new ComponentDetail { ComponentUri = url, ComponentOptions = new DownloadSettings { IgnoreSSLVerification = ignoreSsl } };
+        }
+
         private static string[] RunValidator(string password)
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
@@ -87,6 +109,76 @@ namespace Dispatcher.Tests.Validator
             finally
             {
                 PrivateInstall.Shell("rm -rf '" + root + "'");
+            }
+        }
+
+        /// <summary>
+        /// One component file served over HTTPS on 127.0.0.1 with a self-signed certificate (made by openssl); each
+        /// connection gets the file and is closed. LocalFile is where the downloader saves it.
+        /// </summary>
+        private sealed class ComponentServer : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly X509Certificate2 _certificate;
+            private readonly byte[] _content;
+
+            public ComponentServer(byte[] content)
+            {
+                _content = content;
+                string folder = Path.Combine(Path.GetTempPath(), "j_component_" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                PrivateInstall.Shell("cd '" + folder + "' && openssl req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 1 -subj /CN=127.0.0.1 2>/dev/null"
+                    + " && openssl pkcs12 -export -in cert.pem -inkey key.pem -out cert.pfx -passout pass:x -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+                _certificate = new X509Certificate2(Path.Combine(folder, "cert.pfx"), "x");
+                Directory.Delete(folder, true);
+                _listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+                Url = "https://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/component-" + Guid.NewGuid().ToString("N") + ".zip";
+                LocalFile = Path.Combine(Path.GetDirectoryName(typeof(FileDownloader).Assembly.Location), Path.GetFileName(Url));
+            }
+
+            public string Url { get; private set; }
+            public string LocalFile { get; private set; }
+
+            private void Serve()
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try
+                    {
+                        client = _listener.AcceptTcpClient();
+                    }
+                    catch (System.Exception)
+                    {
+                        return;
+                    }
+                    using (client)
+                    using (var ssl = new SslStream(client.GetStream()))
+                    {
+                        try
+                        {
+                            ssl.AuthenticateAsServer(_certificate);
+                            // The request's headers end with an empty line.
+                            for (int ends = 0, b; ends < 4 && (b = ssl.ReadByte()) >= 0; ends = (b == '\r' || b == '\n') ? ends + 1 : 0)
+                            {
+                            }
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + _content.Length + "\r\nConnection: close\r\n\r\n");
+                            ssl.Write(head, 0, head.Length);
+                            ssl.Write(_content, 0, _content.Length);
+                        }
+                        catch (System.Exception)
+                        {
+                            // A client that refused the certificate.
+                        }
+                    }
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+                File.Delete(LocalFile);
             }
         }
 
