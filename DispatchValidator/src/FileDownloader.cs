@@ -65,12 +65,9 @@ namespace DispatchValidator
                 }
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 Stream responseStream = response.GetResponseStream();
-                StreamReader sr = new StreamReader(responseStream, System.Text.Encoding.UTF8);
-                using (StreamWriter sw = new StreamWriter(localFilePath,false,Encoding.UTF8))
+                using (FileStream fs = new FileStream(localFilePath, FileMode.Create))
                 {
-                    sw.Write(sr.ReadToEnd());
-                    sw.Flush();
-                    sw.Close();
+                    responseStream.CopyTo(fs);
                 }
                 SetStatus("Download Complete");
                 SetStatus("Downloaded to: " + localFilePath);

@@ -65,6 +65,17 @@ namespace Dispatcher.Tests.Validator
             }
         }
 
+        [Fact]
+        public void ADownloadedComponentIsSavedByteForByte()
+        {
+            byte[] zip = { 0x50, 0x4B, 0x03, 0x04, 0x14, 0x00, 0xFF, 0xFE, 0x80, 0x00, 0xC3, 0x28, 0x0A };
+            using (var server = new ComponentServer(zip))
+            {
+                FileDownloader.DownloadComponent(Component(server.Url, true));
+                Assert.Equal(zip, File.ReadAllBytes(server.LocalFile));
+            }
+        }
+
         private static ComponentDetail Component(string url, bool ignoreSsl)
         {
             return new ComponentDetail { ComponentUri = url, ComponentOptions = new DownloadSettings { IgnoreSSLVerification = ignoreSsl } };
