@@ -187,6 +187,8 @@ namespace DBUpgrade
                 Process process = new Process();
                 process.StartInfo = startInfo;
                 process.Start();
+                // Standard error is read off as it comes, so that a full pipe never stops the tool.
+                process.BeginErrorReadLine();
                 // Wait for 3 minutes, if the db process not exit, unable to process it.
                 if (!process.WaitForExit(WaitTime))
                 {

@@ -1,3 +1,4 @@
+using DBUpgrade;
 using Xunit;
 
 namespace Dispatcher.Tests.Db
@@ -33,6 +34,18 @@ namespace Dispatcher.Tests.Db
 
             Assert.Contains("DBSchema version before upgrade 2013", output);
             Assert.Equal(before, Snapshot());
+        }
+
+        [Fact]
+        public void AToolThatWritesMuchToStandardErrorRunsToItsEnd()
+        {
+            DatabaseEngine engine = new DatabaseEngine();
+            engine._utilityName = "psql";
+            engine._command = "-h localhost -p " + _db.Port + " -U postgres -d DispatchConsoleUTF -c \"DO $$BEGIN FOR i IN 1..10000 LOOP RAISE NOTICE 'notice %', i; END LOOP; END$$\"";
+
+            engine.RunCommand();
+
+            Assert.Equal(0, engine._exitCode);
         }
     }
 }
