@@ -58,10 +58,13 @@ namespace Dispatcher.Tests.Validator
         {
             using (var server = new ComponentServer(Encoding.ASCII.GetBytes("component")))
             {
-                FileDownloader.DownloadComponent(Component(server.Url, true));
-                Assert.Throws<WebException>(() => WebRequest.Create(server.Url).GetResponse().Close());
-                FileDownloader.DownloadComponent(Component(server.Url, true));
-                Assert.Throws<WebException>(() => FileDownloader.DownloadComponent(Component(server.Url, false)));
+                InValidatorInstall((download, install) =>
+                {
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal("TrustFailure", download.Plain(server.Url));
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal("TrustFailure", download.Component(server.Url, false));
+                });
             }
         }
 
@@ -71,14 +74,48 @@ namespace Dispatcher.Tests.Validator
             byte[] zip = { 0x50, 0x4B, 0x03, 0x04, 0x14, 0x00, 0xFF, 0xFE, 0x80, 0x00, 0xC3, 0x28, 0x0A };
             using (var server = new ComponentServer(zip))
             {
-                FileDownloader.DownloadComponent(Component(server.Url, true));
-                Assert.Equal(zip, File.ReadAllBytes(server.LocalFile));
+                InValidatorInstall((download, install) =>
+                {
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal(zip, File.ReadAllBytes(Path.Combine(install, Path.GetFileName(server.Url))));
+                });
             }
         }
 
-        private static ComponentDetail Component(string url, bool ignoreSsl)
+        /// <summary>
+        /// Runs the downloads in the validator's install and application domain, as RunValidator does (the validator's
+        /// assembly is loaded from there only).
+        /// </summary>
+        private static void InValidatorInstall(Action<ComponentDownload, string> test)
         {
-            return new ComponentDetail { ComponentUri = url, ComponentOptions = new DownloadSettings { IgnoreSSLVerification = ignoreSsl } };
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            string root = Path.Combine(Path.GetTempPath(), "j_validator_" + Process.GetCurrentProcess().Id);
+            string install = Path.Combine(root, "bin");
+            Directory.CreateDirectory(install);
+            try
+            {
+                LayOutInstall(bin, root, install);
+                AppDomain domain = AppDomain.CreateDomain("DispatchValidator", null, new AppDomainSetup { ApplicationBase = install });
+                try
+                {
+                    test((ComponentDownload)domain.CreateInstanceAndUnwrap(typeof(ComponentDownload).Assembly.FullName, typeof(ComponentDownload).FullName), install);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            }
+            finally
+            {
+                PrivateInstall.Shell("rm -rf '" + root + "'");
+            }
+        }
+
+        private static void LayOutInstall(string bin, string root, string install)
+        {
+            // The validator itself is copied: its log and the CDE Wrapper folder are found from where it stands.
+            PrivateInstall.Shell("ln -s '" + bin + "'/* '" + install + "'/ && cd '" + install + "' && rm -f DispatcherLocal.config PreValidationlog.txt"
+                + " DispatchValidator.exe && cp '" + bin + "/DispatchValidator.exe' . && ln -s '" + Path.GetDirectoryName(bin) + "/CDE Wrapper' '" + root + "/'");
         }
 
         private static string[] RunValidator(string password)
@@ -94,9 +131,7 @@ namespace Dispatcher.Tests.Validator
             }
             try
             {
-                // The validator itself is copied: its log and the CDE Wrapper folder are found from where it stands.
-                PrivateInstall.Shell("ln -s '" + bin + "'/* '" + install + "'/ && cd '" + install + "' && rm -f DispatcherLocal.config PreValidationlog.txt"
-                    + " DispatchValidator.exe && cp '" + bin + "/DispatchValidator.exe' . && ln -s '" + Path.GetDirectoryName(bin) + "/CDE Wrapper' '" + root + "/'");
+                LayOutInstall(bin, root, install);
                 XDocument local = XDocument.Load(Path.Combine(bin, SharedProperties.LocalConfigurationFileName));
                 local.Descendants("add").Single(add => (string)add.Attribute("key") == "PGPassword").SetAttributeValue("value", password);
                 local.Save(Path.Combine(install, SharedProperties.LocalConfigurationFileName));
@@ -125,7 +160,7 @@ namespace Dispatcher.Tests.Validator
 
         /// <summary>
         /// One component file served over HTTPS on 127.0.0.1 with a self-signed certificate (made by openssl); each
-        /// connection gets the file and is closed. LocalFile is where the downloader saves it.
+        /// connection gets the file and is closed.
         /// </summary>
         private sealed class ComponentServer : IDisposable
         {
@@ -145,11 +180,9 @@ namespace Dispatcher.Tests.Validator
                 _listener.Start();
                 new Thread(Serve) { IsBackground = true }.Start();
                 Url = "https://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/component-" + Guid.NewGuid().ToString("N") + ".zip";
-                LocalFile = Path.Combine(Path.GetDirectoryName(typeof(FileDownloader).Assembly.Location), Path.GetFileName(Url));
             }
 
             public string Url { get; private set; }
-            public string LocalFile { get; private set; }
 
             private void Serve()
             {
@@ -189,7 +222,37 @@ namespace Dispatcher.Tests.Validator
             public void Dispose()
             {
                 _listener.Stop();
-                File.Delete(LocalFile);
+            }
+        }
+
+        /// <summary>
+        /// The validator's download of a component (its options: SSL verification ignored or not), and a plain request,
+        /// in the install's own application domain. Each gives null when done, else the WebException's status (the
+        /// exception itself is not passed out: Mono crashes unloading the domain after that).
+        /// </summary>
+        public class ComponentDownload : MarshalByRefObject
+        {
+            public string Component(string url, bool ignoreSsl)
+            {
+                return Failure(() => FileDownloader.DownloadComponent(new ComponentDetail { ComponentUri = url, ComponentOptions = new DownloadSettings { IgnoreSSLVerification = ignoreSsl } }));
+            }
+
+            public string Plain(string url)
+            {
+                return Failure(() => WebRequest.Create(url).GetResponse().Close());
+            }
+
+            private static string Failure(Action request)
+            {
+                try
+                {
+                    request();
+                    return null;
+                }
+                catch (WebException e)
+                {
+                    return e.Status.ToString();
+                }
             }
         }
 
