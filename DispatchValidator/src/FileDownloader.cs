@@ -22,6 +22,8 @@ namespace DispatchValidator
                 if (componentDetail.ComponentOptions.IgnoreSSLVerification)
                     SetStatus("SSL Verification Ignored");
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(componentDetail.ComponentUri);
+                if (componentDetail.ComponentOptions.IgnoreSSLVerification)
+                    request.ServerCertificateValidationCallback = ServerCertificateValidation;
 
                 if (componentDetail.ComponentOptions.UseDefaultProxyCred)
                     request.Proxy.Credentials = CredentialCache.DefaultCredentials;
@@ -63,12 +65,9 @@ namespace DispatchValidator
                 }
                 HttpWebResponse response = (HttpWebResponse)request.GetResponse();
                 Stream responseStream = response.GetResponseStream();
-                StreamReader sr = new StreamReader(responseStream, System.Text.Encoding.UTF8);
-                using (StreamWriter sw = new StreamWriter(localFilePath,false,Encoding.UTF8))
+                using (FileStream fs = new FileStream(localFilePath, FileMode.Create))
                 {
-                    sw.Write(sr.ReadToEnd());
-                    sw.Flush();
-                    sw.Close();
+                    responseStream.CopyTo(fs);
                 }
                 SetStatus("Download Complete");
                 SetStatus("Downloaded to: " + localFilePath);
@@ -89,7 +88,6 @@ namespace DispatchValidator
         public static void EnableLazySSL()
         {
             System.Net.ServicePointManager.Expect100Continue = false;
-            System.Net.ServicePointManager.ServerCertificateValidationCallback += new System.Net.Security.RemoteCertificateValidationCallback(ServerCertificateValidation);
         }
 
         static bool ServerCertificateValidation(object sender, X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, SslPolicyErrors sslPolicyErrors)

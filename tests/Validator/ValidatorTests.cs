@@ -2,7 +2,12 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Security;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -48,6 +53,71 @@ namespace Dispatcher.Tests.Validator
             Assert.Contains(log, line => line.EndsWith("----> Database inaccessible. Cannot fetch Index.html file"));
         }
 
+        [Fact]
+        public void IgnoreSslAcceptsTheServersCertificateForTheComponentsDownloadsOnly()
+        {
+            using (var server = new ComponentServer(Encoding.ASCII.GetBytes("component")))
+            {
+                InValidatorInstall((download, install) =>
+                {
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal("TrustFailure", download.Plain(server.Url));
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal("TrustFailure", download.Component(server.Url, false));
+                });
+            }
+        }
+
+        [Fact]
+        public void ADownloadedComponentIsSavedByteForByte()
+        {
+            byte[] zip = { 0x50, 0x4B, 0x03, 0x04, 0x14, 0x00, 0xFF, 0xFE, 0x80, 0x00, 0xC3, 0x28, 0x0A };
+            using (var server = new ComponentServer(zip))
+            {
+                InValidatorInstall((download, install) =>
+                {
+                    Assert.Null(download.Component(server.Url, true));
+                    Assert.Equal(zip, File.ReadAllBytes(Path.Combine(install, Path.GetFileName(server.Url))));
+                });
+            }
+        }
+
+        /// <summary>
+        /// Runs the downloads in the validator's install and application domain, as RunValidator does (the validator's
+        /// assembly is loaded from there only).
+        /// </summary>
+        private static void InValidatorInstall(Action<ComponentDownload, string> test)
+        {
+            string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
+            string root = Path.Combine(Path.GetTempPath(), "j_validator_" + Process.GetCurrentProcess().Id);
+            string install = Path.Combine(root, "bin");
+            Directory.CreateDirectory(install);
+            try
+            {
+                LayOutInstall(bin, root, install);
+                AppDomain domain = AppDomain.CreateDomain("DispatchValidator", null, new AppDomainSetup { ApplicationBase = install });
+                try
+                {
+                    test((ComponentDownload)domain.CreateInstanceAndUnwrap(typeof(ComponentDownload).Assembly.FullName, typeof(ComponentDownload).FullName), install);
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
+            }
+            finally
+            {
+                PrivateInstall.Shell("rm -rf '" + root + "'");
+            }
+        }
+
+        private static void LayOutInstall(string bin, string root, string install)
+        {
+            // The validator itself is copied: its log and the CDE Wrapper folder are found from where it stands.
+            PrivateInstall.Shell("ln -s '" + bin + "'/* '" + install + "'/ && cd '" + install + "' && rm -f DispatcherLocal.config PreValidationlog.txt"
+                + " DispatchValidator.exe && cp '" + bin + "/DispatchValidator.exe' . && ln -s '" + Path.GetDirectoryName(bin) + "/CDE Wrapper' '" + root + "/'");
+        }
+
         private static string[] RunValidator(string password)
         {
             string bin = AppDomain.CurrentDomain.BaseDirectory.TrimEnd('/');
@@ -61,9 +131,7 @@ namespace Dispatcher.Tests.Validator
             }
             try
             {
-                // The validator itself is copied: its log and the CDE Wrapper folder are found from where it stands.
-                PrivateInstall.Shell("ln -s '" + bin + "'/* '" + install + "'/ && cd '" + install + "' && rm -f DispatcherLocal.config PreValidationlog.txt"
-                    + " DispatchValidator.exe && cp '" + bin + "/DispatchValidator.exe' . && ln -s '" + Path.GetDirectoryName(bin) + "/CDE Wrapper' '" + root + "/'");
+                LayOutInstall(bin, root, install);
                 XDocument local = XDocument.Load(Path.Combine(bin, SharedProperties.LocalConfigurationFileName));
                 local.Descendants("add").Single(add => (string)add.Attribute("key") == "PGPassword").SetAttributeValue("value", password);
                 local.Save(Path.Combine(install, SharedProperties.LocalConfigurationFileName));
@@ -87,6 +155,104 @@ namespace Dispatcher.Tests.Validator
             finally
             {
                 PrivateInstall.Shell("rm -rf '" + root + "'");
+            }
+        }
+
+        /// <summary>
+        /// One component file served over HTTPS on 127.0.0.1 with a self-signed certificate (made by openssl); each
+        /// connection gets the file and is closed.
+        /// </summary>
+        private sealed class ComponentServer : IDisposable
+        {
+            private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
+            private readonly X509Certificate2 _certificate;
+            private readonly byte[] _content;
+
+            public ComponentServer(byte[] content)
+            {
+                _content = content;
+                string folder = Path.Combine(Path.GetTempPath(), "j_component_" + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(folder);
+                PrivateInstall.Shell("cd '" + folder + "' && openssl req -x509 -newkey rsa:2048 -nodes -keyout key.pem -out cert.pem -days 1 -subj /CN=127.0.0.1 2>/dev/null"
+                    + " && openssl pkcs12 -export -in cert.pem -inkey key.pem -out cert.pfx -passout pass:x -keypbe PBE-SHA1-3DES -certpbe PBE-SHA1-3DES -macalg sha1");
+                _certificate = new X509Certificate2(Path.Combine(folder, "cert.pfx"), "x");
+                Directory.Delete(folder, true);
+                _listener.Start();
+                new Thread(Serve) { IsBackground = true }.Start();
+                Url = "https://127.0.0.1:" + ((IPEndPoint)_listener.LocalEndpoint).Port + "/component-" + Guid.NewGuid().ToString("N") + ".zip";
+            }
+
+            public string Url { get; private set; }
+
+            private void Serve()
+            {
+                while (true)
+                {
+                    TcpClient client;
+                    try
+                    {
+                        client = _listener.AcceptTcpClient();
+                    }
+                    catch (System.Exception)
+                    {
+                        return;
+                    }
+                    using (client)
+                    using (var ssl = new SslStream(client.GetStream()))
+                    {
+                        try
+                        {
+                            ssl.AuthenticateAsServer(_certificate);
+                            // The request's headers end with an empty line.
+                            for (int ends = 0, b; ends < 4 && (b = ssl.ReadByte()) >= 0; ends = (b == '\r' || b == '\n') ? ends + 1 : 0)
+                            {
+                            }
+                            byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + _content.Length + "\r\nConnection: close\r\n\r\n");
+                            ssl.Write(head, 0, head.Length);
+                            ssl.Write(_content, 0, _content.Length);
+                        }
+                        catch (System.Exception)
+                        {
+                            // A client that refused the certificate.
+                        }
+                    }
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The validator's download of a component (its options: SSL verification ignored or not), and a plain request,
+        /// in the install's own application domain. Each gives null when done, else the WebException's status (the
+        /// exception itself is not passed out: Mono crashes unloading the domain after that).
+        /// </summary>
+        public class ComponentDownload : MarshalByRefObject
+        {
+            public string Component(string url, bool ignoreSsl)
+            {
+                return Failure(() => FileDownloader.DownloadComponent(new ComponentDetail { ComponentUri = url, ComponentOptions = new DownloadSettings { IgnoreSSLVerification = ignoreSsl } }));
+            }
+
+            public string Plain(string url)
+            {
+                return Failure(() => WebRequest.Create(url).GetResponse().Close());
+            }
+
+            private static string Failure(Action request)
+            {
+                try
+                {
+                    request();
+                    return null;
+                }
+                catch (WebException e)
+                {
+                    return e.Status.ToString();
+                }
             }
         }
 
