@@ -18,9 +18,10 @@ namespace DBLayerDLL
         #region AlertsDataReteriver()
 
         /// <summary>
-        /// Returns one cell of the nRowIndex-th incoming, non-history alert with ActionStatus 0, 1
-        /// or 2, ordered by strColumnName. Columns 0 to 2 yield icons, and any other column yields
-        /// the raw value. Returns null when the index is out of range or an error occurs.
+        /// Returns one cell of the nRowIndex-th incoming, non-history alert with ActionStatus 0, 1,
+        /// 2, 4 or 5 (the alerts AlertsDataRetreiverCount counts), ordered by strColumnName.
+        /// Columns 0 to 2 yield icons, and any other column yields the raw value. Returns null
+        /// when the index is out of range or an error occurs.
         /// </summary>
         public object AlertsDataReteriver(int nRowIndex, int nColumnIndex, string strColumnName, string strSortOrder)
         {
@@ -48,7 +49,7 @@ namespace DBLayerDLL
                                 (
                                     obj => obj.Field<bool>("IsHistory") == false
                                            && obj.Field<bool>("IsIncoming") == true
-                                           && (obj.Field<int>("ActionStatus") == 0 || obj.Field<int>("ActionStatus") == 1 || obj.Field<int>("ActionStatus") == 2)
+                                           && (obj.Field<int>("ActionStatus") == 0 || obj.Field<int>("ActionStatus") == 1 || obj.Field<int>("ActionStatus") == 2 || obj.Field<int>("ActionStatus") == 4 || obj.Field<int>("ActionStatus") == 5)
                                       ).OrderBy
                                         (
                                             row => row[strColumnName]
@@ -60,7 +61,7 @@ namespace DBLayerDLL
                                 (
                                     obj => obj.Field<bool>("IsHistory") == false
                                         && obj.Field<bool>("IsIncoming") == true
-                                        && (obj.Field<int>("ActionStatus") == 0 || obj.Field<int>("ActionStatus") == 1 || obj.Field<int>("ActionStatus") == 2)
+                                        && (obj.Field<int>("ActionStatus") == 0 || obj.Field<int>("ActionStatus") == 1 || obj.Field<int>("ActionStatus") == 2 || obj.Field<int>("ActionStatus") == 4 || obj.Field<int>("ActionStatus") == 5)
                                      ).OrderByDescending
                                         (
                                             row => row[strColumnName]
@@ -96,13 +97,17 @@ namespace DBLayerDLL
                     }
                     else if (nColumnIndex == 2)
                     {
-                        // An ActionStatus outside these three values leaves rReturn null.
+                        // An ActionStatus outside these five values leaves rReturn null.
                         if ((ModuleLoader.ActionStatus)results[0][m_OdbcDataTableIPA.Columns["ActionStatus"].Ordinal] == ModuleLoader.ActionStatus.eActionStatusUnattended)
                             rReturn = m_imgAlertStatusUnattendedImage;
                         else if ((ModuleLoader.ActionStatus)results[0][m_OdbcDataTableIPA.Columns["ActionStatus"].Ordinal] == ModuleLoader.ActionStatus.eActionStatusParked)
                             rReturn = m_imgAlertStatusParkedImage;
                         else if ((ModuleLoader.ActionStatus)results[0][m_OdbcDataTableIPA.Columns["ActionStatus"].Ordinal] == ModuleLoader.ActionStatus.eActionStatusActended)
                             rReturn = m_imgAlertStatusattendedImage;
+                        else if ((ModuleLoader.ActionStatus)results[0][m_OdbcDataTableIPA.Columns["ActionStatus"].Ordinal] == ModuleLoader.ActionStatus.ALERTEXPIRING)
+                            rReturn = m_imgAlertStatusExpiringImage;
+                        else if ((ModuleLoader.ActionStatus)results[0][m_OdbcDataTableIPA.Columns["ActionStatus"].Ordinal] == ModuleLoader.ActionStatus.ALERTEXPIRED)
+                            rReturn = m_imgAlertStatusExpiredImage;
                     }
                     else
                         rReturn = results[0][nColumnIndex];

@@ -145,6 +145,21 @@ namespace Dispatcher.Tests.Db
         }
 
         [Fact]
+        public void EveryAlertTheAlertCountCountsIsRetrievedWithItsStatusIconExpiringAndExpiredToo()
+        {
+            foreach (string mdn in new[] { "919900000540", "919900000541" })
+            {
+                _db.ExecuteIPAMessage(new CIPADBMessage { m_nAlertType = (int)AlertTypes.IpaAlert, m_bIsIncoming = true, m_strPeerMDN = mdn, m_strPeerName = "Ola", m_nDispatcherID = 1, m_dtAlertTimeStamp = DateTime.UtcNow });
+            }
+            Assert.Equal(0, _db.UpdateAlerts(new List<long> { (long)_pg.Scalar("SELECT \"AlertID\" FROM \"Alerts\" WHERE \"PeerMDN\" = '919900000540'") }, (int)ActionStatus.Expiring));
+            Assert.Equal(0, _db.UpdateAlerts(new List<long> { (long)_pg.Scalar("SELECT \"AlertID\" FROM \"Alerts\" WHERE \"PeerMDN\" = '919900000541'") }, (int)ActionStatus.Expired));
+
+            int count = _db.AlertsDataRetreiverCount();
+
+            Assert.All(Enumerable.Range(0, count), row => Assert.IsAssignableFrom<System.Drawing.Image>(_db.AlertsDataReteriver(row, 2, "AlertID", "ASC")));
+        }
+
+        [Fact]
         public void ACallToAPeerMarksItsAlertAttendedBesideAMissedAdhocCallAlertWithoutPeer()
         {
             // As the engine stores a missed ad hoc (dispatcher) call: its alert row gets no PeerMDN.
