@@ -364,11 +364,11 @@ namespace DispatcherUI
                 {
                     try
                     {
-                        string strAdhocGroupID = dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_ID_COLUMN].Value.ToString();
                         // The SelectionChanged handler is detached while Selected is set in code,
                         // so this programmatic change does not run it. The finally block
-                        // reattaches it.
+                        // reattaches it, also when reading an empty ID (the new row) throws.
                         dataGridViewAdhocGroupsInfo.SelectionChanged -= new System.EventHandler(this.dataGridViewAdhocGroupsInfo_SelectionChanged);
+                        string strAdhocGroupID = dataGridViewAdhocGroupsInfo.Rows[e.RowIndex].Cells[ADHOC_GROUP_ID_COLUMN].Value.ToString();
 
                         // The row whose ID equals the highlighted ad-hoc group is selected, and
                         // its members are reloaded each time this cell is formatted. Selected and
