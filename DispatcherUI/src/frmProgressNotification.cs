@@ -26,7 +26,9 @@ namespace DispatcherUI
 
         public void OKClick()
         {
-            this.AcceptButton.PerformClick();
+            // The form has no OK button (AcceptButton is not set), so its click handler is run
+            // directly.
+            this.btnOK_Click(this, EventArgs.Empty);
         }
 
         public void ApplyFontSettings(Font tHeaderFont, Font tGenericFontFamily)

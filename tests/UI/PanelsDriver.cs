@@ -229,6 +229,13 @@ public static class PanelsDriver
             Control("hangup " + _incomingCall);
         });
         Do(() => CallStatus() == 0, () => Step("incoming ended: " + CallControl().Text));
+        // The progress notification, shown as a dialog, is closed by OKClick.
+        Act(() =>
+        {
+            DispatcherUI.frmProgressNotification progress = new DispatcherUI.frmProgressNotification();
+            progress.Shown += (s, e) => progress.BeginInvoke(new Action(progress.OKClick));
+            Step("progress notification closed " + progress.ShowDialog() + " " + progress.Visible);
+        });
         Act(() =>
         {
             if (_screenshot != null)

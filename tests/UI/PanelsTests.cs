@@ -223,6 +223,12 @@ namespace Dispatcher.Tests.UI
         }
 
         [Fact]
+        public void ProgressNotificationShownAsADialogIsClosedByOKClick()
+        {
+            Assert.Equal("OK False", _session.Step("progress notification closed"));
+        }
+
+        [Fact]
         public void SessionEndsWithoutErrorWindows()
         {
             Assert.Contains("done", _session.Steps);
