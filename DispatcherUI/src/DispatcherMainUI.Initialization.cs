@@ -341,8 +341,9 @@ namespace DispatcherUI
                 m_strBackupPath = Convert.ToString(_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPPATH"));
                 m_strExportPath = Convert.ToString(_intfModuleLoader.GetDBInterface().GetParamValue("EXPORTRECORDFILEPATH"));
                 // The backup path names a file or sub-item, so its parent directory is the one
-                // checked for existence. The export path itself must be an existing directory.
-                if (string.IsNullOrEmpty(m_strBackupPath) || !Directory.Exists(Directory.GetParent(m_strBackupPath).FullName))
+                // checked for existence (a drive root, which has no parent, is checked itself).
+                // The export path itself must be an existing directory.
+                if (string.IsNullOrEmpty(m_strBackupPath) || !Directory.Exists(Directory.GetParent(m_strBackupPath)?.FullName ?? m_strBackupPath))
                     ShowTaskBar(_resourceManager.GetString("txtValidateBackupPathHdr"), _resourceManager.GetString("txtValidateBackupPathContent"), NotificationStatus.ERROR_NOTIFICATION);
                 if (string.IsNullOrEmpty(m_strExportPath) || !Directory.Exists(m_strExportPath))
                     ShowTaskBar(_resourceManager.GetString("txtValidateExportPathHdr"), _resourceManager.GetString("txtValidateExportPathContent"), NotificationStatus.ERROR_NOTIFICATION);
