@@ -143,9 +143,9 @@ namespace DispatcherUI
                 SendPlayToneRequest(toneStatus, true);                
                 DirectoryInfo backuppath = new DirectoryInfo(m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPPATH").ToString());
                 txtTargetBackupSpace.Text = m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPSTORAGESPACE").ToString();
-                // BACKUPPATH holds the backup folder itself. The text box shows its parent folder.
-                // Parent is null for a root path such as C:\, and that would throw here.
-                txtBackupPath.Text = backuppath.Parent.FullName;
+                // BACKUPPATH holds the backup folder itself. The text box shows its parent folder,
+                // or the path itself for a root path such as C:\, which has no parent.
+                txtBackupPath.Text = (backuppath.Parent ?? backuppath).FullName;
             }
         }
         #endregion
@@ -493,7 +493,7 @@ namespace DispatcherUI
                         decimal currentBackUpSpace = Convert.ToDecimal(m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPSTORAGESPACE"));
                         DefaultBackUpErrorCode backUpErrorCode = ValidateRestoreDefaultCanBeSet(backupspace,
                             backupPath.Trim(new char[] { '\\' }),
-                                            currentBackUpSpace, backuppath.Parent.FullName);
+                                            currentBackUpSpace, (backuppath.Parent ?? backuppath).FullName);
                         // On any validation error code the fields and storage are left as they
                         // were, and no message is shown here.
                         if (backUpErrorCode == DefaultBackUpErrorCode.None)
@@ -511,7 +511,7 @@ namespace DispatcherUI
                     else
                     {
                         txtTargetBackupSpace.Text = m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPSTORAGESPACE").ToString();
-                        txtBackupPath.Text = backuppath.Parent.FullName;
+                        txtBackupPath.Text = (backuppath.Parent ?? backuppath).FullName;
                         MessageBox.Show(m_resourceManager.GetString("txtConfigReadingError"), m_resourceManager.GetString("txtDispatcher_Settings_BackUpDetails_RestoreToDefault_Error_Caption"));
                     }
                 }

@@ -113,8 +113,9 @@ namespace DispatcherUI
             DirectoryInfo dir = new DirectoryInfo(m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPPATH").ToString());
             txtTargetBackupSpace.Text = m_intfModuleLoader.GetDBInterface().GetParamValue("BACKUPSTORAGESPACE").ToString();
             // BACKUPPATH points at a folder inside the folder the user picks, so the text box
-            // shows its parent. For example, "D:\Data\Backup" is shown as "D:\Data".
-            txtBackupPath.Text = dir.Parent.FullName;
+            // shows its parent. For example, "D:\Data\Backup" is shown as "D:\Data". A drive root,
+            // which has no parent, is shown itself.
+            txtBackupPath.Text = (dir.Parent ?? dir).FullName;
             System.IO.DirectoryInfo Drive = new DirectoryInfo(dir.Root.ToString());
 
             // Only the drive root is checked here. A missing folder on a present drive raises no

@@ -50,11 +50,15 @@ namespace Dispatcher.Tests.Db
             return Run("mono", "DbRestore.exe 2013", Path.Combine(Root, "app"), out output);
         }
 
-        public object Scalar(string sql)
+        public object Scalar(string sql, params object[] values)
         {
             using (NpgsqlConnection connection = new NpgsqlConnection(ConnectionString))
             using (NpgsqlCommand command = new NpgsqlCommand(sql, connection))
             {
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("p" + i, values[i]);
+                }
                 connection.Open();
                 return command.ExecuteScalar();
             }

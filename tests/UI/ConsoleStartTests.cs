@@ -87,6 +87,24 @@ namespace Dispatcher.Tests.UI
             Assert.Contains("settings 1 alert expiry " + changed, second);
         }
 
+        [Fact]
+        public void ABackupPathAtTheDriveRootStillReachesReadyAndTheSettings()
+        {
+            string original = Setting("BACKUPPATH");
+            _db.Scalar("UPDATE \"DispatcherSettings\" SET \"ParamValue\" = '/' WHERE \"ParamName\" = 'BACKUPPATH'");
+            try
+            {
+                List<string> steps = RunConsole("ready");
+
+                Assert.Contains("ready Dispatcher One | 919900000100 | Available", steps);
+                Assert.Contains(steps, s => s.StartsWith("settings 1 "));
+            }
+            finally
+            {
+                _db.Scalar("UPDATE \"DispatcherSettings\" SET \"ParamValue\" = @p0 WHERE \"ParamName\" = 'BACKUPPATH'", original);
+            }
+        }
+
         private List<string> RunConsole(string mode)
         {
             string server;
