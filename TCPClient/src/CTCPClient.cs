@@ -167,7 +167,7 @@ namespace TCPClient
         public bool ConnectToServer()
         {
             // A fresh TcpClient is needed for each attempt after a failure. The receive loop
-            // replaces it on a clean close, but the IO-error path keeps the old instance.
+            // closes and replaces it when the server closes the link or a read fails with an IO error.
             if (!m_bServerConnected)
             {
                 try
@@ -450,6 +450,8 @@ namespace TCPClient
                             SocketError socErr = ((SocketException)IOEx.InnerException).SocketErrorCode;
                             if (socErr == SocketError.SocketError || socErr == SocketError.NetworkDown || socErr == SocketError.Shutdown || socErr == SocketError.HostUnreachable || socErr == SocketError.ConnectionReset)
                             {
+                                m_tcpclnt.Close();
+                                m_tcpclnt = new TcpClient();
                                 m_trReconnectionTimer.Enabled = true;
                                 m_bServerConnected = false;
                                 postLoggertNotification(eLogMesssageType.LOG_ERROR, IOEx.ToString());
