@@ -442,23 +442,14 @@ namespace TCPClient
                     }
                     catch (System.IO.IOException IOEx)
                     {
-                        // Only the listed socket errors mark the link down and start the reconnect
-                        // timer; other IO errors are swallowed and the loop keeps reading.
-                        // InnerException is assumed non-null here.
-                        if (IOEx.InnerException.GetType() == typeof(SocketException))
-                        {
-                            SocketError socErr = ((SocketException)IOEx.InnerException).SocketErrorCode;
-                            if (socErr == SocketError.SocketError || socErr == SocketError.NetworkDown || socErr == SocketError.Shutdown || socErr == SocketError.HostUnreachable || socErr == SocketError.ConnectionReset)
-                            {
-                                m_tcpclnt.Close();
-                                m_tcpclnt = new TcpClient();
-                                m_trReconnectionTimer.Enabled = true;
-                                m_bServerConnected = false;
-                                postLoggertNotification(eLogMesssageType.LOG_ERROR, IOEx.ToString());
-
-                            }
-
-                        }
+                        // Any failed read (reset, abort, the read time-out) loses the frame being
+                        // read, so the link is closed and marked down and the reconnect timer
+                        // started.
+                        m_tcpclnt.Close();
+                        m_tcpclnt = new TcpClient();
+                        m_trReconnectionTimer.Enabled = true;
+                        m_bServerConnected = false;
+                        postLoggertNotification(eLogMesssageType.LOG_ERROR, IOEx.ToString());
                     }
                     catch (ObjectDisposedException ODEx)
                     {

@@ -127,5 +127,83 @@ namespace Dispatcher.Tests.Infrastructure
             }
             server.Stop();
         }
+
+        private static byte[] Frame(string xml)
+        {
+            byte[] payload = Encoding.UTF8.GetBytes(xml);
+            byte[] frame = new byte[13 + payload.Length];
+            frame[9] = (byte)(payload.Length >> 24);
+            frame[10] = (byte)(payload.Length >> 16);
+            frame[11] = (byte)(payload.Length >> 8);
+            frame[12] = (byte)payload.Length;
+            Buffer.BlockCopy(payload, 0, frame, 13, payload.Length);
+            return frame;
+        }
+
+        [Fact]
+        public void LinkIsDroppedAndMadeAnewWhenAFrameBreaksOffMidway()
+        {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(TcpClientTests), nameof(LinkIsDroppedAndMadeAnewWhenAFrameBreaksOffMidwayJob)));
+        }
+
+        public static void LinkIsDroppedAndMadeAnewWhenAFrameBreaksOffMidwayJob()
+        {
+            BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
+            IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
+            IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
+            IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
+            {
+                { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
+                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "5" }
+            });
+            IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) =>
+                name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
+            Disp_QueueWrapper engine = ModuleQueues.Engine;
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            TimerValue.nMilliSecHeartBeatPing = 1000;
+
+            ITCPClientInterface tcp = ModuleQueues.Start(CTCPClient.GetTCPInterface);
+            tcp.ZMQInitialization();
+            Assert.Equal(0, ModuleQueues.Start(() => tcp.InitilaizeTCPInterface(loader)));
+            tcp.AssignCDEWrapperAddress("tcp://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+            Assert.True(tcp.ConnectToServer());
+
+            string xml = "<?xml version=\"1.0\" encoding=\"utf-8\"?><kn_poc_dispatcher version=\"1.0\"><header><msg-type>login_resp</msg-type><txn-id>5</txn-id></header></kn_poc_dispatcher>";
+            byte[] frame = Frame(xml);
+            // The server sends a header and part of its payload, then closes, resets, or stalls past
+            // the read time-out. Each time the client drops that link and connects anew, and the
+            // next whole frame arrives.
+            for (int i = 0; i < 4; i++)
+            {
+                System.Threading.Tasks.Task<TcpClient> accepted = server.AcceptTcpClientAsync();
+                Assert.True(accepted.Wait(10000), "no connect before break " + i);
+                CUIEvent connected;
+                Assert.True(uiEvents.TryTake(out connected, 10000));
+                Assert.Equal("200", connected.m_strCode);
+                using (TcpClient peer = accepted.Result)
+                {
+                    NetworkStream stream = peer.GetStream();
+                    stream.Write(frame, 0, frame.Length);
+                    Disp_QueueMessage received = ModuleQueues.Receive(engine, 10000);
+                    Assert.NotNull(received);
+                    Assert.Equal(xml, ((CEngineLayerMessage)received.QueueMessageFormat.Body).m_strMessage);
+
+                    stream.Write(frame, 0, 30);
+                    Thread.Sleep(200);
+                    if (i == 1)
+                    {
+                        peer.LingerState = new LingerOption(true, 0);
+                    }
+                    else if (i == 2)
+                    {
+                        // The client gives the stalled link up and closes it.
+                        stream.ReadTimeout = 10000;
+                        Assert.Equal(0, stream.Read(new byte[1], 0, 1));
+                    }
+                }
+            }
+            server.Stop();
+        }
     }
 }
