@@ -569,6 +569,8 @@ namespace Dispatcher_Queue
 
                 mStream.Seek(0, System.IO.SeekOrigin.Begin);
 
+                bFormatter.Binder = new QueueMessageBinder();
+
                 queueMessage = bFormatter.Deserialize(mStream) as Disp_QueueMessage;
 
             }
@@ -582,6 +584,64 @@ namespace Dispatcher_Queue
             }
 
             return queueMessage;
+
+        }
+
+        /// <summary>
+
+        /// Binds only the types the queues carry: the queue message and, in its body, the modules'
+
+        /// messages, the timer message and the generic layer's tasks, with what they hold (strings,
+
+        /// numbers, dates, ArrayList and List of these). The IPC queues take bytes from any local
+
+        /// process, so any other type stops the read.
+
+        /// </summary>
+
+        private sealed class QueueMessageBinder : System.Runtime.Serialization.SerializationBinder
+
+        {
+
+            private static readonly string[] _messageAssemblies = { "DispatcherQueue", "DispatcherShared", "CommonInterfaceInfrastructure", "ModuleLoader", "AuditTimer", "LoggerLayerDLL" };
+
+
+
+            public override Type BindToType(string assemblyName, string typeName)
+
+            {
+
+                Type type = Type.GetType(typeName + ", " + assemblyName);
+
+                if (type == null || !IsCarried(type))
+
+                {
+
+                    throw new System.Runtime.Serialization.SerializationException("Type not carried on the queues: " + typeName);
+
+                }
+
+                return type;
+
+            }
+
+
+
+            private static bool IsCarried(Type type)
+
+            {
+
+                if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+
+                {
+
+                    return IsCarried(type.GetGenericArguments()[0]);
+
+                }
+
+                return type == typeof(System.Collections.ArrayList) || type == typeof(string) || type.IsPrimitive || type == typeof(DateTime) || _messageAssemblies.Contains(type.Assembly.GetName().Name);
+
+            }
 
         }
 

@@ -153,6 +153,30 @@ static class QueuePeer
         }
 
         [Fact]
+        public void IpcReceiverReadsTheMessagesTheModulesSendButNoOtherType()
+        {
+            string address;
+            Disp_QueueWrapper receiver = LauncherReceiver(out address);
+            Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Applauncher) { Address = address }, true);
+            ModuleLoader.CEngineLayerTGSMessage tgs = new ModuleLoader.CEngineLayerTGSMessage { m_arrayTerminatingMDNS = new System.Collections.ArrayList { "tel:100" }, TGScList = new ModuleLoader.TgscList() };
+            tgs.TGScList.TGScListMonitoredGroups.Add(new ModuleLoader.CDBMonitorGroupMessage { CDEGroupID = "g1" });
+            Disp_QueueMessage message = Message(12, null);
+            message.QueueMessageFormat.Body = tgs;
+
+            sender.SendMessage(message);
+            Disp_QueueMessage received = receiver.ReceieveMessage(10000);
+            Assert.Equal("tel:100", ((ModuleLoader.CEngineLayerTGSMessage)received.QueueMessageFormat.Body).m_arrayTerminatingMDNS[0]);
+            Assert.Equal("g1", ((ModuleLoader.CEngineLayerTGSMessage)received.QueueMessageFormat.Body).TGScList.TGScListMonitoredGroups[0].CDEGroupID);
+
+            // A body of a type that no module puts on a queue is not read.
+            message.QueueMessageFormat.Body = new Version(6, 8);
+            sender.SendMessage(message);
+            received = receiver.ReceieveMessage(10000);
+            Assert.NotNull(received);
+            Assert.Null(received.QueueMessageFormat.Body);
+        }
+
+        [Fact]
         public void IpcSenderWithoutAddressCannotSend()
         {
             Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.Applauncher), true);
