@@ -144,12 +144,12 @@ namespace DispatcherUI
             // The fixed display order puts direction first, then type, name, peer number, duration
             // and timestamp. Duration comes before timestamp here, which is not the order of the
             // sort branches above.
-            dataGridViewCallLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE].DisplayIndex = 0;
-            dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_CALLTYPEIMAGE].DisplayIndex = 1;
-            dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_DISPLAYNAME].DisplayIndex = 2;
-            dataGridViewCallLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN].DisplayIndex = 3;
-            dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_DURATION].DisplayIndex = 4;
-            dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_TIMESTAMP].DisplayIndex = 5;
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE], 0);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_CALLTYPEIMAGE], 1);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_DISPLAYNAME], 2);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN], 3);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_DURATION], 4);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewCallLogs.Columns[CONST_CALL_COLUMN_TIMESTAMP], 5);
         }
 
         #endregion Alert and Acts On Tab
@@ -425,14 +425,14 @@ namespace DispatcherUI
                 dataGridViewRecordings.Columns["RecorderID"].Visible = false;
                 dataGridViewRecordings.Columns["RecordingFileName"].Visible = false;
                 dataGridViewRecordings.Columns["StartTimeStamp"].ReadOnly = true;
-                dataGridViewRecordings.Columns["StartTimeStamp"].DisplayIndex = 1;
+                KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewRecordings.Columns["StartTimeStamp"], 1);
                 dataGridViewRecordings.Columns["StartTimeStamp"].HeaderText = m_resourceManager.GetString("txtRecordingLogsGridStartTimeStamp");
                 dataGridViewRecordings.Columns["StartTimeStamp"].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
                 // The grid display uses the same date and time format as DateConvert, so the
                 // player detail text and the grid cells match.
                 dataGridViewRecordings.Columns["StartTimeStamp"].DefaultCellStyle.Format = m_strDateFormat + " " + m_strTimeFormat;
                 dataGridViewRecordings.Columns["EndTimeStamp"].ReadOnly = true;
-                dataGridViewRecordings.Columns["EndTimeStamp"].DisplayIndex = 2;
+                KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewRecordings.Columns["EndTimeStamp"], 2);
                 dataGridViewRecordings.Columns["EndTimeStamp"].HeaderText = m_resourceManager.GetString("txtRecordingLogsGridEndTimeStamp");
                 dataGridViewRecordings.Columns["EndTimeStamp"].DefaultCellStyle.Format = m_strDateFormat + " " + m_strTimeFormat;
                 dataGridViewRecordings.Columns["EndTimeStamp"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;

@@ -677,9 +677,9 @@ namespace DispatcherUI
         /// </summary>
         private void SetAuditLogsDisplayIndex()
         {
-            dgvAuditLogs.Columns["ActionName"].DisplayIndex = 0;
-            dgvAuditLogs.Columns["Message"].DisplayIndex = 1;
-            dgvAuditLogs.Columns["Timestamp"].DisplayIndex = 2;
+            KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["ActionName"], 0);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["Message"], 1);
+            KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["Timestamp"], 2);
             
         }
     }

@@ -503,18 +503,18 @@ namespace DispatcherUI
                     dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DIRECTION].Visible = false;
 
                     //Set the display index order
-                    dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE].DisplayIndex = 0;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTTYPEIMAGE].DisplayIndex = 1;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTSTATUSIMAGE].DisplayIndex = 2;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTID].DisplayIndex = 3;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTTYPE].DisplayIndex = 4;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ACTIONSTATUS].DisplayIndex = 5;
-                    dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DIRECTION].DisplayIndex = 6;
-                    dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_PEERNAME].DisplayIndex = 7;
-                    dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN].DisplayIndex = 8;
-                    dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DISPATCHERID].DisplayIndex = 9;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_TIMESTAMP].DisplayIndex = 10;
-                    dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ISHISTORY].DisplayIndex = 11;
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE], 0);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTTYPEIMAGE], 1);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTSTATUSIMAGE], 2);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTID], 3);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTTYPE], 4);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ACTIONSTATUS], 5);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DIRECTION], 6);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_PEERNAME], 7);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN], 8);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_CALL_COLUMN_DISPATCHERID], 9);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_TIMESTAMP], 10);
+                    KnCustomDataGridviewExtension.SetDisplayIndex(dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ISHISTORY], 11);
 
                     //Providing the feature of ctrl+c on the call logs grids
                     dataGridViewIPA.Columns[CONST_ALERT_COLUMN_ALERTTYPEIMAGE].HeaderCell = new KnCustomDataGridViewColumnHeaderCell();

@@ -130,6 +130,9 @@ public static partial class ConsoleDriver
             DataGridViewCell time = grid.Rows[0].Cells[new[] { "AlertTimeStamp", "CallTimeStamp", "Timestamp" }[tab]];
             Step(tabs[tab] + " columns " + string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name)) + " | " +
                 time.FormattedValue + " | " + ((DateTime)time.Value).ToString(Field<string>(logs, "m_strDateFormat") + " " + Field<string>(logs, "m_strTimeFormat")));
+            // The order the Logs page shows them in, left to right.
+            ((WeifenLuo.WinFormsUI.Docking.DockContent)logs).Activate();
+            Step(tabs[tab] + " shown " + Shown(grid));
             _saveAs = Path.Combine(folder, tabs[tab] + ".csv");
             // Later, so that the Save As dialog's own loop keeps this driver's timer running.
             _console.BeginInvoke((Action)(() => Click(filter.pbExport)));
@@ -153,7 +156,7 @@ public static partial class ConsoleDriver
                 break;
             }
         }
-        Step("recordings " + recordings.Rows.Count);
+        Step("recordings " + recordings.Rows.Count + " shown " + Shown(recordings));
         recordings.Rows[0].Selected = true;
         Field<ContextMenuStrip>(logs, "contextMenuStripCallLogs").Items[1].PerformClick();
         yield return () => OpenForm("ExportRecord") != null;
@@ -259,6 +262,11 @@ public static partial class ConsoleDriver
     private static string Page(DataGridView grid, DataGridViewTraversal pages, bool filtered)
     {
         return grid.Rows.Count + " rows, page " + (filtered ? pages.FilteredCurrentPage + "/" + pages.FilteredTotalPages : pages.CurrentPage + "/" + pages.TotalPages);
+    }
+
+    private static string Shown(DataGridView grid)
+    {
+        return string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.Name));
     }
 
     private static string Rows(DataGridView grid)

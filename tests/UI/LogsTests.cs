@@ -180,6 +180,16 @@ namespace Dispatcher.Tests.UI
             Assert.Equal(type.Split('|')[1].Trim(), string.Join(";", csv.Skip(3).Where(l => l.Length > 0).Select(l => l.Split(',')[csvColumn].Trim('"'))));
         }
 
+        [Theory]
+        [InlineData("Alert shown", "DirectionImage,AlertTypeImage,PeerName,PeerMDN,AlertTimeStamp")]
+        [InlineData("Call shown", "DirectionImage,CallTypeImage,DisplayName,PeerMDN,CallDuration,CallTimeStamp")]
+        [InlineData("Audit shown", "ActionName,Message,Timestamp")]
+        [InlineData("recordings 1 shown", "StartTimeStamp,EndTimeStamp")]
+        public void LogsGridsShowTheirVisibleColumnsInTheDisplayOrderTheCodeSets(string step, string columns)
+        {
+            Assert.Equal(columns, _session.Step(step));
+        }
+
         [Fact]
         public void CallRecordingIsExportedThroughTheEngineToTheChosenFolder()
         {
