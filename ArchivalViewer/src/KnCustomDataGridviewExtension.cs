@@ -26,6 +26,28 @@ namespace ArchivalViewer
         }
 
         /// <summary>
+        /// Sets a column's DisplayIndex as Windows does: the column moves to that place and those
+        /// between move up or down by one. Mono's DataGridView sorts the columns by the new numbers,
+        /// and a column given the number another holds may land after it; there each column, in
+        /// the order Windows gives, is put past the last one (Mono takes a DisplayIndex beyond the
+        /// last).
+        /// </summary>
+        public static void SetDisplayIndex(DataGridViewColumn column, int displayIndex)
+        {
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                column.DisplayIndex = displayIndex;
+                return;
+            }
+            var order = column.DataGridView.Columns.Cast<DataGridViewColumn>().Where(c => c != column).OrderBy(c => c.DisplayIndex).ToList();
+            order.Insert(displayIndex, column);
+            foreach (DataGridViewColumn each in order)
+            {
+                each.DisplayIndex = order.Count;
+            }
+        }
+
+        /// <summary>
         /// Image cell whose accessible object gives screen readers the column header, the row index
         /// and the tooltip in place of image data.
         /// </summary>

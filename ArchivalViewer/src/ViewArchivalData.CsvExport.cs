@@ -227,11 +227,11 @@ namespace ArchivalViewer
     {
         // Fixed left-to-right order of the alert grid. Every named column must exist in the bound
         // table.
-        dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE].DisplayIndex = 0;
-        dgvAlertLogs.Columns[CONST_ALERT_COLUMN_ALERTTYPEIMAGE].DisplayIndex = 1;
-        dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERNAME].DisplayIndex = 2;
-        dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN].DisplayIndex = 3;
-        dgvAlertLogs.Columns[CONST_ALERT_COLUMN_TIMESTAMP].DisplayIndex = 4;
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE], 0);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAlertLogs.Columns[CONST_ALERT_COLUMN_ALERTTYPEIMAGE], 1);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERNAME], 2);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAlertLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN], 3);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAlertLogs.Columns[CONST_ALERT_COLUMN_TIMESTAMP], 4);
 
     }
 
@@ -240,12 +240,12 @@ namespace ArchivalViewer
     /// </summary>
     private void SetCallLogsDisplayIndex()
     {
-        dgvCallLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE].DisplayIndex = 0;
-        dgvCallLogs.Columns[CONST_CALL_COLUMN_CALLTYPEIMAGE].DisplayIndex = 1;
-        dgvCallLogs.Columns[CONST_CALL_COLUMN_DISPLAYNAME].DisplayIndex = 2;
-        dgvCallLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN].DisplayIndex = 3;
-        dgvCallLogs.Columns[CONST_CALL_COLUMN_DURATION].DisplayIndex = 4;
-        dgvCallLogs.Columns[CONST_CALL_COLUMN_TIMESTAMP].DisplayIndex = 5;
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_ALERT_CALL_COLUMN_DIRECTIONIMAGE], 0);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_CALL_COLUMN_CALLTYPEIMAGE], 1);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_CALL_COLUMN_DISPLAYNAME], 2);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_ALERT_CALL_COLUMN_PEERMDN], 3);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_CALL_COLUMN_DURATION], 4);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallLogs.Columns[CONST_CALL_COLUMN_TIMESTAMP], 5);
     }
 
     /// <summary>
@@ -255,9 +255,9 @@ namespace ArchivalViewer
     {
         // The icon column goes first, then Message, then Timestamp. Hidden audit columns keep
         // whatever index binding gave them.
-        dgvAuditLogs.Columns["ActionName"].DisplayIndex = 0;
-        dgvAuditLogs.Columns["Message"].DisplayIndex = 1;
-        dgvAuditLogs.Columns["Timestamp"].DisplayIndex = 2;
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["ActionName"], 0);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["Message"], 1);
+        KnCustomDataGridviewExtension.SetDisplayIndex(dgvAuditLogs.Columns["Timestamp"], 2);
     }
 
     /// <summary>
@@ -305,14 +305,14 @@ namespace ArchivalViewer
             if (dgvCallRecordings.Columns.Contains("RecordingContent")) dgvCallRecordings.Columns["RecordingContent"].Visible = false;
 
             dgvCallRecordings.Columns["StartTimeStamp"].ReadOnly = true;
-            dgvCallRecordings.Columns["StartTimeStamp"].DisplayIndex = 1;
+            KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallRecordings.Columns["StartTimeStamp"], 1);
             dgvCallRecordings.Columns["StartTimeStamp"].HeaderText = _resourceManager.GetString("txtRecordingLogsGridStartTimeStamp");
             dgvCallRecordings.Columns["StartTimeStamp"].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
             dgvCallRecordings.Columns["StartTimeStamp"].DefaultCellStyle.Format = Utility.DateFormat+" "+Utility.TimeFormat;
 
 
             dgvCallRecordings.Columns["EndTimeStamp"].ReadOnly = true;
-            dgvCallRecordings.Columns["EndTimeStamp"].DisplayIndex = 2;
+            KnCustomDataGridviewExtension.SetDisplayIndex(dgvCallRecordings.Columns["EndTimeStamp"], 2);
             dgvCallRecordings.Columns["EndTimeStamp"].HeaderText = _resourceManager.GetString("txtRecordingLogsGridEndTimeStamp");
             dgvCallRecordings.Columns["EndTimeStamp"].DefaultCellStyle.Format = Utility.DateFormat+" "+Utility.TimeFormat;
             dgvCallRecordings.Columns["EndTimeStamp"].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;

@@ -104,6 +104,11 @@ namespace Dispatcher.Tests.Backup
                 Assert.Equal(2, onUi(() => Field<DataGridView>(form, "dgvAuditLogs").Rows.Count));
                 Assert.Equal("Desk 3", onUi(() => Field<TextBox>(form, "lblDispatcherNameDisplay").Text));
                 Assert.Equal("15550103", onUi(() => Field<TextBox>(form, "lblMDNDisplay").Text));
+                // The grids show their visible columns in the display order the viewer sets.
+                Func<string, object> order = grid => onUi(() => string.Join(",", Field<DataGridView>(form, grid).Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.Name)));
+                Assert.Equal("DirectionImage,AlertTypeImage,PeerName,PeerMDN,AlertTimeStamp", order("dgvAlertLogs"));
+                Assert.Equal("DirectionImage,CallTypeImage,DisplayName,PeerMDN,CallDuration,CallTimeStamp", order("dgvCallLogs"));
+                Assert.Equal("ActionName,Message,Timestamp", order("dgvAuditLogs"));
 
                 // A click on the Name header sorts by name (the query's ORDER BY), ascending after the newest-first start.
                 Assert.Equal("Alice", onUi(() =>
@@ -156,6 +161,7 @@ namespace Dispatcher.Tests.Backup
                     return null;
                 });
                 Assert.Equal(1, onUi(() => Field<DataGridView>(form, "dgvCallRecordings").Rows.Count));
+                Assert.Equal("StartTimeStamp,EndTimeStamp", order("dgvCallRecordings"));
                 form.BeginInvoke(new Action(() => Field<ContextMenuStrip>(form, "contextMenuStripCallLogs").Items[0].PerformClick()));
                 Form export = null;
                 PrivateInstall.WaitFor(() => (export = (Form)onUi(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is ExportRecord))) != null, 30);
