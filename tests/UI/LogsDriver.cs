@@ -156,7 +156,8 @@ public static partial class ConsoleDriver
                 break;
             }
         }
-        Step("recordings " + recordings.Rows.Count + " shown " + Shown(recordings));
+        Step("recordings " + recordings.Rows.Count);
+        Step("recordings shown " + Shown(recordings));
         recordings.Rows[0].Selected = true;
         Field<ContextMenuStrip>(logs, "contextMenuStripCallLogs").Items[1].PerformClick();
         yield return () => OpenForm("ExportRecord") != null;

@@ -184,7 +184,7 @@ namespace Dispatcher.Tests.UI
         [InlineData("Alert shown", "DirectionImage,AlertTypeImage,PeerName,PeerMDN,AlertTimeStamp")]
         [InlineData("Call shown", "DirectionImage,CallTypeImage,DisplayName,PeerMDN,CallDuration,CallTimeStamp")]
         [InlineData("Audit shown", "ActionName,Message,Timestamp")]
-        [InlineData("recordings 1 shown", "StartTimeStamp,EndTimeStamp")]
+        [InlineData("recordings shown", "StartTimeStamp,EndTimeStamp")]
         public void LogsGridsShowTheirVisibleColumnsInTheDisplayOrderTheCodeSets(string step, string columns)
         {
             Assert.Equal(columns, _session.Step(step));
