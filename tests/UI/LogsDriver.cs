@@ -220,6 +220,17 @@ public static partial class ConsoleDriver
         Form map = Field<Form>(_console, "_frmMaps");
         ((WeifenLuo.WinFormsUI.Docking.DockContent)map).Activate();
         Step("map " + map.Text + " shown " + map.Visible);
+        // The texts the console hands the map page (its labels, buttons and tooltips; the names of its background colours).
+        Step("map texts " + string.Join("|", Field<CTextSetting>(_console, "_arrayOfMapText").TextMember.Select(t => t.TEXTMAPSETTING.KEY + "=" + t.TEXTMAPSETTING.VALUE)));
+        Step("map colours " + string.Join(",", System.Text.RegularExpressions.Regex.Matches(Field<string>(_console, "_mapColorSetting"), "\"KEY\":\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)));
+        // The Settings page: drop-down items, labels, and the tooltips of its buttons.
+        Form settings = Field<Form>(_console, "_frmSettings");
+        foreach (Control control in new[] { "cmbxIPATone", "cmbxMissCallTone", "cboReportFormat", "cboScheduledReportType", "cmbxRecordedFileType", "cmbxAutoRecording",
+            "lblIPATone", "lblMissCallTone", "lblScheduledReportType", "linkLabelBackupFolder", "lblOnDemandInterval", "btnApply", "btnReset", "btnResetToDefault" }.Select(name => Find(settings, name)))
+        {
+            Step("settings " + control.Name + " " + (control is ComboBox ? string.Join(",", ((ComboBox)control).Items.Cast<object>()) :
+                control is Button ? Field<ToolTip>(settings, "tooltipGlobalButtons").GetToolTip(control) : control.Text));
+        }
         map.GetType().GetMethod("knReqForOnDemandLocation").Invoke(map, new object[] { "{\"reqParam\":0,\"reqType\":1,\"MDNS\":[\"919900000001\"],\"Interval\":0,\"Duration\":0}" });
         yield return Later(3);
 

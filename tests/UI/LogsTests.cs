@@ -226,6 +226,39 @@ namespace Dispatcher.Tests.UI
             Assert.Contains("<- on_demad_loc_req", _session.ServerLog);
         }
 
+        [Theory]
+        [InlineData("Setting.Sett_Auto_Track_Lb", "Auto Track")]
+        [InlineData("Setting.Sett_SelL_Op_Slider_Lb", "Opacity")]
+        [InlineData("Title.findBt", "Find")]
+        [InlineData("ContactList.GPSAvail", "GPS")]
+        [InlineData("Title.Start_Location_Refresh", "Start Location Refresh")]
+        [InlineData("Setting.id_rbtn_RadiusInKms", "Kilometers")]
+        public void MapPageGetsItsLabelsAndTooltipsAsWords(string key, string text)
+        {
+            Assert.Equal(text, _session.Step("map texts").Split('|').Select(t => t.Split('=')).Single(t => t[0] == key)[1]);
+            Assert.Equal("Transparent,White,Lavender Blush,Alice Blue,White Smoke", _session.Step("map colours"));
+        }
+
+        [Theory]
+        [InlineData("cmbxIPATone", "Standard,Chime,None")]
+        [InlineData("cmbxMissCallTone", "Standard,Chime,None")]
+        [InlineData("cboReportFormat", "Excel")]
+        [InlineData("cboScheduledReportType", "All,Alerts,Call,Audit,Location")]
+        [InlineData("cmbxRecordedFileType", "WAV,AMR")]
+        [InlineData("cmbxAutoRecording", "Disabled,Enabled")]
+        [InlineData("lblIPATone", "IPA Tone")]
+        [InlineData("lblMissCallTone", "Missed Call Tone")]
+        [InlineData("lblScheduledReportType", "Report Type")]
+        [InlineData("linkLabelBackupFolder", "Open Backup Folder")]
+        [InlineData("lblOnDemandInterval", "Frequency (hh:mm:ss)")]
+        [InlineData("btnApply", "Apply the changes made on this tab")]
+        [InlineData("btnReset", "Undo the changes not yet applied on this tab")]
+        [InlineData("btnResetToDefault", "Restore the default settings of this tab")]
+        public void SettingsPageShowsItsDropDownItemsLabelsAndTooltipsAsWords(string control, string text)
+        {
+            Assert.Equal(text, _session.Step("settings " + control));
+        }
+
         [Fact]
         public void ConsoleLogsInAgainAfterTheServerIsStoppedAndStartedAndTheNextPresenceChangeReachesIt()
         {
