@@ -130,6 +130,9 @@ public static partial class ConsoleDriver
             DataGridViewCell time = grid.Rows[0].Cells[new[] { "AlertTimeStamp", "CallTimeStamp", "Timestamp" }[tab]];
             Step(tabs[tab] + " columns " + string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name)) + " | " +
                 time.FormattedValue + " | " + ((DateTime)time.Value).ToString(Field<string>(logs, "m_strDateFormat") + " " + Field<string>(logs, "m_strTimeFormat")));
+            // The order the Logs page shows them in, left to right.
+            ((WeifenLuo.WinFormsUI.Docking.DockContent)logs).Activate();
+            Step(tabs[tab] + " shown " + Shown(grid));
             _saveAs = Path.Combine(folder, tabs[tab] + ".csv");
             // Later, so that the Save As dialog's own loop keeps this driver's timer running.
             _console.BeginInvoke((Action)(() => Click(filter.pbExport)));
@@ -154,6 +157,7 @@ public static partial class ConsoleDriver
             }
         }
         Step("recordings " + recordings.Rows.Count);
+        Step("recordings shown " + Shown(recordings));
         recordings.Rows[0].Selected = true;
         Field<ContextMenuStrip>(logs, "contextMenuStripCallLogs").Items[1].PerformClick();
         yield return () => OpenForm("ExportRecord") != null;
@@ -216,6 +220,17 @@ public static partial class ConsoleDriver
         Form map = Field<Form>(_console, "_frmMaps");
         ((WeifenLuo.WinFormsUI.Docking.DockContent)map).Activate();
         Step("map " + map.Text + " shown " + map.Visible);
+        // The texts the console hands the map page (its labels, buttons and tooltips; the names of its background colours).
+        Step("map texts " + string.Join("|", Field<CTextSetting>(_console, "_arrayOfMapText").TextMember.Select(t => t.TEXTMAPSETTING.KEY + "=" + t.TEXTMAPSETTING.VALUE)));
+        Step("map colours " + string.Join(",", System.Text.RegularExpressions.Regex.Matches(Field<string>(_console, "_mapColorSetting"), "\"KEY\":\"([^\"]*)\"").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)));
+        // The Settings page: drop-down items, labels, and the tooltips of its buttons.
+        Form settings = Field<Form>(_console, "_frmSettings");
+        foreach (Control control in new[] { "cmbxIPATone", "cmbxMissCallTone", "cboReportFormat", "cboScheduledReportType", "cmbxRecordedFileType", "cmbxAutoRecording",
+            "lblIPATone", "lblMissCallTone", "lblScheduledReportType", "linkLabelBackupFolder", "lblOnDemandInterval", "btnApply", "btnReset", "btnResetToDefault" }.Select(name => Find(settings, name)))
+        {
+            Step("settings " + control.Name + " " + (control is ComboBox ? string.Join(",", ((ComboBox)control).Items.Cast<object>()) :
+                control is Button ? Field<ToolTip>(settings, "tooltipGlobalButtons").GetToolTip(control) : control.Text));
+        }
         map.GetType().GetMethod("knReqForOnDemandLocation").Invoke(map, new object[] { "{\"reqParam\":0,\"reqType\":1,\"MDNS\":[\"919900000001\"],\"Interval\":0,\"Duration\":0}" });
         yield return Later(3);
 
@@ -259,6 +274,11 @@ public static partial class ConsoleDriver
     private static string Page(DataGridView grid, DataGridViewTraversal pages, bool filtered)
     {
         return grid.Rows.Count + " rows, page " + (filtered ? pages.FilteredCurrentPage + "/" + pages.FilteredTotalPages : pages.CurrentPage + "/" + pages.TotalPages);
+    }
+
+    private static string Shown(DataGridView grid)
+    {
+        return string.Join(",", grid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).OrderBy(c => c.DisplayIndex).Select(c => c.Name));
     }
 
     private static string Rows(DataGridView grid)
