@@ -48,15 +48,7 @@ namespace Dispatcher.Tests.Infrastructure
         public static void LinkSurvivesFailedConnectThenCarriesFramesBothWaysAndComesBackAfterEachServerCloseJob()
         {
             BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
-            IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
-            IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
-            IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
-            {
-                { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
-                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "5" }
-            });
-            IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) =>
-                name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
+            IModuleLoader loader = Loader(uiEvents);
             Disp_QueueWrapper engine = ModuleQueues.Engine;
             int port = FreePort();
 
@@ -128,6 +120,20 @@ namespace Dispatcher.Tests.Infrastructure
             server.Stop();
         }
 
+        /// <summary>The module loader the TCP client is started with: its settings, and a UI that collects what it is told.</summary>
+        private static IModuleLoader Loader(BlockingCollection<CUIEvent> uiEvents)
+        {
+            IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
+            IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
+            IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
+            {
+                { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
+                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "5" }
+            });
+            return Peer<IModuleLoader>.Create((name, args) =>
+                name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
+        }
+
         private static byte[] Frame(string xml)
         {
             byte[] payload = Encoding.UTF8.GetBytes(xml);
@@ -149,15 +155,7 @@ namespace Dispatcher.Tests.Infrastructure
         public static void LinkIsDroppedAndMadeAnewWhenAFrameBreaksOffMidwayJob()
         {
             BlockingCollection<CUIEvent> uiEvents = new BlockingCollection<CUIEvent>();
-            IUIInterface ui = Peer<IUIInterface>.Create((name, args) => { if (name == "postNotification") uiEvents.Add((CUIEvent)args[0]); return null; });
-            IHBInterface heartBeat = Peer<IHBInterface>.Create((name, args) => null);
-            IDBlayerInterafce settings = Peer<IDBlayerInterafce>.Settings(new Dictionary<string, string>
-            {
-                { "HEARTBEATPINGSEC", "4" }, { "TOTALTLVSIZE", "13" }, { "PAYLOADSIZEPOSITION", "9" },
-                { "RECONNECTIONINTERVAL", "200" }, { "CONNECTIONREATTEMPTS", "5" }
-            });
-            IModuleLoader loader = Peer<IModuleLoader>.Create((name, args) =>
-                name == "GetDBInterface" ? settings : name == "GetHeartBeatInterface" ? heartBeat : name == "GetUIInterface" ? (object)ui : null);
+            IModuleLoader loader = Loader(uiEvents);
             Disp_QueueWrapper engine = ModuleQueues.Engine;
             TcpListener server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
