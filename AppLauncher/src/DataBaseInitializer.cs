@@ -1037,16 +1037,16 @@ namespace AppLauncher
                     InitdbProcess.Kill();
                 }
                 postLoggertNotification(eLogMesssageType.eDebug, "Data initialization completed with exit code :" + InitdbProcess.ExitCode.ToString());
-                // Exit code 1 is taken to mean that the folder already holds a database, and it is
-                // treated as success. Any other non-zero code sets the flag back to true so
-                // initialization is tried again.
+                // initdb gives exit code 1 for every failure, also when the folder already holds a
+                // database. Only that case, seen by its PG_VERSION file, is treated as success. Any
+                // other non-zero code sets the flag back to true so initialization is tried again.
                 if (InitdbProcess.ExitCode == 0)
                 {
                     _istallerSettings[InitializeDatabaseParam].Value = false.ToString();
                     _InstallerConfiguration.Save();
                     exitCode = 0;
                 }
-                else if (InitdbProcess.ExitCode == 1)
+                else if (InitdbProcess.ExitCode == 1 && File.Exists(Path.Combine(dataPath, "PG_VERSION")))
                 {
                     postLoggertNotification(eLogMesssageType.eDebug, "Data directory has already been created.");
                     _istallerSettings[InitializeDatabaseParam].Value = false.ToString();

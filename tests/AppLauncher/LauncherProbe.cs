@@ -55,5 +55,21 @@ namespace Dispatcher.Tests.AppLauncher
             ProcessMonitor.postAsyncEvent += Receive;
             return ProcessMonitor.Address;
         }
+
+        /// <summary>
+        /// Prepares the launcher's database as its start does; returns the failure's message, or null.
+        /// </summary>
+        public string InitializeDatabase()
+        {
+            try
+            {
+                new global::AppLauncher.DataBaseInitializer(AppDomain.CurrentDomain.BaseDirectory, null);
+                return null;
+            }
+            catch (System.Exception ex)
+            {
+                return ex.Message;
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using DispatcherShared;
 using Npgsql;
@@ -59,6 +60,21 @@ namespace Dispatcher.Tests.AppLauncher
                 Assert.Empty(install.Processes("DispatcherUI.exe"));
                 Assert.Empty(install.Processes("CDEWrapper.exe"));
                 Assert.Throws<NpgsqlException>(() => new NpgsqlConnection(install.ConnectionString + "Pooling=false;").Open());
+            }
+        }
+
+        /// <summary>
+        /// A first start whose initdb fails (here: no password file) stops there and leaves the
+        /// database to be initialized at the next start.
+        /// </summary>
+        [Fact]
+        public void AFailedInitdbKeepsTheDatabaseToBeInitialized()
+        {
+            using (LauncherInstall install = new LauncherInstall())
+            {
+                File.Delete(Path.Combine(install.Bin, "postgres.txt"));
+                Assert.Equal("Unable to start data.", install.Create<LauncherProbe>().InitializeDatabase());
+                Assert.Equal("True", install.Setting("DispatchInstaller.config", "INITIALIZE_DATABASE"));
             }
         }
     }
