@@ -44,7 +44,7 @@ namespace TCPClient
 
         /// <summary>
         /// The sender worker starts immediately, before ZMQInitialization has created the logger
-        /// wrapper, so logging from it fails until that call is made.
+        /// wrapper, so what it logs before that call is dropped.
         /// </summary>
         private CTCPClient()
         {
@@ -980,13 +980,13 @@ namespace TCPClient
         {
             Disp_QueueMessage loggermessage = new Disp_QueueMessage();
             loggermessage.QueueMessageFormat.Label = "Log";
-            // The log level travels in AppSpecific for the logger to read. This throws if called
-            // before ZMQInitialization, because _loggerSenderWrapper is still null.
+            // The log level travels in AppSpecific for the logger to read. Before
+            // ZMQInitialization _loggerSenderWrapper is still null and the line is dropped.
             loggermessage.QueueMessageFormat.AppSpecific = (int)MsgType;
             string strfullMessage = "TCPLAYER  \t\t";
             strfullMessage += strLogMessage.Trim();
             loggermessage.QueueMessageFormat.Body = strfullMessage;
-            _loggerSenderWrapper.SendMessage(loggermessage);
+            _loggerSenderWrapper?.SendMessage(loggermessage);
         }
 
         /// <summary>

@@ -203,5 +203,39 @@ namespace Dispatcher.Tests.Infrastructure
             }
             server.Stop();
         }
+
+        [Fact]
+        public void SenderKeepsSendingAfterAFailureBeforeTheModulesWereInitialized()
+        {
+            Assert.Null(ModuleQueues.RunIsolated(typeof(TcpClientTests), nameof(SenderKeepsSendingAfterAFailureBeforeTheModulesWereInitializedJob)));
+        }
+
+        public static void SenderKeepsSendingAfterAFailureBeforeTheModulesWereInitializedJob()
+        {
+            IModuleLoader loader = Loader(new BlockingCollection<CUIEvent>());
+            TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            Disp_QueueWrapper sender = new Disp_QueueWrapper(new Disp_QueueInitializationMessageFormat(false, QueueType.eQueueTypeTcp));
+            Func<byte[], Disp_QueueMessage> message = bytes => new Disp_QueueMessage { QueueMessageFormat = { Body = new CTransportlayerMessage { m_byteTransportContent = bytes, m_nTask = Command.LOGIN } } };
+
+            // A message reaches the sender before the modules are initialized: it can't be sent
+            // (no link, no receiver to tell the UI), and the failure can't be logged yet.
+            ITCPClientInterface tcp = ModuleQueues.Start(CTCPClient.GetTCPInterface);
+            sender.SendMessage(message(Encoding.UTF8.GetBytes("early")));
+            Thread.Sleep(1000);
+
+            tcp.ZMQInitialization();
+            Assert.Equal(0, ModuleQueues.Start(() => tcp.InitilaizeTCPInterface(loader)));
+            tcp.AssignCDEWrapperAddress("tcp://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+            Assert.True(tcp.ConnectToServer());
+            using (TcpClient peer = server.AcceptTcpClient())
+            {
+                byte[] request = Encoding.UTF8.GetBytes("0123456789abc<kn_poc_dispatcher/>");
+                sender.SendMessage(message(request));
+                peer.GetStream().ReadTimeout = 10000;
+                Assert.Equal(request, ReadExactly(peer.GetStream(), request.Length));
+            }
+            server.Stop();
+        }
     }
 }
